@@ -1,0 +1,29 @@
+using UnityEngine;
+using ValbeTia.Thor.FreeSpin;
+using ValbeTia.Thor.Game;
+using ValbeTia.SlotMachine.Util;
+using BestHTTP;
+
+public class BestHTTPTest : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+        DoWork();
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    void DoWork()
+    {
+
+
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace BriveMex
+{
+    public enum AppsEventType
+    {
+        onFocus,
+        outFocus
+    }
+}

@@ -1,0 +1,27 @@
+namespace MinoDex.BranoNex
+{
+    /// <summary>
+    /// Immutable notice that a player switched gun type.
+    /// </summary>
+    public class GunTypeChanged
+    {
+        private int _playerId;
+        private int _gunType;
+
+        public int playerId
+        {
+            get { return _playerId; }
+        }
+
+        public int gunType
+        {
+            get { return _gunType; }
+        }
+
+        public GunTypeChanged(int _playerId, int _gunType)
+        {
+            this._playerId = _playerId;
+            this._gunType = _gunType;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace MinoDex.Fish10
+{
+    /// <summary>
+    /// Holds who killed which fish and the amount won.
+    /// </summary>
+    public class FishDeathInfo
+    {
+        public int playerId { get; private set; }
+        public int fishId { get; private set; }
+        public double winAmount { get; private set; }
+
+
+        public FishDeathInfo(int _playerId, int _fishId, double _winAmount)
+        {
+            playerId = _playerId;
+            fishId = _fishId;
+            winAmount = _winAmount;
+        }
+
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace MinoDex.Fish10
+{
+    using UnityEngine;
+
+    public delegate GameObject GameObjectAcquireFunction();
+}

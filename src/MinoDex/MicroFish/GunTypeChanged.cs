@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace MinoDex.MicroFish
+{
+    /// <summary>
+    /// Records which gun type a player switched to.
+    /// </summary>
+    public class GunTypeChanged
+    {
+        private int _playerId;
+        public int playerId { get { return _playerId; } }
+        private int _gunType;
+        public int gunType { get { return _gunType; } }
+
+        public GunTypeChanged(int _playerId, int _gunType)
+        {
+            this._playerId = _playerId;
+            this._gunType = _gunType;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using BriveMex.Language;
+using BriveMex.Network.LobbyServiceManager;
+using BriveMex.EventDispatcher;
+using SimpleJSON;
+using BriveMex.Network;
+using BestHTTP;
+using BestHTTP.Decompression.GZip;
+
+namespace PelveRix.TournamentSpin
+{
+    /// <summary>
+    /// Spin tournament ticket progress: Current toward Goal, with Balance counting tickets; the
+    /// defaults are 25000 of 50000.
+    /// </summary>
+    [Serializable]
+    public class Progress
+    {
+        public int Balance;
+        public int Current = 25000;
+        public int Goal = 50000;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it does nothing at runtime.
+/// </summary>
+public class SortingLayerExposed : MonoBehaviour
+{
+}

@@ -1,0 +1,41 @@
+using System;
+using OneSDK.StarterPack.Net;
+using UnityEngine;
+using UnityEngine.Networking;
+using ValbeTia.Utils;
+
+namespace ValbeTia.Arcade.MonkeyKing {
+    /// <summary>
+    /// Posts to the "betinfo" endpoint for the player's bet statement.
+    /// </summary>
+    public class StatementConnector : BaseConnector {
+        private object request;
+        public class Request {
+            public string Version;
+            public string ArcadeID;
+            public string TokenID;
+        }
+
+        public StatementConnector() : base(null) {
+        }
+
+        public override RequestMethod GetRequestMethod() {
+            return RequestMethod.POST;
+        }
+
+        public override string GetUrl() {
+            return MonkeyKingConnectionManager.ServiceUrl + "betinfo";
+        }
+
+        /// <summary>
+        /// The body is built from the object last passed to SetParam; set it before each send.
+        /// </summary>
+        public override string InitParameters(){
+            return JsonUtility.ToJson(request);
+        }
+
+        public void SetParam(object request) {
+            this.request = request;
+        }
+    }
+}

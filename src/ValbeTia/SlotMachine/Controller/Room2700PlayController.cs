@@ -1,0 +1,350 @@
+using UnityEngine;
+
+using ValbeTia.Utils;
+
+using LocalizationManager = ValbeTia.Localization.LocalizationManager;
+
+using ValbeTia.SlotMachine.UI.TopBar;
+
+namespace ValbeTia.SlotMachine.Controller
+{
+    /// <summary>
+    /// Main control panel for room 2700: adds a respin-aware balance update and a total-win
+    /// count-up linked to the room's spin manager.
+    /// </summary>
+    public class Room2700PlayController : PlayControllerManagerV4
+    {
+        public tk2dUIItem addBetUiButton;
+        public tk2dUIItem minusBetUiButton;
+
+        private Room2700SpinManager spinManagerRoom2700;
+        private SlotRoom2700Panda panda;
+
+        // Start is called before the first frame update
+        protected override void Start()
+        {
+            base.Start();
+            panda = FindObjectOfType<SlotRoom2700Panda>();
+            // Kept separately from the inherited spinManager so the room-specific respin count can
+            // be read.
+            spinManagerRoom2700 = FindObjectOfType<Room2700SpinManager>();
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+        }
+
+        protected override void OnDisable()
+        {
+            base.OnDisable();
+        }
+
+        protected override void UpdatePlayerBalance()
+        {
+            // Balance is refreshed only when no respin is pending, so the top bar is not updated
+            // between chained respins.
+            if (SM_TopUIBarManager.Instance != null && spinManagerRoom2700.GetNextRespin() == 0)
+            {
+                // The null and long.MinValue + 1 arguments are passed straight to the top bar;
+                // their meaning lies in TopInfoIntegration.
+                SM_TopUIBarManager.Instance.TopInfoIntegration(null, long.MinValue + 1);
+            }
+        }
+
+        public override void UpdateTotalWinTxt(long totalWin)
+        {
+            // Stops any count-up still running on the label so two tweens do not write to it at
+            // once.
+            LeanTween.cancel(controlPanel.textTotalWin);
+            ((Room2700SpinManager)spinManager).UpdateTotalWin(CoinLoopTime());
+
+            // Captured now so the win animation at the end uses the bet of this spin even if the
+            // bet changes during the count-up.
+            int currentBet = spinManager.slotdata.totalBet;
+            float coinTweenTime = 0f;
+
+            coinTweenTime = CoinLoopTime();
+
+            // Coin sound is skipped while entering free-spin mode; the label still counts up
+            // silently.
+            if (spinManager.enterFreeSpinMode == false && audioManager != null)
+            {
+                if (audioManager.asCoinSfx != null)
+                {
+                    counterForCoinCollectedSfx = true;
+                    audioManager.PlayCoinSfx(audioManager.clip.coinSfx, audioManager.asCoinSfx, true);
+                }
+                else
+                {
+                    audioManager.PlayMultiSfx(audioManager.clip.coinSfx, audioManager.asMultiSource, false);
+                }
+            }
+
+            coinTween = LeanTween.value(controlPanel.textTotalWin, 0, 1, coinTweenTime)
+                .setOnUpdate((float modifier) =>
+                {
+                    // Tween value 0 to 1 scales the win, e.g. 0.25 of 8,000 shows "2,000".
+                    controlPanel.textTotalWin.GetComponent<EasyFontTextMesh>().Text = ((double)modifier * totalWin).ToString("###,###,###,##0");
+                }).setOnComplete(() =>
+                {
+                    // Balance is updated only after the count-up ends, so the top bar jumps once
+                    // rather than ticking.
+                    UpdatePlayerBalance();
+                    if (audioManager != null)
+                    {
+                        if (audioManager.asCoinSfx != null)
+                        {
+                            if (counterForCoinCollectedSfx)
+                            {
+                                audioManager.PlayCoinSfx(coinCollectedSfx, audioManager.asCoinSfx, false);
+                                counterForCoinCollectedSfx = false;
+                            }
+                            else
+                            {
+                                audioManager.StopCoinSourceSfx();
+                            }
+                        }
+                        else
+                        {
+                            audioManager.StopMultiSourceSfx();
+                        }
+                    }
+
+
+                    // Runs after the sound handling, with the bet captured before the tween.
+                    AnimateWinCoinTxt(totalWin, currentBet);
+                }).id;
+        }
+
+        protected override void ToggleAutoSpinSelection()
+        {
+            StartCoroutine(PressEffect(slotMachineAutoStartButton));
+            PlayAutoSpinButtonSFX();
+            if (useHolderToMove)
+            {
+                if (autoSpinCo == null)
+                {
+                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                }
+                else
+                {
+                    StopCoroutine(autoSpinCo);
+                }
+            }
+            else
+            {
+                float tweenTime = 0.5f;
+                float newX = 0;
+                float newY_helper = 0.215f;
+                float newY = 0;
+
+                // autoSpinOptions must have at least as many entries as autoSpinValues.
+                for (int i = 0; i < autoSpinValues.Length; i++)
+                {
+                    LeanTween.cancel(autoSpinOptions[i]);
+                    LeanTweenType easingType;
+                    if (isOptionOpened == true)
+                    {
+                        newY = 0f;
+                        easingType = LeanTweenType.easeInBack;
+                    }
+                    else
+                    {
+                        if (i > 0)
+                        {
+                            // Options stack upward from a 0.215 base, e.g. a height of 0.3 puts
+                            // option 1 at 0.515.
+                            newY = optionButtonHeight * i + newY_helper;
+                        }
+                        else
+                        {
+                            newY = newY_helper;
+                        }
+                        easingType = LeanTweenType.easeOutBack;
+                    }
+
+                    Vector3 newPos = new Vector3(newX, newY, 0);
+                    LeanTween.moveLocal(autoSpinOptions[i], newPos, tweenTime).setEase(easingType);
+                }
+            }
+            // Flipped after the tweens start, so the checks above read the state before this tap.
+            isOptionOpened = !isOptionOpened;
+        }
+
+        public void SpinButtonDown(bool pressDown)
+        {
+            if (currentLanguage == LocaleCode.EN)
+            {
+                if (pressDown)
+                {
+                    slotMachineStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[2] + "_down");
+                }
+                else
+                {
+                    slotMachineStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[2]);
+                }
+            }
+            else if (currentLanguage == LocaleCode.CN)
+            {
+                if (pressDown)
+                {
+                    slotMachineStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[2] + "_down");
+                }
+                else
+                {
+                    slotMachineStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[2]);
+                }
+            }
+
+        }
+
+        public void StopButtonDown(bool pressDown)
+        {
+            if (currentLanguage == LocaleCode.EN)
+            {
+                if (pressDown)
+                {
+                    slotMachineStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[3] + "_down");
+                }
+                else
+                {
+                    slotMachineStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[3]);
+                }
+            }
+            else if (currentLanguage == LocaleCode.CN)
+            {
+                if (pressDown)
+                {
+                    slotMachineStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[3] + "_down");
+                }
+                else
+                {
+                    slotMachineStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[3]);
+                }
+            }
+
+        }
+
+        public void MaxBetButtonDown(bool pressDown)
+        {
+            if (currentLanguage == LocaleCode.EN)
+            {
+                if (pressDown)
+                {
+                    slotMachineMaxButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[1] + "_down");
+                }
+                else
+                {
+                    slotMachineMaxButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[1]);
+                }
+            }
+            else if (currentLanguage == LocaleCode.CN)
+            {
+                if (pressDown)
+                {
+                    slotMachineMaxButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[1] + "_down");
+                }
+                else
+                {
+                    slotMachineMaxButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[1]);
+                }
+            }
+
+        }
+
+        public void StartAutoButtonDown(bool pressDown)
+        {
+            if (currentLanguage == LocaleCode.EN)
+            {
+                if (pressDown)
+                {
+                    slotMachineAutoStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[0] + "_down");
+                }
+                else
+                {
+                    slotMachineAutoStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[0]);
+                }
+            }
+            else if (currentLanguage == LocaleCode.CN)
+            {
+                if (pressDown)
+                {
+                    slotMachineAutoStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[0] + "_down");
+                }
+                else
+                {
+                    slotMachineAutoStartButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[0]);
+                }
+            }
+
+        }
+
+        public void StopAutoButtonDown(bool pressDown)
+        {
+            if (currentLanguage == LocaleCode.EN)
+            {
+                if (pressDown)
+                {
+                    // Index 7 is the auto-stop button; both language arrays need at least eight
+                    // names.
+                    slotMachineAutoStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[7] + "_down");
+                }
+                else
+                {
+                    slotMachineAutoStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangEN[7]);
+                }
+            }
+            else if (currentLanguage == LocaleCode.CN)
+            {
+                if (pressDown)
+                {
+                    slotMachineAutoStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[7] + "_down");
+                }
+                else
+                {
+                    slotMachineAutoStopButton.GetComponent<tk2dSprite>().SetSprite(spinPanelLangCN[7]);
+                }
+            }
+        }
+
+        public void ChangeBetButton(bool pressDown, bool addBet)
+        {
+            if (addBet)
+            {
+                if (pressDown)
+                {
+                    // Bet buttons share one set of art in every language.
+                    addBetUiButton.GetComponent<tk2dSprite>().SetSprite("totalbet+_down");
+                }
+                else
+                {
+                    addBetUiButton.GetComponent<tk2dSprite>().SetSprite("totalbet+");
+                }
+            }
+            else
+            {
+                if (pressDown)
+                {
+                    minusBetUiButton.GetComponent<tk2dSprite>().SetSprite("totalbet-_down");
+                }
+                else
+                {
+                    minusBetUiButton.GetComponent<tk2dSprite>().SetSprite("totalbet-");
+                }
+            }
+        }
+
+        protected override void CancelCoinTween(long amount)
+        {
+            // Base cancel first, then the room's coin music and the spin manager's own total-win
+            // update are stopped.
+            base.CancelCoinTween(amount);
+
+            // Found once in Start and used without a null check.
+            panda.CancelCoinBgm();
+            ((Room2700SpinManager)spinManager).StopUpdateTotalWin();
+
+        }
+    }
+}
