@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine_WinExensions;
 using ValbeTia.Utils;
 
 public class AnimatorSymbolController : MonoBehaviour {

@@ -3,6 +3,7 @@ using OneSDK.StarterPack;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 
 /// <summary>
 /// Shows the four jackpot pools and their total, and toggles the panel with a Show or Hide

@@ -1,7 +1,4 @@
 using UnityEngine;
-using ValbeTia.Thor.FreeSpin;
-using ValbeTia.Thor.Game;
-using ValbeTia.SlotMachine.Util;
 using BestHTTP;
 
 public class BestHTTPTest : MonoBehaviour

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Shell.Stucture;
-using Shell.Service;
 
 public class DataCenter
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using ValbeTia.Utils;
-using EasyFontType.Ver2;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using ValbeTia;
 using ValbeTia.Lobby;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.View;
 using ValbeTia.SlotMachine.View.Widget;

@@ -3,7 +3,6 @@ using ValbeTia.Lobby;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
-using ZXing.Client.Result;
 
 /// <summary>
 /// Owns the lobby's top bar and its pop-ups; the in* flags track which single pop-up is open.

@@ -9,6 +9,7 @@ using OneSDK.StarterPack.Net;
 using System.Text.RegularExpressions;
 using ValbeTia.SlotMachine;
 using SimpleJSON;
+using GameCenter = BriveMex.GameCenter;
 
 public class LogonManager : MonoBehaviour, ILanguageManager, IRequester
 {
@@ -168,7 +169,7 @@ public class LogonManager : MonoBehaviour, ILanguageManager, IRequester
 
 		saveInfoToggleButton = saveUI.GetComponent<Toggle>();
 
-		KioskLobbyManager.lastFiltered = KioskLobbyManager.GameFilter.None;
+		BriveMex.Game.BaseGameListController.ResetCacheGameFilter();
 	}
 	
 	void Update ()

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using ValbeTia.Net.LobbyService;
 using ValbeTia.SlotMachine;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using ValbeTia;
+using AppKey = BriveMex.AppKey;
 
 public class PushNotification : MonoBehaviour {
 	private static OneSignal.NotificationOpened notificationOpenedHandler;

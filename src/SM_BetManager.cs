@@ -3,7 +3,6 @@ using System.Collections;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
-using Attributes;
 using ValbeTia.SlotMachine;
 
 public class SM_BetManager : MonoBehaviour

@@ -63,6 +63,7 @@ public class SocketClient {
     /// <param name="ip">ip address.</param>
     /// <param name="port">port number.</param>
     public void ConnectSocket(string ip, int port) {
+        if (disconnectTimer != null) disconnectTimer.Enabled = false; // a clean-up still pending from the last connection must not close this one
         threadManager.Start();
         tcpsocket.Connect(ip, port);
     }

@@ -95,7 +95,7 @@ namespace BriveMex
                     data.token = Singleton<ValbeTiaGameManager>.Instance.lobbyServiceToken;
                     data.clientType = (int)Configuration.ClientPlatform;
 
-                    if (CurrentSelectedGameData.category == GameData.Category.GAME || CurrentSelectedGameData.category == GameData.Category.ARCADE || 
+                    if (CurrentSelectedGameData.category == GameData.Category.SLOT || CurrentSelectedGameData.category == GameData.Category.ARCADE || 
                         CurrentSelectedGameData.category == GameData.Category.FUN_GAME || CurrentSelectedGameData.category == GameData.Category.TOURNAMENT || 
                         CurrentSelectedGameData.category == GameData.Category.TABLE)
                     {

@@ -86,7 +86,7 @@ namespace BriveMex
 
 
 
-    public class JackpotData
+    public partial class JackpotData
     {
         [SerializeField]
         private double totalJackpot;

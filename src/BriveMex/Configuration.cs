@@ -263,6 +263,8 @@ namespace BriveMex {
 
 		public static string GetServerUrl(Environment target=Environment.UNASSIGNED)
 		{
+			string standInServerUrl = System.Environment.GetEnvironmentVariable("LOBBY_SERVER_URL"); // stand-in setting: one server for every environment
+			if(!string.IsNullOrEmpty(standInServerUrl)) return standInServerUrl;
 			// UNASSIGNED only means use the stage detected from the package id.
 			if(target == Environment.UNASSIGNED){
 				target = CurrentEnvironment;

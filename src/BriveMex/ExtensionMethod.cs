@@ -23,8 +23,9 @@ namespace BriveMex
         /// With _alphaOnly set, the group only changes alpha and never takes raycasts or input,
         /// even when shown.
         /// </summary>
-        public static void EnableCanvasGroup(this CanvasGroup _rectTrans, bool _value, bool _alphaOnly = false)
+        public static void EnableCanvasGroup(this CanvasGroup _rectTrans, bool _value = true, bool _alphaOnly = false, bool tween = false)
         {
+            if (tween) { _rectTrans.EnableCanvasGroupWithTransition(_value, _alphaOnly); return; }
             _rectTrans.alpha = _value ? 1f : 0f;
             _rectTrans.blocksRaycasts = _alphaOnly ? false : _value;
             _rectTrans.interactable = _alphaOnly ? false : _value;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using SimpleJSON;
 using BestHTTP;
-using ValbeTia.SlotMachine.UnityUI.Notification;
 using BriveMex.Network;
 
 namespace BriveMex

@@ -98,7 +98,7 @@ namespace BriveMex {
 
 
 			switch (_serviceType) {
-			case LobbyServiceAPI.CUSTOM_CONN_TYPE: {
+			case LobbyServiceAPI.custom: {
 				LobbyServiceManager.CustomConnServiceData cData = _response as LobbyServiceManager.CustomConnServiceData;
 				if (cData != null) {
 					JSONNode node = JSON.Parse((string)cData.data);

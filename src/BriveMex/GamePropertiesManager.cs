@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.OneSGameServer;
-using ZenvaNia.System;
+using OneSGameServer;
 
 namespace BriveMex
 {

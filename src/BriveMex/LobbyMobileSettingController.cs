@@ -1,4 +1,3 @@
-using LocalizationPlugin;
 using BriveMex.Language;
 using UnityEngine;
 using UnityEngine.UI;

@@ -22,6 +22,7 @@ namespace BriveMex
         _live22d,
         _live22e,
         _prilevo,
+        _gsoft, _kingslot, _slotsft, _live22,
     }
 
     /// <summary>

@@ -121,6 +121,15 @@ namespace BriveMex
             baseAudio.asBGM.Play();
         }
 
+        /// <summary>
+        /// Plays the given clip as background music, or goes back to the last picked lobby track.
+        /// </summary>
+        public void PlayCustomBgm(bool isPlay, AudioClip clip)
+        {
+            baseAudio.asBGM.clip = isPlay ? clip : clipBgm[bgmIndex];
+            baseAudio.asBGM.Play();
+        }
+
         private void SetupBgm(params AudioClip[] clips)
         {
             // The clip array replaces clipBgm even when it is empty; with no clips, the earlier

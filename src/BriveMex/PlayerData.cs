@@ -1,6 +1,5 @@
 using UnityEngine;
 using BriveMex.Network;
-using BriveMex.Pattern;
 
 namespace BriveMex
 {
@@ -19,6 +18,7 @@ namespace BriveMex
         public string secondaryLoginId;
         public string profileImgUrl;
         public string profileStatus;
+        public bool isPendingDisplayName;
 
         public void CopyFromResponseData(ResponsePlayerInfo _response)
         {
@@ -32,6 +32,7 @@ namespace BriveMex
 
             profileImgUrl = _response.player.pImgUrl;
             profileStatus = _response.player.pMsg;
+            isPendingDisplayName = _response.player.isPendingDisplayName;
         }
 
         public string GetId()

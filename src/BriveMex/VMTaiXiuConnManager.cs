@@ -600,7 +600,7 @@ namespace BriveMex
 					processJoinGameParam(command, joinGameObj);
 					break;
 
-				case (int)TaiXiuEnum.CommandCode.DEAL_GAME:
+				case (int)TaiXiuEnum.CommandCode.BET:
 					Dictionary<string, object> dealGameObj = resultBdy as Dictionary<string, object>;
 					processDealGameParam(command, dealGameObj);
 					break;
@@ -610,7 +610,7 @@ namespace BriveMex
 					processWaybillHistoryParam(command, waybillObj);
 					break;
 
-				case (int)TaiXiuEnum.CommandCode.MYBET_HISTORY:
+				case (int)TaiXiuEnum.CommandCode.MY_BET_HISTORY:
 					List<object> mybetObj = resultBdy as List<object>;
 					processMyBetHistoryParam(command, mybetObj);
 					break;
@@ -633,23 +633,23 @@ namespace BriveMex
 			swatch.Stop();
 			switch(command)
 			{
-				case (int)TaiXiuEnum.CommandCode.GET_RESULT:
+				case (int)TaiXiuEnum.CommandCode.BROADCAST_RESULT:
 					processResultBroadCastParam(command, resultBdy);
 					break;
 				
-				case (int)TaiXiuEnum.CommandCode.UPDATE_BETS:
+				case (int)TaiXiuEnum.CommandCode.BROADCAST_TOTAL_BETS:
 					processDealGameBroadCastParam(command, resultBdy);
 					break;
 
-				case (int)TaiXiuEnum.CommandCode.UPDATE_BALANCE:
+				case (int)TaiXiuEnum.CommandCode.BROADCAST_BALANCE:
 					processUpdateBalanceBroadCastParam(command, resultBdy);
 					break;
 
-				case (int)TaiXiuEnum.CommandCode.UPDATE_MAINTENANCE:
+				case (int)TaiXiuEnum.CommandCode.MAINTENANCE:
 					processUpdateMaintenanceModeBroadCastParam(command, resultBdy);
 					break;
 
-				case (int)TaiXiuEnum.CommandCode.GAME_SERVER_DC:
+				case (int)TaiXiuEnum.CommandCode.GAME_SERVER_DISCONNECTED:
 					processGameServerDCBroadCastParam(command);
 					break;
 
@@ -698,7 +698,7 @@ namespace BriveMex
 
 		public void setMaintenanceStatus(bool isMaintenance)
 		{
-			processMaintenanceModeParam((int)TaiXiuEnum.CommandCode.UPDATE_MAINTENANCE, isMaintenance);
+			processMaintenanceModeParam((int)TaiXiuEnum.CommandCode.MAINTENANCE, isMaintenance);
 		}
 
         public void connectedFromSocket(bool connect)
@@ -744,7 +744,7 @@ namespace BriveMex
 	class DealGameParam
 	{
 		public string AppId = string.Empty;
-		public int Cmd = (int)TaiXiuEnum.CommandCode.DEAL_GAME;
+		public int Cmd = (int)TaiXiuEnum.CommandCode.BET;
 		public DealGameParamBody Body = new DealGameParamBody();
 	}
 

@@ -12,6 +12,7 @@ using BriveMex.GrandTournament;
 using System;
 using TMPro;
 using WelroRio;
+using TournamentGameManager = BriveMex.Tournament.TournamentGameManager;
 
 /// <summary>Master class of whole application, act like bridge between each scene and protected core. <para>Controll whole game flow and window.componentController</para></summary>
 namespace BriveMex

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LocalizationPlugin;
 using ValbeTia.Utils;
 using BriveMex.Language;
 

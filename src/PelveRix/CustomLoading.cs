@@ -1,11 +1,8 @@
-using Shell.SceneTransitionFader;
-using Shell.Stucture;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Shell;
 
 namespace PelveRix
 {

@@ -1,8 +1,9 @@
 using UnityEngine;
-using BriveMex.Network.LobbyServiceManager;
+using static BriveMex.Network.LobbyServiceManager;
 using UnityEngine.UI;
 using BriveMex.Network;
 using BriveMex;
+using ValbeTia.Utils;
 using BriveMex.Language;
 using UnityEngine.Events;
 using System.Text.RegularExpressions;

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using ValbeTia.Utils;
 using BriveMex;
 using BriveMex.Network;
-using BriveMex.Network.LobbyModel;
 using UnityEngine.Networking;
 using SimpleJSON;
 using ValbeTia.SlotMachine;

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using AppKey = BriveMex.AppKey;
+using GameCenter = BriveMex.GameCenter;
+using GameClientPlatform = BriveMex.GameClientPlatform;
 
 namespace ValbeTia
 {
@@ -400,6 +403,15 @@ namespace ValbeTia
     {
         // Turns off all Unity logging in PROD, including the warnings and logs this class writes.
         Debug.unityLogger.logEnabled = CurrentEnvironment == Environment.DEV || CurrentEnvironment == Environment.UAT;
+    }
+
+    /// <summary>
+    /// Base URL of the room bundles: the version reply's download and room paths (VersionConnector stores them).
+    /// </summary>
+    public static string GetAssetBundleUrl()
+    {
+        ValbeTia.SlotMachine.DataManager.GameServicesManager services = ValbeTia.SlotMachine.DataManager.Instance.serviceManager;
+        return services.downloadUrl + services.roomUrl;
     }
 
     /// <summary>

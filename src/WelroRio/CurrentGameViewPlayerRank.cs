@@ -148,7 +148,7 @@ namespace WelroRio
         /// </summary>
         private void UpdateProfilePictureFromServer(string _id, string _url)
         {
-            PlayerData _playerData = new PlayerData();
+            BriveMex.PlayerData _playerData = new BriveMex.PlayerData();
             _playerData.playerId = _id;
             // The stored URL is relative and is appended to the avatar base URL from the login
             // data.

@@ -267,7 +267,7 @@ namespace WelroRio
 
 		private void UpdateProfilePictureFromServer(string _id, string _url)
 		{
-			PlayerData playerData = new PlayerData();
+			BriveMex.PlayerData playerData = new BriveMex.PlayerData();
 			playerData.playerId = _id;
 			// The server url is relative; the base comes from the login data.
 			playerData.profileImgUrl = TournamentGameManager.Instance.resolvedLoginData.avatarBaseUrl + _url;

@@ -240,7 +240,7 @@ namespace WelroRio
 				Debug.LogError("Nothing assign to current active game data !!!");
 				// 8888 is passed to the lobby manager for both a missing game and a game that
 				// cannot be played.
-				mLobbyGameManagerHandler.NotifyConnectionError(8888);
+				mLobbyGameManagerHandler.NotifyConnectionError(8888, string.Empty);
 				return;
 			}
 
@@ -273,7 +273,7 @@ namespace WelroRio
 			else
 			{
 				Debug.LogError("Current game not playable !!!");
-				mLobbyGameManagerHandler.NotifyConnectionError(8888);       //go to selected game again
+				mLobbyGameManagerHandler.NotifyConnectionError(8888, string.Empty);       //go to selected game again
 			}
 		}
 			

@@ -6,7 +6,7 @@ namespace WelroRio
     /// <summary>
     ///  A collective of utility functions that help process string which focuses on Tournament module
     /// </summary>
-    public static class TournamentHelpers
+    public static partial class TournamentHelpers
 	{
 		/// <summary>
 		/// Get the suffix alongside the target number

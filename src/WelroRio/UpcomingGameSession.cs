@@ -117,7 +117,7 @@ namespace WelroRio
             if (gameId != _tournamentData.GameId || _localeChanged)
             {
                 gameId = _tournamentData.GameId;
-                Game.ThumbnailData thumbData = new Game.ThumbnailData();
+                BriveMex.Game.ThumbnailData thumbData = new BriveMex.Game.ThumbnailData();
                 thumbData.fullPathFileName = GrabThumbnailService.GetThumbnailFullPathFileName(gameId, false, localeId);
                 thumbData.thumbnailLocalUri = new System.Uri("file://" + thumbData.fullPathFileName);
         		thumbData.thumbnailDownloadUri = new System.Uri (this.thumbnailBaseUrl + GrabThumbnailService.GetThumbnailFileName(gameId, false, localeId));

@@ -74,7 +74,7 @@ namespace WelroRio
 
         private GameData.Type DetectTypeHTML5(bool isWeb)
         {
-            return isWeb ? GameData.Type.HTML5 : GameData.Type.Package;
+            return isWeb ? GameData.Type.HTML5 : GameData.Type.DEFAULT;
         }
 
         /// <summary>

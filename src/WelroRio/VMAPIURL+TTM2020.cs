@@ -1,7 +1,5 @@
 using System;
 using SimpleJSON;
-using BriveMex.Auth;
-using BriveMex.Session;
 using BriveMex.Tournament;
 
 namespace WelroRio
@@ -127,6 +125,7 @@ namespace WelroRio
 		/// in the summary above are written in hex style but mean single bits.
 		/// </summary>
 		NoChanged = 0x0000,
+		NONE = NoChanged,
 		MovedUp = 0x0001,
 		MovedDown = 0x0002,
 

@@ -1,15 +1,11 @@
 using System;
-using Calmebex;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using SimpleJSON;
-using ValbeTia.MathUtility;
-using ValbeTia.ThreadUtility;
 using ValbeTia.SlotMachine.UnityUI.Utils;
-using ValbeTia.SlotMachine.NetworkUtility.JSON;
 using BriveMex.Language;
 
 namespace BriveMex.Game
@@ -791,7 +787,7 @@ namespace BriveMex.Game
                 // to OnGameRoomClicked.
                 switch (assetState)
                 {
-                    case GameAssetState.AssetInstalled:
+                    case GameAssetState.Playable:
                         {
                             // && binds tighter than ||. The entry is recorded if it is a DEFAULT
                             // game outside the ignored categories, or if it is HTML5 in the slot,

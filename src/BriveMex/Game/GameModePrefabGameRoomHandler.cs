@@ -6,11 +6,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI.Utils;
-using BriveMex.EventDispatcher;
 using BriveMex.Language;
 using BriveMex.Network;
 using BestHTTP;
-using BestHTTP.Decompression.GZip;
 
 namespace BriveMex.Game
 {

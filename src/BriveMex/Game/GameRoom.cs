@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.Extension;
 
 namespace BriveMex.Game {
 	[RequireComponent(typeof(Button))]

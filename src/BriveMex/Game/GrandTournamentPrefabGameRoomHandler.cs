@@ -6,12 +6,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using BestHTTP;
 using BriveMex;
-using BriveMex.EventDispatcher;
 using BriveMex.Game;
 using BriveMex.Language;
 using BriveMex.Network;
-using BriveMex.Network.LobbyServiceManager;
-using BriveMex.Network.Model;
+using static BriveMex.Network.LobbyServiceManager;
 
 namespace BriveMex.Game
 {
@@ -140,7 +138,7 @@ namespace BriveMex.Game
             _resolveResult = false;
             switch (_serviceType)
             {
-                case LobbyServiceAPI.Custom_Connection:
+                case LobbyServiceAPI.custom:
                     {
                         var resp = _response as CustomConnServiceData;
                         if (resp != null)

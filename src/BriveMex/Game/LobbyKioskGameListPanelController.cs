@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Doozy.Engine.Progress;
-using LevelProgression;
-using LiveLeaderboard;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Sound;
 using BriveMex.Language;
-using BriveMex.Network.LobbyServiceManager;
 
 namespace BriveMex.Game
 {

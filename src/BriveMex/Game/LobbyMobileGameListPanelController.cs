@@ -7,8 +7,6 @@
 	using UnityEngine.UI;
   using UnityEngine.UI.Extensions;
 
-  using BriveMex.SceneMgmt;
-  using BriveMex.Common;
   using BriveMex.Game.MiniGame;
   using BriveMex.Network;
 	namespace BriveMex.Game{
@@ -112,7 +110,7 @@
 						btnGiveAway = filterToggleButtonArr[a].targetButton.gameObject;
 					}
 				}
-				if(cachedFilterType != FilterType.None) {
+				if(cachedFilterType != FilterType.Unassigned) {
 					UpdateFilterButtonStatus (filterToggleButtonArr.First(x => x.filterType == cachedFilterType));
 				} else {
 					UpdateFilterButtonStatus (filterToggleButtonArr.First(x => x.filterType == FilterType.All));

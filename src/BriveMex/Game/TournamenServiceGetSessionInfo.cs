@@ -2,7 +2,7 @@ using BestHTTP;
 using UnityEngine;
 
 using BriveMex;
-using BriveMex.Network.LobbyServiceManager;
+using static BriveMex.Network.LobbyServiceManager;
 
 namespace BriveMex.Game
 {

@@ -7,7 +7,8 @@ using UnityEngine;
 using BriveMex;
 using BriveMex.Game;
 using BriveMex.Language;
-using BriveMex.Network.LobbyServiceManager;
+using BriveMex.Network;
+using static BriveMex.Network.LobbyServiceManager;
 
 namespace BriveMex.Game
 {
@@ -131,7 +132,7 @@ namespace BriveMex.Game
 
 			switch (_serviceType)
 			{
-				case LobbyServiceAPI.CUSTOM_SERVICE_COMMON_RESPONSE:
+				case LobbyServiceAPI.custom:
 				{
 					var customConnServiceData = _response as CustomConnServiceData;
 					if (customConnServiceData != null)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dortario.Utils.Logger;
 
 namespace BriveMex.Game
 {
@@ -15,7 +14,8 @@ namespace BriveMex.Game
         NeedUpdate,
         NeedDownload,
         Downloading,
-        PendingDownload
+        PendingDownload,
+        None
     }
 
     /// <summary>

@@ -254,7 +254,7 @@ namespace BriveMex.GrandTournament {
                 Singleton<GrandTournamentGameManager>.Instance.UpdateCurrentGameId (mData);
                 Singleton<GrandTournamentGameManager>.Instance.UpdateCurrentTournamentId (mData.SessionId, mData.RoomId);
                 Singleton<GrandTournamentGameManager>.Instance.DoConnectionTournamentJoinRoom ( );
-                GrandTournamentGameManager.mPopupManagerHandler.ShowLoading (PopupManager.LoadingState.Waiting);
+                GrandTournamentGameManager.mPopupManagerHandler.ShowLoading ( );
             }
             else {
                 GrandTournamentGameManager.mLobbyGameManagerHandler.NotifyConnectionError (8888, string.Empty, ValbeTiaGameManager.ErrorAction.DoNothing);

@@ -18,12 +18,12 @@ namespace BriveMex.GrandTournament {
             ulong wonAmount = 0;
             TournamentPlayerActionType playerActionType;
 
-            public PlayerData (int _rank, string _avatarUrl, string _name, ulong _won, int _playerAction) {
+            public PlayerData (int _rank, string _avatarUrl, string _name, ulong _won, int _playerAction = 0) {
 
                 UpdatePlayerData (_rank, _avatarUrl, _name, _won, _playerAction);
             }
 
-            public void UpdatePlayerData (int _rank, string _avatarUrl, string _name, ulong _won, int _playerAction) {
+            public void UpdatePlayerData (int _rank, string _avatarUrl, string _name, ulong _won, int _playerAction = 0) {
 
                 rank = _rank;
                 avatarUrl = _avatarUrl;

@@ -1032,11 +1032,11 @@ namespace BriveMex.GrandTournament
             if (hasWon)
             {
                 bodyText = string.Format(mLobbyLocalizationManagerHandler.GetCurrentLocaleStrings("tournament_won"), rank);
-                mPopupManagerHandler.ShowTournamentPopup(bodyText, okayText);
+                mPopupManagerHandler.ShowTournamentPopup(bodyText, okayText, null);
             } else
             {
                 bodyText = string.Format(mLobbyLocalizationManagerHandler.GetCurrentLocaleStrings("tournament_lose"), rank);
-                mPopupManagerHandler.ShowPopup(bodyText, okayText);
+                mPopupManagerHandler.ShowPopup(bodyText, okayText, null);
             }
         }
 

@@ -1,13 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using BriveMex.GrandTournament;
 using BriveMex.Tournament.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
 using SimpleJSON;
-using ralvemex.Lobby.Common.Event;
 
 namespace BriveMex.GrandTournament
 {

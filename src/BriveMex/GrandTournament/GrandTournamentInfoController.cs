@@ -1,7 +1,3 @@
-using ralvemex;
-using ralvemex.Lobby.Common;
-using ralvemex.Lobby.Common.Event;
-using ralvemex.Lobby.Common.Net;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

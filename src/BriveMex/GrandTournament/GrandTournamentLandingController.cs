@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTiaGameManager;
-using TournamentEvent;
 using BriveMex.Tournament;
 
 namespace BriveMex.GrandTournament

@@ -1,7 +1,5 @@
 using System;
 using SimpleJSON;
-using BriveMex.Auth;
-using BriveMex.Session;
 using BriveMex.Tournament;
 
 namespace BriveMex.GrandTournament

@@ -161,7 +161,7 @@ namespace BriveMex.MINITournament
             // The result stays false unless the response is a custom result with status 200, or
             // one of the handled error cases sets it to true.
             _resolveResult = false;
-			if(_serviceType == LobbyServiceAPI.LobbyServiceCustomResult) 
+			if(_serviceType == LobbyServiceAPI.custom) 
             {
                 LobbyServiceManager.CustomConnServiceData serverResponse = _response as LobbyServiceManager.CustomConnServiceData;
                 if (serverResponse != null)

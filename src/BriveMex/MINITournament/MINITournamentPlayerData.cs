@@ -1,5 +1,4 @@
 using SimpleJSON;
-using ValbeTia.Utils.Converter;
 using UnityEngine;
 
 namespace BriveMex.MINITournament
@@ -7,7 +6,7 @@ namespace BriveMex.MINITournament
     /// <summary>
     /// Display type for IDS
     /// </summary>
-    public enum DisplayType
+    public enum IdsDisplayType
     {
         mobile = 0, //Mobile
         tv = 1  //TV

@@ -1,6 +1,4 @@
-using ValbeTia.Utils.Converter;
 using BriveMex.Network;
-using BriveMex.ServerResponse;
 using BriveMex.Tournament.Utils;
 
 namespace BriveMex.MINITournament

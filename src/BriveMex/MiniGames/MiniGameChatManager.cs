@@ -6,8 +6,6 @@ using ValbeTia;
 using BriveMex;
 using ValbeTia.Utils;
 using System.Collections.Generic;
-using TaiXiuChatEnum;
-using ValbeTia.Enum;
 using System.Linq;
 
 namespace BriveMex.MiniGames

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using TaiXiuEnum;
+using static BriveMex.TaiXiuEnum;
 using UnityEngine.Events;
 using System.Collections.Generic;
 using BriveMex.MiniGames.Sicbo.RoundHistory;

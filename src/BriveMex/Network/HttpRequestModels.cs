@@ -104,6 +104,7 @@ public class ResponsePlayer
     public double fundBalance;
     public bool hasCreatedShortLogin;
     public bool isAgent;
+    public bool isPendingDisplayName;
     public string operatorId;
     public string playerId;
     public string pImgUrl;

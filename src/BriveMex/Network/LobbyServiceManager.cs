@@ -14,10 +14,10 @@ namespace BriveMex.Network
 /// each finished, cached or failed request decides whether the next one starts or the whole queue
 /// is dropped.
 /// </summary>
-public class LobbyServiceManager : Singleton<LobbyServiceManager>
+public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
 {
     [System.Serializable]
-    public class ServiceData
+    public partial class ServiceData
     {
         public string downloadUrl;
         public string downloadAppUrl;

@@ -57,5 +57,6 @@ namespace BriveMex.Network
 		miniGameLogin = 23,
 		promotion = 24,
 		survey = 25,
+		contactUs = 26,
     }
 }

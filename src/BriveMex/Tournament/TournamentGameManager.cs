@@ -330,7 +330,7 @@ namespace BriveMex.Tournament
 
 		GameData.Type DetectTypeHTML5(bool isWeb)
 		{
-			return isWeb ? GameData.Type.HTML5 : GameData.Type.Unity;
+			return isWeb ? GameData.Type.HTML5 : GameData.Type.DEFAULT;
 		}
 
 		GameData.WebContentHandling ProcessWebContentHandlingSetting(string data, GameClientPlatform platform)

@@ -1,7 +1,6 @@
 using System;
 using BriveMex.Network;
-using BriveMex.Network.LobbyServiceManager;
-using BriveMex.Utility;
+using static BriveMex.Network.LobbyServiceManager;
 
 namespace BriveMex.Tournament
 {

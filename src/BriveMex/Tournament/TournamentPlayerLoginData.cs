@@ -1,7 +1,5 @@
 using UnityEngine;
-using Logic;
 using System;
-using BriveMex.Utility;
 using BriveMex.Network;
 namespace BriveMex.Tournament
 {

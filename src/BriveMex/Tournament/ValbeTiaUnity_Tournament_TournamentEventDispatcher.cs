@@ -34,6 +34,7 @@ namespace BriveMex.Tournament
     [Flags]
     public enum TournamentPlayerActionType {
         NoChanged = 0,
+        Idle = NoChanged,
         MovedUp = 1 << 0,
         MovedDown = 1 << 1,
 

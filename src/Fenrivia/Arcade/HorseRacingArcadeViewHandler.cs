@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
-using DG.Tweening;
 using SimpleJSON;
 
 namespace Fenrivia.Arcade

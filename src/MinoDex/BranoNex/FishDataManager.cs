@@ -9,11 +9,9 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 using RalmeNo.Common.Connection;
-using RalmeNo.Common.Socket;
 using RalmeNo.Common.Data;
 
 using OneSDK.StarterPack;
-using OneSDK.Internal;
 
 
 namespace MinoDex.BranoNex

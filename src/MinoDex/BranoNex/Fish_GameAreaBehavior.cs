@@ -53,6 +53,23 @@ namespace MinoDex.BranoNex
         /// Special kinds register themselves through SetType; ordinary fish are added by the
         /// trigger instead. A repeated key keeps its first value.
         /// </summary>
+        // Turtle and dragon2 bosses (the spawn code joined from Fish4) only register their type.
+        public void SetType(int key, int value, TurtleBehavior bh)
+        {
+            if (!fishTypeDic.ContainsKey(key))
+            {
+                fishTypeDic.Add(key, value);
+            }
+        }
+
+        public void SetType(int key, int value, Dragon2Behavior bh)
+        {
+            if (!fishTypeDic.ContainsKey(key))
+            {
+                fishTypeDic.Add(key, value);
+            }
+        }
+
         public void SetType(int key, int value, DragonBehavior bh)
         {
             if (!fishTypeDic.ContainsKey(key))

@@ -4,8 +4,6 @@ using MinoDex.BranoNex;
 using UnityEngine.UI;
 using System;
 using TMPro;
-using com.ootii.Messages;
-using zs;
 
 namespace MinoDex.BranoNex
 {

@@ -2,7 +2,6 @@ using RalmeNo.Common;
 using RalmeNo.Common.Connection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using WebsocketCommunication;
 
 namespace MinoDex.Dino
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using RalmeNo.Common.Connection;
 using RalmeNo.Common.Data;
-using RalmeNo.Common.Data.Account;
 using SimpleJSON;
 
 namespace MinoDex.Dino

@@ -1,4 +1,3 @@
-using MinoDex.Dino.FishMath;
 
 namespace MinoDex.Dino {
 	/// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using RalmeNo.Common;
 using UnityEngine.SceneManagement;
 using RalmeNo.Common.Connection;
-using WebsocketCommunication;
 
 namespace MinoDex.Dino
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 #if UNITY_EDITOR
-using Utils;
 #endif
 namespace MinoDex.Dino
 {

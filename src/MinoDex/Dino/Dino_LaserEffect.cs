@@ -1,6 +1,5 @@
 using UnityEngine;
 #if UNITY_EDITOR
-using Utils;
 #endif
 namespace MinoDex.Dino
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RalmeNo.Common.Parser.JSON;
 
 namespace MinoDex.Dino2
 {

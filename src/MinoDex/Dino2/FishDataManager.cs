@@ -1,7 +1,5 @@
 using RalmeNo.Common.Connection;
 using RalmeNo.Common.Data;
-using P8P_ArcadeFramework;
-using P8P_ArcadeFramework.Lobby;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FullSerializer;
 using UnityEngine.Networking;
 namespace MinoDex.Dino2
 {

@@ -1,5 +1,3 @@
-using DG.Tweening;
-using DragonU3DSDK.Storage;
 using RalmeNo.Common.Connection;
 using UnityEngine;
 

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using RalmeNo.Common.Connection;
-using DragonU3DSDK.Io;
-using DragonU3DSDK.Storage;
-using RalmeNo.Common.Connection.Messaging.ResponseData;
-using DragonU3DSDK.Network.API;
-using I2.Loc;
 using UnityEngine.SceneManagement;
 
 namespace MinoDex.Fish

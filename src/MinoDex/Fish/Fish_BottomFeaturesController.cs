@@ -1,5 +1,4 @@
 using UnityEngine;
-using DragonU3DSDK.Storage;
 using UnityEngine.UI;
 
 namespace MinoDex.Fish

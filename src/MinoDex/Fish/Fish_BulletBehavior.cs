@@ -1,4 +1,3 @@
-using DragonU3DSDK.Storage;
 using RalmeNo.Common.Connection;
 using UnityEngine;
 

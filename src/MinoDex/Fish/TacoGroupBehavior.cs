@@ -1,7 +1,6 @@
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-using MinoDex.Fish.Utility;
 
 namespace MinoDex.Fish
 {

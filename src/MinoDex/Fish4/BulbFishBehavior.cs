@@ -1,4 +1,3 @@
-using MinoDex.Casino.Util;
 using System.Collections.Generic;
 using UnityEngine;
 

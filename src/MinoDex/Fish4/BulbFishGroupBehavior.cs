@@ -1,4 +1,3 @@
-using MinoDex.Casino.Util;
 using UnityEngine;
 
 namespace MinoDex.Fish4 {

@@ -1,6 +1,4 @@
-using RalmeNo.LocalizationPlugin;
 using MinoDex.Fish4;
-using MinoDex.Sound2.Common;
 using SimpleJSON;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,6 @@ using RalmeNo.Common.Connection;
 using SimpleJSON;
 using UnityEngine.UI;
 using OneSDK.StarterPack;
-using RalmeNo.Common.Util;
 
 namespace MinoDex.Fish4
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using RalmeNo.Common.Connection;
-using RalmeNo.Tween;
 using SimpleJSON;
 
 namespace MinoDex.Fish4

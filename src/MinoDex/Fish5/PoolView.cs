@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
-using MinoDex.Common;
 using MinoDex.Fish4;
 using UnityEngine.UI;
 

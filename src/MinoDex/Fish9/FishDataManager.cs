@@ -2,12 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using RalmeNo.Common.Connection;
 using RalmeNo.Common.Data;
-using LocalizationManager.ScriptableObjects;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using OneSDK;
-using OneSDK.Method;
 using OneSDK.StarterPack;
 using UnityEngine.UI;
 

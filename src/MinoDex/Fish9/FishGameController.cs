@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using RalmeNo.Common.Connection;
-using MinoDex.Common;
 
 namespace MinoDex.Fish9
 {

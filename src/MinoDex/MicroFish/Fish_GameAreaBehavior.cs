@@ -77,6 +77,23 @@ namespace MinoDex.MicroFish
         /// For a key that is already present, the first type and behaviour are kept and later
         /// values are ignored.
         /// </summary>
+        // Turtle and dragon2 bosses (the spawn code joined from Fish4) only register their type.
+        public void SetType(int key, int value, TurtleBehavior bh)
+        {
+            if (!fishTypeDic.ContainsKey(key))
+            {
+                fishTypeDic.Add(key, value);
+            }
+        }
+
+        public void SetType(int key, int value, Dragon2Behavior bh)
+        {
+            if (!fishTypeDic.ContainsKey(key))
+            {
+                fishTypeDic.Add(key, value);
+            }
+        }
+
         public void SetType(int key, int value, DragonBehavior bh)
         {
             if (!fishTypeDic.ContainsKey(key))

@@ -1,4 +1,3 @@
-using HotUpdate;
 using OneSDK.StarterPack;
 using UnityEngine;
 

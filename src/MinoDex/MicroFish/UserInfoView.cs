@@ -1,4 +1,3 @@
-using HotUpdate;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,6 +4,7 @@ using OneSDK.Slot;
 using OneSDK.StarterPack.Net;
 using ValbeTia;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using ValbeTia.Net;
 
 namespace OneSDK.Net

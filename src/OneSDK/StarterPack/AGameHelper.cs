@@ -35,7 +35,7 @@ namespace OneSDK.StarterPack
         /// The enum name carries a leading underscore. GetAppKeyString strips it and ParseAppKey
         /// adds it back, so names must keep the "_name" form.
         /// </summary>
-        [SerializeField] private ValbeTia.AppKey appKey = ValbeTia.AppKey._calmebex;
+        [SerializeField] private BriveMex.AppKey appKey = BriveMex.AppKey._calmebex;
 
         [Header("Retrieved info")]
         [ReadOnly]
@@ -151,7 +151,7 @@ namespace OneSDK.StarterPack
 
         #region GameHelper Methods
 
-        public void SetAppkey(ValbeTia.AppKey key)
+        public void SetAppkey(BriveMex.AppKey key)
         {
             appKey = key;
         }
@@ -171,9 +171,9 @@ namespace OneSDK.StarterPack
         /// <summary>
         /// The inverse of GetAppKeyString. Enum.Parse throws if the prefixed name is not a member.
         /// </summary>
-        public ValbeTia.AppKey ParseAppKey(string appKeyString)
+        public BriveMex.AppKey ParseAppKey(string appKeyString)
         {
-            return (ValbeTia.AppKey)Enum.Parse(typeof(ValbeTia.AppKey), "_" + appKeyString);
+            return (BriveMex.AppKey)Enum.Parse(typeof(BriveMex.AppKey), "_" + appKeyString);
         }
 
         /// <summary>

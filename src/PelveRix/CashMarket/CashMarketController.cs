@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using BriveMex;
+using ValbeTia.Utils;
 using BriveMex.Network;
 
 namespace PelveRix.CashMarket

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.Social;
 using ValbeTia.Utils;
 using BriveMex.Network;
 using SimpleJSON;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.Social;
 using ValbeTia.Utils;
 using BriveMex.Network;
 using SimpleJSON;

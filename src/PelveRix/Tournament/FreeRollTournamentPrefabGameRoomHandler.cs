@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using BriveMex.Language;
 using BriveMex.Game;
-using BriveMex.Network.LobbyServiceManager;
+using static BriveMex.Network.LobbyServiceManager;
 using BriveMex.Network;
 using System;
 using BriveMex;
@@ -168,7 +168,7 @@ namespace PelveRix.Tournament
         {
             _resolveResult = false;
 
-            if (_serviceType == LobbyServiceAPI.Custom_Connection)
+            if (_serviceType == LobbyServiceAPI.custom)
             {
                 CustomConnServiceData _cuscomData = _response as CustomConnServiceData;
                 if (_cuscomData != null)

@@ -5,7 +5,7 @@ using UnityEngine;
 using SimpleJSON;
 using BriveMex.Language;
 using BriveMex.Game;
-using BriveMex.Network.LobbyServiceManager;
+using static BriveMex.Network.LobbyServiceManager;
 using BriveMex.Network;
 using System;
 using BriveMex;
@@ -144,7 +144,7 @@ namespace PelveRix.TournamentFish
         {
             _resolveResult = false;
 
-            if (_serviceType == LobbyServiceAPI.Custom_Connection)
+            if (_serviceType == LobbyServiceAPI.custom)
             {
                 CustomConnServiceData _cuscomData = _response as CustomConnServiceData;
                 if (_cuscomData != null)

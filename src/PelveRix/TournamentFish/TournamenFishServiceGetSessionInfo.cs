@@ -2,6 +2,7 @@ using SimpleJSON;
 using System;
 using UnityEngine;
 using ValbeTia.Utils;
+using BriveMex;
 using BriveMex.Network;
 
 namespace PelveRix.TournamentFish

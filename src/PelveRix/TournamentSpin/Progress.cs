@@ -2,12 +2,10 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using BriveMex.Language;
-using BriveMex.Network.LobbyServiceManager;
-using BriveMex.EventDispatcher;
+using static BriveMex.Network.LobbyServiceManager;
 using SimpleJSON;
 using BriveMex.Network;
 using BestHTTP;
-using BestHTTP.Decompression.GZip;
 
 namespace PelveRix.TournamentSpin
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using BriveMex;
 using BriveMex.Network;
-using BriveMex.Network.LobbyServiceManager;
+using static BriveMex.Network.LobbyServiceManager;
 
 namespace PelveRix.TournamentSpin
 {

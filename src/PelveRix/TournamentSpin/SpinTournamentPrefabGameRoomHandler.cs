@@ -8,7 +8,8 @@ using UnityEngine.Serialization;
 using BriveMex;
 using BriveMex.Game;
 using BriveMex.Language;
-using BriveMex.Network.LobbyServiceManager;
+using BriveMex.Network;
+using static BriveMex.Network.LobbyServiceManager;
 
 namespace PelveRix.TournamentSpin
 {
@@ -138,7 +139,7 @@ namespace PelveRix.TournamentSpin
             _resolveResult = false;
             switch (_serviceType)
             {
-                case LobbyServiceAPI.CUSTOM_SERVICE_COMMON_RESPONSE:
+                case LobbyServiceAPI.custom:
                 {
                     CustomConnServiceData customConnServiceData = _response as CustomConnServiceData;
                     if (customConnServiceData != null)

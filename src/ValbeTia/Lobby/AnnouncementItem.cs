@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.Utils;
-using ValbeTia.Network;
 using ValbeTia.Lobby.Model;
 
 namespace ValbeTia.Lobby {

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using ValbeTia.Lobby.Model;
 using ValbeTia.Utils;
+using GameRoomState = BriveMex.Game.GameAssetState;
 
 namespace ValbeTia.Lobby {
     /// <summary>

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using ValbeTia.Utils;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.Lobby {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.OneSGameServer;
 using ValbeTia.SlotMachine.Sound;

@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using TMPro;
+using GameRoomState = BriveMex.Game.GameAssetState;
 
 namespace ValbeTia.Lobby
 {

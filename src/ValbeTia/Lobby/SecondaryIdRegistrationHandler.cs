@@ -9,7 +9,7 @@ using ValbeTia.Utils;
 using SimpleJSON;
 using System;
 using ValbeTia.Lobby;
-using Constants;
+using GameCenter = BriveMex.GameCenter;
 
 namespace ValbeTia.Lobby
 {

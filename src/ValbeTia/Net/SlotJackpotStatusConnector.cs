@@ -5,6 +5,7 @@ using System;
 using OneSDK.Slot;
 using ValbeTia;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using OneSDK.StarterPack.Net;
 
 namespace ValbeTia.Net

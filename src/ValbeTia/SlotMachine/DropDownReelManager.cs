@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.Slot;
 
 namespace ValbeTia.SlotMachine
 {

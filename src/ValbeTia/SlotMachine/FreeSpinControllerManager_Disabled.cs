@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using ValbeTia.Utils;
 using TMPro;
-using ValbeTia.VMPayment.UI;
-using ValbeTia.SlotMachine.GameMode;
 using ValbeTia.SlotMachine.Model;
 
 

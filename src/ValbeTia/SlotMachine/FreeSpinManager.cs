@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.Slot;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

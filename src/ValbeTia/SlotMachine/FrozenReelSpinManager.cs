@@ -9,7 +9,6 @@ using SM_PirateBIGWILD;
 using UnityEngine;
 using ValbeTia.SlotMachine;
 using ValbeTia.Binary.Websocket;
-using Proyecto26;
 using SimpleJSON;
 using ValbeTia.SlotMachine.Game;
 

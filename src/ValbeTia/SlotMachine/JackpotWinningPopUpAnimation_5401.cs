@@ -1,5 +1,4 @@
 using System;
-using tk2dUI;
 using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
 

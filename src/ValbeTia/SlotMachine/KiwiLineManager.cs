@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Util;
 using ValbeTia.SlotMachine.Controller;
 using UnityEngine;
 

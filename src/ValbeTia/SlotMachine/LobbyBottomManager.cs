@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.Lobby.Model;
+using JackpotData = BriveMex.JackpotData;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

@@ -5,11 +5,11 @@ using System.Collections;
 using TMPro;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.CrazyStory;
+
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Data;
-using ValbeTia.Net.SlotFreeSpinConnector;
+
+using static ValbeTia.Net.SlotFreeSpinConnector;
 using ValbeTia.Net;
 using ValbeTia.Utils;
 

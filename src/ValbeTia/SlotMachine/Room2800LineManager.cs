@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using UnityEngine;
-using ValbeTia.SlotMachine.IconMatching;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.Utils;
 using System.Collections;

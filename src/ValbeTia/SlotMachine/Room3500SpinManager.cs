@@ -848,7 +848,7 @@ namespace ValbeTia.SlotMachine
             if(reelManager[index].IsReelContains((int)ReelIconType.Jackpot))
             {
                 totalJ += 1;
-                if(Utils.CommonFunction.CheckCanPlaySoundScheme(index, totalJ, REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL,
+                if(ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(index, totalJ, REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL,
                     ReelPattern.R5_123, false))
                 {
                     reelManager[index].ZoomSymbolOfType((int)ReelIconType.Jackpot);
@@ -857,7 +857,7 @@ namespace ValbeTia.SlotMachine
             else if(reelManager[index].IsReelContains((int)ReelIconType.FirstFreeSpin))
             {
                 totalFS += 1;
-                if(Utils.CommonFunction.CheckCanPlaySoundScheme(index, totalFS, REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL,
+                if(ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(index, totalFS, REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL,
                     ReelPattern.R5_123, false))
                 {
                     reelManager[index].ZoomSymbolOfType((int)ReelIconType.FirstFreeSpin);
@@ -866,7 +866,7 @@ namespace ValbeTia.SlotMachine
             else if(reelManager[index].IsReelContains((int)ReelIconType.Bonus))
             {
                 totalB += 1;
-                if(Utils.CommonFunction.CheckCanPlaySoundScheme(index, totalB, REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL,
+                if(ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(index, totalB, REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL,
                     ReelPattern.R5_12345, false))
                 {
                     reelManager[index].ZoomSymbolOfType((int)ReelIconType.Bonus);
@@ -1018,19 +1018,19 @@ namespace ValbeTia.SlotMachine
         
         protected override bool CanDoClimaxEffectCondition(int totalBonusIcon, int totalFreeSpinIcon, int totalJackpotIcon, int currentReelIndex)
         {
-            if (Utils.CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalJackpotIcon,
+            if (ValbeTia.Utils.CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalJackpotIcon,
                 REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL, ReelPattern.R5_123))
             {
                 return true;
             }
             
-            if (Utils.CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalFreeSpinIcon,
+            if (ValbeTia.Utils.CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalFreeSpinIcon,
                 REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL, ReelPattern.R5_123))
             {
                 return true;
             }
             
-            if (Utils.CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalBonusIcon,
+            if (ValbeTia.Utils.CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalBonusIcon,
                 REQUIRED_MIN_OF_SAME_ICON_TYPE_PER_REEL, ReelPattern.R5_12345))
             {
                 return true;

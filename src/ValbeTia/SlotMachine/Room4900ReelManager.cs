@@ -39,7 +39,7 @@ namespace ValbeTia.SlotMachine
             {
                 jackpotCounter++;
 
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 3, ReelPattern.R5_135))
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 3, ReelPattern.R5_135))
                 {
                     // A counter value of N picks clip N-1, so each array needs an entry for every
                     // count the scheme allows.
@@ -51,7 +51,7 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains(25))
             {
                 scatterCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))
                 {
                     clipToPlay = audioManager.clip.reelScatterSFX[scatterCounter-1];
                 }
@@ -61,7 +61,7 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains(3))
             {
                 bonusCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_135))
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_135))
                 {
                     clipToPlay = audioManager.clip.reelBonusSFX[bonusCounter-1];
                 }

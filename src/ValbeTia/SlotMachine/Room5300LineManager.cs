@@ -6,7 +6,6 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.PaylinesView;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

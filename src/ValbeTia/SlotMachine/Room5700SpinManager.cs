@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
-using ValbeTia.Net.SlotSpinConnector;
+using static ValbeTia.Net.SlotSpinConnector;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;

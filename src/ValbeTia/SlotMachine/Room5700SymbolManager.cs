@@ -1,6 +1,3 @@
-using BlackCatSystem.Extension;
-using BlackCatSystem.UI;
-using BlackCatSystem.Utility;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 using UnityEngine.UI;

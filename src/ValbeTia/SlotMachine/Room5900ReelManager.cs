@@ -2,7 +2,7 @@ namespace ValbeTia.SlotMachine {
 
 	using UnityEngine;
 	using System.Collections;
-	using Utils;
+	using ValbeTia.Utils;
 
 	/// <summary>
 	/// Reel behavior for this room: stop sounds for special symbols, a curved bounce on stop, and a

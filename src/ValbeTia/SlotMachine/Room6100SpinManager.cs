@@ -5,6 +5,7 @@ using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Model;
 using BriveMex;
+using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine
 {

@@ -244,7 +244,7 @@ namespace ValbeTia.SlotMachine
             // objects hidden by scale are not left shrunken.
             HideStickyWild(false);
             (currentSlotMachine as SlotRoom6300DiegoZ).ToastMessageObject().transform.localScale = new Vector3 (1, 1, 1);
-            SlotMachine.Controller.SM_PlayControllerManager.Instance.ResetCoinTxtSize();
+            SM_PlayControllerManager.Instance.ResetCoinTxtSize();
             SlotMachine.Controller.SM_FreeSpinControllerManager.Instance.ShowSpinButton(false);
             (audioMixerManager as WinBgmGameAudioManager).ChangeWinBgm(audioMixerManager.clip.normalWinBgm, true);
             ResetWildAnimation();

@@ -1,4 +1,3 @@
-using LocalizationPlugin;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine

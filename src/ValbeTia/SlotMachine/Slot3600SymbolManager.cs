@@ -1,8 +1,6 @@
 namespace ValbeTia.SlotMachine
 {
 	using UnityEngine;
-	using ValbeTia.Sound;
-	using ValbeTia.UI;
 	using ValbeTia.Utils;
     using OneSGameServer;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using ValbeTia.SlotMachine.Component;
-using ValbeTia.SlotMachine.Service;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils;
 using ValbeTia.SlotMachine;
 
 namespace ValbeTia.SlotMachine

@@ -1,4 +1,3 @@
-using Lean;
 using System;
 using UnityEngine;
 using ValbeTia.SlotMachine.Component;

@@ -1,6 +1,5 @@
 using ValbeTia.SlotMachine.Controller;
 using UnityEngine;
-using ValbeTia.Slot;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;

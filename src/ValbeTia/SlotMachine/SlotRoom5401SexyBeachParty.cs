@@ -1,7 +1,6 @@
 using UnityEngine;
 using OneSDK;
 using OneSDK.Slot;
-using ValbeTia.GameCommon;
 
 namespace ValbeTia.SlotMachine
 {

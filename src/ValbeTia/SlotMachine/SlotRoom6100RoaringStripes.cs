@@ -3,7 +3,6 @@ using OneSDK.Slot;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.GiftSystem;
 
 namespace ValbeTia.SlotMachine {
 	public class SlotRoom6100RoaringStripes : SlotMachineP062, ISlotGame {

@@ -66,7 +66,7 @@ namespace ValbeTia.SlotMachine
             }
             inJackpotMode = true;
 
-            SlotMachine.Controller.SM_PlayControllerManager.Instance.ShowPanel(false);
+            SM_PlayControllerManager.Instance.ShowPanel(false);
             (audioManager as WinBgmGameAudioManager).PlayBGMFadeOut();
             jackpotGame.gameObject.SetActive(true);
             jackpotGame.InitializeJackpot(jackpotType, jackpotWinAmount, onFinishedAction);

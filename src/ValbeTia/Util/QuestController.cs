@@ -7,7 +7,6 @@ namespace ValbeTia.Util
     using UnityEngine;
     using BriveMex;
     using BriveMex.Network;
-    using BriveMex.SlotMachine.Data;
 
     /// <summary>
     /// Base for a quest tab: it sends start and claim requests to the lobby service and resolves

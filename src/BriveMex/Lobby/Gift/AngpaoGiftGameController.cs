@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using LocalizationPlugin;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;
 using BriveMex.Network;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using BriveMex.Network;
-using LocalizationPlugin;
 using SimpleJSON;
 using System;
 

@@ -766,7 +766,7 @@ namespace BriveMex.Lobby.Gift
             else
             {
                 if (currentActiveGameData.gameContentHandle ==
-                                    GameData.GameContentHandling.DownloadPlay)
+                                    GameData.GameContentHandling.LoadScene)
                 {
                     ValbeTiaGameManager.mStreamedContentManager.CreateLoadSceneRequest(currentActiveGameData.gameId, OnSceneReceived);
                 }

@@ -47,8 +47,8 @@ namespace BriveMex.Lobby.PatchNote
                     // Outside PROD the environment name is added, for example " (DEV)".
                     _environment = " (" + Configuration.CurrentEnvironment + ")";
                 }
-                txtVersionNumber.text = string.Format(txtVersionNumber.text, Configuration.VERSION, 
-                    Configuration.VERSION_NUMBER + Configuration.ExtraIdentifier + _environment);
+                txtVersionNumber.text = string.Format(txtVersionNumber.text, Configuration.VERSION_STRING, 
+                    Configuration.BUILD_NUMBER + Configuration.ExtraIdentifier + _environment);
             }
         }
     }

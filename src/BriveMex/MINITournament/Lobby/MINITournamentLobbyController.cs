@@ -1,5 +1,4 @@
 using UnityEngine;
-using BriveMex.ServerResponse;
 using BriveMex.Tournament.Utils;
 
 namespace BriveMex.MINITournament.Lobby

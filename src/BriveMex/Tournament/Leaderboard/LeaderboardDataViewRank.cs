@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TournamentData;
 using BriveMex.Tournament.Utils;
 
 namespace BriveMex.Tournament.Leaderboard
@@ -102,17 +101,17 @@ namespace BriveMex.Tournament.Leaderboard
 			if (txtRank != null)
 			{
 				txtRank.canvasRenderer.SetAlpha(1f);
-				txtRank.text = isSimplify ? _data.PlayerRank.ToString() : _data.PlayerRank.GetRankString();
+				txtRank.text = isSimplify ? _data.PlayerRank.ToString() : WelroRio.TournamentHelpers.GetRankString(_data.PlayerRank);
 			}
 			if (txtName != null)
 			{
 				txtName.canvasRenderer.SetAlpha(1f);
-				txtName.text = isSimplify ? _data.DisplayName.GetSimplifiedString(8) : _data.DisplayName.GetSimplifiedString(20);
+				txtName.text = isSimplify ? WelroRio.TournamentHelpers.GetSimplifiedString(_data.DisplayName, 8) : WelroRio.TournamentHelpers.GetSimplifiedString(_data.DisplayName, 20);
 			}
 			if (txtWonAmount != null)
 			{
 				txtWonAmount.canvasRenderer.SetAlpha(1f);
-				txtWonAmount.text = isSimplify ? _data.WonAmountInteger.ConvertToHundredThousand("#,###,###,##0") : _data.WonAmountInteger.ConvertToFormat("#,###,###,##0");
+				txtWonAmount.text = isSimplify ? WelroRio.TournamentHelpers.ConvertToHundredThousand(_data.WonAmountInteger, "#,###,###,##0") : WelroRio.TournamentHelpers.ConvertToFormat(_data.WonAmountInteger, "#,###,###,##0");
 			}
 			ShowPlayerAction(_data.PlayerActionType);
 		}

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using SimpleJSON;
 using System.Linq;
 
-using EntryDataContract = BriveMex.Tournament.Leaderboard.TournamentData.PlayerData;
+using EntryDataContract = BriveMex.Tournament.TournamentData.PlayerData;
 
 
 namespace BriveMex.Tournament.Leaderboard

@@ -2,7 +2,6 @@ using OneSDK.Net;
 using System;
 using UnityEngine;
 using ValbeTia;
-using ValbeTia.Language;
 using ValbeTia.Net;
 using ValbeTia.Net.MobileService;
 using ValbeTia.SlotMachine;

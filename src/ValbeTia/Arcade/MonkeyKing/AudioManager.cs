@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Audio;
 using System;
-using BriveMex.SettingManager;
 
 namespace ValbeTia.Arcade.MonkeyKing {
     /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Localization;
 namespace ValbeTia.Arcade.MonkeyKing
 {
     /// <summary>

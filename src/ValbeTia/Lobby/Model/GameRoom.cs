@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using ValbeTia.SlotMachine;
 using ValbeTia.Utils;
+using GameRoomState = BriveMex.Game.GameAssetState;
 
 namespace ValbeTia.Lobby.Model {
     /// <summary>

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 using UnityEngine;
 using ValbeTia.Utils;
+using GameRoomState = BriveMex.Game.GameAssetState;
 
 namespace ValbeTia.Lobby.Model
 {

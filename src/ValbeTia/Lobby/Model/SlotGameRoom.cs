@@ -2,6 +2,7 @@ using UnityEngine;
 using ValbeTia.SlotMachine.Sound;
 using Models.Action;
 using ValbeTia.Utils;
+using GameRoomState = BriveMex.Game.GameAssetState;
 
 namespace ValbeTia.Lobby.Model
 {

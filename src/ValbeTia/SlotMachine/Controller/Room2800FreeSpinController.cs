@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
-using Game.Extensions;
 
 namespace ValbeTia.SlotMachine.Controller
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Game;
-using Game.Extensions;
 using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine.Controller

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.Utilities;
 
 
 namespace ValbeTia.SlotMachine.Controller

@@ -1,5 +1,3 @@
-using DG.Tweening;
-using EasyMobile;
 using UnityEngine;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;

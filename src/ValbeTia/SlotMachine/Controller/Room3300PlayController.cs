@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Serial;
 
 namespace ValbeTia.SlotMachine.Controller
 {

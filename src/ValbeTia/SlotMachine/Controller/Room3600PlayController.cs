@@ -1,8 +1,5 @@
 using UnityEngine;
-using ValbeTia.Localization;
-using ValbeTia.UnityWebSocket;
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Thune;
 
 namespace ValbeTia.SlotMachine.Controller {
     public class Room3600PlayController : PlayControllerManagerV4 {

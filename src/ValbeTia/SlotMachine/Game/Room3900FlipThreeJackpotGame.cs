@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Service;
 using ValbeTia.Utils;
-using LTUtility = Lean.LeanTweenExt.LTUtility;
 
 namespace ValbeTia.SlotMachine.Game
 {

@@ -244,7 +244,7 @@ namespace ValbeTia.SlotMachine.Game
 		protected override void ClickableRespond_UnSelect(GameObject clickable) {
             var clickableImage = clickable.GetComponent<UnityEngine.UI.Image>();
             // Tween the clickable color from white to gray.
-			Utils.CommonFunction.TweenColor(clickableImage, Color.white, Color.gray, 1.0f, 0.0f, null, null);
+			ValbeTia.Utils.CommonFunction.TweenColor(clickableImage, Color.white, Color.gray, 1.0f, 0.0f, null, null);
 		}
 
 		protected override void EffectRespond_UnSelect(GameObject effect) {
@@ -267,7 +267,7 @@ namespace ValbeTia.SlotMachine.Game
 			collectable.transform.Find("RoseBurst").gameObject.SetActive(false);
 
             /* Packed Tween! */
-			Utils.CommonFunction.TweenAlpha(collectableImage, 0, 1f, 1.0f, 0.0f, null, null);
+			ValbeTia.Utils.CommonFunction.TweenAlpha(collectableImage, 0, 1f, 1.0f, 0.0f, null, null);
 		}
 		#endregion
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.PayTable

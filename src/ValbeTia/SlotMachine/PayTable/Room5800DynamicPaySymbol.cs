@@ -1,7 +1,3 @@
-using BlackCatSystem.Component;
-using BlackCatSystem.Extension;
-using BlackCatSystem.UI;
-using BlackCatSystem.Utility;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.PayTable

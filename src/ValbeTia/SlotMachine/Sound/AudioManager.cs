@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Audio;
-using BriveMex.SettingManager;
+using static BriveMex.SettingManager;
 
 
 namespace ValbeTia.SlotMachine.Sound

@@ -22,7 +22,7 @@ namespace ValbeTia.SlotMachine.Sound
         {
             Continuous,
             OnlyWhenSpinning,
-
+            Ordered,
         }
 
         protected int fadeOutBigWinSfxTween;

@@ -1,4 +1,3 @@
-using ValbeTia.SlotMachine.GameRule;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.Sound

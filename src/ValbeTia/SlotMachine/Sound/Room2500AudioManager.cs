@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.Audio;
 
 namespace ValbeTia.SlotMachine.Sound
 {

@@ -1,4 +1,3 @@
-using ValbeTia.SlotMachine.Symbols;
 using ValbeTia.SlotMachine.Game;
 using UnityEngine;
 using ValbeTia.SlotMachine;

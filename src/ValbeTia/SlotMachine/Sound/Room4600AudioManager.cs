@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.Manager;
 
 namespace ValbeTia.SlotMachine.Sound
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Resources;
-using BlackCatSystem.Extension;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.Sound

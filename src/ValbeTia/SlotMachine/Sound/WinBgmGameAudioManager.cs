@@ -91,7 +91,7 @@ namespace ValbeTia.SlotMachine.Sound
         {
             Debug.Log("the music stopped????????");
             // In Ordered play mode the BGM is never faded out here.
-            if (playMode == GameAudioManager.PlayMode.Ordered)
+            if (playMode == BGMPlayMode.Ordered)
             {
                 return;
             }

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Assertions;
 
 using SimpleJSON;
+using BriveMex;
 
 using OneSDK.StarterPack.Net;
 

@@ -845,15 +845,6 @@ namespace ValbeTia.SlotMachine.UnityUI
                 }
             }
         }
-        
-        [System.Serializable]
-        public partial class LoadingHandler
-        {
-            [SerializeField] FloatEvent reportProgressEvent;
 
-            MonoBehaviour monoAuthority;
-            float startTime = 0;
-            System.Action loadingCompletedCallback;
-        }
     }
 }

@@ -12,10 +12,7 @@ using ValbeTia.Utils;
 using ValbeTia.Popup.v3;
 using ValbeTia.ThemeManagerV2.Helpper;
 using ValbeTia.SlotMachine.UnityUI.Tournament;
-using CodeStage.AntiCheat.ObscuredTypes;
 #if !UNITY_EDITOR && (UNITY_ANDROID || UNITY_IOS)
-using ZXing;
-using ZXing.QrCode;
 #endif
 namespace ValbeTia.SlotMachine.UnityUI
 {
@@ -122,7 +119,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 				respinRequested = true;
 				if (handleMethod == HandleMethod.SendDefaultSpinRequest)
 				{
-					if (currentLayout == MainLayoutHandler.Layout.BaseGame)
+					if (currentLayout == MainLayoutHandler.Layout.Normal)
 					{
 						requestSpinAction(NetworkRequestHandler.RequestType.Spin, null);
 					}

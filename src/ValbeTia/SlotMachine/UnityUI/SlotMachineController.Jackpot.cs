@@ -47,7 +47,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 
             public void UpdateCurrentBetAmount(long amount)
             {
-                jackpotController.BetAmountUpdated(amount);
+                jackpotController.BetAmountUpdated(new object[] { amount });
             }
 
             public void ApplyData(long grand, long major, long minor, long mini, List<JackpotWinnerData> grandWinners,

@@ -73,7 +73,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             private List<int> GetSupportedLanguages(LocaleType[] slotSupportedLanguage)
             {
                 // Codes not in the switch are dropped quietly.
-                string[] supportedLanguages = Configuration.CurrentSupportedLanguage;
+                string[] supportedLanguages = BriveMex.Configuration.CurrentSupportedLanguage;
                 List<int> languageOutputs = new List<int>();
 
                 for (int i = 0; i < supportedLanguages.Length; i++)
@@ -81,16 +81,16 @@ namespace ValbeTia.SlotMachine.UnityUI
                     switch (supportedLanguages[i])
                     {
                         case "en-us":
-                            languageOutputs.Add((int)LocaleType.ENGLISH);
+                            languageOutputs.Add((int)LocaleType.EN);
                             break;
                         case "zh-cn":
-                            languageOutputs.Add((int)LocaleType.CHINESE);
+                            languageOutputs.Add((int)LocaleType.CN);
                             break;
                         case "th-th":
-                            languageOutputs.Add((int)LocaleType.THAI);
+                            languageOutputs.Add((int)LocaleType.TH);
                             break;
                         case "vi-vn":
-                            languageOutputs.Add((int)LocaleType.VIETNAM);
+                            languageOutputs.Add((int)LocaleType.VN);
                             break;
                     }
                 }

@@ -15,8 +15,7 @@ namespace ValbeTia.SlotMachine.UnityUI
         /// Holds the win lines and scatter wins from the last server result and drives the line
         /// controller that presents them.
         /// </summary>
-        [Serializable]
-        public class WinLineHandler : FlowExecutor
+        public partial class WinLineHandler : FlowExecutor
         {
             [SerializeField]
             private WinPresentController lineController;

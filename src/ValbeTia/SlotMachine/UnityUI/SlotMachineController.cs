@@ -1,6 +1,4 @@
-using BestHTTP.SocketIO;
-using BestHTTP.SocketIO.Events;
-using I2.Loc;
+using BriveMex;
 using LoginService;
 using OneSDK;
 using OneSDK.Common;
@@ -368,7 +366,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
             public void PlayWinLineSymbol(Line.LinePresentVariant variant, Line.WinPresentController.WinShowPropertiesSet.Properties[] lineProps, Line.WinPresentController.WinSymbolProperties[][] symbolProps) {
                 // ShowOne stops once the remaining count set by SetWinLineSymbolPlayCount reaches
                 // zero; ShowAll plays only when PlayAudioWhenShowAll is set.
-                if (symbolProps.Length == 0 || (variant == Line.LinePresentVariant.ShowOne && winSymbolHandler.OutOfRemainingCount())
+                if (symbolProps.Length == 0 || (variant == Line.LinePresentVariant.Normal && winSymbolHandler.OutOfRemainingCount())
                     || (!winSymbolHandler.PlayAudioWhenShowAll && variant == Line.LinePresentVariant.ShowAll)) {
                     return;
                 }
@@ -442,7 +440,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
                 }
                 // In base spin with cutWinBgmWhenWinInBaseSpin, raising the win layer to full
                 // instead mutes both the win and the plain spin layers at once, without fading.
-                if (layout == MainLayoutHandler.Layout.BaseSpin && volume == 1 && cutWinBgmWhenWinInBaseSpin) {
+                if (layout == MainLayoutHandler.Layout.Normal && volume == 1 && cutWinBgmWhenWinInBaseSpin) {
                     SetSpinWinBgmVolume(layout, 0, true, true, false);
                     SetSpinBgmVolume(layout, 0, true, true, false);
                 }
@@ -613,7 +611,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
             public void AuthorizeEventDispatcher(Action<SlotMachineEvent, object[]> triggerEventAction, ErrorMessageController errorMessageController) {
                 this.triggerEventAction = triggerEventAction;
                 if (errorMessageController != null) {
-                    fireErrorAction = errorMessageController.HandleUnExpectedErrorCode;
+                    fireErrorAction = code => errorMessageController.HandleUnExpectedErrorCode(code, true);
                 }
             }
 
@@ -636,16 +634,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
             [SerializeField]
             private string wonSymbolAnimationHighlightKey = "HighLight";
 
-            [SerializeField]
-            private Line.WinPresentController lineController;
-
-            private PendingShowLineProperties pendingShowLineProperties;
-
-            private Action onLinePresentCompletedCallback;
-
             private MonoBehaviour monoAuthority;
-
-            private Action<Line.LinePresentVariant, Line.WinPresentController.WinShowPropertiesSet.Properties[], Line.WinPresentController.WinSymbolProperties[][]> onLinePresentExecutorPresentedLineAppearedCallback;
         }
     }
 }

@@ -9,6 +9,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
         GET_PREVIOUS_LEADERBOARD,
         GET_HISTORY,
         GET_BONUS_DATA,
+        CHECK_STAR_RANK_BONUS = GET_BONUS_DATA,
     }
 
     public interface IStarRankingDebuggable<T>

@@ -512,7 +512,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
         public void OnDataReceived(LobbyServiceAPI _serviceType, object _response, out bool _resolveResult)
         {
             _resolveResult = false;
-            if (_serviceType != LobbyServiceAPI.starRank)
+            if (_serviceType != LobbyServiceAPI.custom)
             {
                 return;
             }

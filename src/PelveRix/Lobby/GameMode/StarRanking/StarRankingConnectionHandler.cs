@@ -1,6 +1,6 @@
 using UnityEngine;
 using BriveMex;
-using BriveMex.Network.LobbyServiceManager;
+using static BriveMex.Network.LobbyServiceManager;
 namespace PelveRix.Lobby.GameMode.StarRanking
 {
     /// <summary>
@@ -41,7 +41,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
 
             // The connection type is sent as its integer value in string form, so reordering the
             // enum values changes what is sent.
-            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionStarRankServiceType(starRankingGetSession, ((int)ConnectionType.CURRENT_SESSION_INFO).ToString(), starRankingGetSession.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
+            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionCustomServiceType(starRankingGetSession, ((int)ConnectionType.CURRENT_SESSION_INFO).ToString(), starRankingGetSession.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
         }
 
         /// <summary>
@@ -61,11 +61,11 @@ namespace PelveRix.Lobby.GameMode.StarRanking
             // along.
             if (isCurrent)
             {
-                ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionStarRankServiceType(starRankingGetLeaderboard, ((int)ConnectionType.GET_CURRENT_LEADERBOARD).ToString(), starRankingGetLeaderboard.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
+                ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionCustomServiceType(starRankingGetLeaderboard, ((int)ConnectionType.GET_CURRENT_LEADERBOARD).ToString(), starRankingGetLeaderboard.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
             }
             else
             {
-                ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionStarRankServiceType(starRankingGetLeaderboard, ((int)ConnectionType.GET_PREVIOUS_LEADERBOARD).ToString(), starRankingGetLeaderboard.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
+                ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionCustomServiceType(starRankingGetLeaderboard, ((int)ConnectionType.GET_PREVIOUS_LEADERBOARD).ToString(), starRankingGetLeaderboard.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
             }
         }
 
@@ -77,7 +77,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
             StarRankingGetPlayerHistory.Request request = new StarRankingGetPlayerHistory.Request();
             request.Token = ValbeTiaGameManager.Instance.lobbyServiceToken;
             request.OperatorId = ValbeTiaGameManager.Instance.loginData.operatorId;
-            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionStarRankServiceType(starRankingGetHistory, ((int)ConnectionType.GET_HISTORY).ToString(), starRankingGetHistory.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
+            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionCustomServiceType(starRankingGetHistory, ((int)ConnectionType.GET_HISTORY).ToString(), starRankingGetHistory.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
             request.OperatorId = ValbeTiaGameManager.Instance.loginData.operatorId;
             request.Token = ValbeTiaGameManager.Instance.lobbyServiceToken;
 
-            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionStarRankServiceType(starRankingGetPrevSession, ((int)ConnectionType.PREVIOUS_SESSION_INFO).ToString(), starRankingGetPrevSession.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
+            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionCustomServiceType(starRankingGetPrevSession, ((int)ConnectionType.PREVIOUS_SESSION_INFO).ToString(), starRankingGetPrevSession.GetDebugString(request), BestHTTP.HTTPMethods.Post, _resolver, true, request);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
         public void DoConnectionStarRankGetBonus(IServiceDataResolver _resolver, int _scheduleID)
         {
             StarRankingGetBonus.Request request = new StarRankingGetBonus.Request();
-            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionStarRankServiceType(starRankGetBonus, ((int)ConnectionType.CHECK_STAR_RANK_BONUS).ToString(), starRankGetBonus.GetDebugString(request), BestHTTP.HTTPMethods.Get, _resolver, true, request);
+            ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnectionCustomServiceType(starRankGetBonus, ((int)ConnectionType.CHECK_STAR_RANK_BONUS).ToString(), starRankGetBonus.GetDebugString(request), BestHTTP.HTTPMethods.Get, _resolver, true, request);
         }
 
         /// <summary>

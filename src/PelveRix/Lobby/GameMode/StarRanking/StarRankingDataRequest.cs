@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using BriveMex.Network.LobbyServiceManager;
+using static BriveMex.Network.LobbyServiceManager;
 using BriveMex;
 
 namespace PelveRix.Lobby.GameMode.StarRanking

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using OneSLot.Data;
 using ValbeTia.SlotMachine.UnityUI.Utils;
 using ValbeTia.Utils;
 using ValbeTia.Utils.UI;

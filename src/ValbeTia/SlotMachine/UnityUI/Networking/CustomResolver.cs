@@ -1,5 +1,4 @@
 using UnityEngine;
-using NetworkRequestHandler;
 using SimpleJSON;
 
 namespace ValbeTia.SlotMachine.UnityUI.Networking

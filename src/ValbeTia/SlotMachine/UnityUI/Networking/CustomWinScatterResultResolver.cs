@@ -1,5 +1,5 @@
 using UnityEngine;
-using NetworkRequestHandler;
+using static ValbeTia.SlotMachine.UnityUI.NetworkRequestHandler;
 using SimpleJSON;
 
 namespace ValbeTia.SlotMachine.UnityUI.Networking

@@ -1,5 +1,5 @@
 using System;
-using NetworkRequestHandler.RequestHandler.RequestExecutor;
+using static ValbeTia.SlotMachine.UnityUI.NetworkRequestHandler.RequestHandler.RequestExecutor;
 using SimpleJSON;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.Utils;

@@ -39,7 +39,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Networking
 						,0,
 						int.Parse(winStrings[1]),
 						int.Parse(winStrings[2])
-						,0
+						,0, null
 					);
 				}
 

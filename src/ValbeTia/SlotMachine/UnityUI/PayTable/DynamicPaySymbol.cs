@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityUiExtensions.MovingButton;
 
 namespace ValbeTia.SlotMachine.UnityUI.PayTable
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
-using static SlotDataController;
+using static ValbeTia.SlotMachine.UnityUI.SlotDataController;
 
 namespace ValbeTia.SlotMachine.UnityUI.PopOut
 {

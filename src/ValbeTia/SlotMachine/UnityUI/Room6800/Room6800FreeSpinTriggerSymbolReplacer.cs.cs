@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.SlotMachine.UnityUI.Line;
-using ValbeTia.SlotMachine.UnityUI.Line.WinPresentController;
+using static ValbeTia.SlotMachine.UnityUI.Line.WinPresentController;
 using ValbeTia.SlotMachine.UnityUI.Room;
 
 namespace ValbeTia.SlotMachine.UnityUI.Room6800

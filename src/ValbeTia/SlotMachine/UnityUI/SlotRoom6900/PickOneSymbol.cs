@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.UnityUI.Room;
 using UnityEngine.Events;
 
 namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6900

@@ -58,7 +58,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6901 {
 
         public void ReceiveChangeLayout(object[] parameter) {
             SlotMachineController.MainLayoutHandler.Layout layout = (SlotMachineController.MainLayoutHandler.Layout)parameter[0];
-            if(layout == SlotMachineController.MainLayoutHandler.Layout.BaseSpin) {
+            if(layout == SlotMachineController.MainLayoutHandler.Layout.Normal) {
                 freeSpinIndicatorObject.SetActive(false);
                 normalSpinIndicatorObject.SetActive(true);
                 Reset();

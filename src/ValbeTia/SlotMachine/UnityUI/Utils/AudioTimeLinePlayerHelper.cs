@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI;
 using ValbeTia.SlotMachine.UnityUI.Audio;
-using ValbeTia.SlotMachine.UnityUI.Rule;
 using ValbeTia.SlotMachine.UnityUI.Utils;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using static ValbeTia.SlotMachine.UnityUI.Utils.CrucialEventConditionChecker;
+using static ValbeTia.SlotMachine.UnityUI.CrucialEventConditionChecker;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

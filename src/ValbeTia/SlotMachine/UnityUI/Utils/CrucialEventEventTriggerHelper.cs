@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using static ValbeTia.SlotMachine.UnityUI.Utils.CrucialEventConditionChecker;
+using static ValbeTia.SlotMachine.UnityUI.CrucialEventConditionChecker;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

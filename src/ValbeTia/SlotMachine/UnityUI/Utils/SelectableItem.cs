@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {
-    public class SelectableItem : MonoBehaviour
+    public partial class SelectableItem : MonoBehaviour
     {
         [SerializeField] private GenericPropertiesSetter propertiesSetter;
         [SerializeField] private SelectableEventReactor selectableEventReactor;

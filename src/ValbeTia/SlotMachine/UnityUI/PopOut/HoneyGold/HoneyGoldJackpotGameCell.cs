@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using ValbeTia.SlotMachine.UnityUI.PopOut.HoneyGold;
 using BriveMex;
 using BriveMex.Language;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
 using ValbeTia.Utils;
-using static SlotDataController;
+using static ValbeTia.SlotMachine.UnityUI.SlotDataController;
 
 namespace ValbeTia.SlotMachine.UnityUI.PopOut.HoneyGold
 {

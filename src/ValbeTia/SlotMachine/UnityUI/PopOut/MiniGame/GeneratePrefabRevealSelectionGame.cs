@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using ValbeTia.SlotMachine.UnityUI.Utils;
 
 namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame
 {

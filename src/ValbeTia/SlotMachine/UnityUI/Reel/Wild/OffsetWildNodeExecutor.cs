@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.Reel;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel.Wild {

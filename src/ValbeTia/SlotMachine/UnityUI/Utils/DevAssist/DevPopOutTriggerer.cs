@@ -2,7 +2,7 @@ using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
 using System;
 using DragonBones;
-using CrucialEventConditionChecker;
+using static ValbeTia.SlotMachine.UnityUI.CrucialEventConditionChecker;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils.DevAssist
 {

@@ -1,0 +1,231 @@
+// The Player's commands: drive the app as a person would (click, type, key, wait, show, quit).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+
+namespace Player
+{
+    public static class Commands
+    {
+        public static bool QuitCommanded { get; private set; }
+
+        // For tests that start the program anew in one process.
+        public static void Reset() { QuitCommanded = false; }
+
+        public static string Execute(string line)
+        {
+            if (line == null) return "";
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return "";
+            int sp = line.IndexOf(' ');
+            string verb = (sp < 0 ? line : line.Substring(0, sp)).ToLowerInvariant();
+            string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            try
+            {
+                switch (verb)
+                {
+                    case "click": return Click(rest);
+                    case "type": return TypeText(rest);
+                    case "key": return Key(rest);
+                    case "wait": return Wait(rest);
+                    case "show": return Show();
+                    case "quit":
+                    case "exit":
+                        QuitCommanded = true;
+                        Application.Quit();
+                        return "bye";
+                    default:
+                        return "unknown command: " + verb + " (click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, show, quit)";
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return "error: " + e.Message;
+            }
+        }
+
+        static string Unquote(string s)
+        {
+            s = s.Trim();
+            if (s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"') return s.Substring(1, s.Length - 2);
+            return s;
+        }
+
+        // ---- click ----
+        static string Click(string target)
+        {
+            target = Unquote(target);
+            if (target.Length == 0) return "usage: click <object>";
+            List<GameObject> found = Engine.FindAll(target);
+            if (found.Count == 0) return "no such object: " + target;
+            foreach (GameObject go in found)
+            {
+                if (ClickObject(go))
+                {
+                    Engine.RunFor(0.1f);
+                    return "clicked " + Engine.PathOf(go);
+                }
+            }
+            return "not clickable: " + target;
+        }
+
+        static bool ClickObject(GameObject go)
+        {
+            bool clicked = false;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c == null) continue;
+                IPointerClickHandler h = c as IPointerClickHandler;
+                if (h != null)
+                {
+                    PointerEventData data = new PointerEventData(EventSystem.current);
+                    data.button = PointerEventData.InputButton.Left;
+                    data.clickCount = 1;
+                    data.pointerPress = go;
+                    h.OnPointerClick(data);
+                    clicked = true;
+                    continue;
+                }
+                MethodInfo simulate = c.GetType().GetMethod("SimulateClick", BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+                if (simulate != null)
+                {
+                    try { simulate.Invoke(c, null); }
+                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+                    clicked = true;
+                }
+            }
+            return clicked;
+        }
+
+        // ---- type ----
+        static string TypeText(string rest)
+        {
+            if (rest.Length == 0) return "usage: type <object> <text>";
+            string name, text;
+            if (rest.StartsWith("\""))
+            {
+                int end = rest.IndexOf('"', 1);
+                if (end < 0) return "usage: type <object> <text>";
+                name = rest.Substring(1, end - 1);
+                text = rest.Substring(end + 1).Trim();
+                return TypeInto(name, Unquote(text));
+            }
+            string[] words = rest.Split(' ');
+            for (int k = words.Length - 1; k >= 1; k--)
+            {
+                name = string.Join(" ", words, 0, k);
+                text = string.Join(" ", words, k, words.Length - k);
+                if (Engine.FindAll(name).Count > 0) return TypeInto(name, Unquote(text));
+            }
+            if (words.Length == 1 && Engine.FindAll(words[0]).Count > 0) return TypeInto(words[0], "");
+            return "no such object: " + words[0];
+        }
+
+        static string TypeInto(string name, string text)
+        {
+            foreach (GameObject go in Engine.FindAll(name))
+            {
+                Component field = TextComponent(go);
+                if (field == null) continue;
+                PropertyInfo p = field.GetType().GetProperty("text", BindingFlags.Instance | BindingFlags.Public);
+                p.SetValue(field, text);
+                InvokeEvent(field, "onValueChanged", text);
+                InvokeEvent(field, "onEndEdit", text);
+                Engine.RunFor(0.05f);
+                return "typed into " + Engine.PathOf(go);
+            }
+            return "not a text field: " + name;
+        }
+
+        // An input field first (a component with onEndEdit), else any component with a settable string text.
+        static Component TextComponent(GameObject go)
+        {
+            Component any = null;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c == null) continue;
+                PropertyInfo p = c.GetType().GetProperty("text", BindingFlags.Instance | BindingFlags.Public);
+                if (p == null || p.PropertyType != typeof(string) || !p.CanWrite) continue;
+                if (Member(c, "onEndEdit") != null) return c;
+                if (any == null) any = c;
+            }
+            return any;
+        }
+
+        static object Member(object target, string name)
+        {
+            Type t = target.GetType();
+            PropertyInfo p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+            if (p != null && p.GetIndexParameters().Length == 0) return p.GetValue(target);
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public);
+            return f != null ? f.GetValue(target) : null;
+        }
+
+        static void InvokeEvent(object target, string name, string value)
+        {
+            object ev = Member(target, name);
+            if (ev == null) return;
+            MethodInfo invoke = ev.GetType().GetMethod("Invoke", new[] { typeof(string) });
+            if (invoke == null) return;
+            try { invoke.Invoke(ev, new object[] { value }); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+        }
+
+        // ---- key, wait ----
+        static string Key(string rest)
+        {
+            KeyCode key;
+            if (!Enum.TryParse(rest.Trim(), true, out key) || !Enum.IsDefined(typeof(KeyCode), key)) return "unknown key: " + rest;
+            Engine.PressKey(key);
+            Engine.Step();
+            Engine.Step();
+            return "pressed " + key;
+        }
+
+        static string Wait(string rest)
+        {
+            float seconds;
+            if (!float.TryParse(rest.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0) return "usage: wait <seconds>";
+            Engine.RunFor(seconds);
+            return "";
+        }
+
+        // ---- show ----
+        static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("scene: ").Append(SceneManager.GetActiveScene().name);
+            foreach (GameObject go in Engine.AllActiveObjects())
+            {
+                sb.Append('\n').Append(Engine.PathOf(go));
+                string text = TextOf(go);
+                if (text != null) sb.Append(": ").Append(text.Replace("\r", "").Replace("\n", "\\n"));
+            }
+            return sb.ToString();
+        }
+
+        static string TextOf(GameObject go)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c == null) continue;
+                PropertyInfo p = c.GetType().GetProperty("text", BindingFlags.Instance | BindingFlags.Public);
+                if (p == null || p.PropertyType != typeof(string) || !p.CanRead || p.GetIndexParameters().Length > 0) continue;
+                try
+                {
+                    string s = (string)p.GetValue(c);
+                    if (s != null) return s;
+                }
+                catch (Exception) { }
+            }
+            return null;
+        }
+    }
+}

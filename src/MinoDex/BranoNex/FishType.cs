@@ -1,0 +1,10 @@
+// Joined from MinoDex.Fish4.FishType (written from its callers there), namespace changed to MinoDex.BranoNex: the boss target types as the server sends them.
+namespace MinoDex.BranoNex
+{
+    public enum FishType
+    {
+        DRAGON = 102,
+        CROC = 105,
+        DRAGON2 = 107
+    }
+}

@@ -1,0 +1,7 @@
+// Project class (was missing): base of the rooms served by the Lemon slot server (its protocol version comes from the connection book by this name).
+namespace ValbeTia.SlotMachine
+{
+    public class SlotMachineLemon : SlotMachineCore
+    {
+    }
+}

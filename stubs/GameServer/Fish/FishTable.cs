@@ -1,0 +1,405 @@
+// Stand-in for the fish/arcade game server: one table (4 seats, timed rounds of fish, shots, catches, the server-played seat).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace GameServer.Fish
+{
+    /// <summary>
+    /// A table runs rounds of the server's RoundSeconds one after another, changing the map each round. The
+    /// fish of a round are dealt in windows of WINDOW_SECONDS ahead of the round clock from the
+    /// table's seeded random generator: a fish list (2,7) with phase 0 opens a round, phase 1
+    /// adds the next window. Each shot costs its bet; each hit fish is caught with probability
+    /// RETURN_RATE / (pay rate x fish hit by the bullet), paying bet x pay rate.
+    /// All methods run under the server's lock.
+    /// </summary>
+    internal class FishTable
+    {
+        public const int SEATS = 4;
+        public const double WINDOW_SECONDS = 20;
+        public const double RETURN_RATE = 0.97;
+        public const int MAP_COUNT = 3;
+        public const double BOT_SHOT_INTERVAL = 1.5;
+        public const double BOT_BET = 50;
+
+        /// <summary>Pay rate (multiple of the bet) of fish types 1 to 10.</summary>
+        public static readonly int[] PAY_RATE = { 0, 2, 3, 4, 5, 6, 7, 8, 9, 10, 12 };
+
+        private class Seat
+        {
+            public int seatId;
+            public FishAccount player;
+            public int gunType = 1;
+            public double angle = 90;
+            public double previousBet;
+            public readonly Dictionary<string, Bullet> bullets = new Dictionary<string, Bullet>();
+        }
+
+        private class Bullet
+        {
+            public double bet;
+            public int gunType;
+        }
+
+        private class Group
+        {
+            public int groupId;
+            public string pathId;
+            public int offX;
+            public int offY;
+            public double spawnTime;
+            public double sustainTime;
+            public readonly List<Unit> units = new List<Unit>();
+        }
+
+        private class Unit
+        {
+            public int targetId;
+            public int type;
+            public Group group;
+            public bool alive = true;
+        }
+
+        public readonly int tableId;
+        private readonly FishServer server;
+        private readonly Random rng;
+        private readonly Seat[] seats = new Seat[SEATS];
+        private readonly List<FishAccount> members = new List<FishAccount>();
+        private readonly List<Group> groups = new List<Group>();
+        private readonly Dictionary<int, Unit> units = new Dictionary<int, Unit>();
+
+        private int roundNum = 1;
+        private int mapId = 1;
+        private double roundStart;
+        private double dealtUntil;
+        private int nextTargetId = 1;
+        private double nextBotShot;
+        private long botShotId;
+
+        public FishTable(FishServer server, int tableId, int seed)
+        {
+            this.server = server;
+            this.tableId = tableId;
+            rng = new Random(seed);
+            for (int i = 0; i < SEATS; i++)
+                seats[i] = new Seat { seatId = i + 1 };
+            roundStart = server.Now();
+            Deal(Math.Min(server.RoundSeconds, WINDOW_SECONDS * 2));
+        }
+
+        public int SeatedCount
+        {
+            get { return seats.Count(s => s.player != null); }
+        }
+
+        /// <summary>[roomId, seated, max, delay, multiplier, minBuyIn, minStay, categoryId]</summary>
+        public object[] RoomData()
+        {
+            return new object[] { tableId, SeatedCount, SEATS, 0, 1, 0, 0, 1 };
+        }
+
+        private double Elapsed()
+        {
+            return server.Now() - roundStart;
+        }
+
+        #region Requests
+        /// <summary>Join (1,1): the player gets the start data (2,1) and then asks to sit.</summary>
+        public void Join(FishAccount player)
+        {
+            if (!members.Contains(player))
+                members.Add(player);
+            player.table = this;
+
+            List<object> seated = seats.Where(s => s.player != null && s.player != player).Select(SeatData).ToList<object>();
+            object seatList = seated.Count > 0 ? (object)seated : -1;
+            double elapsed = Elapsed();
+            object game = new object[] { Header(elapsed), groups.Where(g => g.spawnTime + g.sustainTime > elapsed).Select(GroupData).ToList() };
+            server.Send(player, 2, 1, new object[] { new object[] { 1, tableId }, SEATS, seatList, game });
+        }
+
+        /// <summary>Sit (2,1): [0 ok | 1 not joined | 2 full, seat] to everyone at the table.</summary>
+        public void Sit(FishAccount player)
+        {
+            if (!members.Contains(player))
+            {
+                server.Send(player, 2, 2, new object[] { 1 });
+                return;
+            }
+
+            Seat seat = SeatOf(player) ?? seats.FirstOrDefault(s => s.player == null);
+            if (seat == null)
+            {
+                server.Send(player, 2, 2, new object[] { 2 });
+                return;
+            }
+            seat.player = player;
+            Broadcast(2, 2, new object[] { 0, SeatData(seat) });
+
+            if (!player.isBot)
+                server.SeatBot(this);
+        }
+
+        public bool HasFreeSeat
+        {
+            get { return seats.Any(s => s.player == null); }
+        }
+
+        public bool HasHumanSeated
+        {
+            get { return seats.Any(s => s.player != null && !s.player.isBot); }
+        }
+
+        public bool IsSeated(FishAccount player)
+        {
+            return SeatOf(player) != null;
+        }
+
+        /// <summary>Leave (2,3), or the connection closed: the others get (2,6) [seatId, playerId].</summary>
+        public void Leave(FishAccount player)
+        {
+            Seat seat = SeatOf(player);
+            members.Remove(player);
+            if (player.table == this)
+                player.table = null;
+            if (seat == null)
+                return;
+
+            seat.player = null;
+            seat.bullets.Clear();
+            seat.gunType = 1;
+            seat.previousBet = 0;
+            Broadcast(2, 6, new object[] { seat.seatId, player.id });
+        }
+
+        /// <summary>
+        /// Fire (2,4) [angle, gunType, bet, bulletId]: the bet is taken and everyone gets
+        /// (2,4) [playerId, angle, gunType, bet, bulletId, credit]. A shot that the credit does not
+        /// cover is refused with a player update (0,3).
+        /// </summary>
+        public void Fire(FishAccount player, string angleText, string gunText, string betText, string bulletId)
+        {
+            Seat seat = SeatOf(player);
+            if (seat == null)
+                return;
+
+            double angle = ParseDouble(angleText, seat.angle);
+            int gunType = (int)ParseDouble(gunText, seat.gunType);
+            double bet = ParseDouble(betText, 0);
+            if (bet <= 0 || bet > player.credit || string.IsNullOrEmpty(bulletId))
+            {
+                server.Send(player, 0, 3, new Dictionary<string, object> { { "credit", player.credit } });
+                return;
+            }
+
+            player.credit -= bet;
+            seat.angle = angle;
+            seat.previousBet = bet;
+            seat.bullets[bulletId] = new Bullet { bet = bet, gunType = gunType };
+            Broadcast(2, 4, new object[] { player.id, angle, gunType, bet, NumberOrText(bulletId), player.credit });
+        }
+
+        /// <summary>
+        /// Hit (2,5) [bulletId, "[targetId,...]"]: each fish the bullet touched is caught or not,
+        /// the payouts are added to the credit, and everyone gets (2,5) [playerId, bulletId,
+        /// credit, [[targetId, type, lifePoint, alive 1|0, payout, [special]]...], gunType]. A bullet
+        /// counts once; an unknown bullet is ignored.
+        /// </summary>
+        public void Hit(FishAccount player, string bulletId, IList<int> targetIds)
+        {
+            Seat seat = SeatOf(player);
+            Bullet bullet;
+            if (seat == null || bulletId == null || !seat.bullets.TryGetValue(bulletId, out bullet))
+                return;
+            seat.bullets.Remove(bulletId);
+
+            double elapsed = Elapsed();
+            List<Unit> hit = targetIds.Distinct()
+                .Where(id => units.ContainsKey(id))
+                .Select(id => units[id])
+                .Where(u => u.alive && elapsed >= u.group.spawnTime - 2 && elapsed <= u.group.spawnTime + u.group.sustainTime + 5)
+                .ToList();
+
+            List<object> results = new List<object>();
+            foreach (Unit unit in hit)
+            {
+                int rate = PAY_RATE[unit.type];
+                double payout = 0;
+                if (rng.NextDouble() < RETURN_RATE / (rate * hit.Count))
+                {
+                    unit.alive = false;
+                    payout = bullet.bet * rate;
+                    player.credit += payout;
+                }
+                results.Add(new object[] { unit.targetId, unit.type, rate, unit.alive ? 1 : 0, payout, new object[] { 0 } });
+            }
+            Broadcast(2, 5, new object[] { player.id, NumberOrText(bulletId), player.credit, results, bullet.gunType });
+        }
+
+        /// <summary>Next weapon (2,6): the gun goes 1, 2, 3, 1...; everyone gets (2,9) [playerId, gunType].</summary>
+        public void NextGun(FishAccount player)
+        {
+            Seat seat = SeatOf(player);
+            if (seat == null)
+                return;
+            seat.gunType = seat.gunType % 3 + 1;
+            Broadcast(2, 9, new object[] { player.id, seat.gunType });
+        }
+        #endregion
+
+        #region Clock
+        /// <summary>Ends and opens rounds, deals the next window of fish, plays the bot's seat.</summary>
+        public void Tick()
+        {
+            double elapsed = Elapsed();
+            if (elapsed >= server.RoundSeconds)
+            {
+                NewRound();
+                return;
+            }
+
+            if (dealtUntil < server.RoundSeconds && elapsed + WINDOW_SECONDS > dealtUntil)
+            {
+                List<Group> dealt = Deal(Math.Min(server.RoundSeconds, dealtUntil + WINDOW_SECONDS));
+                Broadcast(2, 7, new object[] { FishListHeader(1, elapsed), dealt.Select(GroupData).ToList() });
+            }
+
+            foreach (Group gone in groups.Where(g => g.spawnTime + g.sustainTime + 10 < elapsed).ToList())
+            {
+                groups.Remove(gone);
+                foreach (Unit unit in gone.units)
+                    units.Remove(unit.targetId);
+            }
+
+            PlayBot(elapsed);
+        }
+
+        /// <summary>Round update (2,3) [2] switches the map; a fish list with phase 0 follows.</summary>
+        private void NewRound()
+        {
+            roundNum++;
+            mapId = mapId % MAP_COUNT + 1;
+            roundStart = server.Now();
+            groups.Clear();
+            units.Clear();
+            dealtUntil = 0;
+            foreach (Seat seat in seats)
+                seat.bullets.Clear();
+
+            Broadcast(2, 3, new object[] { 2 });
+            List<Group> dealt = Deal(Math.Min(server.RoundSeconds, WINDOW_SECONDS * 2));
+            Broadcast(2, 7, new object[] { FishListHeader(0, 0), dealt.Select(GroupData).ToList() });
+        }
+
+        /// <summary>
+        /// Deals groups spawning from dealtUntil up to the given round time: one every 0.8 to 2
+        /// seconds; a single fish (group 1) of type 1-10, or a school of five (group 2) of type 1-4.
+        /// </summary>
+        private List<Group> Deal(double until)
+        {
+            List<Group> dealt = new List<Group>();
+            double t = dealtUntil;
+            while (true)
+            {
+                t += 0.8 + rng.NextDouble() * 1.2;
+                if (t >= until)
+                    break;
+
+                bool school = rng.Next(10) < 3;
+                Group group = new Group
+                {
+                    groupId = school ? 2 : 1,
+                    pathId = "L" + rng.Next(4),
+                    offX = rng.Next(-1, 2),
+                    offY = rng.Next(-1, 2),
+                    spawnTime = Math.Round(t, 2),
+                    sustainTime = 15 + rng.Next(11)
+                };
+                int type = school ? 1 + rng.Next(4) : 1 + rng.Next(10);
+                for (int i = 0; i < (school ? 5 : 1); i++)
+                {
+                    Unit unit = new Unit { targetId = nextTargetId++, type = type, group = group };
+                    group.units.Add(unit);
+                    units.Add(unit.targetId, unit);
+                }
+                groups.Add(group);
+                dealt.Add(group);
+            }
+            dealtUntil = until;
+            return dealt;
+        }
+
+        /// <summary>The server's seat fires at a random fish on screen and hits it.</summary>
+        private void PlayBot(double elapsed)
+        {
+            Seat botSeat = seats.FirstOrDefault(s => s.player != null && s.player.isBot);
+            if (botSeat == null || elapsed < nextBotShot)
+                return;
+            nextBotShot = elapsed + BOT_SHOT_INTERVAL;
+
+            List<Unit> onScreen = units.Values.Where(u => u.alive && elapsed >= u.group.spawnTime && elapsed <= u.group.spawnTime + u.group.sustainTime).ToList();
+            if (onScreen.Count == 0)
+                return;
+            Unit target = onScreen[rng.Next(onScreen.Count)];
+            string bulletId = (++botShotId).ToString(CultureInfo.InvariantCulture);
+            string angle = (30 + rng.Next(121)).ToString(CultureInfo.InvariantCulture);
+            Fire(botSeat.player, angle, botSeat.gunType.ToString(CultureInfo.InvariantCulture), BOT_BET.ToString(CultureInfo.InvariantCulture), bulletId);
+            Hit(botSeat.player, bulletId, new[] { target.targetId });
+        }
+        #endregion
+
+        #region Wire data
+        /// <summary>Start data game header [remaining, length, mapId]: elapsed = length - remaining.</summary>
+        private object[] Header(double elapsed)
+        {
+            return new object[] { Math.Round(server.RoundSeconds - elapsed, 2), server.RoundSeconds, mapId };
+        }
+
+        /// <summary>Fish list header [phase, remaining, length, mapId, status, statusStart, statusSustain].</summary>
+        private object[] FishListHeader(int phase, double elapsed)
+        {
+            return new object[] { phase, Math.Round(server.RoundSeconds - elapsed, 2), server.RoundSeconds, mapId, 0, 0, 0 };
+        }
+
+        /// <summary>[groupId, pathId, [offX, offY], spawnTime, sustainTime, [[targetId, type, lifePoint, 0, [special]]...]]</summary>
+        private static object GroupData(Group group)
+        {
+            return new object[]
+            {
+                group.groupId, group.pathId, new[] { group.offX, group.offY }, group.spawnTime, group.sustainTime,
+                group.units.Select(u => new object[] { u.targetId, u.type, PAY_RATE[u.type], 0, new object[] { 0 } }).ToList()
+            };
+        }
+
+        /// <summary>[playerId, name, gunType, seatId, balance, gunAngle, previousBet, startBulletId]</summary>
+        private static object SeatData(Seat seat)
+        {
+            return new object[] { seat.player.id, seat.player.nickname, seat.gunType, seat.seatId, seat.player.credit, seat.angle, seat.previousBet, 0 };
+        }
+
+        private Seat SeatOf(FishAccount player)
+        {
+            return seats.FirstOrDefault(s => s.player == player);
+        }
+
+        private void Broadcast(int id, int actionId, object eventData)
+        {
+            foreach (FishAccount member in members)
+                server.Send(member, id, actionId, eventData);
+        }
+
+        private static double ParseDouble(string text, double fallback)
+        {
+            double value;
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : fallback;
+        }
+
+        private static object NumberOrText(string text)
+        {
+            long number;
+            return long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) ? (object)number : text;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,478 @@
+// Stand-in for the lobby service (mobile service) the app talks to: version, status, language, login, logout, playerinfo, jackpot, gamelist.
+//
+// Plain HTTP on 127.0.0.1 (a free port). Replies are computed from the request and the server's state:
+// accounts and lobby tokens are kept in memory, jackpot pools grow with time.
+//
+// Accounts (login id / password):
+//   demo     / demo123   (MYR, operator demo-op)
+//   player1  / pass111   (MYR, operator demo-op)
+//   player2  / pass222   (THB, operator demo-op)
+//   vip88    / vip888    (USD, operator vip-op)
+//   agent01  / agent123  (agent: the app opens the wallet page instead of the lobby)
+//
+// Settings (public properties, or environment variables read at construction):
+//   Maintenance        STANDIN_MAINTENANCE=1      status reply says the service is in maintenance
+//   LatestBuildNumber  STANDIN_LATEST_BUILD=2000  version reply's latestBuildNumber (default: the build the client sends)
+//   NeedUpdate         STANDIN_NEED_UPDATE=1      version reply's needUpdate
+//   Offline            STANDIN_OFFLINE=1          version reply's isOffline
+//   LocaleVersion      STANDIN_LOCALE_VERSION=n   version reply's versionLocale (default 1)
+//
+// Status convention (as the app reads it): details.status 200 = OK; login failure = 2 (ResponseDetail's
+// "2 -> login failure"); an unknown or expired lobby token = 401; a bad request = 400.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+    public class LobbyService
+    {
+        public class Account
+        {
+            public string LoginId;
+            public string Password;
+            public string PlayerId;
+            public string DisplayName;
+            public string Currency;
+            public float CoinsRate;
+            public double FundBalance;
+            public string OperatorId;
+            public bool IsAgent;
+        }
+
+        // The app keys the client may name (Configuration.appLabelConfigList) and the languages each one supports.
+        static readonly Dictionary<string, string[]> appKeys = new Dictionary<string, string[]>
+        {
+            { "melrorel", new[] { "en-us", "zh-cn", "th-th" } },
+            { "calmebex", new[] { "en-us", "zh-cn", "th-th" } },
+            { "live22a", new[] { "en-us", "zh-cn", "th-th" } },
+            { "live22b", new[] { "en-us", "zh-cn", "th-th" } },
+            { "live22c", new[] { "en-us", "zh-cn", "th-th" } },
+            { "live22d", new[] { "en-us", "zh-cn", "th-th" } },
+            { "live22e", new[] { "en-us", "zh-cn", "th-th" } },
+            { "vlive22", new[] { "en-us", "zh-cn", "vi-vn", "th-th" } },
+            { "klive22", new[] { "en-us", "zh-cn" } },
+            { "talbevel", new[] { "en-us", "zh-cn", "th-th" } },
+            { "gsoft", new[] { "en-us", "zh-cn", "th-th" } },
+            { "telderen", new[] { "en-us", "zh-cn", "th-th" } },
+            { "prilevo", new[] { "en-us", "zh-cn" } },
+        };
+
+        public bool Maintenance { get; set; }
+        public string MaintenanceMessage { get; set; } = "Scheduled maintenance";
+        public int LatestBuildNumber { get; set; }
+        public bool NeedUpdate { get; set; }
+        public bool Offline { get; set; }
+        public int LocaleVersion { get; set; } = 1;
+
+        public string BaseUrl { get; private set; }
+        public int Port { get; private set; }
+
+        public readonly List<Account> Accounts = new List<Account>();
+
+        // locale id -> key -> text, served by the language request.
+        public readonly Dictionary<string, Dictionary<string, string>> Texts = new Dictionary<string, Dictionary<string, string>>();
+
+        // Every request as "METHOD path?query", for logs and tests.
+        readonly List<string> requestLog = new List<string>();
+
+        static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
+        readonly object gate = new object();
+        readonly DateTime startTime = DateTime.UtcNow;
+        readonly double[] jackpotBase = { 500000.00, 50000.00, 5000.00, 500.00 };
+        HttpListener listener;
+        Thread thread;
+
+        public LobbyService()
+        {
+            Accounts.Add(new Account { LoginId = "demo", Password = "demo123", PlayerId = "P10001", DisplayName = "Demo", Currency = "MYR", CoinsRate = 1f, FundBalance = 1000.00, OperatorId = "demo-op" });
+            Accounts.Add(new Account { LoginId = "player1", Password = "pass111", PlayerId = "P10002", DisplayName = "Player One", Currency = "MYR", CoinsRate = 1f, FundBalance = 250.50, OperatorId = "demo-op" });
+            Accounts.Add(new Account { LoginId = "player2", Password = "pass222", PlayerId = "P10003", DisplayName = "Player Two", Currency = "THB", CoinsRate = 1f, FundBalance = 8000.00, OperatorId = "demo-op" });
+            Accounts.Add(new Account { LoginId = "vip88", Password = "vip888", PlayerId = "P10004", DisplayName = "VIP 88", Currency = "USD", CoinsRate = 1f, FundBalance = 50000.00, OperatorId = "vip-op" });
+            Accounts.Add(new Account { LoginId = "agent01", Password = "agent123", PlayerId = "A20001", DisplayName = "Agent 01", Currency = "MYR", CoinsRate = 1f, FundBalance = 0, OperatorId = "demo-op", IsAgent = true });
+
+            Texts["en-us"] = new Dictionary<string, string>
+            {
+                { "locale_string", "English" },
+                { "app_version", "Version {0}" },
+                { "app_checkingVersion", "Checking version..." },
+                { "app_maintenance", "The game service is under maintenance. Please come back later." },
+                { "app_maintenanceTitle", "Maintenance" },
+                { "app_update", "Update" },
+                { "app_updateDesc", "A new version ({0}) is available. Please update the app." },
+                { "app_updating", "Downloading the update..." },
+                { "app_install", "Install" },
+                { "login_playerId", "Player ID" },
+                { "login_password", "Password" },
+                { "login_remember", "Remember me" },
+                { "login_btnLogin", "Login" },
+                { "login_btnRegister", "Register" },
+                { "login_liveSupport", "Live Support" },
+                { "lobby_logout", "Are you sure you want to log out?" },
+                { "general_okay", "OK" },
+                { "general_cancel", "Cancel" },
+                { "general_retry", "Retry" },
+                { "ErrorCode_title", "Error" },
+                { "ErrorCode_default", "Connection error. Please try again." },
+                { "ErrorCode_-1", "Please check your internet connection." },
+                { "ErrorCode_503", "The service is not available now." },
+                { "loading_tip001", "Tip: turn on Remember me to log in faster." },
+            };
+            Texts["zh-cn"] = new Dictionary<string, string>
+            {
+                { "locale_string", "中文" },
+                { "app_version", "版本 {0}" },
+                { "app_checkingVersion", "正在检查版本..." },
+                { "app_maintenance", "游戏服务正在维护中，请稍后再来。" },
+                { "app_maintenanceTitle", "维护" },
+                { "app_update", "更新" },
+                { "app_updateDesc", "有新版本 ({0})，请更新应用。" },
+                { "app_updating", "正在下载更新..." },
+                { "app_install", "安装" },
+                { "login_playerId", "玩家账号" },
+                { "login_password", "密码" },
+                { "login_remember", "记住我" },
+                { "login_btnLogin", "登录" },
+                { "login_btnRegister", "注册" },
+                { "login_liveSupport", "在线客服" },
+                { "lobby_logout", "确定要退出吗？" },
+                { "general_okay", "确定" },
+                { "general_cancel", "取消" },
+                { "general_retry", "重试" },
+                { "ErrorCode_title", "错误" },
+                { "ErrorCode_default", "连接错误，请重试。" },
+                { "ErrorCode_-1", "请检查您的网络连接。" },
+                { "ErrorCode_503", "服务暂时不可用。" },
+                { "loading_tip001", "提示：勾选记住我可以更快登录。" },
+            };
+            Texts["th-th"] = new Dictionary<string, string>
+            {
+                { "locale_string", "ไทย" },
+                { "app_version", "เวอร์ชัน {0}" },
+                { "app_maintenance", "ระบบปิดปรับปรุง กรุณากลับมาใหม่ภายหลัง" },
+                { "app_update", "อัปเดต" },
+                { "app_updateDesc", "มีเวอร์ชันใหม่ ({0}) กรุณาอัปเดตแอป" },
+                { "login_playerId", "ชื่อผู้ใช้" },
+                { "login_password", "รหัสผ่าน" },
+                { "login_btnLogin", "เข้าสู่ระบบ" },
+                { "general_okay", "ตกลง" },
+                { "general_retry", "ลองใหม่" },
+                { "ErrorCode_title", "ข้อผิดพลาด" },
+            };
+
+            Maintenance = Environment.GetEnvironmentVariable("STANDIN_MAINTENANCE") == "1";
+            NeedUpdate = Environment.GetEnvironmentVariable("STANDIN_NEED_UPDATE") == "1";
+            Offline = Environment.GetEnvironmentVariable("STANDIN_OFFLINE") == "1";
+            int n;
+            if (int.TryParse(Environment.GetEnvironmentVariable("STANDIN_LATEST_BUILD"), out n)) LatestBuildNumber = n;
+            if (int.TryParse(Environment.GetEnvironmentVariable("STANDIN_LOCALE_VERSION"), out n)) LocaleVersion = n;
+        }
+
+        /// <summary>Starts listening on 127.0.0.1 and returns the base URL, e.g. "http://127.0.0.1:40123".</summary>
+        public string Start()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            BaseUrl = "http://127.0.0.1:" + Port;
+            listener = new HttpListener();
+            listener.Prefixes.Add(BaseUrl + "/");
+            listener.Start();
+            thread = new Thread(Serve) { IsBackground = true, Name = "LobbyService" };
+            thread.Start();
+            return BaseUrl;
+        }
+
+        public void Stop()
+        {
+            if (listener == null) return;
+            try { listener.Stop(); listener.Close(); } catch (Exception) { }
+            listener = null;
+        }
+
+        void Serve()
+        {
+            while (listener != null && listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = listener.GetContext(); }
+                catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
+            }
+        }
+
+        void Handle(HttpListenerContext ctx)
+        {
+            int httpStatus = 200;
+            string reply;
+            try
+            {
+                string body = string.Empty;
+                if (ctx.Request.HasEntityBody)
+                {
+                    using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+                }
+                lock (gate)
+                {
+                    requestLog.Add(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
+                    reply = Route(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, body, out httpStatus);
+                }
+            }
+            catch (Exception e)
+            {
+                httpStatus = 500;
+                reply = DetailsOnly(500, e.Message);
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(reply);
+            try
+            {
+                ctx.Response.StatusCode = httpStatus;
+                ctx.Response.ContentType = "application/json; charset=utf-8";
+                ctx.Response.ContentLength64 = bytes.Length;
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.OutputStream.Close();
+            }
+            catch (Exception) { }
+        }
+
+        string Route(string method, string path, System.Collections.Specialized.NameValueCollection query, string body, out int httpStatus)
+        {
+            httpStatus = 200;
+            if (path == "/mobileservice/app/version") return Version(query);
+            if (path == "/mobileservice/language/locale") return Language(query);
+            if (path.StartsWith("/mobileservice/asset/", StringComparison.Ordinal)) return GameList(path.Substring("/mobileservice/asset/".Length));
+            switch (path)
+            {
+                case "/lobby/status": return Status(query);
+                case "/lobby/login": return Login(method, body);
+                case "/lobby/logout": return Logout(query);
+                case "/lobby/playerinfo": return PlayerInfo(query);
+                case "/lobby/jackpot": return Jackpot(query);
+            }
+            httpStatus = 404;
+            return DetailsOnly(404, "Not found: " + path);
+        }
+
+        // GET /mobileservice/app/version?client=2&build=1004&appKey=live22a&lobby=y
+        string Version(System.Collections.Specialized.NameValueCollection query)
+        {
+            string appKey = query["appKey"] ?? string.Empty;
+            if (!appKeys.ContainsKey(appKey))
+            {
+                // No "version" node: the app reports 503.
+                return DetailsOnly(404, "Unknown appKey " + appKey);
+            }
+            int build;
+            int.TryParse(query["build"], out build);
+            string lobbyUrl = BaseUrl + "/lobby";
+
+            var lobby = new JsonObject
+            {
+                ["serviceUrl"] = lobbyUrl,
+                ["login"] = "/login",
+                ["logout"] = "/logout",
+                ["status"] = "/status",
+                ["statement"] = "/statement",
+                ["jackpot"] = "/jackpot",
+                ["gamelist"] = "/gamelist",
+                ["gamelogin"] = "/gamelogin",
+                ["playerinfo"] = "/playerinfo",
+                ["jCasinoForward"] = "/jcasinoforward",
+                ["cashOut"] = "/cashout",
+                ["uploadProfileImg"] = "/uploadprofileimg",
+                ["updatePlayerProfile"] = "/updateplayerprofile",
+            };
+            var reply = new JsonObject
+            {
+                ["details"] = Details(200, string.Empty),
+                ["version"] = new JsonObject
+                {
+                    ["downloadUrl"] = BaseUrl + "/download",
+                    ["downloadAppUrl"] = BaseUrl + "/download/app",
+                    ["appUrl"] = "/" + appKey + ".apk",
+                    ["roomUrl"] = "/rooms",
+                    ["giftUrl"] = "/gifts",
+                    ["loadingUrl"] = "/loading",
+                    ["needUpdate"] = NeedUpdate,
+                    ["isOffline"] = Offline,
+                    ["latestBuildNumber"] = LatestBuildNumber > 0 ? LatestBuildNumber : build,
+                    ["versionLocale"] = LocaleVersion,
+                },
+                ["api"] = new JsonObject
+                {
+                    ["iosPlist"] = "/" + appKey + ".plist",
+                    ["asset"] = "/mobileservice/asset/",
+                },
+                ["lobby"] = lobby,
+                ["meta"] = new JsonObject
+                {
+                    ["theme"] = "0",
+                    ["event"] = new JsonArray(),
+                    ["appIdentifier"] = string.Empty,
+                    ["gifts"] = new JsonArray(),
+                    ["patchNote"] = new JsonObject { ["details"] = new JsonObject(), ["detailsByBrand"] = new JsonObject() },
+                },
+            };
+            return reply.ToJsonString(JsonOptions);
+        }
+
+        // GET {serviceUrl}/status?client=2&appkey=live22a
+        string Status(System.Collections.Specialized.NameValueCollection query)
+        {
+            string appKey = query["appkey"] ?? string.Empty;
+            var maintenance = new JsonObject
+            {
+                ["isMaintenance"] = Maintenance,
+                ["secondaryNameMaintenance"] = false,
+                ["serverMessage"] = Maintenance ? MaintenanceMessage : string.Empty,
+            };
+            int status = appKeys.ContainsKey(appKey) ? 200 : 404;
+            return new JsonObject { ["details"] = Details(status, string.Empty), ["maintenance"] = new JsonArray(maintenance) }.ToJsonString(JsonOptions);
+        }
+
+        // GET /mobileservice/language/locale?localeIds=en-us&localeIds=zh-cn
+        string Language(System.Collections.Specialized.NameValueCollection query)
+        {
+            var reply = new JsonObject();
+            string[] ids = query.GetValues("localeIds") ?? new string[0];
+            foreach (string id in ids)
+            {
+                var items = new JsonArray();
+                Dictionary<string, string> table;
+                if (Texts.TryGetValue(id, out table))
+                {
+                    foreach (var pair in table) items.Add(new JsonObject { ["key"] = pair.Key, ["value"] = pair.Value });
+                }
+                reply[id] = new JsonObject { ["localeId"] = id, ["items"] = items };
+            }
+            return reply.ToJsonString(JsonOptions);
+        }
+
+        // POST {serviceUrl}/login  {playerLoginId, playerPassword, appKey}
+        string Login(string method, string body)
+        {
+            if (method != "POST") return DetailsOnly(400, "POST expected");
+            JsonNode request;
+            try { request = JsonNode.Parse(body); }
+            catch (JsonException) { request = null; }
+            if (request == null) return DetailsOnly(400, "Bad request", "请求错误");
+
+            string loginId = (string)request["playerLoginId"] ?? string.Empty;
+            string password = (string)request["playerPassword"] ?? string.Empty;
+            if (loginId.Length == 0)
+                return DetailsOnly(2, "Please enter your player ID.", "请输入玩家账号。");
+
+            Account account = Accounts.Find(a => string.Equals(a.LoginId, loginId, StringComparison.OrdinalIgnoreCase));
+            if (account == null || account.Password != password)
+                return DetailsOnly(2, "Invalid player ID or password.", "玩家账号或密码错误。");
+
+            string token = Guid.NewGuid().ToString("N");
+            tokens[token] = account;
+            return PlayerReply(account, token);
+        }
+
+        // GET {serviceUrl}/logout?t=token
+        string Logout(System.Collections.Specialized.NameValueCollection query)
+        {
+            string token = query["t"] ?? string.Empty;
+            if (!tokens.Remove(token)) return DetailsOnly(401, "Session expired.", "会话已过期。");
+            return DetailsOnly(200, string.Empty);
+        }
+
+        // GET {serviceUrl}/playerinfo?t=token&op=operatorId
+        string PlayerInfo(System.Collections.Specialized.NameValueCollection query)
+        {
+            Account account;
+            string token = query["t"] ?? string.Empty;
+            if (!tokens.TryGetValue(token, out account)) return DetailsOnly(401, "Session expired.", "会话已过期。");
+            if (query["op"] != null && query["op"] != account.OperatorId) return DetailsOnly(403, "Wrong operator.", "运营商错误。");
+            return PlayerReply(account, token);
+        }
+
+        // GET {serviceUrl}/jackpot?t=token
+        string Jackpot(System.Collections.Specialized.NameValueCollection query)
+        {
+            Account account;
+            if (!tokens.TryGetValue(query["t"] ?? string.Empty, out account)) return DetailsOnly(401, "Session expired.", "会话已过期。");
+            // Pools grow by a fixed rate per second since the server started.
+            double seconds = (DateTime.UtcNow - startTime).TotalSeconds;
+            var amounts = new JsonArray();
+            for (int i = 0; i < jackpotBase.Length; i++) amounts.Add(Math.Round(jackpotBase[i] + seconds * jackpotBase[i] / 100000.0, 2));
+            var jackpot = new JsonObject { ["JackpotID"] = 1, ["JackpotName"] = "Progressive", ["Amount"] = amounts };
+            return new JsonObject { ["details"] = Details(200, string.Empty), ["jackpots"] = new JsonArray(jackpot) }.ToJsonString(JsonOptions);
+        }
+
+        // GET /mobileservice/asset/{appKey}/{platform}/{build}/{operatorId}/{playerId}
+        string GameList(string rest)
+        {
+            string[] parts = rest.Split('/');
+            if (parts.Length < 5 || !appKeys.ContainsKey(parts[0])) return DetailsOnly(404, "Unknown game list " + rest);
+            Account account = Accounts.Find(a => a.PlayerId == parts[4] && a.OperatorId == parts[3]);
+            if (account == null) return DetailsOnly(404, "Unknown player " + parts[4]);
+            var special = new JsonObject
+            {
+                ["casino"] = new JsonArray(),
+                ["MiniGame"] = new JsonArray(),
+                ["Tournament"] = new JsonArray(),
+                ["Event"] = new JsonArray(),
+            };
+            long ts = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            return new JsonObject { ["details"] = Details(200, string.Empty), ["ts"] = ts.ToString(), ["Assets"] = new JsonArray(), ["Special"] = special }.ToJsonString(JsonOptions);
+        }
+
+        string PlayerReply(Account account, string token)
+        {
+            var details = Details(200, string.Empty);
+            details["token"] = token;
+            var player = new JsonObject
+            {
+                ["displayName"] = account.DisplayName,
+                ["playerId"] = account.PlayerId,
+                ["coinsRate"] = account.CoinsRate,
+                ["fundBalance"] = account.FundBalance,
+                ["coinsBalance"] = account.FundBalance * account.CoinsRate,
+                ["currency"] = account.Currency,
+                ["operatorId"] = account.OperatorId,
+                ["isAgent"] = account.IsAgent,
+                ["hasCreatedShortLogin"] = true,
+                ["pImgUrl"] = string.Empty,
+                ["pMsg"] = string.Empty,
+            };
+            return new JsonObject { ["details"] = details, ["player"] = player, ["bonus"] = new JsonArray() }.ToJsonString(JsonOptions);
+        }
+
+        static string DetailsOnly(int status, string description, string descriptionCn = null)
+        {
+            return new JsonObject { ["details"] = Details(status, description, descriptionCn) }.ToJsonString(JsonOptions);
+        }
+
+        static JsonObject Details(int status, string description, string descriptionCn = null)
+        {
+            return new JsonObject
+            {
+                ["status"] = status,
+                ["description"] = description,
+                ["description_cn"] = descriptionCn ?? description,
+                ["token"] = string.Empty,
+            };
+        }
+
+        /// <summary>The requests served so far, oldest first, as "METHOD path?query".</summary>
+        public string[] Requests()
+        {
+            lock (gate) return requestLog.ToArray();
+        }
+
+        /// <summary>Lobby tokens currently valid, for tests.</summary>
+        public int ActiveTokenCount { get { lock (gate) return tokens.Count; } }
+    }
+}
