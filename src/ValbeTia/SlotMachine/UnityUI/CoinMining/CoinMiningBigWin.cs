@@ -3,6 +3,7 @@ using Spine.Unity;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using AnimationState = Spine.AnimationState;
 
 namespace ValbeTia.SlotMachine.UnityUI.CoinMining
 {

@@ -12,7 +12,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
     using BriveMex.Tournament;
     using static ValbeTia.SlotMachine.UnityUI.Tournament.TournamentResultPanelController;
     using UnityEngine.UI;
-    using BriveMex.Censorship;
+    using ContentSectionItem = ValbeTia.Utils.UI.ContentSectionItem;
 
     /// <summary>
     /// Drives the tournament leaderboard panel: pooled rank rows, the show/hide slide, off-screen
