@@ -521,6 +521,7 @@ public class LTDescr
     }
 
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
+    public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam) { this.onComplete = () => onComplete(onCompleteParam); return this; }
 
     public LTDescr setOnUpdate(Action<float> onUpdate) { onUpdateFloat = onUpdate; return this; }
     public LTDescr setOnUpdate(Action<Vector2> onUpdate) { onUpdateVector2 = onUpdate; return this; }
