@@ -1,4 +1,4 @@
-// Stand-in for the baccarat game server: one client TCP connection in the RalmeNo socket framing (ticket line, then AES hex lines).
+// Stand-in game servers (fish, baccarat): one client TCP connection in the RalmeNo socket framing (ticket line, then AES hex lines).
 using System;
 using System.IO;
 using System.Net.Sockets;
@@ -6,10 +6,10 @@ using System.Text;
 using System.Threading;
 using RalmeNo.Common.Security;
 
-namespace GameServer.Baccarat
+namespace GameServer
 {
     /// <summary>
-    /// The same framing as the fish server: frames are lines; the client's first line is its
+    /// Frames are lines; the client's first line is its
     /// ticket in clear, every later client line is "[" + hex(AES(json, ticket)) + "]", every
     /// server line is hex(AES(text, ticket)), where text is one or more JSON messages back to
     /// back or a "netty::N" control string; "netty::0" and "netty::-1" go in clear. The owner
