@@ -21,13 +21,8 @@
 // "2 -> login failure"); an unknown or expired lobby token = 401; a bad request = 400.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Threading;
 
 namespace GameServer
 {
@@ -87,8 +82,7 @@ namespace GameServer
         readonly object gate = new object();
         readonly DateTime startTime = DateTime.UtcNow;
         readonly double[] jackpotBase = { 500000.00, 50000.00, 5000.00, 500.00 };
-        HttpListener listener;
-        Thread thread;
+        JsonHttpHost host;
 
         public LobbyService()
         {
@@ -178,70 +172,23 @@ namespace GameServer
         /// <summary>Starts listening on 127.0.0.1 and returns the base URL, e.g. "http://127.0.0.1:40123".</summary>
         public string Start()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            BaseUrl = "http://127.0.0.1:" + Port;
-            listener = new HttpListener();
-            listener.Prefixes.Add(BaseUrl + "/");
-            listener.Start();
-            thread = new Thread(Serve) { IsBackground = true, Name = "LobbyService" };
-            thread.Start();
+            host = new JsonHttpHost("LobbyService", Answer, e => DetailsOnly(500, e.Message));
+            host.OnRequest = request => { lock (gate) requestLog.Add(request); };
+            BaseUrl = host.Start();
+            Port = host.Port;
             return BaseUrl;
         }
 
         public void Stop()
         {
-            if (listener == null) return;
-            try { listener.Stop(); listener.Close(); } catch (Exception) { }
-            listener = null;
+            if (host == null) return;
+            host.Stop();
+            host = null;
         }
 
-        void Serve()
+        string Answer(string method, string path, System.Collections.Specialized.NameValueCollection query, string body, out int httpStatus)
         {
-            while (listener != null && listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); }
-                catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
-            }
-        }
-
-        void Handle(HttpListenerContext ctx)
-        {
-            int httpStatus = 200;
-            string reply;
-            try
-            {
-                string body = string.Empty;
-                if (ctx.Request.HasEntityBody)
-                {
-                    using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
-                }
-                lock (gate)
-                {
-                    requestLog.Add(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
-                    reply = Route(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, body, out httpStatus);
-                }
-            }
-            catch (Exception e)
-            {
-                httpStatus = 500;
-                reply = DetailsOnly(500, e.Message);
-            }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply);
-            try
-            {
-                ctx.Response.StatusCode = httpStatus;
-                ctx.Response.ContentType = "application/json; charset=utf-8";
-                ctx.Response.ContentLength64 = bytes.Length;
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.OutputStream.Close();
-            }
-            catch (Exception) { }
+            lock (gate) return Route(method, path, query, body, out httpStatus);
         }
 
         string Route(string method, string path, System.Collections.Specialized.NameValueCollection query, string body, out int httpStatus)

@@ -41,7 +41,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using GameServer.Tournament;
 
 namespace GameServer.Slot
 {

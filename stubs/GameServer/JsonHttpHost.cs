@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace GameServer.Tournament
+namespace GameServer
 {
     public class JsonHttpHost
     {
@@ -21,6 +21,9 @@ namespace GameServer.Tournament
 
         public string BaseUrl { get; private set; }
         public int Port { get; private set; }
+
+        /// <summary>Optional: told "METHOD /path?query" of each request before it is answered.</summary>
+        public Action<string> OnRequest;
 
         public JsonHttpHost(string _name, Handler _handler, Func<Exception, string> _errorReply)
         {
@@ -74,6 +77,7 @@ namespace GameServer.Tournament
                 {
                     using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
                 }
+                if (OnRequest != null) OnRequest(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
                 reply = handler(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, body, out httpStatus);
             }
             catch (Exception e)
