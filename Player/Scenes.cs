@@ -31,6 +31,11 @@ namespace Player
             Engine.RegisterScene(3, "_newAppLobbyMobile", SetupAppLobby);
             Engine.RegisterScene(4, "_newAppHtmlMobile", () => { });
             Engine.RegisterScene(5, "_newAppHtmlTournamentMobile", () => { });
+            SlotScenes.Register();
+            SlotScenesG2.Register();
+            FishScenes.Register();
+            ArcadeScenes.Register();
+            TournamentScenes.Register();
 
             // PopupManager.GetPopupResourcesInstance instantiates this Resources prefab.
             BuildPopupParent(Resources.Load<GameObject>("Prefabs/PopupParent"));
@@ -42,18 +47,28 @@ namespace Player
         /// </summary>
         public static void StartServers()
         {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("LOBBY_SERVER_URL")))
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("LOBBY_SERVER_URL")))
             {
-                return;
+                lobbyService = new GameServer.LobbyService();
+                string url = lobbyService.Start();
+                Environment.SetEnvironmentVariable("LOBBY_SERVER_URL", url);
+                Console.WriteLine("[server] lobby service stand-in at " + url);
             }
-            lobbyService = new GameServer.LobbyService();
-            string url = lobbyService.Start();
-            Environment.SetEnvironmentVariable("LOBBY_SERVER_URL", url);
-            Console.WriteLine("[server] lobby service stand-in at " + url);
+            SlotScenes.StartServers(lobbyService);
+            SlotScenesG2.StartServers(lobbyService);
+            FishScenes.StartServers(lobbyService);
+            ArcadeScenes.StartServers(lobbyService);
+            TournamentScenes.StartServers(lobbyService);
+            LobbyFeatures.StartServers(lobbyService);
         }
 
         public static void StopServers()
         {
+            SlotScenes.StopServers();
+            FishScenes.StopServers();
+            ArcadeScenes.StopServers();
+            TournamentScenes.StopServers();
+            LobbyFeatures.StopServers();
             if (lobbyService != null)
             {
                 lobbyService.Stop();
@@ -197,6 +212,7 @@ namespace Player
                 if (gameList != null) Set(lobby, "gameListController", gameList);
                 if (jackpot != null) Set(lobby, "jackpotController", jackpot);
             }
+            LobbyFeatures.Setup(canvas);
         }
 
         static Component AddByName(GameObject go, string typeName)

@@ -1,5 +1,5 @@
 // The Player's slot scenes: what the scene of a slot room holds (root objects, components, the inspector values a job
-// needs), for one G3 room (7300) and one G2 room (5000), and the start of the slot server stand-in they talk to.
+// needs), for the G3 rooms (7300), and the start of the slot server stand-in they talk to.
 //
 // The slot classes are found by name in the game's assembly: a room whose classes are not in the build yet is
 // registered but loads empty (a "[slot]" line says which class is missing).
@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
+using static Player.SceneKit;
 
 namespace Player
 {
@@ -19,8 +20,6 @@ namespace Player
     {
         public const int Room7300Index = 100;
         public const string Room7300Scene = "SlotRoom7300";
-        public const int Room5000Index = 101;
-        public const string Room5000Scene = "SlotRoom5000";
 
         /// <summary>The game ticket a directly loaded room logs in with (the server opens a guest account for an unknown one).</summary>
         public static string DirectTicket = "direct-ticket";
@@ -33,11 +32,10 @@ namespace Player
         public static void Register()
         {
             Engine.RegisterScene(Room7300Index, Room7300Scene, SetupRoom7300);
-            Engine.RegisterScene(Room5000Index, Room5000Scene, SetupRoom5000);
         }
 
         /// <summary>Starts the slot server stand-in unless SLOT_SERVER_URL already names one.</summary>
-        public static void StartServers()
+        public static void StartServers(GameServer.LobbyService lobby)
         {
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SLOT_SERVER_URL")))
             {
@@ -295,47 +293,12 @@ namespace Player
             Set(handler, "actionPropertieses", ToArray(setType, sets));
         }
 
-        // ---------------- scene 101: G2 room 5000 (SlotRoom5000Buffalo) ----------------
-        const string G2 = "ValbeTia.SlotMachine.";
-
-        static void SetupRoom5000()
-        {
-            if (!Available(Room5000Scene, G2 + "SlotRoom5000Buffalo", G2 + "Room5000SpinManager"))
-            {
-                return;
-            }
-            PointAtSlotServer();
-            GameObject root = new GameObject("SlotRoom5000Buffalo");
-            Component room = root.AddComponent(T(G2 + "SlotRoom5000Buffalo"));
-            Set(room, "gameId", "5000");
-            Set(room, "protocolVersion", "51.0.0");
-            Component spinManager = root.AddComponent(T(G2 + "Room5000SpinManager"));
-            Set(room, "spinManager", spinManager);
-            // The reels the spin manager starts by name ("reel1".."reel5"), each a reel manager of the room.
-            Type reelType = T(G2 + "Room5000ReelManager") ?? T(G2 + "ReelManagerV3");
-            GameObject reels = Child(root, "Reels");
-            for (int i = 1; i <= 5 && reelType != null; i++)
-            {
-                Child(reels, "reel" + i).AddComponent(reelType);
-            }
-            Type lineManager = T(G2 + "Room5000LineManager");
-            if (lineManager != null)
-            {
-                Child(root, "LineManager").AddComponent(lineManager);
-            }
-            Type playController = T(G2 + "Controller.Room5000PlayControllerManager");
-            if (playController != null)
-            {
-                Child(root, "PlayController").AddComponent(playController);
-            }
-        }
-
         // ---------------- pointing a room at the stand-in ----------------
         /// <summary>
         /// A room loaded without the lobby gets the stand-in's URL and DirectTicket through the game manager, as the
         /// lobby's game login would have set them.
         /// </summary>
-        static void PointAtSlotServer()
+        internal static void PointAtSlotServer()
         {
             Type gmType = T("BriveMex.ValbeTiaGameManager");
             if (gmType == null)
@@ -351,91 +314,6 @@ namespace Player
             Set(gm, "lobbyServiceToken", "direct");
             Set(gm, "loginGameToken", DirectTicket);
             Set(gm, "LoginGameUrl", Environment.GetEnvironmentVariable("SLOT_SERVER_URL"));
-        }
-
-        // ---------------- helpers ----------------
-        static Assembly game;
-
-        static Type T(string name)
-        {
-            if (game == null)
-            {
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    if (a.GetName().Name == "Assembly-CSharp") game = a;
-                }
-                if (game == null) game = Assembly.Load("Assembly-CSharp");
-            }
-            return game.GetType(name);
-        }
-
-        static bool Available(string scene, params string[] typeNames)
-        {
-            foreach (string name in typeNames)
-            {
-                if (T(name) == null)
-                {
-                    Console.WriteLine("[slot] " + scene + ": " + name + " is not in the build");
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        static Type Concrete(string baseName)
-        {
-            Type b = T(baseName);
-            if (b == null) return null;
-            foreach (Type t in game.GetTypes())
-            {
-                if (!t.IsAbstract && b.IsAssignableFrom(t)) return t;
-            }
-            return null;
-        }
-
-        static object New(string typeName)
-        {
-            return Activator.CreateInstance(T(typeName), true);
-        }
-
-        static Array ToArray(Type elementType, List<object> items)
-        {
-            Array a = Array.CreateInstance(elementType, items.Count);
-            for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
-            return a;
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        static void Set(object target, string member, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(member, Any | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-                PropertyInfo p = t.GetProperty(member, Any | BindingFlags.DeclaredOnly);
-                if (p != null && p.CanWrite) { p.SetValue(target, value); return; }
-            }
-            throw new MissingMemberException(target.GetType().Name, member);
-        }
-
-        static object Get(object target, string member)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(member, Any | BindingFlags.DeclaredOnly);
-                if (f != null) return f.GetValue(target);
-                PropertyInfo p = t.GetProperty(member, Any | BindingFlags.DeclaredOnly);
-                if (p != null && p.CanRead) return p.GetValue(target);
-            }
-            throw new MissingMemberException(target.GetType().Name, member);
         }
     }
 }

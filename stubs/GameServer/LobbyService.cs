@@ -26,7 +26,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-    public class LobbyService
+    public partial class LobbyService
     {
         public class Account
         {
@@ -191,9 +191,19 @@ namespace GameServer
             lock (gate) return Route(method, path, query, body, out httpStatus);
         }
 
+        /// <summary>The games the gamelist lists and gamelogin opens; each game part adds its own.</summary>
+        public readonly List<LobbyGame> Games = new List<LobbyGame>();
+
+        public void AddGame(LobbyGame game)
+        {
+            lock (gate) Games.Add(game);
+        }
+
         string Route(string method, string path, System.Collections.Specialized.NameValueCollection query, string body, out int httpStatus)
         {
             httpStatus = 200;
+            string feature = RouteFeature(method, path, query, body, ref httpStatus);
+            if (feature != null) return feature;
             if (path == "/mobileservice/app/version") return Version(query);
             if (path == "/mobileservice/language/locale") return Language(query);
             if (path.StartsWith("/mobileservice/asset/", StringComparison.Ordinal)) return GameList(path.Substring("/mobileservice/asset/".Length));

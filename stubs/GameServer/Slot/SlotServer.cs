@@ -44,7 +44,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer.Slot
 {
-    public class SlotServer
+    public partial class SlotServer
     {
         public class Account
         {

@@ -1,0 +1,96 @@
+// The Player's scene-setup helpers shared by the game parts' scene files: the game's types by name, and inspector values
+// set the way a scene file would set them.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    internal static class SceneKit
+    {
+        static Assembly game;
+
+        internal static Type T(string name)
+        {
+            if (game == null)
+            {
+                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    if (a.GetName().Name == "Assembly-CSharp") game = a;
+                }
+                if (game == null) game = Assembly.Load("Assembly-CSharp");
+            }
+            return game.GetType(name);
+        }
+
+        internal static bool Available(string scene, params string[] typeNames)
+        {
+            foreach (string name in typeNames)
+            {
+                if (T(name) == null)
+                {
+                    Console.WriteLine("[slot] " + scene + ": " + name + " is not in the build");
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        internal static Type Concrete(string baseName)
+        {
+            Type b = T(baseName);
+            if (b == null) return null;
+            foreach (Type t in game.GetTypes())
+            {
+                if (!t.IsAbstract && b.IsAssignableFrom(t)) return t;
+            }
+            return null;
+        }
+
+        internal static object New(string typeName)
+        {
+            return Activator.CreateInstance(T(typeName), true);
+        }
+
+        internal static Array ToArray(Type elementType, List<object> items)
+        {
+            Array a = Array.CreateInstance(elementType, items.Count);
+            for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+            return a;
+        }
+
+        internal static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        internal const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        internal static void Set(object target, string member, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(member, Any | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+                PropertyInfo p = t.GetProperty(member, Any | BindingFlags.DeclaredOnly);
+                if (p != null && p.CanWrite) { p.SetValue(target, value); return; }
+            }
+            throw new MissingMemberException(target.GetType().Name, member);
+        }
+
+        internal static object Get(object target, string member)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(member, Any | BindingFlags.DeclaredOnly);
+                if (f != null) return f.GetValue(target);
+                PropertyInfo p = t.GetProperty(member, Any | BindingFlags.DeclaredOnly);
+                if (p != null && p.CanRead) return p.GetValue(target);
+            }
+            throw new MissingMemberException(target.GetType().Name, member);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// The Player's tournament and star-ranking scenes, and the start of the tournament server stand-in: what each scene holds (root objects, components, the inspector values a job needs).
+using System;
+using UnityEngine;
+using UnityEngine.StandIn;
+using static Player.SceneKit;
+
+namespace Player
+{
+    public static class TournamentScenes
+    {
+        public static void Register()
+        {
+        }
+
+        /// <summary>Starts the stand-in servers and adds their games to the lobby's game list (lobby is null when LOBBY_SERVER_URL named another server).</summary>
+        public static void StartServers(GameServer.LobbyService lobby)
+        {
+        }
+
+        public static void StopServers()
+        {
+        }
+    }
+}
