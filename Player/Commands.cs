@@ -34,14 +34,14 @@ namespace Player
                     case "type": return TypeText(rest);
                     case "key": return Key(rest);
                     case "wait": return Wait(rest);
-                    case "show": return Show();
+                    case "show": return Show(rest);
                     case "quit":
                     case "exit":
                         QuitCommanded = true;
                         Application.Quit();
                         return "bye";
                     default:
-                        return "unknown command: " + verb + " (click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, show, quit)";
+                        return "unknown command: " + verb + " (click <object or shown text>, type <object> <text>, key <KeyCode>, wait <seconds>, show [text], quit)";
                 }
             }
             catch (Exception e)
@@ -64,7 +64,13 @@ namespace Player
             target = Unquote(target);
             if (target.Length == 0) return "usage: click <object>";
             List<GameObject> found = Engine.FindAll(target);
-            if (found.Count == 0) return "no such object: " + target;
+            if (found.Count == 0)
+            {
+                // What a person sees: the clickable object that shows this text (a tile by its title, a button by its label).
+                GameObject shown = ClickableShowing(target);
+                if (shown == null) return "no such object: " + target;
+                found.Add(shown);
+            }
             foreach (GameObject go in found)
             {
                 if (ClickObject(go))
@@ -74,6 +80,34 @@ namespace Player
                 }
             }
             return "not clickable: " + target;
+        }
+
+        // The nearest clickable object at or above an object whose text is the given one; objects on a faded-out
+        // canvas group (alpha 0: pooled or hidden) are skipped.
+        static GameObject ClickableShowing(string text)
+        {
+            foreach (GameObject go in Engine.AllActiveObjects())
+            {
+                if (TextOf(go) != text) continue;
+                for (Transform t = go.transform; t != null; t = t.parent)
+                {
+                    if (!IsClickable(t.gameObject)) continue;
+                    CanvasGroup group = t.GetComponent<CanvasGroup>();
+                    if (group != null && group.alpha <= 0f) break;
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        static bool IsClickable(GameObject go)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c is IPointerClickHandler) return true;
+                if (c != null && c.GetType().GetMethod("SimulateClick", BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null) != null) return true;
+            }
+            return false;
         }
 
         static bool ClickObject(GameObject go)
@@ -184,8 +218,12 @@ namespace Player
             KeyCode key;
             if (!Enum.TryParse(rest.Trim(), true, out key) || !Enum.IsDefined(typeof(KeyCode), key)) return "unknown key: " + rest;
             Engine.PressKey(key);
-            Engine.Step();
-            Engine.Step();
+            // Each frame (key down, then key up) lasts longer than a fixed step, so FixedUpdate sees the key too.
+            for (int i = 0; i < 2; i++)
+            {
+                System.Threading.Thread.Sleep((int)(Time.fixedDeltaTime * 1000f) + 2);
+                Engine.Step();
+            }
             return "pressed " + key;
         }
 
@@ -198,15 +236,18 @@ namespace Player
         }
 
         // ---- show ----
-        static string Show()
+        // With a filter, only the lines that contain it.
+        static string Show(string filter)
         {
             StringBuilder sb = new StringBuilder();
             sb.Append("scene: ").Append(SceneManager.GetActiveScene().name);
             foreach (GameObject go in Engine.AllActiveObjects())
             {
-                sb.Append('\n').Append(Engine.PathOf(go));
+                string line = Engine.PathOf(go);
                 string text = TextOf(go);
-                if (text != null) sb.Append(": ").Append(text.Replace("\r", "").Replace("\n", "\\n"));
+                if (text != null) line += ": " + text.Replace("\r", "").Replace("\n", "\\n");
+                if (filter.Length > 0 && line.IndexOf(filter, StringComparison.OrdinalIgnoreCase) < 0) continue;
+                sb.Append('\n').Append(line);
             }
             return sb.ToString();
         }
@@ -224,6 +265,15 @@ namespace Player
                     if (s != null) return s;
                 }
                 catch (Exception) { }
+            }
+            // A web view shows the page it loaded.
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c != null && c.GetType().Name == "UniWebView")
+                {
+                    PropertyInfo url = c.GetType().GetProperty("Url", BindingFlags.Instance | BindingFlags.Public);
+                    if (url != null) return (string)url.GetValue(c);
+                }
             }
             return null;
         }

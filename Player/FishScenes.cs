@@ -1,6 +1,25 @@
 // The Player's fish families' rooms, and the start of the fish server stand-in: what each scene holds (root objects, components, the inspector values a job needs).
+//
+// The families (MinoDex.Fish, Fish4, ...) are copies of one framework with the same class names, so one setup builds a
+// family's room from its namespace. The classes are found by name: a family not in the build is registered but loads
+// empty (a "[slot]" line names the missing class).
+//
+// Pointing a room at the server: the game gets its ticket from the host (ValbeTiaGameManager, tagged GameMetadata:
+// Init -> IGame.OnInitialize(ticket)), and GameImpl picks the server's host and port itself (fixed per environment; the
+// lobby's gamelogin url is not read by these games). The stand-in setting FISH_SERVER (host:port) points GameImpl at the
+// stand-in. Coming from the lobby the ticket is the lobby's game token (the server accepts it through OnGameLogin); a
+// room scene loaded directly gets DirectTicket, as if the lobby had sent it.
+//
+// Layout (world units, camera 19.2 x 10.8): seats 1-2 at the bottom, 3-4 at the top; fish swim the routes between the
+// edges; bullets bounce off the walls. The own gun fires toward the mouse while Mouse0 is held (`key Mouse0`), or
+// straight on with auto shot (`click AutoButton`); `click BetPlus`/`BetMinus` change the bet, `click WeaponButton` asks
+// for the next weapon, `click HomeButton` leaves for the lobby.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
 using static Player.SceneKit;
 
@@ -8,17 +27,631 @@ namespace Player
 {
     public static class FishScenes
     {
+        public const int FishIndex = 200;
+        public const string FishScene = "SM_AC_Fish";
+
+        /// <summary>The families' rooms: scene index, scene name (the lobby's "scene"), namespace, the room's controller, game id and title.</summary>
+        static readonly string[][] Rooms =
+        {
+            new[] { "200", FishScene, "MinoDex.Fish", "FishGameController", "8001", "Fish Hunter" },
+            new[] { "201", "SM_AC_Fish4", "MinoDex.Fish4", "FishGameController", "8002", "Fish Hunter 4" },
+            new[] { "202", "SM_AC_Fish5", "MinoDex.Fish5", "FishGameController", "8003", "Fish Hunter 5" },
+            new[] { "203", "SM_AC_Fish9", "MinoDex.Fish9", "FishGameController", "8004", "Fish Hunter 9" },
+            new[] { "204", "SM_AC_Fish10", "MinoDex.Fish10", "FishGameController", "8005", "Fish Hunter 10" },
+            new[] { "205", "SM_AC_MicroFish", "MinoDex.MicroFish", "FishGameController", "8006", "Micro Fish" },
+            new[] { "206", "SM_AC_LiKuiFish", "MinoDex.BranoNex", "LiKuiFishGameController", "8007", "LiKui Fish" },
+            new[] { "207", "SM_AC_Dino2", "MinoDex.Dino2", "FishGameController", "8008", "Dino Hunter" },
+        };
+
+        /// <summary>The game ticket a directly loaded room plays with (the server's account DirectPlayer).</summary>
+        public const string DirectTicket = "direct-fish-ticket";
+        public const string DirectPlayer = "guest";
+
+        static GameServer.Fish.FishServer fishServer;
+
+        /// <summary>The fish server stand-in this process started, or null when FISH_SERVER named another server.</summary>
+        public static GameServer.Fish.FishServer FishServer { get { return fishServer; } }
+
         public static void Register()
         {
+            foreach (string[] room in Rooms)
+            {
+                string[] r = room;
+                Engine.RegisterScene(int.Parse(r[0]), r[1], () => SetupRoom(r[2], r[1], r[3]));
+            }
         }
 
         /// <summary>Starts the stand-in servers and adds their games to the lobby's game list (lobby is null when LOBBY_SERVER_URL named another server).</summary>
         public static void StartServers(GameServer.LobbyService lobby)
         {
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("FISH_SERVER")))
+            {
+                return;
+            }
+            fishServer = new GameServer.Fish.FishServer();
+            fishServer.Start();
+            fishServer.AcceptTicket(DirectTicket, DirectPlayer, GameServer.Fish.FishServer.START_CREDIT);
+            Environment.SetEnvironmentVariable("FISH_SERVER", "127.0.0.1:" + fishServer.TcpPort);
+            Console.WriteLine("[server] fish server stand-in at 127.0.0.1:" + fishServer.TcpPort);
+
+            GameServer.Fish.FishServer server = fishServer;
+            if (lobby != null)
+            {
+                foreach (string[] r in Rooms)
+                {
+                    lobby.AddGame(new GameServer.LobbyGame
+                    {
+                        Id = r[4],
+                        Title = r[5],
+                        Scene = r[1],
+                        Category = 1,
+                        Url = server.LoginUrl,
+                        OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, balance),
+                        BalanceOf = playerId => server.HasAccount(playerId) ? server.GetCredit(playerId) : (double?)null,
+                    });
+                }
+            }
         }
 
         public static void StopServers()
         {
+            if (fishServer != null)
+            {
+                fishServer.Stop();
+                fishServer = null;
+                Environment.SetEnvironmentVariable("FISH_SERVER", null);
+            }
+        }
+
+        // ---------------- a family's room ----------------
+        const int Seats = 4;
+        const int FishTypes = 10;
+        const float HalfWidth = 9.6f;
+        const float HalfHeight = 5.4f;
+
+        static void SetupRoom(string ns, string scene, string controllerName)
+        {
+            string p = ns + ".";
+            if (!Available(scene, p + controllerName, p + "PoolView", p + "GunView", p + "FishDataManager", p + "GameImpl", p + "UserInfoView"))
+            {
+                return;
+            }
+            PointAtFishServer();
+            templates = null;
+
+            GameObject cameraGo = new GameObject("Main Camera");
+            cameraGo.tag = "MainCamera";
+            cameraGo.transform.position = new Vector3(0f, 0f, -10f);
+            Camera cam = cameraGo.AddComponent<Camera>();
+            cam.orthographic = true;
+            cam.orthographicSize = HalfHeight;
+
+            // The host link and the connection.
+            GameObject implGo = new GameObject("GameImpl");
+            Component impl = implGo.AddComponent(T(p + "GameImpl"));
+            GameObject dmGo = new GameObject("FishDataManager", typeof(RectTransform));
+            Component dm = Add(dmGo, p + "FishDataManager");
+            Put(dm, "integrateWithOneS", true);
+            Put(dm, "debugText", Label(dmGo, "DebugText", string.Empty));
+            GameObject loginPanel = Child(dmGo, "LoginPanel");
+            loginPanel.SetActive(false);
+            Put(dm, "loginPanel", loginPanel);
+
+            GameObject game = new GameObject("Game", typeof(RectTransform));
+            Component controller = Child(game, "GameController").AddComponent(T(p + controllerName));
+
+            // Where fish are seen: a trigger over the screen (fish inside are valid targets), and walls that bullets bounce off.
+            GameObject area = Child(game, "GameArea");
+            Component gameArea = Add(area, p + "Fish_GameAreaBehavior");
+            BoxCollider2D areaBox = area.AddComponent<BoxCollider2D>();
+            areaBox.isTrigger = true;
+            areaBox.size = new Vector2(HalfWidth * 2f, HalfHeight * 2f);
+            area.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            Wall(game, "WallLeft", new Vector2(-HalfWidth - 0.5f, 0f), new Vector2(1f, 14f), new Vector2(-HalfWidth + 0.2f, 0f));
+            Wall(game, "WallRight", new Vector2(HalfWidth + 0.5f, 0f), new Vector2(1f, 14f), new Vector2(HalfWidth - 0.2f, 0f));
+            Wall(game, "WallTop", new Vector2(0f, HalfHeight + 0.5f), new Vector2(22f, 1f), new Vector2(0f, HalfHeight - 0.2f));
+            Wall(game, "WallBottom", new Vector2(0f, -HalfHeight - 0.5f), new Vector2(22f, 1f), new Vector2(0f, -HalfHeight + 0.2f));
+
+            Component background = SetupBackground(game, p);
+
+            // The pool: routes, the fish, the seats.
+            GameObject poolGo = Child(game, "PoolView");
+            Component pool = Add(poolGo, p + "PoolView");
+            GameObject routes = Child(poolGo, "Routes");
+            Component rc = Add(routes, p + "RouteCollection");
+            Put(rc, "leftPoint", Point(routes, "Left", -HalfWidth - 1.5f, 0f));
+            Put(rc, "rightPoint", Point(routes, "Right", HalfWidth + 1.5f, 0f));
+            Put(rc, "topPoint", Point(routes, "Top", 0f, HalfHeight + 1.2f));
+            Put(rc, "btmPoint", Point(routes, "Bottom", 0f, -HalfHeight - 1.2f));
+            Put(rc, "longLeftPoint", Point(routes, "LongLeft", -HalfWidth - 4f, 0f));
+            Put(rc, "longRightPoint", Point(routes, "LongRight", HalfWidth + 4f, 0f));
+            Put(rc, "longTopPoint", Point(routes, "LongTop", 0f, HalfHeight + 3.5f));
+            Put(rc, "longBtmPoint", Point(routes, "LongBottom", 0f, -HalfHeight - 3.5f));
+            Put(pool, "rc", rc);
+            Put(pool, "fishHolder", Child(poolGo, "FishHolder"));
+            Put(pool, "spawnPoint", new GameObject[]
+            {
+                Point(routes, "SpawnLeft", -HalfWidth - 1.5f, 0f).gameObject, Point(routes, "SpawnTop", 0f, HalfHeight + 1.2f).gameObject,
+                Point(routes, "SpawnRight", HalfWidth + 1.5f, 0f).gameObject, Point(routes, "SpawnBottom", 0f, -HalfHeight - 1.2f).gameObject,
+            });
+
+            GameObject net = NetPrefab(scene, p);
+            GameObject[] bullets = { BulletPrefab(scene, p, 1, net), BulletPrefab(scene, p, 2, net) };
+            List<GameObject> singles = new List<GameObject>();
+            for (int type = 1; type <= FishTypes; type++)
+            {
+                singles.Add(FishPrefab(scene, p, "Fish" + type, type, 1));
+            }
+            Put(pool, "group1Pref", singles.ToArray());
+            Put(pool, "groupPref", new GameObject[] { FishPrefab(scene, p, "School", 1, 5) });
+            Put(pool, "coin", Prefab(scene + "/Coin", go => go.AddComponent<SpriteRenderer>()));
+            GameObject payout = Prefab(scene + "/Payout", go => Label(go, "Amount", string.Empty).gameObject.AddComponent<Animator>());
+            Put(pool, "payoutTextPrefab", new GameObject[] { payout, payout, payout, payout });
+
+            GameObject seatHolder = Child(poolGo, "SeatHolder");
+            Put(pool, "seatHolder", seatHolder);
+            Array guns = Array.CreateInstance(T(p + "GunView"), Seats);
+            Array users = Array.CreateInstance(T(p + "UserInfoView"), Seats);
+            for (int i = 0; i < Seats; i++)
+            {
+                bool top = i >= 2;
+                GameObject seat = Child(seatHolder, "Seat" + (i + 1));
+                seat.transform.localPosition = new Vector3(i == 0 || i == 3 ? -4.5f : 4.5f, top ? HalfHeight - 0.5f : -HalfHeight + 0.5f, 0f);
+                seat.transform.localEulerAngles = new Vector3(0f, 0f, top ? 180f : 0f);
+                guns.SetValue(Gun(seat, p, bullets), i);
+                users.SetValue(User(seat, p), i);
+            }
+            Put(pool, "gunList", guns);
+            Put(pool, "userList", users);
+
+            // Round clock, error and reconnect screens.
+            GameObject frame = Child(game, "FrameView");
+            Component fv = Add(frame, p + "FrameView");
+            Put(fv, "timeText", Label(frame, "Time", string.Empty));
+            GameObject errorGo = Child(game, "ErrorView");
+            Component ev = Add(errorGo, p + "Fish_ErrorView");
+            Put(ev, "errorMessage", Label(errorGo, "Message", string.Empty).gameObject);
+            Put(ev, "exitButton", TextButton(errorGo, "ExitButton", "OK").gameObject);
+            errorGo.SetActive(false);
+            GameObject reconnect = Child(game, "Reconnecting");
+            Label(reconnect, "Message", "Reconnecting...");
+            reconnect.SetActive(false);
+
+            Put(controller, "pv", pool);
+            Put(controller, "fv", fv);
+            Put(controller, "ev", ev);
+            Put(controller, "reconnectObj", reconnect);
+
+            Component[] sound = Sound(game, p);
+            Put(pool, "sfxController", sound[0]);
+            Put(pool, "musicController", sound[1]);
+            Component features = SetupBottomBar(game, p, pool);
+
+            // References between the scene's objects (what the room's components point at by type).
+            Link(new[] { implGo, dmGo, game }, new[] { impl, dm, controller, gameArea, background, pool, rc, fv, ev, sound[0], sound[1], features });
+        }
+
+        /// <summary>Each family component's empty reference to one of the room's single objects points at it.</summary>
+        static void Link(GameObject[] roots, Component[] singles)
+        {
+            foreach (GameObject root in roots)
+            {
+                foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(true))
+                {
+                    for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                    {
+                        foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
+                        {
+                            bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized;
+                            if (!f.IsStatic && serialized && f.FieldType == typeof(Sprite[]) && (f.GetValue(c) == null || ((Sprite[])f.GetValue(c)).Length == 0))
+                            {
+                                // Art the scene holds: blank sprites for each look the code switches between.
+                                Sprite[] sprites = new Sprite[4];
+                                for (int i = 0; i < sprites.Length; i++)
+                                {
+                                    sprites[i] = Resources.Load<Sprite>("Fish/" + f.Name + i);
+                                }
+                                f.SetValue(c, sprites);
+                                continue;
+                            }
+                            if (f.IsStatic || !serialized || !typeof(Component).IsAssignableFrom(f.FieldType) || f.GetValue(c) as UnityEngine.Object != null)
+                            {
+                                continue;
+                            }
+                            foreach (Component single in singles)
+                            {
+                                if (single != null && single != c && f.FieldType.IsInstanceOfType(single))
+                                {
+                                    f.SetValue(c, single);
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>The own gun's bet buttons, the gun objects per type, the bullets it fires.</summary>
+        static Component Gun(GameObject seat, string p, GameObject[] bullets)
+        {
+            GameObject gunGo = Child(seat, "Gun");
+            Component gun = Add(gunGo, p + "GunView");
+            GameObject launcher = Child(gunGo, "Launcher");
+            launcher.transform.localPosition = new Vector3(0f, 0.9f, 0f);
+            Put(gun, "launcher", launcher.transform);
+            Put(gun, "betText", Label(gunGo, "Bet", string.Empty));
+            GameObject auto = Child(gunGo, "AutoOn");
+            auto.SetActive(false);
+            Put(gun, "autoOnImage", auto);
+            GameObject[] gunObjects = new GameObject[4];
+            for (int g = 0; g < gunObjects.Length; g++)
+            {
+                gunObjects[g] = Child(gunGo, "Gun" + (g + 1));
+            }
+            Put(gun, "gunObject", gunObjects);
+            Put(gun, "bulletPrefs", bullets);
+            Put(gun, "minusBetButton", TextButton(seat, "BetMinus", "-"));
+            Put(gun, "plusBetButton", TextButton(seat, "BetPlus", "+"));
+            Put(gun, "lightingPos", Child(gunGo, "LightingPos"));
+            Put(gun, "votexPos", Child(gunGo, "VotexPos"));
+            Put(gun, "winText", Label(gunGo, "Win", string.Empty));
+            return gun;
+        }
+
+        static Component User(GameObject seat, string p)
+        {
+            GameObject userGo = Child(seat, "User");
+            userGo.transform.localPosition = new Vector3(2f, 0f, 0f);
+            Component user = Add(userGo, p + "UserInfoView");
+            GameObject holder = Child(userGo, "Holder");
+            holder.AddComponent<Image>();
+            Put(user, "userHolder", holder);
+            Put(user, "spriteArr", new Sprite[] { Resources.Load<Sprite>("Fish/OwnSeat"), Resources.Load<Sprite>("Fish/OtherSeat") });
+            Put(user, "nameText", Label(holder, "Name", string.Empty));
+            Text credit = Label(holder, "Credit", string.Empty);
+            credit.gameObject.AddComponent<Animator>();
+            Put(user, "coinText", credit);
+            GameObject arrow = Child(userGo, "Arrow");
+            arrow.SetActive(false);
+            Put(user, "playerArrow", arrow);
+            return user;
+        }
+
+        /// <summary>Maps 1-5 (the server sends 1-3), the water and logo shown between rounds, the map titles.</summary>
+        static Component SetupBackground(GameObject game, string p)
+        {
+            GameObject bgGo = Child(game, "Background");
+            Component bg = Add(bgGo, p + "Fish_BackgroundBehavior");
+            GameObject[] maps = new GameObject[5];
+            GameObject[] titles = new GameObject[5];
+            for (int i = 0; i < maps.Length; i++)
+            {
+                maps[i] = Child(bgGo, "Map" + (i + 1));
+                maps[i].AddComponent<SpriteRenderer>();
+                maps[i].AddComponent<Animator>();
+                titles[i] = Child(bgGo, "Title" + (i + 1));
+                titles[i].AddComponent<Animator>();
+            }
+            Put(bg, "bg", maps);
+            Put(bg, "titleObj", titles);
+            GameObject water = Child(bgGo, "Water");
+            water.AddComponent<SpriteRenderer>();
+            water.AddComponent<RawImage>();
+            Put(bg, "waterBg", water);
+            GameObject logo = Child(bgGo, "Logo");
+            logo.AddComponent<SpriteRenderer>();
+            logo.AddComponent<Image>();
+            Put(bg, "logoBg", logo);
+            GameObject taco = Child(bgGo, "TacoMap");
+            Add(taco, p + "TacoMapController");
+            Put(bg, "tacoBg", taco);
+            GameObject crocodile = Child(bgGo, "CrocodileMap");
+            crocodile.AddComponent<Animator>();
+            Put(bg, "crocodileBg", crocodile);
+            return bg;
+        }
+
+        /// <summary>Options (home, sound, music, paytable, auto shot) and the weapon button, which the scene wires to PoolView.PlayerChangeWeapon.</summary>
+        static Component SetupBottomBar(GameObject game, string p, Component pool)
+        {
+            GameObject bar = Child(game, "BottomBar");
+            Component features = Add(bar, p + "Fish_BottomFeaturesController");
+            GameObject options = Child(bar, "Options");
+            Put(features, "optionContent", options);
+            PutButton(features, "arrowObj", bar, "OptionArrow", true);
+            PutButton(features, "homeObj", options, "HomeButton", true);
+            PutButton(features, "soundOnObj", options, "SoundOn", true);
+            PutButton(features, "soundOffObj", options, "SoundOff", false);
+            PutButton(features, "bgmOnObj", options, "MusicOn", true);
+            PutButton(features, "bgmOffObj", options, "MusicOff", false);
+            PutButton(features, "infoObj", options, "InfoButton", true);
+            PutButton(features, "autoObj", bar, "AutoButton", true);
+            Buttons(features, bar);
+
+            // The family's panels the bar opens (hidden until shown), with their buttons.
+            foreach (string panel in new[] { "Fish_PaytableView", "Fish_LeaveView", "Fish_VolumeView" })
+            {
+                GameObject panelGo = Child(game, panel.Substring(5));
+                Component view = Add(panelGo, p + panel);
+                if (view == null)
+                {
+                    UnityEngine.Object.Destroy(panelGo);
+                    continue;
+                }
+                Buttons(view, panelGo);
+                panelGo.SetActive(false);
+                Put(features, char.ToLowerInvariant(panel[5]) + panel.Substring(6), view);
+            }
+
+            // The families whose bar has no weapon button: the scene wires one to PoolView.PlayerChangeWeapon.
+            MethodInfo change = pool.GetType().GetMethod("PlayerChangeWeapon", Type.EmptyTypes);
+            if (change != null && bar.transform.Find("WeaponButton") == null)
+            {
+                TextButton(bar, "WeaponButton", "Weapon").onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), pool, change));
+            }
+            return features;
+        }
+
+        /// <summary>A button for the component's field of that name, where this copy has the field.</summary>
+        static void PutButton(Component c, string field, GameObject parent, string name, bool shown)
+        {
+            if (c == null || c.GetType().GetField(field, Any) == null || c.GetType().GetField(field, Any).FieldType != typeof(GameObject))
+            {
+                return;
+            }
+            GameObject button = TextButton(parent, name, name).gameObject;
+            button.SetActive(shown);
+            Put(c, field, button);
+        }
+
+        /// <summary>The names a person clicks, for the bar's buttons of each copy.</summary>
+        static readonly Dictionary<string, string> ButtonNames = new Dictionary<string, string>
+        {
+            { "autoObj", "AutoButton" }, { "autoShootButton", "AutoButton" }, { "homeObj", "HomeButton" }, { "homeButton", "HomeButton" },
+            { "changeWeaponObj", "WeaponButton" }, { "changeWeaponButton", "WeaponButton" }, { "weaponButton", "WeaponButton" },
+        };
+
+        /// <summary>Each of the component's empty GameObject fields (one or a list) gets a button of its name.</summary>
+        static void Buttons(Component c, GameObject parent)
+        {
+            if (c == null)
+            {
+                return;
+            }
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsStatic || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                    {
+                        continue;
+                    }
+                    string name;
+                    if (!ButtonNames.TryGetValue(f.Name, out name))
+                    {
+                        name = f.Name;
+                    }
+                    if (f.FieldType == typeof(GameObject) && f.GetValue(c) as GameObject == null)
+                    {
+                        f.SetValue(c, TextButton(parent, name, f.Name).gameObject);
+                    }
+                    else if (f.FieldType == typeof(GameObject[]) && (f.GetValue(c) == null || ((GameObject[])f.GetValue(c)).Length == 0))
+                    {
+                        f.SetValue(c, new GameObject[] { TextButton(parent, name + "0", f.Name).gameObject, TextButton(parent, name + "1", f.Name).gameObject });
+                    }
+                }
+            }
+        }
+
+        // ---------------- prefabs ----------------
+        /// <summary>A prefab (an asset, built once).</summary>
+        static GameObject Prefab(string path, Action<GameObject> build)
+        {
+            GameObject prefab = Resources.Load<GameObject>(path);
+            if (prefab.transform.childCount == 0 && prefab.GetComponents<Component>().Length == 1)
+            {
+                build(prefab);
+            }
+            return prefab;
+        }
+
+        // The fish groups the room copies are objects of the scene, off screen: the engine's blank prefabs sit under an
+        // inactive root, where GetComponentInChildren (PoolView reads each fish prefab's type so) finds nothing.
+        static GameObject templates;
+
+        static GameObject Template(string name, Action<GameObject> build)
+        {
+            if (templates == null)
+            {
+                templates = new GameObject("Templates", typeof(RectTransform));
+                templates.transform.position = new Vector3(1000f, 1000f, 0f);
+            }
+            GameObject template = Child(templates, name);
+            build(template);
+            return template;
+        }
+
+        /// <summary>A group of count fish of one type on its path (the group's first child carries its animator).</summary>
+        static GameObject FishPrefab(string scene, string p, string name, int type, int count)
+        {
+            return Template(name, go =>
+            {
+                Add(go, p + "GroupBehavior");
+                GameObject body = Child(go, "Body");
+                body.AddComponent<Animator>();
+                for (int i = 0; i < count; i++)
+                {
+                    GameObject fish = Child(body, "Fish" + type);
+                    fish.tag = "Fish";
+                    fish.transform.localPosition = new Vector3(0f, (i - (count - 1) / 2f) * 1.1f, 0f);
+                    fish.AddComponent<SpriteRenderer>();
+                    BoxCollider2D box = fish.AddComponent<BoxCollider2D>();
+                    box.isTrigger = true;
+                    box.size = new Vector2(1f, 1.2f);
+                    Put(Add(fish, p + "FishBehavior"), "fishType", type);
+                }
+            });
+        }
+
+        static GameObject BulletPrefab(string scene, string p, int type, GameObject net)
+        {
+            return Prefab(scene + "/Bullet" + type, go =>
+            {
+                go.AddComponent<SpriteRenderer>();
+                BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+                box.isTrigger = true;
+                box.size = new Vector2(0.3f, 0.3f);
+                go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                Component bullet = Add(go, p + "Fish_BulletBehavior");
+                Put(bullet, "speed", 12f);
+                Put(bullet, "_bulletType", type);
+                Put(bullet, "explosivePrefab", net);
+                Put(bullet, "betCategorySprite", new Sprite[] { Resources.Load<Sprite>("Fish/Bullet0"), Resources.Load<Sprite>("Fish/Bullet1"), Resources.Load<Sprite>("Fish/Bullet2") });
+            });
+        }
+
+        /// <summary>The net a bullet opens on a fish: it reports the fish it covers.</summary>
+        static GameObject NetPrefab(string scene, string p)
+        {
+            return Prefab(scene + "/Net", go =>
+            {
+                CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
+                circle.isTrigger = true;
+                circle.radius = 0.8f;
+                go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                Add(go, p + "NetBehavior");
+            });
+        }
+
+        // ---------------- helpers ----------------
+        /// <summary>Adds the family's component of that name, or nothing when the family has no such class.</summary>
+        static Component Add(GameObject go, string typeName)
+        {
+            Type type = T(typeName);
+            return type == null ? null : go.AddComponent(type);
+        }
+
+        /// <summary>Sets the inspector value where the family's class has that field (the copies differ a little).</summary>
+        static void Put(object target, string member, object value)
+        {
+            if (target == null)
+            {
+                return;
+            }
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(member, Any | BindingFlags.DeclaredOnly);
+                PropertyInfo pi = f == null ? t.GetProperty(member, Any | BindingFlags.DeclaredOnly) : null;
+                Type type = f != null ? f.FieldType : pi != null ? pi.PropertyType : null;
+                if (type == null)
+                {
+                    continue;
+                }
+                if (type.IsArray && value != null && !value.GetType().IsArray)
+                {
+                    // One object where this copy holds a list of them.
+                    Array one = Array.CreateInstance(type.GetElementType(), 1);
+                    one.SetValue(value, 0);
+                    value = one;
+                }
+                if (value == null || type.IsInstanceOfType(value))
+                {
+                    Set(target, member, value);
+                }
+                return;
+            }
+        }
+
+        /// <summary>The family's sound controllers, each clip list holding blank clips.</summary>
+        static Component[] Sound(GameObject game, string p)
+        {
+            GameObject sound = Child(game, "Sound");
+            GameObject sfx = Child(sound, "Sfx");
+            sfx.AddComponent<AudioSource>();
+            GameObject music = Child(sound, "Music");
+            music.AddComponent<AudioSource>();
+            Component[] controllers = { Add(sfx, p + "FishSfxController"), Add(music, p + "FishMusicController") };
+            foreach (Component c in controllers)
+            {
+                if (c == null)
+                {
+                    continue;
+                }
+                for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.FieldType == typeof(AudioClip))
+                        {
+                            f.SetValue(c, AudioClip.Create(f.Name, 1, 1, 44100, false));
+                        }
+                        else if (f.FieldType == typeof(AudioClip[]))
+                        {
+                            AudioClip[] clips = new AudioClip[12];
+                            for (int i = 0; i < clips.Length; i++)
+                            {
+                                clips[i] = AudioClip.Create(f.Name + i, 1, 1, 44100, false);
+                            }
+                            f.SetValue(c, clips);
+                        }
+                    }
+                }
+            }
+            return controllers;
+        }
+
+        static void Wall(GameObject parent, string name, Vector2 position, Vector2 size, Vector2 edge)
+        {
+            GameObject wall = Child(parent, name);
+            wall.tag = "Wall";
+            wall.transform.localPosition = position;
+            wall.AddComponent<BoxCollider2D>().size = size;
+            GameObject edgeGo = Child(wall, "Edge");
+            edgeGo.transform.position = edge;
+        }
+
+        static Transform Point(GameObject parent, string name, float x, float y)
+        {
+            GameObject go = Child(parent, name);
+            go.transform.localPosition = new Vector3(x, y, 0f);
+            return go.transform;
+        }
+
+        static Text Label(GameObject parent, string name, string text)
+        {
+            Text label = Child(parent, name).AddComponent<Text>();
+            label.text = text;
+            return label;
+        }
+
+        static Button TextButton(GameObject parent, string name, string text)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<Image>();
+            Button button = go.AddComponent<Button>();
+            Label(go, "Text", text);
+            return button;
+        }
+
+        /// <summary>
+        /// A room loaded without the lobby gets DirectTicket through the game manager, as the lobby's game login would
+        /// have set it.
+        /// </summary>
+        internal static void PointAtFishServer()
+        {
+            Type gmType = T("BriveMex.ValbeTiaGameManager");
+            object gm = gmType.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+            if (!string.IsNullOrEmpty((string)Get(gm, "loginGameToken")))
+            {
+                return;
+            }
+            Set(gm, "IsLoadFromLobby", true);
+            if (string.IsNullOrEmpty((string)Get(gm, "lobbyServiceToken")))
+            {
+                Set(gm, "lobbyServiceToken", "direct");
+            }
+            Set(gm, "loginGameToken", DirectTicket);
         }
     }
 }

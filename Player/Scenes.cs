@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.StandIn;
 using BriveMex;
+using BriveMex.Game;
 using BriveMex.Language;
 
 namespace Player
@@ -29,8 +30,8 @@ namespace Player
             Engine.RegisterScene(1, "_newAppLoginMobile", SetupAppLogin);
             Engine.RegisterScene(2, "_newAppLoading", SetupAppLoading);
             Engine.RegisterScene(3, "_newAppLobbyMobile", SetupAppLobby);
-            Engine.RegisterScene(4, "_newAppHtmlMobile", () => { });
-            Engine.RegisterScene(5, "_newAppHtmlTournamentMobile", () => { });
+            Engine.RegisterScene(4, "_newAppHtmlMobile", SetupAppHtml);
+            Engine.RegisterScene(5, "_newAppHtmlTournamentMobile", SetupAppHtml);
             SlotScenes.Register();
             SlotScenesG2.Register();
             FishScenes.Register();
@@ -200,21 +201,259 @@ namespace Player
         static void SetupAppLobby()
         {
             GameObject canvas = Root("Canvas");
+            // Prefabs the scene refers to (tiles, pages): held under an inactive root, so only their copies run.
+            GameObject prefabs = Root("Prefabs");
+            prefabs.SetActive(false);
 
-            // The lobby's classes join the build with the lobby issue: the scene holds those that are in it.
-            Component lobby = AddByName(Child(canvas.transform, "AppLobby"), "BriveMex.AppLobbyController");
-            Component playerData = AddByName(Child(canvas.transform, "PlayerData"), "BriveMex.LobbyPlayerDataController");
-            Component gameList = AddByName(Child(canvas.transform, "GameList"), "BriveMex.Game.LobbyMobileGameListPanelController");
-            Component jackpot = AddByName(Child(canvas.transform, "Jackpot"), "BriveMex.LobbyJackpotDataController");
-            if (lobby != null)
-            {
-                if (playerData != null) Set(lobby, "playerDataController", playerData);
-                if (gameList != null) Set(lobby, "gameListController", gameList);
-                if (jackpot != null) Set(lobby, "jackpotController", jackpot);
-            }
+            AppLobbyController lobby = Child(canvas.transform, "AppLobby").AddComponent<AppLobbyController>();
+
+            LobbyPlayerDataController playerData = Child(canvas.transform, "PlayerData").AddComponent<LobbyPlayerDataController>();
+            // The refresh button (shown after 15 s without an answer) asks for the player data at once.
+            Button btnRefresh = TextButton(playerData.transform, "BtnRefresh", "Refresh");
+            btnRefresh.onClick.AddListener(playerData.StartRefreshPlayerData);
+            Set(playerData, "btnRefresh", btnRefresh);
+
+            LobbyJackpotDataController jackpot = Child(canvas.transform, "Jackpot").AddComponent<LobbyJackpotDataController>();
+            Set(jackpot, "txtJackpotValue", Label(jackpot.transform, "txtJackpotValue", "0"));
+
+            BriveMex.Game.LobbyMobileGameListPanelController gameList = SetupGameList(canvas, prefabs);
+
+            Set(lobby, "playerDataController", playerData);
+            Set(lobby, "gameListController", gameList);
+            Set(lobby, "jackpotController", jackpot);
             LobbyFeatures.Setup(canvas);
+            // The lobby's one sound controller (LobbyFeatures may hand the game list its own) plays the game list's effects too.
+            AddGameListSounds((NewAppLobbySoundController)SceneKit.Get(gameList, "soundController"));
         }
 
+        static readonly FilterType[] FilterTabs =
+        {
+            FilterType.Hot, FilterType.All, FilterType.Slot, FilterType.Arcade, FilterType.Table, FilterType.LiveCasino,
+            FilterType.FunGame, FilterType.Tournament, FilterType.Favourite, FilterType.RecentPlayed, FilterType.SpecialEvent, FilterType.GiveawayEvent,
+        };
+
+        /// <summary>
+        /// The game list panel: two page scrollers (game pages, special events), the page dots, the empty-list notes,
+        /// one filter tab per FilterType (BtnFilter{type}), and the prefabs of a page, a column and a game tile.
+        /// </summary>
+        static BriveMex.Game.LobbyMobileGameListPanelController SetupGameList(GameObject canvas, GameObject prefabs)
+        {
+            GameObject panel = Child(canvas.transform, "GameList");
+            panel.GetComponent<RectTransform>().sizeDelta = new Vector2(1280f, 560f);
+            BriveMex.Game.LobbyMobileGameListPanelController gameList = panel.AddComponent<BriveMex.Game.LobbyMobileGameListPanelController>();
+
+            Set(gameList, "mPoolParent", Child(panel.transform, "Pool").transform);
+            Set(gameList, "mHorizontalScrollSnap", PageScroller(panel.transform, "mHorizontalScrollSnap"));
+            Set(gameList, "mSpecialEventScrollRectParent", PageScroller(panel.transform, "mSpecialEventScrollRectParent"));
+
+            GameObject dots = Child(panel.transform, "Pagination");
+            ScrollSnapPagination pagination = dots.AddComponent<ScrollSnapPagination>();
+            GameObject dotParent = Child(dots.transform, "Dots");
+            dotParent.AddComponent<ToggleGroup>();
+            dotParent.AddComponent<CanvasGroup>();
+            GameObject dot = Child(prefabs.transform, "PageDot");
+            dot.AddComponent<Toggle>();
+            Set(pagination, "paginationBullet", dot);
+            Set(pagination, "paginationParent", dotParent.GetComponent<RectTransform>());
+            Set(gameList, "mPagination", pagination);
+
+            Set(gameList, "mComingSoon", Note(panel.transform, "ComingSoon", "Coming soon"));
+            Set(gameList, "mEmptyFavorite", Note(panel.transform, "EmptyFavourite", "No favourite games yet"));
+            Set(gameList, "mEmptyRecent", Note(panel.transform, "EmptyRecent", "No recently played games"));
+            Set(gameList, "LayoutPaddingMin", new Vector2Int(20, 20));
+            Set(gameList, "LayoutPaddingMax", new Vector2Int(20, 20));
+            Set(gameList, "LayoutSpacing", 10f);
+
+            // Thumbnail sizes come from the unknown (placeholder) sprites: a large tile is 2 small ones high.
+            Set(gameList, "unknownLarge", BlankSprite("unknownLarge", 240, 300));
+            Set(gameList, "unknownSmall", BlankSprite("unknownSmall", 240, 145));
+
+            GameObject page = Child(prefabs.transform, "GamePage");
+            page.AddComponent<HorizontalLayoutGroup>();
+            Set(gameList, "gameDataPage", page);
+            GameObject column = Child(prefabs.transform, "GameColumn");
+            column.AddComponent<VerticalLayoutGroup>();
+            Set(gameList, "gameDataItemParent", column);
+            Set(gameList, "gameRoomButton", GameTile(prefabs.transform));
+            GameObject banner = Child(prefabs.transform, "TopGameBanner");
+            banner.AddComponent<CanvasGroup>();
+            Set(gameList, "topGameBanner", banner);
+
+            Type filterButtonType = typeof(BriveMex.Game.BaseGameListController).GetNestedType("FilterButton", BindingFlags.NonPublic);
+            GameObject tabs = Child(panel.transform, "FilterTabs");
+            Array filterButtons = Array.CreateInstance(filterButtonType, FilterTabs.Length);
+            for (int i = 0; i < FilterTabs.Length; i++)
+            {
+                object filter = Activator.CreateInstance(filterButtonType, true);
+                Set(filter, "targetButton", TextButton(tabs.transform, "BtnFilter" + FilterTabs[i], FilterTabs[i].ToString()));
+                Set(filter, "filterType", FilterTabs[i]);
+                Set(filter, "filterPriority", i);
+                filterButtons.SetValue(filter, i);
+            }
+            Set(gameList, "filterToggleButtonArr", filterButtons);
+
+            GameObject soundGo = Child(panel.transform, "GameListSound");
+            NewAppLobbySoundController sound = soundGo.AddComponent<NewAppLobbySoundController>();
+            sound.baseAudio = new ValbeTia.SlotMachine.Sound.AudioManager.BaseAudio();
+            sound.baseAudio.asSfx = Child(soundGo.transform, "Sfx").AddComponent<AudioSource>();
+            sound.baseAudio.asBGM = Child(soundGo.transform, "BGM").AddComponent<AudioSource>();
+            Set(sound, "audioClips", new NewAppLobbySoundController.AudioClipProperties[0]);
+            Set(gameList, "soundController", sound);
+            return gameList;
+        }
+
+        /// <summary>The effects the game list plays (tile click, download, favourite, page scroll), added where missing.</summary>
+        static void AddGameListSounds(NewAppLobbySoundController sound)
+        {
+            List<NewAppLobbySoundController.AudioClipProperties> clips = new List<NewAppLobbySoundController.AudioClipProperties>(
+                (NewAppLobbySoundController.AudioClipProperties[])SceneKit.Get(sound, "audioClips") ?? new NewAppLobbySoundController.AudioClipProperties[0]);
+            foreach (string key in new[] { "selectgame", "selectgame-tournament", "downloadgame", "favourite", "pagescroll" })
+            {
+                if (clips.Exists(c => c.key == key)) continue;
+                NewAppLobbySoundController.AudioClipProperties clip = new NewAppLobbySoundController.AudioClipProperties();
+                clip.key = key;
+                clip.clip = AudioClip.Create(key, 4410, 1, 44100, false);
+                clips.Add(clip);
+            }
+            Set(sound, "audioClips", clips.ToArray());
+        }
+
+        // A horizontal page scroller: a ScrollRect whose content holds the pages, arrow buttons, and looping pages.
+        static UnityEngine.UI.Extensions.HorizontalScrollSnap PageScroller(Transform parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.GetComponent<RectTransform>().sizeDelta = new Vector2(1280f, 560f);
+            ScrollRect scroll = go.AddComponent<ScrollRect>();
+            GameObject content = Child(go.transform, "Content");
+            scroll.content = content.GetComponent<RectTransform>();
+            scroll.viewport = go.GetComponent<RectTransform>();
+            UnityEngine.UI.Extensions.HorizontalScrollSnap snap = go.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            snap.NextButton = TextButton(go.transform, "NextButton", ">").gameObject;
+            snap.PrevButton = TextButton(go.transform, "PrevButton", "<").gameObject;
+            go.AddComponent<UnityEngine.UI.Extensions.UI_InfiniteScroll>();
+            return snap;
+        }
+
+        static CanvasGroup Note(Transform parent, string name, string text)
+        {
+            Text label = Label(parent, name, text);
+            CanvasGroup group = label.gameObject.AddComponent<CanvasGroup>();
+            group.alpha = 0f;
+            return group;
+        }
+
+        static Sprite BlankSprite(string name, int width, int height)
+        {
+            Texture2D texture = new Texture2D(width, height);
+            texture.name = name;
+            Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, width, height), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
+        }
+
+        /// <summary>
+        /// The game tile prefab (BriveMex.Game.GameRoom): a button over the thumbnail, with its title, label, download
+        /// ring and icons, and the favourite toggle. The pool names its copies GameRoom_0, GameRoom_1...
+        /// </summary>
+        static GameObject GameTile(Transform prefabs)
+        {
+            GameObject tile = Child(prefabs, "GameRoom");
+            tile.GetComponent<RectTransform>().sizeDelta = new Vector2(240f, 300f);
+            CanvasGroup tileGroup = tile.AddComponent<CanvasGroup>();
+            tile.AddComponent<Image>();
+            tile.AddComponent<Button>();
+            BriveMex.Game.GameRoom room = tile.AddComponent<BriveMex.Game.GameRoom>();
+
+            GameObject container = Child(tile.transform, "Container");
+            GameObject frame = Child(container.transform, "Frame");
+            GameObject thumbnailParent = Child(container.transform, "ThumbnailContainer");
+            RawImage thumbnail = Child(thumbnailParent.transform, "Thumbnail").AddComponent<RawImage>();
+            GameObject info = Child(container.transform, "Info");
+            Image label = Child(info.transform, "Label").AddComponent<Image>();
+            Image progress = Child(info.transform, "DownloadProgress").AddComponent<Image>();
+            GameObject title = Child(info.transform, "Title");
+            CanvasGroup titleGroup = title.AddComponent<CanvasGroup>();
+            Label(title.transform, "Text", string.Empty);
+            GameObject favourite = Child(info.transform, "Favourite");
+            CanvasGroup favouriteGroup = favourite.AddComponent<CanvasGroup>();
+            favouriteGroup.alpha = 0f;
+            GameObject toggleGo = Child(favourite.transform, "ToggleFavourite");
+            toggleGo.AddComponent<Image>();
+            Toggle toggle = toggleGo.AddComponent<Toggle>();
+            toggle.isOn = false;
+
+            Set(room, "thisCanvasGroup", tileGroup);
+            Set(room, "thisContainer", container.GetComponent<RectTransform>());
+            Set(room, "imgThumbnail", thumbnail);
+            Set(room, "imgLabel", label);
+            Set(room, "imgDownloadProgressFiller", progress);
+            Set(room, "downloadThumbnailIndicatorContainer", Icon(info.transform, "LoadingThumbnail"));
+            Set(room, "gameTitleContainer", titleGroup);
+            Set(room, "toggleFavouriteContainer", favouriteGroup);
+            Set(room, "cancelIconContainer", Icon(info.transform, "CancelIcon"));
+            Set(room, "updateIconContainer", Icon(info.transform, "UpdateIcon"));
+            Set(room, "downloadIconContainer", Icon(info.transform, "DownloadIcon"));
+            Set(room, "willBeBackContainer", Icon(info.transform, "WillBeBack"));
+            Set(room, "toggleFavourite", toggle);
+            Set(room, "frameContainer", frame.GetComponent<RectTransform>());
+            Set(room, "thumbnailContainer", thumbnailParent.GetComponent<RectTransform>());
+            Set(room, "infoContainer", info.GetComponent<RectTransform>());
+            // The game-mode thumbnail is a prefab of its own, beside the tile.
+            GameObject gameMode = Child(prefabs, "GameModeThumbnail");
+            Set(room, "prefabGameMode", gameMode.AddComponent<BriveMex.Game.GameModePrefabGameRoomHandler>());
+            return tile;
+        }
+
+        static CanvasGroup Icon(Transform parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<Image>();
+            CanvasGroup group = go.AddComponent<CanvasGroup>();
+            group.alpha = 0f;
+            return group;
+        }
+
+        // ---------------- scenes 4 and 5: _newAppHtmlMobile, _newAppHtmlTournamentMobile ----------------
+        /// <summary>
+        /// The in-app web page (HTML5 game, live casino, event, register, wallet, live support): BaseHTMLController with
+        /// its web view (the UniWebView stand-in), the transition cover, the error log and the buttons back to the lobby.
+        /// </summary>
+        static void SetupAppHtml()
+        {
+            GameObject canvas = Root("Canvas");
+            GameObject html = Child(canvas.transform, "HtmlPage");
+            GameObject mobile = Child(html.transform, "MobileWebView");
+            mobile.AddComponent<UniWebView>();
+            GameObject desktop = Child(html.transform, "DesktopBrowser");
+            GameObject desktopControls = Child(html.transform, "DesktopBrowserControls");
+            Animator transition = Child(html.transform, "Transition").AddComponent<Animator>();
+            GameObject log = Child(html.transform, "Log");
+            Text message = Label(log.transform, "Message", string.Empty);
+            Button btnOk = TextButton(log.transform, "BtnOk", "OK");
+            GameObject buttons = Child(html.transform, "ButtonHolder");
+            buttons.AddComponent<Animator>();
+            Button btnLobby = TextButton(buttons.transform, "BtnLobby", "Lobby");
+            GameObject navigation = Child(html.transform, "NavigationBar");
+            Button btnBack = TextButton(navigation.transform, "BtnBackLobby", "Back");
+
+            Component controller = AddByName(Child(canvas.transform, "HtmlController"), "BaseHTMLController");
+            if (controller == null)
+            {
+                return;
+            }
+            Set(controller, "mobileWebview", mobile);
+            Set(controller, "desktopBrowser", desktop);
+            Set(controller, "desktopBrowserControls", desktopControls);
+            Set(controller, "transitionAnimator", transition);
+            Set(controller, "logObject", log);
+            Set(controller, "message", message);
+            Set(controller, "btnOk", btnOk);
+            Set(controller, "btnLobby", btnLobby);
+            Set(controller, "btnBackLobbyMobile", btnBack);
+            Set(controller, "buttonHolder", buttons);
+        }
+
+        // A class of the game found by name: null while it is not in the build.
         static Component AddByName(GameObject go, string typeName)
         {
             Type type = typeof(ValbeTiaGameManager).Assembly.GetType(typeName);

@@ -2,8 +2,10 @@
 // needs). The rooms talk to the slot server stand-in that SlotScenes starts.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using static Player.SceneKit;
 
 namespace Player
@@ -12,49 +14,353 @@ namespace Player
     {
         public const int Room5000Index = 101;
         public const string Room5000Scene = "SlotRoom5000";
+        public const string Room5000Title = "Buffalo";
+
+        const string G2 = "ValbeTia.SlotMachine.";
 
         public static void Register()
         {
             Engine.RegisterScene(Room5000Index, Room5000Scene, SetupRoom5000);
         }
 
+        /// <summary>
+        /// Tells the slot server stand-in the layout of each room (reels, rows, the room's own pay lines and line bets,
+        /// G2 rows top first and lines from 0) and lists the rooms in the lobby.
+        /// </summary>
         public static void StartServers(GameServer.LobbyService lobby)
         {
+            GameServer.Slot.SlotServer server = SlotScenes.SlotServer;
+            if (server == null)
+            {
+                return;
+            }
+            AddRoom(server, lobby, "5000", Room5000Title, Room5000Scene, G2 + "SlotRoom5000Buffalo", 5);
         }
 
-        // ---------------- scene 101: G2 room 5000 (SlotRoom5000Buffalo) ----------------
-        const string G2 = "ValbeTia.SlotMachine.";
+        static void AddRoom(GameServer.Slot.SlotServer server, GameServer.LobbyService lobby, string slotId, string title, string scene, string roomType, int jackpotId)
+        {
+            Type type = T(roomType);
+            if (type == null)
+            {
+                return;
+            }
+            // The room's layout methods read no scene state: they are asked on an object that is not in any scene.
+            object room = RuntimeHelpers.GetUninitializedObject(type);
+            int rows = (int)type.GetMethod("Rows").Invoke(room, null);
+            int cols = (int)type.GetMethod("Cols").Invoke(room, null);
+            int[][] lines = (int[][])type.GetMethod("LineDefinition").Invoke(room, null);
+            int[] bets = (int[])type.GetMethod("LineBetValues").Invoke(room, null);
+            server.AddG2Room(slotId, cols, rows, lines, Array.ConvertAll(bets, b => (long)b), jackpotId);
+            lobby?.AddGame(new GameServer.LobbyGame
+            {
+                Id = slotId,
+                Title = title,
+                Scene = scene,
+                Category = 0,
+                Url = server.GameServiceUrl,
+                OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, (long)balance),
+                BalanceOf = playerId =>
+                {
+                    long b = server.BalanceOf(playerId);
+                    return b < 0 ? (double?)null : b;
+                },
+            });
+        }
 
+        // ---------------- scene 101: G2 room 5000 (SlotRoom5000Buffalo, server P051) ----------------
         static void SetupRoom5000()
         {
-            if (!Available(Room5000Scene, G2 + "SlotRoom5000Buffalo", G2 + "Room5000SpinManager"))
+            if (!Available(Room5000Scene, G2 + "SlotRoom5000Buffalo", G2 + "Room5000SpinManager", G2 + "Room5000ReelManager",
+                G2 + "Room5000SymbolManager", G2 + "Room5000LineManager", G2 + "Controller.Room5000PlayControllerManager",
+                G2 + "Sound.Room5000AudioManager", G2 + "Controller.FreeSpinControllerV4"))
             {
                 return;
             }
             SlotScenes.PointAtSlotServer();
+            MainCamera();
             GameObject root = new GameObject("SlotRoom5000Buffalo");
             Component room = root.AddComponent(T(G2 + "SlotRoom5000Buffalo"));
             Set(room, "gameId", "5000");
             Set(room, "protocolVersion", "51.0.0");
             Component spinManager = root.AddComponent(T(G2 + "Room5000SpinManager"));
             Set(room, "spinManager", spinManager);
-            // The reels the spin manager starts by name ("reel1".."reel5"), each a reel manager of the room.
-            Type reelType = T(G2 + "Room5000ReelManager") ?? T(G2 + "ReelManagerV3");
-            GameObject reels = Child(root, "Reels");
-            for (int i = 1; i <= 5 && reelType != null; i++)
+            GameObject[] climax = new GameObject[6];
+            for (int i = 0; i < climax.Length; i++)
             {
-                Child(reels, "reel" + i).AddComponent(reelType);
+                climax[i] = Child(root, "ReelClimax" + (i + 1));
             }
-            Type lineManager = T(G2 + "Room5000LineManager");
-            if (lineManager != null)
+            Set(room, "reelClimaxFrame", climax);
+            Set(spinManager, "slotReelsObject", Reels(root, 6, 4, T(G2 + "Room5000ReelManager"), T(G2 + "Room5000SymbolManager")));
+            Lines(root.AddComponent(T(G2 + "Room5000LineManager")), 50, 6, 4);
+            Child(root, "Shake").AddComponent(T(G2 + "ShakeEffect"));
+            Set(room, "audioManager", Audio(Child(root, "Audio").AddComponent(T(G2 + "Sound.Room5000AudioManager")), 6));
+            Set(room, "playController", PlayBar(Child(root, "PlayController"), T(G2 + "Controller.Room5000PlayControllerManager")));
+            Set(room, "freeSpinPlayController", FreeSpinBar(Child(root, "FreeSpinController"), T(G2 + "Controller.FreeSpinControllerV4")));
+            TopBar(root);
+            PopUps(Child(root, "PopUp").AddComponent(T(G2 + "PopUpManagerV2")));
+            GameObject bigWin = Child(root, "BigWin");
+            Component bigWinView = bigWin.AddComponent(T(G2 + "CustomBigWin.CustomBigWinV2"));
+            Give(bigWinView, "textBigWinAmount", typeof(tk2dTextMesh));
+            Give(bigWinView, "bigWinContinueBtn", typeof(tk2dUIItem), typeof(tk2dSprite));
+            Set(room, "bigWinContent", bigWin);
+            Child(root, "Help").AddComponent(T(G2 + "HelpManagerV3"));
+            Set(room, "jackpotGame", JackpotGame(Child(root, "JackpotGame"), T(G2 + "Game.Room5000FlipThreeJackpotGame"), 12));
+        }
+
+        /// <summary>
+        /// A pick game of count pieces, each a button over three children (cover, effect, prize), and the progress marks
+        /// of each jackpot tier.
+        /// </summary>
+        static Component JackpotGame(GameObject holder, Type gameType, int count)
+        {
+            holder.AddComponent<CanvasGroup>();
+            Component game = holder.AddComponent(gameType);
+            GameObject board = Child(holder, "Board");
+            GameObject[] pieces = new GameObject[count];
+            for (int i = 0; i < count; i++)
             {
-                Child(root, "LineManager").AddComponent(lineManager);
+                pieces[i] = Child(board, "piece" + (i + 1));
+                pieces[i].AddComponent<Image>();
+                pieces[i].AddComponent<Button>();
+                Child(pieces[i], "cover").AddComponent<Image>();
+                Child(pieces[i], "effect");
+                Child(pieces[i], "prize").AddComponent<Image>();
             }
-            Type playController = T(G2 + "Controller.Room5000PlayControllerManager");
-            if (playController != null)
+            Set(game, "selectionHolder", pieces);
+            object progression = Get(game, "progressionBar");
+            foreach (string tier in new[] { "grand", "major", "minor", "mini" })
             {
-                Child(root, "PlayController").AddComponent(playController);
+                GameObject[] marks = new GameObject[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    marks[i] = Child(holder, tier + "Progress" + (i + 1));
+                }
+                Set(progression, tier + "ProgressObject", marks);
             }
+            return game;
+        }
+
+        /// <summary>The feature pop-ups (free spins won, free spin choice, free spins over, bonus), each with a Next button.</summary>
+        static void PopUps(Component popUps)
+        {
+            List<GameObject> next = new List<GameObject>();
+            foreach (string popUp in new[] { "freeSpinStartPopup", "freeSpinEndPopup", "freeSpinSelectionPopup", "bonusPopup" })
+            {
+                GameObject go = Give(popUps, popUp);
+                GameObject button = Child(go, "NextButton");
+                button.AddComponent<Button>();
+                next.Add(button);
+            }
+            Give(popUps, "freeSpinValueText", typeof(Text));
+            Set(popUps, "nextButtons", next.ToArray());
+        }
+
+        /// <summary>The top bar: player name and balance, setting and help buttons.</summary>
+        static void TopBar(GameObject root)
+        {
+            Type topBarType = T("SM_TopUIBarManager");
+            if (topBarType == null)
+            {
+                return;
+            }
+            Component topBar = Child(root, "TopBar").AddComponent(topBarType);
+            Give(topBar, "usernameText", typeof(Text));
+            Give(topBar, "balanceText", typeof(Text));
+        }
+
+        /// <summary>The scene's camera (the rooms scale their bars to its aspect).</summary>
+        static void MainCamera()
+        {
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+        }
+
+        /// <summary>A child named after the field, carrying the components the code reads from it, set into the field.</summary>
+        static GameObject Give(Component owner, string field, params Type[] components)
+        {
+            GameObject go = Child(owner.gameObject, field);
+            foreach (Type c in components)
+            {
+                go.AddComponent(c);
+            }
+            System.Reflection.FieldInfo f = null;
+            for (Type t = owner.GetType(); f == null && t != null; t = t.BaseType)
+            {
+                f = t.GetField(field, Any | System.Reflection.BindingFlags.DeclaredOnly);
+            }
+            Set(owner, field, f != null && typeof(Component).IsAssignableFrom(f.FieldType) ? (object)go.GetComponent(f.FieldType) : go);
+            return go;
+        }
+
+        /// <summary>The line drawings and number plates of count pay lines.</summary>
+        static void Lines(Component lineManager, int count, int cols, int rows)
+        {
+            GameObject holder = Child(lineManager.gameObject, "Lines");
+            GameObject[] lines = new GameObject[count];
+            GameObject[] plates = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                lines[i] = Child(holder, "line" + (i + 1));
+                plates[i] = Child(holder, "lineNumber" + (i + 1));
+                plates[i].AddComponent<tk2dSprite>();
+            }
+            Set(lineManager, "reelsLine", lines);
+            Set(lineManager, "reelsSymbols", plates);
+            // The win amount texts on each cell (reels left to right, rows top to bottom).
+            Type payoutType = T(G2 + "LineManagerV3+PayoutInfoV2");
+            if (payoutType != null && payoutType.IsInstanceOfType(Get(lineManager, "payout") ?? New(G2 + "LineManagerV3+PayoutInfoV2")))
+            {
+                object payout = Get(lineManager, "payout") ?? New(G2 + "LineManagerV3+PayoutInfoV2");
+                Type reelType = T(G2 + "LineManagerV3+PayoutInfoV2+PayoutReel");
+                Array payoutReels = Array.CreateInstance(reelType, cols);
+                for (int c = 0; c < cols; c++)
+                {
+                    object reel = Activator.CreateInstance(reelType);
+                    GameObject[] texts = new GameObject[rows];
+                    for (int r = 0; r < rows; r++)
+                    {
+                        texts[r] = Child(holder, "payout" + c + "_" + r);
+                        texts[r].AddComponent<EasyFontTextMesh>();
+                    }
+                    Set(reel, "textPayout", texts);
+                    payoutReels.SetValue(reel, c);
+                }
+                Set(payout, "payoutReel", payoutReels);
+                Set(lineManager, "payout", payout);
+            }
+        }
+
+        /// <summary>
+        /// The room's audio: a source per reel and for the multi-sound effects, a mixer with its groups, and one blank clip
+        /// for each clip list the room plays from (reel stops, feature cues, climax sequence).
+        /// </summary>
+        static Component Audio(Component audio, int cols)
+        {
+            AudioSource[] reels = new AudioSource[cols];
+            for (int i = 0; i < cols; i++)
+            {
+                reels[i] = Child(audio.gameObject, "asReel" + (i + 1)).AddComponent<AudioSource>();
+            }
+            Set(audio, "asReels", reels);
+            AudioSource[] multi = new AudioSource[6];
+            for (int i = 0; i < multi.Length; i++)
+            {
+                multi[i] = Child(audio.gameObject, "asMulti" + (i + 1)).AddComponent<AudioSource>();
+            }
+            Set(audio, "asMultiSource", multi);
+            UnityEngine.Audio.AudioMixer mixer = new UnityEngine.Audio.AudioMixer();
+            MixerGroups(audio, mixer);
+            object baseAudio = Get(audio, "baseAudio");
+            if (baseAudio == null)
+            {
+                baseAudio = New("ValbeTia.SlotMachine.Sound.AudioManager+BaseAudio");
+                Set(audio, "baseAudio", baseAudio);
+            }
+            Set(baseAudio, "mixer", mixer);
+            MixerGroups(baseAudio, mixer);
+            object clip = Get(audio, "clip");
+            if (clip == null)
+            {
+                clip = Activator.CreateInstance(audio.GetType().GetField("clip").FieldType);
+                Set(audio, "clip", clip);
+            }
+            foreach (System.Reflection.FieldInfo f in clip.GetType().GetFields())
+            {
+                if (f.FieldType == typeof(AudioClip[]))
+                {
+                    AudioClip[] clips = new AudioClip[cols];
+                    for (int i = 0; i < cols; i++)
+                    {
+                        clips[i] = AudioClip.Create(f.Name + i, 1, 1, 44100, false);
+                    }
+                    f.SetValue(clip, clips);
+                }
+            }
+            return audio;
+        }
+
+        static void MixerGroups(object target, UnityEngine.Audio.AudioMixer mixer)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in t.GetFields(Any | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.FieldType == typeof(UnityEngine.Audio.AudioMixerGroup))
+                    {
+                        f.SetValue(target, mixer.FindMatchingGroups(f.Name)[0]);
+                    }
+                }
+            }
+        }
+
+        /// <summary>The free-spin bar: its texts, spin and stop buttons (the stop button a child named StopButton).</summary>
+        static Component FreeSpinBar(GameObject holder, Type barType)
+        {
+            Component bar = holder.AddComponent(barType);
+            foreach (string text in new[] { "textFreeSpinBetValue", "textFreeSpinTotalLines", "textFreeSpinLineBet", "textFreeSpinTotalBet",
+                "textFreeSpinWin", "textFreeSpinTotalWin", "textFreeSpinLeft", "titleWin", "titleTotalWin", "titleStartFreeSpins",
+                "titleFreeSpinsLeft", "titleBetValue", "titleLine", "titleLineBet", "titleTotalBet" })
+            {
+                Give(bar, text, typeof(EasyFontTextMesh));
+            }
+            Give(bar, "freeSpinPressButton", typeof(tk2dUIItem));
+            GameObject stop = Give(bar, "stopSpin");
+            GameObject stopButton = Child(stop, "StopButton");
+            stopButton.AddComponent<tk2dUIItem>();
+            stopButton.AddComponent<tk2dSprite>();
+            Give(bar, "spinBtn", typeof(tk2dUIItem), typeof(tk2dSprite));
+            Give(bar, "SpinBtnText", typeof(tk2dSprite));
+            Give(bar, "StopBtnText", typeof(tk2dSprite));
+            return bar;
+        }
+
+        /// <summary>
+        /// cols reels, each a reel manager over rows visible cells and as many above them (bottom to top, one unit
+        /// apart), every cell a symbol manager.
+        /// </summary>
+        static GameObject[] Reels(GameObject root, int cols, int rows, Type reelType, Type symbolType)
+        {
+            GameObject holder = Child(root, "Reels");
+            GameObject[] reels = new GameObject[cols];
+            for (int i = 0; i < cols; i++)
+            {
+                GameObject reel = Child(holder, "reel" + (i + 1));
+                reel.transform.localPosition = new Vector3(i, 0f, 0f);
+                int cells = rows * 2 + 2;
+                GameObject[] slotReels = new GameObject[cells];
+                for (int c = 0; c < cells; c++)
+                {
+                    GameObject cell = Child(reel, "symbol" + c);
+                    cell.transform.localPosition = new Vector3(0f, c, 0f);
+                    GameObject symbol = Child(cell, "symbol");
+                    symbol.AddComponent<tk2dSprite>();
+                    symbol.AddComponent<tk2dSpriteAnimator>();
+                    cell.AddComponent(symbolType);
+                    slotReels[c] = cell;
+                }
+                Set(reel.AddComponent(reelType), "slotReels", slotReels);
+                reels[i] = reel;
+            }
+            return reels;
+        }
+
+        /// <summary>The play bar: spin, stop, auto spin and max bet buttons, the win and total bet texts.</summary>
+        static Component PlayBar(GameObject holder, Type playControllerType)
+        {
+            Component bar = holder.AddComponent(playControllerType);
+            Set(bar, "slotMachineStartButton", Child(holder, "SpinButton"));
+            Set(bar, "slotMachineStopButton", Child(holder, "StopButton"));
+            Set(bar, "slotMachineAutoStartButton", Child(holder, "AutoSpinButton"));
+            Set(bar, "slotMachineAutoStopButton", Child(holder, "AutoStopButton"));
+            object panel = Get(bar, "controlPanel");
+            GameObject win = Child(holder, "TotalWin");
+            win.AddComponent<Text>();
+            Set(panel, "textTotalWin", win);
+            GameObject bet = Child(holder, "TotalBet");
+            bet.AddComponent<Text>();
+            Set(panel, "textTotalBet", bet);
+            return bar;
         }
     }
 }

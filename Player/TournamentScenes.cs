@@ -1,24 +1,467 @@
 // The Player's tournament and star-ranking scenes, and the start of the tournament server stand-in: what each scene holds (root objects, components, the inspector values a job needs).
+//
+// The lobby lists each tournament product as a "Special"/"Tournament" item (category 8) whose customData.serviceUrl and
+// game login url are the tournament server; its gamelogin token is the tournament token (ValbeTiaGameManager
+// loginTournamentToken) that the product's /Game/Login sends. A tournament room plays one of the lobby's own games:
+// JoinRoom answers that game's url and a ticket its server accepts.
 using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
+using BriveMex;
+using BriveMex.Tournament;
+using BriveMex.Tournament.Leaderboard;
+using GameServer.Tournament;
 using static Player.SceneKit;
 
 namespace Player
 {
     public static class TournamentScenes
     {
+        public const int TournamentIndex = 400;
+        public const string TournamentScene = "TournamentMobile";
+        public const string TournamentGameId = "9001";
+        public const int GrandTournamentIndex = 401;
+        public const string GrandTournamentScene = "GrandTournamentMobile";
+        public const string GrandTournamentGameId = "9002";
+        public const int TTMTournamentIndex = 402;
+        public const string TTMTournamentScene = "TournamentTTM2020Mobile";
+        public const string TTMTournamentGameId = "9003";
+
+        static TournamentServer server;
+        // Game tokens the lobby handed out for a tournament, by token: the player they name.
+        static readonly Dictionary<string, TournamentState.PlayerInfo> gameTokens = new Dictionary<string, TournamentState.PlayerInfo>();
+
+        /// <summary>The tournament server stand-in this process started, or null when TOURNAMENT_SERVER_URL named another server.</summary>
+        public static TournamentServer Server { get { return server; } }
+
         public static void Register()
         {
+            Engine.RegisterScene(TournamentIndex, TournamentScene, SetupTournament);
+            Engine.RegisterScene(GrandTournamentIndex, GrandTournamentScene, SetupGrandTournament);
+            Engine.RegisterScene(TTMTournamentIndex, TTMTournamentScene, SetupTTMTournament);
         }
 
         /// <summary>Starts the stand-in servers and adds their games to the lobby's game list (lobby is null when LOBBY_SERVER_URL named another server).</summary>
         public static void StartServers(GameServer.LobbyService lobby)
         {
+            string url = Environment.GetEnvironmentVariable("TOURNAMENT_SERVER_URL");
+            if (string.IsNullOrEmpty(url))
+            {
+                server = new TournamentServer();
+                url = server.Start();
+                Environment.SetEnvironmentVariable("TOURNAMENT_SERVER_URL", url);
+                Console.WriteLine("[server] tournament server stand-in at " + url);
+                if (lobby != null) JoinToLobby(server, lobby);
+            }
+            if (lobby == null) return;
+
+            lobby.AddGame(new GameServer.LobbyGame
+            {
+                Id = TournamentGameId,
+                Title = "Slot Tournament",
+                Scene = TournamentScene,
+                Category = 8,
+                Special = "Tournament",
+                Url = url,
+                Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
+                OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId),
+            });
+            lobby.AddGame(new GameServer.LobbyGame
+            {
+                Id = TTMTournamentGameId,
+                Title = "TTM Tournament",
+                Scene = TTMTournamentScene,
+                Category = 8,
+                Special = "Tournament",
+                Url = url,
+                Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
+                OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId),
+            });
+            lobby.AddGame(new GameServer.LobbyGame
+            {
+                Id = GrandTournamentGameId,
+                Title = "Grand Tournament",
+                Scene = GrandTournamentScene,
+                Category = 8,
+                Special = "Tournament",
+                Url = url,
+                Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
+                OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId),
+            });
         }
 
         public static void StopServers()
         {
+            if (server != null)
+            {
+                server.Stop();
+                server = null;
+                Environment.SetEnvironmentVariable("TOURNAMENT_SERVER_URL", null);
+            }
+            lock (gameTokens) gameTokens.Clear();
+        }
+
+        // The tournament server knows the lobby's players by their game tokens, plays its rooms with the lobby's
+        // games (a ticket from JoinRoom is a game login on that game's server).
+        static void JoinToLobby(TournamentServer tournament, GameServer.LobbyService lobby)
+        {
+            Func<string, TournamentState.PlayerInfo> fallback = tournament.ResolvePlayer;
+            tournament.ResolvePlayer = token =>
+            {
+                TournamentState.PlayerInfo info;
+                lock (gameTokens) if (gameTokens.TryGetValue(token, out info)) return info;
+                return fallback(token);
+            };
+
+            List<GameServer.LobbyGame> roomGames = lobby.Games.FindAll(g => g.Category == 0 && !g.IsWeb && g.Special == null);
+            for (int i = 0; i < tournament.State.RoomGames.Length && roomGames.Count > 0; i++)
+            {
+                tournament.State.RoomGames[i] = roomGames[i % roomGames.Count].Id;
+            }
+            for (int i = 0; i < tournament.StarRank.Games.Count && roomGames.Count > 0; i++)
+            {
+                tournament.StarRank.Games[i] = roomGames[i % roomGames.Count].Id;
+            }
+
+            tournament.GameUrlFor = gameId =>
+            {
+                GameServer.LobbyGame game = lobby.Games.Find(g => g.Id == gameId);
+                return game == null ? string.Empty : game.Url;
+            };
+            tournament.IssueTicket = (playerId, gameId) =>
+            {
+                string ticket = Guid.NewGuid().ToString("N");
+                GameServer.LobbyGame game = lobby.Games.Find(g => g.Id == gameId);
+                GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
+                if (game != null && game.OnGameLogin != null) game.OnGameLogin(ticket, playerId, account == null ? 0 : account.FundBalance);
+                return ticket;
+            };
+        }
+
+        static void RememberToken(GameServer.LobbyService lobby, string token, string playerId)
+        {
+            GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
+            var info = new TournamentState.PlayerInfo
+            {
+                PlayerId = playerId,
+                DisplayName = account == null ? playerId : account.DisplayName,
+                Currency = account == null ? null : account.Currency,
+            };
+            lock (gameTokens) gameTokens[token] = info;
+        }
+
+        // ---------------- scene 400: BriveMex.Tournament ----------------
+        static void SetupTournament()
+        {
+            GameObject canvas = new GameObject("Tournament", typeof(RectTransform));
+            TournamentController controller = canvas.AddComponent<TournamentController>();
+            // The rooms' games are the lobby's own scenes: they load by name, with no bundle.
+            Set(controller, "isIgnoreLoadAssetBundle", true);
+
+            // Landing: the current, VIP, previous and next tabs, each list built from its prefab.
+            TournamentLandingController landing = Child(canvas, "Landing").AddComponent<TournamentLandingController>();
+            Set(controller, "tournamentLandingController", landing);
+            Set(landing, "prefabCurrentTournamentDetail", SessionDetailPrefab());
+            Set(landing, "prefabPreviousTournamentDetail", Dress(Prefab<TournamentDataViewDetail>("PreviousTournamentDetail").gameObject));
+            Set(landing, "prefabTournamentSummaryPage", Prefab<RectTransform>("TournamentSummaryPage").gameObject);
+            TournamentDataViewSummaryParent summaryParent = Prefab<TournamentDataViewSummaryParent>("TournamentSummaryParent");
+            Set(summaryParent, "prefabTournamentSummaryItem", Dress(Prefab<TournamentDataViewSummary>("TournamentSummaryItem").gameObject));
+            Set(landing, "prefabTournamentSummaryParent", Dress(summaryParent.gameObject));
+            string[] tabs = { "Previous", "Current", "Vip", "Next" };
+            foreach (string tab in tabs)
+            {
+                // The tab buttons are plain serialized classes: each holds its button.
+                object tabButton = Get(landing, "btnActivePage" + tab);
+                if (tabButton == null) Set(landing, "btnActivePage" + tab, tabButton = New(typeof(TournamentLandingController).FullName + "+TabButton"));
+                Set(tabButton, "targetButton", TextButton(canvas, "Tab" + tab, tab));
+            }
+
+            // Leaderboard: the podium views are in the scene, ranks 4-10 and 11-50 come from prefabs.
+            LeaderboardLandingController leaderboard = Child(canvas, "Leaderboard").AddComponent<LeaderboardLandingController>();
+            Set(controller, "leaderboardLandingController", leaderboard);
+            Set(leaderboard, "isIgnoreLoadAssetBundle", true);
+            Set(leaderboard, "prefabRankingFourth", Dress(Prefab<LeaderboardDataViewRank>("RankingFourth").gameObject));
+            Set(leaderboard, "prefabRankingEleventh", Dress(Prefab<LeaderboardDataViewRank>("RankingEleventh").gameObject));
+
+            Set(controller, "soundController", Sound(canvas, "join_succesful", "enter_leaderboard", "tournament_unlock", "btn_dropdown"));
+            Set(controller, "btnBackLobby", TextButton(canvas, "BtnBackLobby", "Lobby"));
+            Set(controller, "btnActiveInfo", TextButton(canvas, "BtnInfo", "Info"));
+            Set(controller, "btnActiveHistory", TextButton(canvas, "BtnHistory", "History"));
+            Dress(canvas);
+            Set(Get(controller, "tournamentHistoryController"), "historyDataPrefabObject", HistoryRowPrefab());
+        }
+
+        // ---------------- scene 401: BriveMex.GrandTournament ----------------
+        static void SetupGrandTournament()
+        {
+            GameObject canvas = new GameObject("GrandTournament", typeof(RectTransform));
+            BriveMex.GrandTournament.GrandTournamentController controller = canvas.AddComponent<BriveMex.GrandTournament.GrandTournamentController>();
+            Set(controller, "isIgnoreLoadAssetBundle", true);
+            Set(controller, "soundController", Sound(canvas, "join_succesful", "enter_leaderboard", "tournament_unlock", "btn_dropdown"));
+            Set(controller, "btnBackLobby", TextButton(canvas, "BtnBackLobby", "Lobby"));
+            Set(controller, "btnActiveInfo", TextButton(canvas, "BtnInfo", "Info"));
+            Set(controller, "btnActiveHistory", TextButton(canvas, "BtnHistory", "History"));
+            Set(controller, "btnActiveReplay", TextButton(canvas, "BtnReplay", "Replay"));
+            Engine.FillSerializedFields(controller);
+            Set(Get(controller, "tournamentHistoryController"), "historyDataPrefabObject", HistoryRowPrefab());
+            Dress(canvas);
+        }
+
+        // ---------------- scene 402: WelroRio (TTM2020) ----------------
+        static void SetupTTMTournament()
+        {
+            GameObject canvas = new GameObject("TTMTournament", typeof(RectTransform));
+            // The connection handler reads each reply kind with the resolver the scene gives it (V2 where there is one).
+            GameObject handlerGo = Child(canvas, "ConnectionHandler");
+            WelroRio.TournamentConnectionHandler handler = handlerGo.AddComponent<WelroRio.TournamentConnectionHandler>();
+            Set(handler, "customLoginResolver", handlerGo.AddComponent<WelroRio.V1LoginResolver>());
+            Set(handler, "customGameListResolver", handlerGo.AddComponent<WelroRio.V1GameListResolver>());
+            Set(handler, "customBonusResolver", handlerGo.AddComponent<WelroRio.V1BonusResolver>());
+            Set(handler, "customCurrentSessionResolver", handlerGo.AddComponent(ResolverType("V2CurrentSessionResolver")));
+            Set(handler, "customCurrentSessionRoomResolver", handlerGo.AddComponent(ResolverType("V2CurrentSessionRoomResolver")));
+            Set(handler, "customPreviousSessionResolver", handlerGo.AddComponent(ResolverType("V1PreviousSessionResolver")));
+            Set(handler, "customNextSessionResolver", handlerGo.AddComponent(ResolverType("V1NextSessionResolver")));
+            Set(handler, "customJoinRoomResolver", handlerGo.AddComponent<WelroRio.V1JoinGameResolver>());
+            Set(handler, "customCurrentLeaderboardResolver", handlerGo.AddComponent(ResolverType("V2CurrentLeaderboardResolver")));
+            Set(handler, "customPreviousLeaderboardResolver", handlerGo.AddComponent(ResolverType("V1PreviousLeaderboradResolver")));
+            Set(handler, "customResultResolver", handlerGo.AddComponent<WelroRio.V1LastGameResultResolver>());
+            Set(handler, "customHistoryResolver", handlerGo.AddComponent<WelroRio.V1HistoryResolver>());
+
+            // The landing's tabs: upcoming (0), current (1) and previous (3) pages, switched by the landing navigator; the
+            // other navigators switch views inside those pages.
+            GameObject landing = Child(canvas, "Landing");
+            WelroRio.DefaultTournamentNavigator tabs = Navigator(landing, WelroRio.TrackableType.LANDING_TAB);
+            var views = new List<WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties>
+            {
+                PageView<WelroRio.PageNextView>(landing, "PageNext", WelroRio.LandingPageType.NEXT),
+                PageView<WelroRio.PageCurrentView>(landing, "PageCurrent", WelroRio.LandingPageType.CURRENT),
+                PageView<WelroRio.PagePreviousView>(landing, "PagePrevious", WelroRio.LandingPageType.PREVIOUS),
+            };
+            Set(tabs, "viewPropertiesList", views);
+            foreach (WelroRio.TrackableType type in new[] { WelroRio.TrackableType.LANDING_CURRENT,
+                WelroRio.TrackableType.LANDING_CURRENT_LEADERBOARD, WelroRio.TrackableType.LANDING_PREVIOUS, WelroRio.TrackableType.LANDING_PREVIOUS_LEADERBOARD })
+            {
+                Navigator(Child(canvas, "Navigator" + type), type);
+            }
+            // The current page shows one room type at a time: beginner, challenger, expert and VIP.
+            WelroRio.DefaultTournamentNavigator matchDetail = Navigator(Child(canvas, "NavigatorMatchDetail"), WelroRio.TrackableType.LANDING_CURRENT_MATCHDETAIL);
+            var roomViews = new List<WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties>();
+            foreach (WelroRio.TournamentRoomType room in new[] { WelroRio.TournamentRoomType.BEGINNER, WelroRio.TournamentRoomType.CHALLENGER, WelroRio.TournamentRoomType.EXPERT, WelroRio.TournamentRoomType.VIP })
+            {
+                GameObject go = Child(views[1].view.gameObject, "Room" + room);
+                go.AddComponent<CanvasGroup>();
+                WelroRio.CurrentGameView view = go.AddComponent<WelroRio.CurrentGameView>();
+                Set(view, "trackableType", WelroRio.TrackableType.LANDING_CURRENT_MATCHDETAIL);
+                Set(view, "pageType", room);
+                go.AddComponent<ScrollRect>();
+                Set(view, "scrollSnap", go.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>());
+                // Join and spectate, each with the blocker image that covers it until the room opens.
+                Button join = TextButton(go, "BtnJoin" + room, "Join");
+                Child(join.gameObject, "imgBlocker").AddComponent<Image>();
+                Set(view, "btnJoin", join);
+                Button spec = TextButton(go, "BtnSpec" + room, "Leaderboard");
+                Child(spec.gameObject, "imgBlocker").AddComponent<Image>();
+                Set(view, "btnSpec", spec);
+                Set(view, "currentGameViewPlayerRankRef", RankRowPrefab<WelroRio.CurrentGameViewPlayerRank>("CurrentGameViewPlayerRank"));
+                roomViews.Add(new WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties { view = view, type = (int)room });
+            }
+            Set(matchDetail, "viewPropertiesList", roomViews);
+
+            WelroRio.TournamentGameController controller = canvas.AddComponent<WelroRio.TournamentGameController>();
+            Set(controller, "isIgnoreLoadAssetBundle", true);
+            Set(controller, "connectionHandler", handler);
+            Set(controller, "soundController", Sound(canvas, "join_succesful"));
+            Dress(canvas);
+            // Its lists size themselves from their rows' rect transforms.
+            foreach (Transform t in canvas.GetComponentsInChildren<Transform>(true))
+            {
+                if (!(t is RectTransform)) t.gameObject.AddComponent<RectTransform>();
+            }
+        }
+
+        static WelroRio.DefaultTournamentNavigator Navigator(GameObject go, WelroRio.TrackableType type)
+        {
+            WelroRio.DefaultTournamentNavigator navigator = go.AddComponent<WelroRio.DefaultTournamentNavigator>();
+            Set(navigator, "targetTrackableType", type);
+            Set(navigator, "hasExecuteInitial", false);
+            return navigator;
+        }
+
+        static WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties PageView<TView>(GameObject parent, string name, WelroRio.LandingPageType page) where TView : WelroRio.BaseLandingPageViewPrototype
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<CanvasGroup>();
+            TView view = go.AddComponent<TView>();
+            Set(view, "trackableType", WelroRio.TrackableType.LANDING_TAB);
+            Set(view, "pageType", page);
+            return new WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties { view = view, type = (int)page };
+        }
+
+        // A leaderboard row of the TTM tournament: avatar, name, amount, rank and divider.
+        static TRow RankRowPrefab<TRow>(string name) where TRow : Component
+        {
+            GameObject row = Resources.Load<GameObject>("Tournament/" + name);
+            if (row.GetComponent<TRow>() != null) return row.GetComponent<TRow>();
+            row.AddComponent<RectTransform>();
+            row.AddComponent<CanvasGroup>();
+            Child(Child(Child(row, "parent-avatar"), "maskAvatar"), "imgAvatar").AddComponent<RawImage>();
+            GameObject details = Child(row, "parent-details");
+            Child(details, "txtName").AddComponent<Text>();
+            Child(details, "txtAmount").AddComponent<Text>();
+            Child(Child(row, "parent-rank"), "txtRank").AddComponent<Text>();
+            Child(row, "imgDivider").AddComponent<Image>();
+            return row.AddComponent<TRow>();
+        }
+
+        // A WelroRio resolver by class name, whatever namespace its file gives it.
+        static Type ResolverType(string name)
+        {
+            foreach (Type t in typeof(WelroRio.BaseResolverPrototype).Assembly.GetTypes())
+            {
+                if (t.Name == name && typeof(WelroRio.BaseResolverPrototype).IsAssignableFrom(t)) return t;
+            }
+            throw new TypeLoadException(name);
+        }
+
+        // A history row: light and dark backgrounds, and the date, time, room, score, participants and rank texts.
+        static GameObject HistoryRowPrefab()
+        {
+            GameObject row = Resources.Load<GameObject>("Tournament/HistoryRow");
+            if (row.transform.Find("Data") != null) return row;
+            row.AddComponent<RectTransform>();
+            Child(row, "bgLight").AddComponent<Image>();
+            Child(row, "bgDark").AddComponent<Image>();
+            GameObject data = Child(row, "Data");
+            foreach (string name in new[] { "Date", "Time", "Room", "Score", "Participant", "Rank" }) Child(data, name).AddComponent<Text>();
+            return row;
+        }
+
+        // A session card: its games are views of a paged scroll, each with join and leaderboard buttons.
+        static GameObject SessionDetailPrefab()
+        {
+            TournamentSessionDataViewDetail detail = Prefab<TournamentSessionDataViewDetail>("CurrentTournamentDetail");
+            Set(detail, "prefabTournamentSessionGameDetail", SessionGameDetailPrefab());
+            Set(detail, "prefabTournamentSessionPagination", Prefab<RectTransform>("TournamentSessionPagination").gameObject);
+            ScrollRect scroll = (ScrollRect)Get(detail, "srContentScrollRect");
+            if (scroll.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>() == null) scroll.gameObject.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            return Dress(detail.gameObject);
+        }
+
+        // One room of a session card: per room tier (VIP, mythical, heroic, classic) the three prize boxes of ranks 1-3,
+        // each with its image, effects, animation and the list of its prizes.
+        static GameObject SessionGameDetailPrefab()
+        {
+            TournamentSessionGameDataViewDetail view = Prefab<TournamentSessionGameDataViewDetail>("TournamentSessionGameDetail");
+            GameObject go = view.gameObject;
+            TournamentSessionGiftData gift = Prefab<TournamentSessionGiftData>("TournamentSessionGiftData");
+            Set(view, "mGiftDataPrefab", Dress(gift.gameObject));
+            GraphicRaycaster[] raycasters = new GraphicRaycaster[4];
+            string[] tiers = { "Vip", "Mytical", "Heroic", "Classic" };
+            for (int t = 0; t < tiers.Length; t++)
+            {
+                GameObject tier = Child(go, "Gifts" + tiers[t]);
+                raycasters[t] = tier.AddComponent<GraphicRaycaster>();
+                RectTransform[] boxes = new RectTransform[3];
+                RectTransform[] images = new RectTransform[3];
+                ParticleSystem[] effects1 = new ParticleSystem[3];
+                ParticleSystem[] effects2 = new ParticleSystem[3];
+                Animation[] animations = new Animation[3];
+                GameObject[] parents = new GameObject[3];
+                GameObject[] containers = new GameObject[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject box = Child(tier, "GiftBox" + (i + 1));
+                    box.AddComponent<Image>();
+                    box.AddComponent<Button>();
+                    boxes[i] = box.GetComponent<RectTransform>();
+                    images[i] = Child(tier, "GiftBoxImage" + (i + 1)).GetComponent<RectTransform>();
+                    effects1[i] = Child(box, "Effect1").AddComponent<ParticleSystem>();
+                    effects2[i] = Child(box, "Effect2").AddComponent<ParticleSystem>();
+                    animations[i] = box.AddComponent<Animation>();
+                    parents[i] = Child(box, "Prizes");
+                    containers[i] = Child(parents[i], "List");
+                }
+                Set(view, "giftBoxes" + tiers[t], boxes);
+                Set(view, "giftBoxes" + tiers[t] + "ImageOnly", images);
+                Set(view, "giftBoxesEffect" + tiers[t] + "Base01", effects1);
+                Set(view, "giftBoxesEffect" + tiers[t] + "Base02", effects2);
+                Set(view, "giftBoxesAnimation" + tiers[t], animations);
+                Set(view, "m" + tiers[t] + "GiftDataContainerParent", parents);
+                Set(view, "m" + tiers[t] + "GiftDataContainer", containers);
+            }
+            Set(view, "mGraphicRaycasters", raycasters);
+            return Dress(go);
+        }
+
+        // What the scene's objects carry besides the references: every script's references set (blank objects where the
+        // scene has art), a scroll view's content, a popup panel's canvas group, a button's image.
+        static GameObject Dress(GameObject root)
+        {
+            // Filling a script's references adds blank objects whose scripts have references of their own.
+            var filled = new HashSet<MonoBehaviour>();
+            for (bool more = true; more; )
+            {
+                more = false;
+                foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
+                {
+                    if (filled.Count < 2000 && filled.Add(b)) { Engine.FillSerializedFields(b); more = true; }
+                }
+            }
+            foreach (ScrollRect scroll in root.GetComponentsInChildren<ScrollRect>(true))
+            {
+                if (scroll.content == null) scroll.content = Child(scroll.gameObject, "Content").GetComponent<RectTransform>();
+            }
+            foreach (UnityEngine.UI.Extensions.HorizontalScrollSnap snap in root.GetComponentsInChildren<UnityEngine.UI.Extensions.HorizontalScrollSnap>(true))
+            {
+                if (snap._scroll_rect.content == null) snap._scroll_rect.content = Child(snap.gameObject, "Content").GetComponent<RectTransform>();
+            }
+            foreach (PopupPanelBehaviour panel in root.GetComponentsInChildren<PopupPanelBehaviour>(true))
+            {
+                RectTransform target = (RectTransform)Get(panel, "targetRectTransform");
+                if (target != null && target.GetComponent<CanvasGroup>() == null) target.gameObject.AddComponent<CanvasGroup>();
+            }
+            foreach (Button button in root.GetComponentsInChildren<Button>(true))
+            {
+                if (button.GetComponent<Image>() == null) button.gameObject.AddComponent<Image>();
+            }
+            return root;
+        }
+
+        // The scene's sound controller with a clip for each effect the screens play.
+        static NewAppLobbySoundController Sound(GameObject parent, params string[] keys)
+        {
+            GameObject go = Child(parent, "Sound");
+            NewAppLobbySoundController sound = go.AddComponent<NewAppLobbySoundController>();
+            sound.baseAudio = new ValbeTia.SlotMachine.Sound.AudioManager.BaseAudio();
+            sound.baseAudio.asSfx = Child(go, "Sfx").AddComponent<AudioSource>();
+            sound.baseAudio.asBGM = Child(go, "BGM").AddComponent<AudioSource>();
+            var clips = new NewAppLobbySoundController.AudioClipProperties[keys.Length];
+            for (int i = 0; i < keys.Length; i++)
+            {
+                clips[i] = new NewAppLobbySoundController.AudioClipProperties { key = keys[i], clip = AudioClip.Create(keys[i], 4410, 1, 44100, false) };
+            }
+            Set(sound, "audioClips", clips);
+            return sound;
+        }
+
+        static Button TextButton(GameObject parent, string name, string label)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<Image>();
+            Button button = go.AddComponent<Button>();
+            Child(go, "Text").AddComponent<Text>().text = label;
+            return button;
+        }
+
+        // A prefab asset (inactive, its clones run) holding the component, its serialized references filled.
+        static T Prefab<T>(string name) where T : Component
+        {
+            T c = Resources.Load<T>("Tournament/" + name);
+            if (c.GetComponent<RectTransform>() == null) c.gameObject.AddComponent<RectTransform>();
+            return c;
         }
     }
 }

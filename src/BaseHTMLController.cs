@@ -69,7 +69,7 @@ public class BaseHTMLController : MonoBehaviour, OneSDK.StarterPack.Net.IRequest
     public float offSetValueForMobileWebView = 0f;
     private bool isShowBtn;
 
-    AGameHelper gameHelper;
+    IGameHelper gameHelper;
 
     /// <summary>
     /// Static, so it can be set before this scene loads and outlives the instance; a non-empty
@@ -129,7 +129,9 @@ public class BaseHTMLController : MonoBehaviour, OneSDK.StarterPack.Net.IRequest
 
         // Every lobby return goes through this helper, so the scene needs one for BackToLobby and
         // error reports.
-        gameHelper = AGameHelper.FindGameHelper();
+        // In the current app the persistent ValbeTiaGameManager (tagged GameMetadata) is the helper.
+        GameObject metadata = GameObject.FindWithTag("GameMetadata");
+        gameHelper = metadata != null ? metadata.GetComponent<IGameHelper>() : AGameHelper.FindGameHelper();
         isShowBtn = false;
     }
 
@@ -140,6 +142,12 @@ public class BaseHTMLController : MonoBehaviour, OneSDK.StarterPack.Net.IRequest
         // directly instead.
         type = DataManager.hasGoneThroughGameLobby == true ? OperationType.Default : OperationType.Test;
         DisplayOffsetNavigationBarForMobile(false);
+
+        // In the current app the lobby or login scene has logged in already and hands over the page to open.
+        if (BriveMex.Singleton<BriveMex.ValbeTiaGameManager>.IsAlive && !string.IsNullOrEmpty(BriveMex.ValbeTiaGameManager.Instance.LoginHtmlUrl))
+        {
+            url = BriveMex.ValbeTiaGameManager.Instance.LoginHtmlUrl;
+        }
 
         switch ((int)type)
         {
@@ -241,6 +249,16 @@ public class BaseHTMLController : MonoBehaviour, OneSDK.StarterPack.Net.IRequest
 
     protected virtual void BackToLobby()
     {
+        // Register, wallet and live-support pages go back where they were opened from (login or lobby).
+        if (BriveMex.Singleton<BriveMex.ValbeTiaGameManager>.IsAlive)
+        {
+            BriveMex.HTMLType htmlType = BriveMex.ValbeTiaGameManager.Instance.CurrentHTMLType;
+            if (htmlType == BriveMex.HTMLType.Register || htmlType == BriveMex.HTMLType.Wallet || htmlType == BriveMex.HTMLType.LiveSupport)
+            {
+                BriveMex.ValbeTiaGameManager.Instance.GoToPreviousScene();
+                return;
+            }
+        }
         gameHelper.BackToLobby();
     }
 

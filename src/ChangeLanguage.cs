@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameImpl = MinoDex.Dino2.GameImpl;
 
 /// <summary>
 /// Shows the English or Chinese object to match GameImpl.LANGUAGECODE whenever this object is

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 using ValbeTia.Util;
+using MiniQuestRewardData = BriveMex.LobbyGiftController.MiniQuestRewardData;
 
 public class EvtatorTestScript : MonoBehaviour {
     public QuestController questController;

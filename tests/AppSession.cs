@@ -17,8 +17,12 @@ namespace Tests
         public readonly GameServer.LobbyService Server;
         public readonly string DataDir;
 
-        public AppSession(Action<GameServer.LobbyService> configure = null)
+        /// <summary>Registers scenes of the test's own after the Player's, on each start.</summary>
+        readonly Action registerScenes;
+
+        public AppSession(Action<GameServer.LobbyService> configure = null, Action registerScenes = null)
         {
+            this.registerScenes = registerScenes;
             DataDir = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
             Server = new GameServer.LobbyService();
             if (configure != null) configure(Server);
@@ -30,8 +34,11 @@ namespace Tests
         public void Start()
         {
             Engine.Reset();
+            // A new start of the program: the lobby's remembered filter tab (static) starts over.
+            BriveMex.Game.BaseGameListController.ResetCacheGameFilter();
             Engine.SetDataDirectory(DataDir);
             Player.Scenes.Register();
+            if (registerScenes != null) registerScenes();
             SceneManager.LoadScene(0);
             Engine.Step();
         }
@@ -73,6 +80,49 @@ namespace Tests
         public bool IsShown(string nameOrPath)
         {
             return Engine.Find(nameOrPath) != null;
+        }
+
+        /// <summary>Logs in from the login scene and waits for the lobby.</summary>
+        public void LogInToLobby(string id = "demo", string password = "demo123")
+        {
+            Assert.True(WaitForScene("_newAppLoginMobile"), "login scene not reached, scene is " + SceneName);
+            WaitFor(() => false, 0.5f);
+            Do("type InputPlayerId " + id);
+            Do("type InputPassword " + password);
+            Do("click BtnLogin");
+            Assert.True(WaitForScene("_newAppLobbyMobile"), "lobby not reached, scene is " + SceneName);
+            Assert.True(WaitFor(() => ShownTiles().Count > 0 || Server.Games.Count == 0), "no tiles shown");
+        }
+
+        /// <summary>Titles of the game tiles shown in the lobby's game pages, in page order.</summary>
+        public System.Collections.Generic.List<string> ShownTiles()
+        {
+            var titles = new System.Collections.Generic.List<string>();
+            foreach (GameObject go in Engine.AllActiveObjects())
+            {
+                if (IsShownTile(go)) titles.Add(go.transform.Find("Container/Info/Title/Text").GetComponent<Text>().text);
+            }
+            return titles;
+        }
+
+        // A tile of the list in view: faded in, on a built page (the current one or a swipe away) of the page
+        // scroller that is in place (not slid away by a filter change).
+        static bool IsShownTile(GameObject go)
+        {
+            if (go.GetComponent<BriveMex.Game.GameRoom>() == null || go.GetComponent<CanvasGroup>().alpha <= 0f) return false;
+            UnityEngine.UI.Extensions.HorizontalScrollSnap snap = go.GetComponentInParent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            return snap != null && Mathf.Abs(snap.transform.localPosition.y) <= 1f;
+        }
+
+        /// <summary>Path of the shown game tile with this title.</summary>
+        public string TilePath(string title)
+        {
+            foreach (GameObject go in Engine.AllActiveObjects())
+            {
+                if (IsShownTile(go) && go.transform.Find("Container/Info/Title/Text").GetComponent<Text>().text == title)
+                    return Engine.PathOf(go);
+            }
+            return null;
         }
 
         public int RequestCount(string pathPrefix)

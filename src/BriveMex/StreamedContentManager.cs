@@ -119,7 +119,7 @@ namespace BriveMex
             request.requestAssetType = GetAssetType(_type);
             request.operationAssetData = content;
             request.version = details.version;
-            request.url = GetDownloadUrl(_id, _type, details);
+            request.url = GetDownloadUrl(_id, _type, details, content.localeId);
             request.delay = _delay;
             request.callback = _callback;
 
@@ -208,9 +208,10 @@ namespace BriveMex
 
         /// <summary>
         /// An asset that names its own url keeps it; otherwise the url is built under the download
-        /// server, in the folder of its kind, e.g. {downloadUrl}{roomUrl}/android_{id}.unity3d.
+        /// server, in the folder of its kind, e.g. {downloadUrl}{roomUrl}/android_{id}.unity3d or
+        /// {downloadUrl}/thumbnails/{id}_L.png.
         /// </summary>
-        private string GetDownloadUrl(string _id, RequestType _type, RequestDetails _details)
+        private string GetDownloadUrl(string _id, RequestType _type, RequestDetails _details, int _localeId)
         {
             if (_details.downloadUrls != null && _details.downloadUrls.Length > 0 && !string.IsNullOrEmpty(_details.downloadUrls[0]))
             {
@@ -227,6 +228,10 @@ namespace BriveMex
                     return downloadUrl + giftUrl + bundleName;
                 case RequestType.loadingAssetPrefab:
                     return downloadUrl + loadingUrl + bundleName;
+                case RequestType.thumbnailTextureLarge:
+                case RequestType.thumbnailTextureSmall:
+                    // The download server's thumbnails folder, as GrabThumbnailService names the files: {id}[_CN][_L].png.
+                    return downloadUrl + "/thumbnails/" + GrabThumbnailService.GetThumbnailFileName(_id, _type == RequestType.thumbnailTextureLarge, _localeId);
                 default:
                     return string.Empty;
             }

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using OneSDK.StarterPack;
 using BriveMex;
-using Shell;
-using Shell.Stucture;
 using Integrate.Tournament;
 using BriveMex.Utils;
 using BriveMex.Language;

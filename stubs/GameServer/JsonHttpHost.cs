@@ -1,5 +1,5 @@
 // Stand-in servers' HTTP plumbing: an HttpListener on 127.0.0.1 at a free port, each request's body read as text and
-// answered with the JSON text and HTTP status its handler returns. Any stand-in server can host its routes with it.
+// answered with the JSON text and HTTP status its handler returns (or with the bytes of an optional raw handler: files, pages). Any stand-in server can host its routes with it.
 using System;
 using System.IO;
 using System.Net;
@@ -24,6 +24,12 @@ namespace GameServer
 
         /// <summary>Optional: told "METHOD /path?query" of each request before it is answered.</summary>
         public Action<string> OnRequest;
+
+        /// <summary>Answers a request with raw bytes (files, pages) instead of JSON; returns false to leave it to the JSON handler.</summary>
+        public delegate bool RawHandler(string method, string path, System.Collections.Specialized.NameValueCollection query, out byte[] body, out string contentType, out int httpStatus);
+
+        /// <summary>Optional: asked first for each request.</summary>
+        public RawHandler OnRaw;
 
         public JsonHttpHost(string _name, Handler _handler, Func<Exception, string> _errorReply)
         {
@@ -70,6 +76,8 @@ namespace GameServer
         {
             int httpStatus;
             string reply;
+            byte[] bytes = null;
+            string contentType = "application/json; charset=utf-8";
             try
             {
                 string body = string.Empty;
@@ -78,18 +86,27 @@ namespace GameServer
                     using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
                 }
                 if (OnRequest != null) OnRequest(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
-                reply = handler(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, body, out httpStatus);
+                reply = null;
+                httpStatus = 200;
+                if (OnRaw == null || !OnRaw(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, out bytes, out contentType, out httpStatus))
+                {
+                    bytes = null;
+                    contentType = "application/json; charset=utf-8";
+                    reply = handler(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.QueryString, body, out httpStatus);
+                }
             }
             catch (Exception e)
             {
                 httpStatus = 500;
                 reply = errorReply(e);
+                bytes = null;
+                contentType = "application/json; charset=utf-8";
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply);
+            if (bytes == null) bytes = Encoding.UTF8.GetBytes(reply);
             try
             {
                 ctx.Response.StatusCode = httpStatus;
-                ctx.Response.ContentType = "application/json; charset=utf-8";
+                ctx.Response.ContentType = contentType;
                 ctx.Response.ContentLength64 = bytes.Length;
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 ctx.Response.OutputStream.Close();

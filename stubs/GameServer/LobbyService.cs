@@ -1,7 +1,10 @@
-// Stand-in for the lobby service (mobile service) the app talks to: version, status, language, login, logout, playerinfo, jackpot, gamelist.
+// Stand-in for the lobby service (mobile service) the app talks to: version, status, language, login, logout, playerinfo, jackpot,
+// gamelist, gamelogin, jCasinoForward, and the download server's thumbnails and scene bundles, plus its own HTML5 game pages.
 //
 // Plain HTTP on 127.0.0.1 (a free port). Replies are computed from the request and the server's state:
-// accounts and lobby tokens are kept in memory, jackpot pools grow with time.
+// accounts and lobby tokens are kept in memory, jackpot pools grow with time. The game list is built from Games (each game
+// part adds its own; the stand-in holds two HTML5 games and a live-casino table of its own). A game login hands the game
+// the player's balance with a fresh game token; playerinfo takes the balance back from the game last opened.
 //
 // Accounts (login id / password):
 //   demo     / demo123   (MYR, operator demo-op)
@@ -79,6 +82,10 @@ namespace GameServer
 
         static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
+        // Game tokens of the stand-in's own web pages, and the game each player opened last.
+        readonly Dictionary<string, LobbyGame> pageTokens = new Dictionary<string, LobbyGame>();
+        readonly Dictionary<Account, LobbyGame> openedGames = new Dictionary<Account, LobbyGame>();
+        readonly List<LobbyGame> ownGames = new List<LobbyGame>();
         readonly object gate = new object();
         readonly DateTime startTime = DateTime.UtcNow;
         readonly double[] jackpotBase = { 500000.00, 50000.00, 5000.00, 500.00 };
@@ -161,6 +168,13 @@ namespace GameServer
                 { "ErrorCode_title", "ข้อผิดพลาด" },
             };
 
+            // The stand-in's own web games: their pages are served here (/html5/{id}, /live/{provider}).
+            ownGames.Add(new LobbyGame { Id = "h5-101", Title = "Dragon Tiger", Category = 2, IsWeb = true, WebHnd = "11", IsHot = true });
+            ownGames.Add(new LobbyGame { Id = "h5-102", Title = "Lucky Wheel", Category = 1, IsWeb = true, WebHnd = "21", IsNew = true });
+            ownGames.Add(new LobbyGame { Id = "casino_1", Title = "Live Baccarat", Category = 4, IsWeb = true, WebHnd = "11", Special = "casino",
+                Extra = new JsonObject { ["customValue"] = "x=1" } });
+            Games.AddRange(ownGames);
+
             Maintenance = Environment.GetEnvironmentVariable("STANDIN_MAINTENANCE") == "1";
             NeedUpdate = Environment.GetEnvironmentVariable("STANDIN_NEED_UPDATE") == "1";
             Offline = Environment.GetEnvironmentVariable("STANDIN_OFFLINE") == "1";
@@ -174,6 +188,7 @@ namespace GameServer
         {
             host = new JsonHttpHost("LobbyService", Answer, e => DetailsOnly(500, e.Message));
             host.OnRequest = request => { lock (gate) requestLog.Add(request); };
+            host.OnRaw = AnswerFile;
             BaseUrl = host.Start();
             Port = host.Port;
             return BaseUrl;
@@ -214,6 +229,8 @@ namespace GameServer
                 case "/lobby/logout": return Logout(query);
                 case "/lobby/playerinfo": return PlayerInfo(query);
                 case "/lobby/jackpot": return Jackpot(query);
+                case "/lobby/gamelogin": return GameLogin(method, body, ref httpStatus);
+                case "/lobby/jcasinoforward": return CasinoForward(query);
             }
             httpStatus = 404;
             return DetailsOnly(404, "Not found: " + path);
@@ -270,6 +287,28 @@ namespace GameServer
                     ["asset"] = "/mobileservice/asset/",
                 },
                 ["lobby"] = lobby,
+                // Web pages the app opens in its HTML scene (register, agent wallet, live support...) or outside (fb).
+                ["vnapi"] = new JsonObject
+                {
+                    ["reg"] = BaseUrl + "/pages/register",
+                    ["agent"] = BaseUrl + "/pages/wallet",
+                    ["fb"] = BaseUrl + "/pages/fb",
+                    ["statementPath"] = lobbyUrl,
+                    ["miniGameHubUrl"] = string.Empty,
+                    ["miniGameHubName"] = string.Empty,
+                    ["statement"] = false,
+                    ["hasMiniGame"] = false,
+                },
+                ["customApi"] = new JsonObject
+                {
+                    [appKey] = new JsonObject
+                    {
+                        ["liveSupportUrl"] = BaseUrl + "/pages/livesupport",
+                        ["liveShowUrl"] = BaseUrl + "/pages/liveshow",
+                        ["tourReplayUrl"] = BaseUrl + "/pages/tourreplay",
+                        ["freeGiftUrl"] = BaseUrl + "/pages/freegift",
+                    },
+                },
                 ["meta"] = new JsonObject
                 {
                     ["theme"] = "0",
@@ -352,6 +391,7 @@ namespace GameServer
             string token = query["t"] ?? string.Empty;
             if (!tokens.TryGetValue(token, out account)) return DetailsOnly(401, "Session expired.", "会话已过期。");
             if (query["op"] != null && query["op"] != account.OperatorId) return DetailsOnly(403, "Wrong operator.", "运营商错误。");
+            TakeBackBalance(account);
             return PlayerReply(account, token);
         }
 
@@ -375,6 +415,7 @@ namespace GameServer
             if (parts.Length < 5 || !appKeys.ContainsKey(parts[0])) return DetailsOnly(404, "Unknown game list " + rest);
             Account account = Accounts.Find(a => a.PlayerId == parts[4] && a.OperatorId == parts[3]);
             if (account == null) return DetailsOnly(404, "Unknown player " + parts[4]);
+            var assets = new JsonArray();
             var special = new JsonObject
             {
                 ["casino"] = new JsonArray(),
@@ -382,9 +423,177 @@ namespace GameServer
                 ["Tournament"] = new JsonArray(),
                 ["Event"] = new JsonArray(),
             };
-            long ts = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
-            return new JsonObject { ["details"] = Details(200, string.Empty), ["ts"] = ts.ToString(), ["Assets"] = new JsonArray(), ["Special"] = special }.ToJsonString(JsonOptions);
+            // The game parts' games first, the stand-in's own web games after them.
+            List<LobbyGame> listed = Games.FindAll(g => !ownGames.Contains(g));
+            listed.AddRange(Games.FindAll(g => ownGames.Contains(g)));
+            foreach (LobbyGame game in listed)
+            {
+                JsonArray group = game.Special == null ? assets : special[game.Special] as JsonArray;
+                if (group == null)
+                {
+                    group = new JsonArray();
+                    special[game.Special] = group;
+                }
+                group.Add(GameItem(game));
+            }
+            long ts = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+            return new JsonObject { ["details"] = Details(200, string.Empty), ["ts"] = ts.ToString(), ["Assets"] = assets, ["Special"] = special }.ToJsonString(JsonOptions);
         }
+
+        // One gamelist item with the fields the client reads; isOnline is required.
+        static JsonObject GameItem(LobbyGame game)
+        {
+            var item = new JsonObject
+            {
+                ["id"] = game.Id,
+                ["title"] = game.Title,
+                ["titleLocale"] = new JsonArray(game.Title, game.Title),
+                ["version"] = 1,
+                ["thumbVersion"] = 1,
+                ["isSpecial"] = false,
+                ["isNew"] = game.IsNew,
+                ["isHot"] = game.IsHot,
+                ["isDevMode"] = false,
+                ["webHnd"] = game.WebHnd,
+                ["isWeb"] = game.IsWeb,
+                ["c"] = game.Category,
+                ["isComingSoon"] = false,
+                ["isHideMiniGame"] = false,
+                ["comingSoonText"] = string.Empty,
+                ["isOnline"] = "true",
+            };
+            // A web game has no scene bundle: without "scene" it needs no download.
+            if (game.Scene != null) item["scene"] = game.Scene;
+            if (game.Extra != null)
+            {
+                foreach (var pair in game.Extra) item[pair.Key] = pair.Value == null ? null : pair.Value.DeepClone();
+            }
+            return item;
+        }
+
+        // POST {serviceUrl}/gamelogin  {token, gameId, clientType, opId, lang, isNativeClient}
+        string GameLogin(string method, string body, ref int httpStatus)
+        {
+            if (method != "POST") return DetailsOnly(400, "POST expected");
+            JsonNode request;
+            try { request = JsonNode.Parse(body); }
+            catch (JsonException) { request = null; }
+            if (request == null) return DetailsOnly(400, "Bad request", "请求错误");
+
+            Account account;
+            if (!tokens.TryGetValue((string)request["token"] ?? string.Empty, out account)) return DetailsOnly(401, "Session expired.", "会话已过期。");
+            string gameId = (string)request["gameId"] ?? string.Empty;
+            LobbyGame game = Games.Find(g => g.Id == gameId);
+            if (game == null) return DetailsOnly(404, "Game " + gameId + " is not available.", "游戏不可用。");
+
+            // The balance moves to the game opened now: first taken back from the one opened before.
+            TakeBackBalance(account);
+            string gameToken = Guid.NewGuid().ToString("N");
+            string url = game.Url;
+            if (url == null)
+            {
+                url = BaseUrl + "/html5/" + game.Id + "?t=" + gameToken;
+                pageTokens[gameToken] = game;
+            }
+            if (game.OnGameLogin != null) game.OnGameLogin(gameToken, account.PlayerId, account.FundBalance);
+            openedGames[account] = game;
+
+            var details = Details(200, string.Empty);
+            details["token"] = (string)request["token"];
+            var gameLogin = new JsonObject
+            {
+                ["gameToken"] = gameToken,
+                ["url"] = url,
+                ["playerId"] = account.PlayerId,
+                ["coinsBalance"] = account.FundBalance * account.CoinsRate,
+                ["balance"] = account.FundBalance,
+            };
+            return new JsonObject { ["details"] = details, ["gameLogin"] = gameLogin }.ToJsonString(JsonOptions);
+        }
+
+        // GET {serviceUrl}/jcasinoforward?t=token&lang=en-us&prov=1
+        string CasinoForward(System.Collections.Specialized.NameValueCollection query)
+        {
+            Account account;
+            if (!tokens.TryGetValue(query["t"] ?? string.Empty, out account)) return DetailsOnly(401, "Session expired.", "会话已过期。");
+            string provider = query["prov"] ?? string.Empty;
+            LobbyGame table = Games.Find(g => g.Category == 4 && g.Extra != null && (string)g.Extra["customValue"] == "x=" + provider);
+            if (table == null) return DetailsOnly(404, "Provider " + provider + " is not available.", "供应商不可用。");
+            string gameToken = Guid.NewGuid().ToString("N");
+            pageTokens[gameToken] = table;
+            var forward = new JsonObject { ["fH5Url"] = BaseUrl + "/live/" + provider + "?t=" + gameToken + "&lang=" + (query["lang"] ?? string.Empty) };
+            return new JsonObject { ["details"] = Details(200, string.Empty), ["forwardLogin"] = forward }.ToJsonString(JsonOptions);
+        }
+
+        // The game last opened holds the player's balance: playerinfo and the next game login take it back.
+        void TakeBackBalance(Account account)
+        {
+            LobbyGame game;
+            if (!openedGames.TryGetValue(account, out game) || game.BalanceOf == null) return;
+            double? balance = game.BalanceOf(account.PlayerId);
+            if (balance.HasValue) account.FundBalance = balance.Value;
+        }
+
+        // Files and pages: GET /download/thumbnails/{id}[_CN][_L].png, /download/rooms/android_{scene}.unity3d,
+        // /html5/{id}?t=gameToken, /live/{provider}?t=gameToken and the web pages /pages/{name}.
+        bool AnswerFile(string method, string path, System.Collections.Specialized.NameValueCollection query, out byte[] body, out string contentType, out int httpStatus)
+        {
+            body = null;
+            contentType = null;
+            httpStatus = 200;
+            lock (gate)
+            {
+                if (path.StartsWith("/download/thumbnails/", StringComparison.Ordinal))
+                {
+                    string file = path.Substring("/download/thumbnails/".Length);
+                    string id = file.EndsWith(".png", StringComparison.Ordinal) ? file.Substring(0, file.Length - 4) : file;
+                    if (id.EndsWith("_L", StringComparison.Ordinal)) id = id.Substring(0, id.Length - 2);
+                    if (id.EndsWith("_CN", StringComparison.Ordinal)) id = id.Substring(0, id.Length - 3);
+                    contentType = "image/png";
+                    if (Games.Exists(g => g.Id == id)) body = Thumbnail;
+                    else { httpStatus = 404; body = new byte[0]; }
+                    return true;
+                }
+                if (path.StartsWith("/download/rooms/", StringComparison.Ordinal))
+                {
+                    // A scene bundle: {"scenes":[name]}, which the engine stand-in's AssetBundle reads.
+                    string file = path.Substring("/download/rooms/".Length);
+                    string scene = file.StartsWith("android_", StringComparison.Ordinal) && file.EndsWith(".unity3d", StringComparison.Ordinal)
+                        ? file.Substring(8, file.Length - 8 - 8) : null;
+                    contentType = "application/octet-stream";
+                    if (scene != null && Games.Exists(g => g.Scene != null && Array.IndexOf(g.Scene.Split(','), scene) >= 0))
+                        body = System.Text.Encoding.UTF8.GetBytes(new JsonObject { ["scenes"] = new JsonArray(scene) }.ToJsonString());
+                    else { httpStatus = 404; body = new byte[0]; }
+                    return true;
+                }
+                if (path.StartsWith("/pages/", StringComparison.Ordinal))
+                {
+                    string page = path.Substring("/pages/".Length);
+                    contentType = "text/html; charset=utf-8";
+                    body = System.Text.Encoding.UTF8.GetBytes("<html><head><title>" + page + "</title></head><body><h1>" + page + "</h1></body></html>");
+                    return true;
+                }
+                if (path.StartsWith("/html5/", StringComparison.Ordinal) || path.StartsWith("/live/", StringComparison.Ordinal))
+                {
+                    LobbyGame game;
+                    contentType = "text/html; charset=utf-8";
+                    if (!pageTokens.TryGetValue(query["t"] ?? string.Empty, out game))
+                    {
+                        httpStatus = 401;
+                        body = System.Text.Encoding.UTF8.GetBytes("<html><body>Session expired.</body></html>");
+                    }
+                    else
+                    {
+                        body = System.Text.Encoding.UTF8.GetBytes("<html><head><title>" + game.Title + "</title></head><body><h1>" + game.Title + "</h1></body></html>");
+                    }
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // A 1x1 PNG: every game's thumbnail.
+        static readonly byte[] Thumbnail = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
         string PlayerReply(Account account, string token)
         {
@@ -427,6 +636,12 @@ namespace GameServer
         public string[] Requests()
         {
             lock (gate) return requestLog.ToArray();
+        }
+
+        /// <summary>Ends every lobby session, as a restart of the service would: later requests with an old token get 401.</summary>
+        public void ExpireSessions()
+        {
+            lock (gate) tokens.Clear();
         }
 
         /// <summary>Lobby tokens currently valid, for tests.</summary>

@@ -1,5 +1,6 @@
-// Stand-in for NativeGallery (yasirkula): a device's photo gallery. There is no gallery here: permission is granted, a pick
-// returns no path (as when the user cancels), and LoadImageAtPath reads an image file from disk into a Texture2D.
+// Stand-in for NativeGallery (yasirkula): a device's photo gallery. The gallery is a folder (GalleryFolder, by default
+// "Gallery" under the app's persistent data): permission is granted, a pick returns its newest image file, or no path (as
+// when the user cancels) when it holds none; LoadImageAtPath reads an image file from disk into a Texture2D.
 using System.IO;
 using UnityEngine;
 
@@ -19,10 +20,27 @@ public static class NativeGallery
 
     public static void OpenSettings() { }
 
+    /// <summary>The folder that stands for the device's photos; null means Application.persistentDataPath/Gallery.</summary>
+    public static string GalleryFolder;
+
     public static Permission GetImageFromGallery(MediaPickCallback callback, string title = "", string mime = "image/*", int maxSize = -1)
     {
-        if (callback != null) callback(null);
+        if (callback != null) callback(NewestImage());
         return Permission.Granted;
+    }
+
+    static string NewestImage()
+    {
+        string folder = GalleryFolder ?? Path.Combine(Application.persistentDataPath, "Gallery");
+        if (!Directory.Exists(folder)) return null;
+        string newest = null;
+        foreach (string file in Directory.GetFiles(folder))
+        {
+            string ext = Path.GetExtension(file).ToLowerInvariant();
+            if (ext != ".png" && ext != ".jpg" && ext != ".jpeg") continue;
+            if (newest == null || File.GetLastWriteTimeUtc(file) > File.GetLastWriteTimeUtc(newest)) newest = file;
+        }
+        return newest;
     }
 
     public static Texture2D LoadImageAtPath(string imagePath, int maxSize = -1, bool markTextureNonReadable = true, bool generateMipmaps = true, bool linearColorSpace = false)

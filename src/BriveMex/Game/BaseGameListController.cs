@@ -609,7 +609,7 @@ namespace BriveMex.Game
             // These lists are snapshots taken at parse time. Games added to fullGameDataList later
             // do not appear in them.
             filteredHotGameDataList = FilterGameDataByHot();
-            filteredCategorySlotGameDataList = FilterGameDataByGameCategories(GameData.Category.NONE);
+            filteredCategorySlotGameDataList = FilterGameDataByGameCategories(GameData.Category.SLOT);
             filteredCategoryArcadeGameDataList = FilterGameDataByGameCategories(GameData.Category.ARCADE);
             filteredCategoryFunGameDataList = FilterGameDataByGameCategories(GameData.Category.FUN_GAME);
             filteredCategoryTableGameDataList = FilterGameDataByGameCategories(GameData.Category.TABLE);
@@ -821,12 +821,12 @@ namespace BriveMex.Game
         }
 
         /// <summary>
-        /// A cached filter other than All takes the place of _type. The cache is then set to
-        /// Unassigned. Types with no case here go to OnRefreshExternalGameList.
+        /// A cached filter (any but Unassigned) takes the place of _type once. The cache is then set
+        /// to Unassigned. Types with no case here go to OnRefreshExternalGameList.
         /// </summary>
         public void FilterGame(FilterType _type)
         {
-            FilterType filterType = cachedFilterType == FilterType.All ? _type : cachedFilterType;
+            FilterType filterType = cachedFilterType == FilterType.Unassigned ? _type : cachedFilterType;
             cachedFilterType = FilterType.Unassigned;
 
             isExternalFilter = false;

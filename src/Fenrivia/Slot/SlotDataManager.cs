@@ -46,6 +46,8 @@ namespace Fenrivia.Slot
             url = ip;
 
             port = 8989;
+            string standInServer = System.Environment.GetEnvironmentVariable("FENRIVIA_SLOT_SERVER"); // stand-in setting: the slot server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { ip = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); url = ip; }
 
             socketManager.ConnectSocket(ip, port, token);
         }

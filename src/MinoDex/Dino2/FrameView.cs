@@ -22,6 +22,9 @@ namespace MinoDex.Dino2
 			}
 		}
 
+		public FrameView() { } // the engine builds components through a parameterless constructor
+
+
 		public FrameView(FishGameController gvc)
 		{
 			this.gvc = gvc;

@@ -57,6 +57,8 @@ namespace MinoDex.Dino2 {
             Debug.Log("On Init : " + code);
 
             // Needs InitGame to have run first so that dataManager is set.
+            string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
             dataManager.InitGame(url, port, ticket);
         }
 

@@ -15,6 +15,8 @@ namespace MinoDex.Fish {
         Text timeText;
         int displayCurrentTime;
         
+        public FrameView() { } // the engine builds components through a parameterless constructor
+
         public FrameView(FishGameController gvc) {
 
         }

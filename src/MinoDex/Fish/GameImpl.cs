@@ -64,6 +64,8 @@ namespace MinoDex.Fish
                 url = "fishgame.example";
                 port = 8800;
             }
+            string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
 
 
             Debug.Log("On Init : " + code);

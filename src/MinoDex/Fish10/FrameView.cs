@@ -30,6 +30,10 @@ namespace MinoDex.Fish10
         private int displayCurrentTime = 0;
 
 
+        public FrameView() { } // the engine builds components through a parameterless constructor
+
+
+
         public FrameView(FishGameController gvc)
         {
 

@@ -70,6 +70,8 @@ namespace MinoDex.Fish10
 
             // Uses the ticket passed in; later tickets arrive through OnNewTicketArrived and reuse
             // the same url and port.
+            string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
             this.dataManager.InitGame(this.url,this.port,ticket);
             this.sideBarController.SetupAudio(); 
         }

@@ -67,6 +67,8 @@ namespace MinoDex.Fish4
 
             Debug.Log("On Init : " + code);
             // InitGame must have set dataManager before the host calls this.
+            string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
             dataManager.InitGame(url, port, ticket);
         }
 

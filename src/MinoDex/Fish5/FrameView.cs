@@ -24,6 +24,10 @@ namespace MinoDex.Fish5
 		private int displayCurrentTime;
 
 
+		public FrameView() { } // the engine builds components through a parameterless constructor
+
+
+
 		public FrameView(FishGameController gvc)
 		{
 

@@ -77,6 +77,8 @@ namespace MinoDex.Fish5{
 
             // dataManager is set only by InitGame or StandaloneInitGame. If neither ran first,
             // this call throws.
+            string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
             dataManager.InitGame(url, port, ticket);
 
         }

@@ -88,6 +88,8 @@ namespace MinoDex.Fish9
             Debug.Log("On Init : " + code);
             // dataManager is set only by InitGame or StandaloneInitGame, so one of them must run
             // first.
+            string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
             dataManager.InitGame(url, port, ticket);
         }
 

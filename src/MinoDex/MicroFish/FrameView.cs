@@ -19,6 +19,9 @@ namespace MinoDex.MicroFish {
 
         int displayCurrentTime;
 
+        public FrameView() { } // the engine builds components through a parameterless constructor
+
+
         public FrameView(FishGameController gvc) {
         }
 

@@ -73,6 +73,8 @@ namespace MinoDex.MicroFish
                 url = "fish.game-server.example";
                 port = 8800;
             }
+            string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+            if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
             dataManager.InitGame(url, port, ticket);
         }
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using ValbeTia.Lobby.Model;
 using JackpotData = BriveMex.JackpotData;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.OneSGameServer;
+using OneSGameServer;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using System.Collections.Generic;

@@ -8,6 +8,7 @@ namespace ValbeTia.Kernel { }
 namespace ValbeTia.Localization { }
 namespace ValbeTia.Managers { }
 namespace ValbeTia.Model { }
+namespace ValbeTia.Network { }
 namespace ValbeTia.Presenter { }
 namespace ValbeTia.ReportToPortal { }
 namespace ValbeTia.Slot { }

@@ -79,11 +79,11 @@ namespace ValbeTia.SlotMachine
                 {
                     // Five of a kind gets a 2.5 second coin count-up; other non-big wins count up
                     // at once.
-                    StartCoroutine(UpdateCoinLoop(updateCoinTime: 2.5f)); // hard code
+                    StartCoroutine(UpdateCoinLoop(2.5f)); // hard code
                 }
                 else
                 {
-                    StartCoroutine(UpdateCoinLoop(updateCoinTime: 0f));
+                    StartCoroutine(UpdateCoinLoop(0f));
                 }
 
                 float waitTime = 0.0f;
@@ -260,7 +260,7 @@ namespace ValbeTia.SlotMachine
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(type: 1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
             // Resets the Z offsets raised while the free-spin symbols were highlighted.
             ShowSymbol(posZ: 0);
 
@@ -420,7 +420,7 @@ namespace ValbeTia.SlotMachine
 
             SM_PlayControllerManager.Instance.ResetCoinTxtSize();
 
-            SM_FreeSpinControllerManager.Instance.ShowSpinButton(show: false);
+            SM_FreeSpinControllerManager.Instance.ShowSpinButton(false);
             
             ((WinBgmGameAudioManager)audioMixerManager).ChangeWinBgm(audioMixerManager.clip.normalWinBgm, true);
             

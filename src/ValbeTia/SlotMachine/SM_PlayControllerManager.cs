@@ -91,6 +91,7 @@ public class SM_PlayControllerManager : PanelController
         SlotMachineEvent.OnInputDisabledEvent += OnInputDisabled;
         SlotMachineEvent.OnAutoSpinCountChanged += OnAutoSpinCountChanged;
         SlotMachineEvent.UpdateDisplay += UpdateDisplay;
+        SlotMachineEvent.OnWinningEvent += OnWinning;
     }
 
     protected virtual void OnDisable()
@@ -98,6 +99,15 @@ public class SM_PlayControllerManager : PanelController
         SlotMachineEvent.OnInputDisabledEvent -= OnInputDisabled;
         SlotMachineEvent.OnAutoSpinCountChanged -= OnAutoSpinCountChanged;
         SlotMachineEvent.UpdateDisplay -= UpdateDisplay;
+        SlotMachineEvent.OnWinningEvent -= OnWinning;
+    }
+
+    /// <summary>
+    /// A spin's win is presented: the win counter counts it up.
+    /// </summary>
+    protected virtual void OnWinning(SlotData data)
+    {
+        UpdateTotalWinTxt(data.totalWin);
     }
 
     /// <summary>

@@ -17,14 +17,62 @@ namespace ValbeTia.SlotMachine
     /// </summary>
     public class SlotMachineCore : MonoBehaviour, IGame
     {
-        public enum GameMode
+        /// <summary>
+        /// The play mode of the machine. The server's CurrentMode is a plain int and the rooms compare
+        /// it with these values directly, so a mode converts to and from int.
+        /// </summary>
+        public struct GameMode
         {
-            NORMAL = 0,
-            MAIN = 0,
-            FREE_SPIN = 1,
-            FREE = 1,
-            BONUS = 2,
-            JACKPOT = 3
+            public static readonly GameMode NORMAL = 0;
+            public static readonly GameMode MAIN = 0;
+            public static readonly GameMode FREE_SPIN = 1;
+            public static readonly GameMode FREE = 1;
+            public static readonly GameMode BONUS = 2;
+            /// <summary>The base game with a free-spin choice pending (the server's mode 2).</summary>
+            public static readonly GameMode NORMAL2 = 2;
+            public static readonly GameMode JACKPOT = 3;
+
+            private readonly int value;
+
+            private GameMode(int value)
+            {
+                this.value = value;
+            }
+
+            public static implicit operator GameMode(int value)
+            {
+                return new GameMode(value);
+            }
+
+            public static implicit operator int(GameMode mode)
+            {
+                return mode.value;
+            }
+
+            public static bool operator ==(GameMode a, GameMode b)
+            {
+                return a.value == b.value;
+            }
+
+            public static bool operator !=(GameMode a, GameMode b)
+            {
+                return a.value != b.value;
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is GameMode && ((GameMode)obj).value == value;
+            }
+
+            public override int GetHashCode()
+            {
+                return value;
+            }
+
+            public override string ToString()
+            {
+                return value.ToString();
+            }
         }
 
         /// <summary>

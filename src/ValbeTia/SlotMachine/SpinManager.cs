@@ -221,10 +221,7 @@ namespace ValbeTia.SlotMachine
         public virtual void RequestLogin(string ticket)
         {
             sessionId = ticket;
-            if (string.IsNullOrEmpty(BaseConnector.GameServiceUrl))
-            {
-                BaseConnector.GameServiceUrl = GameServiceUrl();
-            }
+            BaseConnector.GameServiceUrl = GameServiceUrl();
 
             SlotLoginConnector.LoginRequest request = new SlotLoginConnector.LoginRequest();
             request.ProtocolVersion = currentSlotMachine.protocolVersion;
@@ -691,10 +688,11 @@ namespace ValbeTia.SlotMachine
         /// </summary>
         protected string GameServiceUrl()
         {
-            string url = BaseConnector.GameServiceUrl;
-            if (string.IsNullOrEmpty(url) && Singleton<ValbeTiaGameManager>.IsAlive)
+            // The game login of this visit names the server; the last room's URL stays only when there is none.
+            string url = Singleton<ValbeTiaGameManager>.IsAlive ? ValbeTiaGameManager.Instance.GetGameServiceUrl() : null;
+            if (string.IsNullOrEmpty(url))
             {
-                url = ValbeTiaGameManager.Instance.GetGameServiceUrl();
+                url = BaseConnector.GameServiceUrl;
             }
 
             if (!string.IsNullOrEmpty(url) && !url.EndsWith("/"))

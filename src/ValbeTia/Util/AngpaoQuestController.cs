@@ -160,7 +160,7 @@ namespace ValbeTia.Util
                 coinParticle.transform.localPosition = coinDefaultPos;
                 coinParticle.SetActive(false);
 
-                this.RunUpdatePlayerBalanceAnimation();
+                this.RunUpdatePlayerBalanceAnimation(1f);
             }).id;
         }
     }

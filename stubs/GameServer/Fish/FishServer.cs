@@ -181,6 +181,18 @@ namespace GameServer.Fish
             }
         }
 
+        public bool HasAccount(string username)
+        {
+            lock (sync)
+                return accounts.ContainsKey(username);
+        }
+
+        /// <summary>Whether the account has a game connection open.</summary>
+        public bool HasSession(string username)
+        {
+            return SessionOf(username) != null;
+        }
+
         public void SetSuspended(string username, bool suspended)
         {
             lock (sync)

@@ -22,6 +22,8 @@ namespace GameServer.Fish
         public const int MAP_COUNT = 3;
         public const double BOT_SHOT_INTERVAL = 1.5;
         public const double BOT_BET = 50;
+        /// <summary>The previous bet a seat starts with (the table's smallest bet).</summary>
+        public const double FIRST_BET = 10;
 
         /// <summary>Pay rate (multiple of the bet) of fish types 1 to 10.</summary>
         public static readonly int[] PAY_RATE = { 0, 2, 3, 4, 5, 6, 7, 8, 9, 10, 12 };
@@ -31,8 +33,8 @@ namespace GameServer.Fish
             public int seatId;
             public FishAccount player;
             public int gunType = 1;
-            public double angle = 90;
-            public double previousBet;
+            public double angle;
+            public double previousBet = FIRST_BET;
             public readonly Dictionary<string, Bullet> bullets = new Dictionary<string, Bullet>();
         }
 
@@ -169,7 +171,8 @@ namespace GameServer.Fish
             seat.player = null;
             seat.bullets.Clear();
             seat.gunType = 1;
-            seat.previousBet = 0;
+            seat.angle = 0;
+            seat.previousBet = FIRST_BET;
             Broadcast(2, 6, new object[] { seat.seatId, player.id });
         }
 
@@ -343,7 +346,7 @@ namespace GameServer.Fish
                 return;
             Unit target = onScreen[rng.Next(onScreen.Count)];
             string bulletId = (++botShotId).ToString(CultureInfo.InvariantCulture);
-            string angle = (30 + rng.Next(121)).ToString(CultureInfo.InvariantCulture);
+            string angle = (rng.Next(121) - 60).ToString(CultureInfo.InvariantCulture);
             Fire(botSeat.player, angle, botSeat.gunType.ToString(CultureInfo.InvariantCulture), BOT_BET.ToString(CultureInfo.InvariantCulture), bulletId);
             Hit(botSeat.player, bulletId, new[] { target.targetId });
         }

@@ -148,7 +148,9 @@ namespace GameServer.Tournament
         {
             lock (gate)
             {
-                RequestLog.Add(method + " " + path + (query.Count > 0 ? "?" + query : string.Empty));
+                var pairs = new List<string>();
+                foreach (string key in query.AllKeys) pairs.Add(key + "=" + query[key]);
+                RequestLog.Add(method + " " + path + (pairs.Count > 0 ? "?" + string.Join("&", pairs) : string.Empty));
                 return Route(path, query, ParseBody(body), out httpStatus).ToJsonString(JsonOptions);
             }
         }

@@ -70,6 +70,11 @@ namespace ValbeTia.Arcade.MonkeyKing
             gameHelper = go != null ? go.GetComponent<IGameHelper>() : null;
             if (gameHelper != null)
             {
+                // Opened from the lobby, the game service is the game login's URL.
+                if (!string.IsNullOrEmpty(gameHelper.GetGameServiceUrl()))
+                {
+                    MonkeyKingConnectionManager.ServiceUrl = gameHelper.GetGameServiceUrl();
+                }
                 gameHelper.Init(gameHelper.GetGameIdFromLobby(), this);
             }
             else if (!string.IsNullOrEmpty(standaloneTicket))

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using OneSDK.StarterPack;
 using OneSDK.StarterPack.Net;
-using ValbeTia.Lobby.SpecialEvent;
+using SpecialEventData = BriveMex.SpecialEventData;
 
 namespace ValbeTia.Net.MobileService
 {
@@ -31,9 +31,9 @@ namespace ValbeTia.Net.MobileService
             return RequestMethod.GET;
         }
         
-        public List<SpecialEventController.SpecialEventData> ProcessSpecialEventResponse(string node)
+        public List<SpecialEventData> ProcessSpecialEventResponse(string node)
         {
-            return SpecialEventController.SpecialEventData.CreateSpecialEventData(node);
+            return SpecialEventData.CreateSpecialEventData(node);
         }
     }
 }

@@ -100,6 +100,8 @@ namespace ValbeTia.SlotMachine.UnityUI
             slotDataHandler.SetAvailableBetAmounts(defaultSpec.availableBetValues, this);
 
             requiredComponentHandler.Setup(BriveMex.Configuration.ClientPlatform, audioHandler.AudioController, transform);
+            // The audio controller updates every frame from here on; the app's volumes are applied at login.
+            audioHandler.Setup(musicVolume, sfxVolume, defaultSpec.GeneralDelay.AutoSpinDelay);
             errorMessageController = GenerateComponent<ErrorMessageController>(RequiredComponentHandler.ComponentIdentifier.ErrorMessageCanvas);
             topBarController = GenerateComponent<TopBarController>(RequiredComponentHandler.ComponentIdentifier.TopBarCanvas);
             if (errorMessageController == null)
@@ -257,13 +259,10 @@ namespace ValbeTia.SlotMachine.UnityUI
             }
             accumulatedFreeSpinWin = 0;
 
-            int slotNumber;
-            int.TryParse(slotId, out slotNumber);
             SetupNetworkRequests();
-            networkRequestHandler.SetConnectionRequiredProperties(BriveMex.Configuration.ClientPlatform, slotNumber, sessionId, protocolVersion);
-            networkRequestHandler.SetLinesProperties(slotDataHandler.LineBet, slotDataHandler.TotalLines, slotDataHandler.BetValue);
 
-            audioHandler.Setup(musicVolume, sfxVolume, defaultSpec.GeneralDelay.AutoSpinDelay);
+            audioHandler.SetVolume(AudioHandler.AudioType.Music, musicVolume);
+            audioHandler.SetVolume(AudioHandler.AudioType.SoundEffect, sfxVolume);
             settingHandler.SetCallbacks(volume => audioHandler.SetVolume(AudioHandler.AudioType.Music, volume),
                 volume => audioHandler.SetVolume(AudioHandler.AudioType.SoundEffect, volume), null);
 
@@ -375,8 +374,13 @@ namespace ValbeTia.SlotMachine.UnityUI
             FireErrorCode(code);
         }
 
+        /// <summary>
+        /// Builds the game requests for this session. A request the server refused keeps its executor waiting (and its
+        /// expiry running), so after an error they are built anew for the player to play on.
+        /// </summary>
         private void SetupNetworkRequests()
         {
+            networkRequestHandler.StopAllCoroutines();
             string host = BaseConnector.GameServiceUrl;
             List<NetworkRequestHandler.ConstructProperties> requests = new List<NetworkRequestHandler.ConstructProperties>();
             requests.Add(new NetworkRequestHandler.ConstructProperties(NetworkRequestHandler.RequestType.Spin, true, true, OnSpinResponded, null));
@@ -385,6 +389,14 @@ namespace ValbeTia.SlotMachine.UnityUI
             requests.Add(new NetworkRequestHandler.ConstructProperties(NetworkRequestHandler.RequestType.JackpotStatus, false, false, OnJackpotStatusResponded, null));
             requests.Add(new NetworkRequestHandler.ConstructProperties(NetworkRequestHandler.RequestType.BonusGame, true, true, OnBonusResponded, host + "Bonus"));
             networkRequestHandler.Setup(requests, OnUnknownRespond, OnRequestExpired);
+            int slotNumber;
+            int.TryParse(slotId, out slotNumber);
+            networkRequestHandler.SetConnectionRequiredProperties(BriveMex.Configuration.ClientPlatform, slotNumber, sessionId, protocolVersion);
+            networkRequestHandler.SetLinesProperties(slotDataHandler.LineBet, slotDataHandler.TotalLines, slotDataHandler.BetValue);
+            if (pollJackpotStatus && jackpotReady)
+            {
+                networkRequestHandler.SetRequestToRecursive(NetworkRequestHandler.RequestType.JackpotStatus, jackpotStatusInterval);
+            }
         }
 
         private void OnLoadingCompleted()
@@ -902,6 +914,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             }
             FireErrorCode(statusCode);
             AbortSpin();
+            SetupNetworkRequests();
         }
 
         private void OnRequestExpired()
@@ -919,6 +932,8 @@ namespace ValbeTia.SlotMachine.UnityUI
                 ChangeExecutorsState(ReelResultPresentExecutor.ExecutorState.Stopped);
                 state = SlotMachineState.Idle;
                 mainLayoutHandler.ExecuteEvent(EventType.ReelReusltDisplayFinished, 0L, 0L, slotDataHandler.TotalBet);
+                // Nothing is left to present: the play bar is the player's again.
+                mainLayoutHandler.ExecuteEvent(EventType.ReelResultDisplayMatured);
             }
         }
 
@@ -974,7 +989,8 @@ namespace ValbeTia.SlotMachine.UnityUI
             audioHandler.PlayWinLineSymbol(variant, lineProps, symbolProps);
             if (lineProps.Length == 1)
             {
-                mainLayoutHandler.ExecuteEvent(EventType.LineStartedShowing, lineProps[0].lineIndex, lineProps[0].coinWin);
+                // The server counts lines from one; the play bar takes them from zero.
+                mainLayoutHandler.ExecuteEvent(EventType.LineStartedShowing, lineProps[0].lineIndex - 1, lineProps[0].coinWin);
                 UpdateDispatcherEvent(SlotMachineEvent.BetInfoPanel_SingleWinLineShown, new object[] { lineProps[0].lineIndex, lineProps[0].coinWin });
             }
         }

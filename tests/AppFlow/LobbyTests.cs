@@ -1,0 +1,66 @@
+// Issue 4, jobs 5, 6, 11, 12 (loading, lobby game list, player data, jackpot): the lobby shows the game tiles of the
+// stand-in's list and its filters; favourites stay across a restart; an empty list shows no tile and no error.
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.AppFlow
+{
+    public class LobbyTests
+    {
+        [Fact]
+        public void TilesAppearAndFilterByCategory()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.LogInToLobby();
+                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 3), string.Join(",", app.ShownTiles()));
+                Assert.Contains("Live Baccarat", app.ShownTiles());
+                Assert.Equal("MYR 1,000.00", app.TextOf("txtPlayerWallets"));
+                string jackpot = app.TextOf("txtJackpotValue");
+                app.WaitFor(() => false, 2f);
+                Assert.NotEqual(jackpot, app.TextOf("txtJackpotValue"));
+
+                app.Do("click BtnFilterHot");
+                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1));
+                Assert.Equal(new[] { "Dragon Tiger" }, app.ShownTiles());
+                app.Do("click BtnFilterArcade");
+                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1));
+                Assert.Equal(new[] { "Lucky Wheel" }, app.ShownTiles());
+            }
+        }
+
+        [Fact]
+        public void FavouriteIsKeptAcrossRestart()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.LogInToLobby();
+                Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Lucky Wheel")));
+                app.Do("click " + app.TilePath("Lucky Wheel") + "/Container/Info/Favourite/ToggleFavourite");
+                app.Do("click BtnFilterFavourite");
+                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1), string.Join(",", app.ShownTiles()));
+                Assert.Equal(new[] { "Lucky Wheel" }, app.ShownTiles());
+
+                app.Start();
+                app.LogInToLobby();
+                app.Do("click BtnFilterFavourite");
+                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1));
+                Assert.Equal(new[] { "Lucky Wheel" }, app.ShownTiles());
+            }
+        }
+
+        [Fact]
+        public void EmptyGameListShowsNoTileAndNoError()
+        {
+            using (AppSession app = new AppSession(lobby => lobby.Games.Clear()))
+            {
+                app.LogInToLobby();
+                app.WaitFor(() => false, 1f);
+                Assert.Empty(app.ShownTiles());
+                Assert.Equal(1f, Engine.Find("ComingSoon").GetComponent<UnityEngine.CanvasGroup>().alpha);
+                Assert.False(app.IsShown("PopupDefault"));
+                Assert.Equal("_newAppLobbyMobile", app.SceneName);
+            }
+        }
+    }
+}

@@ -1,0 +1,158 @@
+// Tests of the baccarat jobs (CybeTra): sit at a table, bet and undo, the hand and the payout, chat, the table's panels, settings and leaving; and the refusals.
+using System;
+using System.Globalization;
+using Player;
+using Xunit;
+
+namespace Tests.Arcade
+{
+    public class BaccaratTests
+    {
+        const string Bet = "Landscape/landscapeBetView/";
+
+        /// <summary>Opens the baccarat lobby, sits at table 1 and waits for betting to open.</summary>
+        static ArcadeRun SitAtTable(double credit = 0)
+        {
+            ArcadeRun run = new ArcadeRun(ArcadeScenes.BaccaratLobbyScene, () =>
+            {
+                ArcadeScenes.BaccaratServer.SetRoundSeconds(4, 6);
+                if (credit > 0)
+                {
+                    ArcadeScenes.BaccaratServer.AcceptTicket(ArcadeScenes.DirectTicket, "guest-direct", credit);
+                }
+            });
+            Assert.True(run.WaitFor(() => run.IsShown("Table1/joinButton"), 10));
+            run.Do("click Table1/joinButton");
+            Assert.True(run.WaitFor(() => run.Scene == ArcadeScenes.BaccaratTableScene, 10));
+            Assert.True(run.WaitFor(() => run.Interactable(Bet + "betAreaButtons0"), 20));
+            return run;
+        }
+
+        /// <summary>Rounds on the table's road (banker, player and tie wins counted).</summary>
+        static int RoadCount(ArcadeRun run)
+        {
+            return int.Parse(run.TextOf("landscapeScoreBoardView/bankerCountText")) + int.Parse(run.TextOf("landscapeScoreBoardView/playerCountText"))
+                + int.Parse(run.TextOf("landscapeScoreBoardView/tieCountText"));
+        }
+
+        static string Money(double value)
+        {
+            return value.ToString("#,##0.00", CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void B1_B3_SitBetUndoAndThePayoutOfTheHand()
+        {
+            using (ArcadeRun run = SitAtTable())
+            {
+                Assert.Equal("guest-direct", run.TextOf("bottomSeatView/nameText"));
+                run.Do("click " + Bet + "chipButtons2");
+                run.Do("click " + Bet + "betAreaButtons0");
+                Assert.True(run.WaitFor(() => run.Interactable(Bet + "betAreaButtons0"), 5));
+                Assert.Equal("99,900.00", run.TextOf(Bet + "balanceText"));
+                Assert.Equal("100", run.TextOf("landscapeChipsView/myAreaText0"));
+
+                run.Do("click " + Bet + "undoButton");
+                Assert.True(run.WaitFor(() => run.Interactable(Bet + "betAreaButtons0"), 5));
+                Assert.Equal("100,000.00", run.TextOf(Bet + "balanceText"));
+                Assert.Equal("0.00", run.TextOf(Bet + "totalBetText"));
+
+                // 100 on banker, then 100 on tie.
+                run.Do("click " + Bet + "betAreaButtons0");
+                Assert.True(run.WaitFor(() => run.Interactable(Bet + "betAreaButtons2"), 5));
+                run.Do("click " + Bet + "betAreaButtons2");
+                Assert.True(run.WaitFor(() => run.TextOf(Bet + "balanceText") == "99,800.00", 5));
+
+                // The hand is turned, then the result is paid: banker 1:0.95, tie 8:1 with the banker bet returned.
+                int road = RoadCount(run);
+                Assert.True(run.WaitFor(() => RoadCount(run) > road, 20));
+                int banker = int.Parse(run.TextOf("landscapeCardView/bankerPointText"));
+                int player = int.Parse(run.TextOf("landscapeCardView/playerPointText"));
+                double expected = 99800 + (banker > player ? 195 : banker == player ? 1000 : 0);
+                Assert.Equal(Money(expected), run.TextOf(Bet + "balanceText"));
+                Assert.Equal(expected, ArcadeScenes.BaccaratServer.GetCredit("guest-direct"));
+                if (expected > 99800)
+                {
+                    Assert.Equal(Money(expected - 99800), run.TextOf("landscapeYouWinView/winText"));
+                }
+            }
+        }
+
+        [Fact]
+        public void B4_EmojiAndDialogShowInTheSeatBubble()
+        {
+            using (ArcadeRun run = SitAtTable())
+            {
+                run.Do("click landscapeBottomView/chatButton");
+                Assert.True(run.IsShown("landscapeEmojiView"));
+                run.Do("click landscapeEmojiView/emojiButton1");
+                Assert.True(run.WaitFor(() => run.IsShown("landscapeSeatEmojiManager/myBubble/Emoji"), 5));
+                Assert.False(run.IsShown("landscapeEmojiView"));
+
+                run.Do("click landscapeBottomView/chatButton");
+                run.Do("click landscapeEmojiView/dialogButton1");
+                Assert.True(run.WaitFor(() => run.TextOf("landscapeSeatEmojiManager/myBubble/Dialog") == "Good luck!", 5));
+            }
+        }
+
+        [Fact]
+        public void B5_MoreTablesPlayersHistoryHowToPlayAndRoad()
+        {
+            using (ArcadeRun run = SitAtTable())
+            {
+                run.Do("click landscapeTopView/moreTableButton");
+                Assert.True(run.WaitFor(() => run.IsShown("landscapeMoreTableView/tableListParent/tableListColumn0(Clone)/tableNameText"), 5));
+                Assert.Equal("TB03", run.TextOf("landscapeMoreTableView/tableListParent/tableListColumn0(Clone)/tableNameText"));
+
+                run.Do("click landscapeBottomView/playerListButton");
+                Assert.True(run.IsShown("landscapePlayerListManager"));
+                run.Do("click landscapePlayerListManager/closeBtn");
+
+                run.Do("click landscapeTopView/menuButton");
+                run.Do("click menuView/historyBtn");
+                Assert.True(run.IsShown("landscapeBetHistoryView/emptyContent"));
+                run.Do("click landscapeTopView/menuButton");
+                run.Do("click menuView/howToPlayBtn");
+                Assert.True(run.IsShown("menuView/howToPlayView"));
+
+                // The road: the next round's result is counted on the scoreboard and drawn as a bead.
+                int road = RoadCount(run);
+                Assert.True(run.WaitFor(() => RoadCount(run) > road, 20));
+                Assert.True(run.IsShown("landscapeScoreBoardView/beadContent/Bead" + (road + 1)));
+            }
+        }
+
+        [Fact]
+        public void B6_LanguageVolumeAndLeaveToTheBaccaratLobby()
+        {
+            using (ArcadeRun run = SitAtTable())
+            {
+                run.Do("click landscapeTopView/menuButton");
+                run.Do("click menuView/languageBtn");
+                // The round name is written in Chinese from the next round on.
+                Assert.True(run.WaitFor(() => run.TextOf("landscapeInfoView/roundNameObj").Contains("牌局"), 20));
+                Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("BaccaratL", 0));
+
+                run.Do("click landscapeTopView/homeButton");
+                run.Do("click landscapeTopView/leaveView/confirmButton");
+                Assert.True(run.WaitFor(() => run.Scene == ArcadeScenes.BaccaratLobbyScene, 5));
+                Assert.True(run.WaitFor(() => run.IsShown("Table1/playerSizeText") && run.TextOf("Table1/playerSizeText") == "0", 5));
+            }
+        }
+
+        [Fact]
+        public void BetAboveTheBalance_IsRefusedAndTheChipsTakenBack()
+        {
+            using (ArcadeRun run = SitAtTable(50))
+            {
+                run.Do("click " + Bet + "chipButtons2");
+                run.Do("click " + Bet + "betAreaButtons1");
+                Assert.True(run.WaitFor(() => run.IsShown("landscapeBetStatusView/failedContent"), 5));
+                Assert.Equal("50.00", run.TextOf(Bet + "balanceText"));
+                Assert.Equal("0.00", run.TextOf(Bet + "totalBetText"));
+                Assert.Equal("0", run.TextOf("landscapeChipsView/myAreaText1"));
+                Assert.Equal(50, ArcadeScenes.BaccaratServer.GetCredit("guest-direct"));
+            }
+        }
+    }
+}

@@ -1,0 +1,80 @@
+// Tests of the MonkeyKing job (bets, roulette, result, statement) over its HTTP service, and a bet above the balance.
+using System.Globalization;
+using Player;
+using UnityEngine;
+using ValbeTia.Arcade.MonkeyKing;
+using Xunit;
+
+namespace Tests.Arcade
+{
+    public class MonkeyKingTests
+    {
+        const string Panel = "MonkeyKing/BetPanel/";
+
+        /// <param name="betSeconds">betting time of a round: the result stays up 7.5 s, so a shorter round would show the next round's win</param>
+        static ArcadeRun Open(double balance = 0, double betSeconds = 9)
+        {
+            ArcadeRun run = new ArcadeRun(ArcadeScenes.MonkeyKingScene, () =>
+            {
+                ArcadeScenes.MonkeyKingServer.BetSeconds = betSeconds;
+                if (balance > 0)
+                {
+                    ArcadeScenes.MonkeyKingServer.AcceptTicket(ArcadeScenes.DirectTicket, "guest-direct", balance);
+                }
+            });
+            Assert.True(run.WaitFor(() => Controller().IsBetOpen, 20));
+            return run;
+        }
+
+        static MonkeyKingGameController Controller()
+        {
+            return Object.FindObjectOfType<MonkeyKingGameController>();
+        }
+
+        [Fact]
+        public void M1_BetOnAnIconAndASide_TheRouletteStopsAndPays_TheStatementListsTheRound()
+        {
+            using (ArcadeRun run = Open())
+            {
+                Assert.Equal("guest-direct", run.TextOf(Panel + "playerNameText"));
+                string round = run.TextOf(Panel + "roundIdText");
+                run.Do("click " + Panel + "chipButtons1");
+                run.Do("click Icon11");
+                Assert.True(run.WaitFor(() => run.TextOf(Panel + "balanceText") == "99,950.00", 5));
+                run.Do("click SideB");
+                Assert.True(run.WaitFor(() => run.TextOf(Panel + "balanceText") == "99,900.00", 5));
+                Assert.Equal("50", run.TextOf("Icon11/BetAmountText"));
+
+                // The roulette stops on the result, the win is paid and the next round opens.
+                Assert.True(run.WaitFor(() => Controller().State == MonkeyKingGameState.Result, 20));
+                GameData result = Controller().CurrentGameData;
+                double win = result.GetTotalWin;
+                // The win and balance are shown once the result panel has been up a while.
+                Assert.True(run.WaitFor(() => run.TextOf(Panel + "winText") == win.ToString("#,##0.00", CultureInfo.InvariantCulture), 30));
+                double balance = ArcadeScenes.MonkeyKingServer.GetBalance("guest-direct");
+                Assert.Equal(99900 + win, balance);
+                Assert.Equal(balance.ToString("#,##0.00", CultureInfo.InvariantCulture), run.TextOf(Panel + "balanceText"));
+                Assert.NotEqual(round, run.TextOf(Panel + "roundIdText"));
+
+                run.Do("click statementBtn");
+                Assert.True(run.WaitFor(() => run.IsShown("statementDataContainer/statementDataPrefab(Clone)/txtTotalBet"), 5));
+                Assert.Equal("100", run.TextOf("statementDataContainer/statementDataPrefab(Clone)/txtTotalBet"));
+                Assert.Equal(win.ToString(), run.TextOf("statementDataContainer/statementDataPrefab(Clone)/txtTotalWin"));
+            }
+        }
+
+        [Fact]
+        public void BetAboveTheBalance_ShowsTheServersErrorAndKeepsTheBalance()
+        {
+            using (ArcadeRun run = Open(30, 3))
+            {
+                run.Do("click " + Panel + "chipButtons1");
+                run.Do("click Icon21");
+                Assert.True(run.WaitFor(() => run.IsShown("notificationPanel"), 5));
+                Assert.Equal("Error Code: 701", run.TextOf("notificationTitle"));
+                Assert.Equal("30.00", run.TextOf(Panel + "balanceText"));
+                Assert.Equal(30, ArcadeScenes.MonkeyKingServer.GetBalance("guest-direct"));
+            }
+        }
+    }
+}

@@ -1,0 +1,115 @@
+// Issue 5 (lobby features): wallet and live-support pages, special-event banner, version tag / about / patch notes,
+// survey form, cash out then logout.
+using System;
+using System.Reflection;
+using BriveMex;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Lobby
+{
+    public class LobbyPanelTests
+    {
+        [Fact]
+        public void WalletOpensTheWalletPageWithTheToken()
+        {
+            using (AppSession app = LobbyFeatureTests.InLobby())
+            {
+                app.Do("click BtnTopUp");
+                Assert.True(app.WaitForScene("_newAppHtmlMobile"), "html scene not reached, scene is " + app.SceneName);
+                string url = ValbeTiaGameManager.Instance.LoginHtmlUrl;
+                Assert.StartsWith(app.Server.BaseUrl + "/pages/wallet?c=2&l=en-us&t=", url);
+                Assert.EndsWith("&a=0&rd=1", url);
+                Assert.Equal(HTMLType.Wallet, ValbeTiaGameManager.Instance.CurrentHTMLType);
+            }
+        }
+
+        [Fact]
+        public void SpecialEventBannerOpensItsWebsite()
+        {
+            using (AppSession app = LobbyFeatureTests.InLobby())
+            {
+                Assert.True(app.WaitFor(() => app.IsShown("EventBanner(Clone)")), "no banner");
+                Assert.True(app.IsShown("BtnSpecialEvents"));
+                app.Do("click EventBanner(Clone)");
+                Assert.Equal(1, PlayerPrefs.GetInt("SpecialEvent/1", 0));
+            }
+        }
+
+        [Fact]
+        public void VersionAboutAndPatchNotesShowTheBuild()
+        {
+            using (AppSession app = LobbyFeatureTests.InLobby())
+            {
+                Assert.Equal("v4.0 (1004)", app.TextOf("TxtVersion"));
+                Assert.Equal("Version 4.0 build 1004", app.TextOf("TxtAboutVersion"));
+                Assert.Equal("What's new in 4.0 (1004)", app.TextOf("TxtPatchVersion"));
+                Assert.Equal(app.Server.PatchNote, app.TextOf("TxtPatchNotes"));
+                LobbyFeatureTests.ClosePatchNotes(app);
+                app.Do("click BtnAbout");
+                Assert.True(app.WaitFor(() => Engine.Find("AboutPanel").GetComponent<CanvasGroup>().alpha == 1f));
+            }
+        }
+
+        [Fact]
+        public void SurveyAnswerIsPostedAndAnEmptyChoiceIsRefused()
+        {
+            using (AppSession app = LobbyFeatureTests.InLobby())
+            {
+                // The survey pops up after the patch notes and the announcement are closed.
+                LobbyFeatureTests.ClosePatchNotes(app);
+                Assert.True(app.WaitFor(() => Engine.Find("AnnouncementPanel").GetComponent<CanvasGroup>().alpha == 1f));
+                app.Do("click BtnAnnouncementClose");
+                Assert.True(app.WaitFor(() => Engine.Find("SurveyPanel").GetComponent<CanvasGroup>().alpha == 1f), "survey not shown");
+                app.Do("click BtnSurveySubmit");
+                Assert.True(app.IsShown("SurveyAlert"));
+                Assert.Empty(app.Server.SurveyAnswers);
+                app.Do("click SurveyAnswerB");
+                app.WaitFor(() => false, 2f);
+                app.Do("click BtnSurveySubmit");
+                Assert.True(app.WaitFor(() => app.Server.SurveyAnswers.Count == 1));
+                Assert.Equal(new[] { "P10001", "Demo", "B" }, app.Server.SurveyAnswers[0]);
+                Assert.True(app.WaitFor(() => Engine.Find("SurveySuccess").GetComponent<CanvasGroup>().alpha == 1f));
+            }
+        }
+
+        [Fact]
+        public void CashOutPaysTheBalanceThenLogsOut()
+        {
+            // Cash out is a brand option (the klive22 build has it); the Player's live22a build shows logout only.
+            FieldInfo configField = typeof(Configuration).GetField("currentAppLabelConfig", BindingFlags.NonPublic | BindingFlags.Static);
+            object config = configField.GetValue(null);
+            FieldInfo cashOut = config.GetType().GetField("enableCashOut");
+            cashOut.SetValue(config, true);
+            try
+            {
+                using (AppSession app = LobbyFeatureTests.InLobby())
+                {
+                    Assert.False(app.IsShown("BtnLogout"));
+                    app.Do("click BtnCashOut");
+                    Assert.Equal("Cash out your whole balance?", app.TextOf("PopupDefault/parent/message"));
+                    app.Do("click BtnOne");
+                    Assert.True(app.WaitFor(() => (app.TextOf("PopupDefault/parent/message") ?? "").StartsWith("Cash out successful.")), app.TextOf("PopupDefault/parent/message"));
+                    Assert.Equal("Cash out successful.\nMYR 1000", app.TextOf("PopupDefault/parent/message"));
+                    Assert.Equal(0.0, app.Server.Accounts.Find(a => a.LoginId == "demo").FundBalance);
+                    app.Do("click BtnOne");
+                    Assert.True(app.WaitFor(() => app.TextOf("PopupDefault/parent/message") == "Are you sure you want to log out?"));
+                    app.Do("click BtnOne");
+                    Assert.True(app.WaitForScene("_newAppLoginMobile"));
+
+                    // A second cash out has nothing to pay.
+                    LobbyFeatureTests.LogIn(app, "demo", "demo123");
+                    app.Do("click BtnCashOut");
+                    app.Do("click BtnOne");
+                    Assert.True(app.WaitFor(() => (app.TextOf("PopupDefault/parent/message") ?? "").StartsWith("Cash out failed")));
+                    Assert.Equal("Cash out failed : 402, Nothing to cash out.", app.TextOf("PopupDefault/parent/message"));
+                }
+            }
+            finally
+            {
+                cashOut.SetValue(config, false);
+            }
+        }
+    }
+}

@@ -1,0 +1,219 @@
+// Issue 7 (G3 slot room 7300): the room's jobs played through its own code (scene 100 as the Player sets it up) against
+// the slot server stand-in: enter the room, spin, win lines, bet change, auto spin, free spins, back to the lobby, and
+// the error a spin gets with too low a balance.
+using System;
+using GameServer.Slot;
+using Player;
+using UnityEngine.SceneManagement;
+using ValbeTia.SlotMachine.UnityUI;
+using Xunit;
+
+namespace Tests.Slot
+{
+    public class SlotRoomTests
+    {
+        // A room entered with the ticket the lobby would hand over (account "tester" with the given balance).
+        sealed class Room : IDisposable
+        {
+            public readonly AppSession App;
+            public SlotServer Server { get { return SlotScenes.SlotServer; } }
+
+            public Room(long balance)
+            {
+                App = new AppSession(lobby => SlotScenes.StartServers(lobby));
+                Assert.True(App.WaitForScene("_newAppLoginMobile"), "login scene not reached");
+                Server.AcceptTicket(SlotScenes.DirectTicket, "tester", balance);
+                SceneManager.LoadScene(SlotScenes.Room7300Scene);
+                Assert.True(App.WaitFor(() => App.TextOf("CoinsBalance") == Coins(balance) && Controller != null && Controller.CurrentState == SlotMachineController.SlotMachineState.Idle),
+                    "room not entered; balance shows " + App.TextOf("CoinsBalance"));
+                App.WaitFor(() => false, 2.5f);
+            }
+
+            public SlotMachineController Controller
+            {
+                get { UnityEngine.GameObject go = UnityEngine.StandIn.Engine.Find(SlotScenes.Room7300Scene); return go == null ? null : go.GetComponent<SlotMachineController>(); }
+            }
+
+            public int Count(string method)
+            {
+                return Array.FindAll(Server.Requests(), r => r.EndsWith("/" + method)).Length;
+            }
+
+            /// <summary>Clicks spin and waits until the spin has been played out (the room idle again).</summary>
+            public void Spin()
+            {
+                int before = Count("Spin");
+                App.Do("click startSpinButton");
+                Assert.True(App.WaitFor(() => Count("Spin") == before + 1 && Controller.CurrentState == SlotMachineController.SlotMachineState.Idle, 30f), "spin not played out");
+            }
+
+            public void Dispose()
+            {
+                App.Dispose();
+                SlotScenes.StopServers();
+            }
+        }
+
+        static string Coins(long amount)
+        {
+            return amount.ToString("###,###,###,##0");
+        }
+
+        // grid[reel][row], row 0 = top: three 4s on the middle row (line 1) and nothing else pays.
+        static int[][] ThreeFoursOnLineOne()
+        {
+            return new[] { new[] { 5, 4, 6 }, new[] { 6, 4, 7 }, new[] { 7, 4, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+        }
+
+        [Fact]
+        public void OpenTheRoomFromTheLobbyTileAndGoBack()
+        {
+            AppSession app = new AppSession(lobby => SlotScenes.StartServers(lobby));
+            try
+            {
+                Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                app.WaitFor(() => false, 0.5f);
+                app.Do("type InputPlayerId demo");
+                app.Do("type InputPassword demo123");
+                app.Do("click BtnLogin");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not reached");
+                app.WaitFor(() => false, 2f);
+                app.Do("click BtnFilterSlot");
+                app.Do("click \"Slot 7300\"");
+                Assert.True(app.WaitForScene(SlotScenes.Room7300Scene), "room not opened, scene is " + app.SceneName);
+                // The lobby's game login hands the room its server and a ticket for this player and balance.
+                Assert.True(app.WaitFor(() => app.TextOf("CoinsBalance") == Coins(1000)), "balance shows " + app.TextOf("CoinsBalance"));
+                Assert.Equal("P10001", app.TextOf("UserName"));
+                Assert.Equal("20", app.TextOf("NormalPlayBar/betAmountText"));
+                app.WaitFor(() => false, 2.5f);
+                app.Do("click HomeButton");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not back, scene is " + app.SceneName);
+            }
+            finally
+            {
+                app.Dispose();
+                SlotScenes.StopServers();
+            }
+        }
+
+        [Fact]
+        public void EnteringAgainShowsTheLastReels()
+        {
+            using (Room room = new Room(5000))
+            {
+                room.Server.ForceNext = ThreeFoursOnLineOne();
+                room.Spin();
+                SceneManager.LoadScene(SlotScenes.Room7300Scene);
+                Assert.True(room.App.WaitFor(() => room.Count("Login") == 2 && room.Controller != null && room.Controller.SlotDataHandler != null
+                    && room.App.TextOf("CoinsBalance") == Coins(4989)), "room not entered again");
+                int[][] shown = room.Controller.GetReelController.GetSymbolIds();
+                Assert.Equal(ThreeFoursOnLineOne()[0], shown[0]);
+                Assert.Equal(ThreeFoursOnLineOne()[4], shown[4]);
+            }
+        }
+
+        [Fact]
+        public void SpinTakesTheBetAndPaysTheWinLine()
+        {
+            using (Room room = new Room(5000))
+            {
+                room.Server.ForceNext = ThreeFoursOnLineOne();
+                room.Spin();
+                // Bet 1 x 20 lines; three 4s pay 9 x line bet.
+                Assert.True(room.App.WaitFor(() => room.App.TextOf("CoinsBalance") == Coins(4989)), "balance shows " + room.App.TextOf("CoinsBalance"));
+                Assert.Equal(4989, room.Server.BalanceOf("tester"));
+                Assert.Equal("9", room.App.TextOf("NormalPlayBar/BetInfo/WinAmount"));
+                int[][] shown = room.Controller.GetReelController.GetSymbolIds();
+                Assert.Equal(new[] { 4, 4, 4 }, new[] { shown[0][1], shown[1][1], shown[2][1] });
+            }
+        }
+
+        [Fact]
+        public void WinLineIsToldOnThePlayBar()
+        {
+            using (Room room = new Room(5000))
+            {
+                room.Server.ForceNext = ThreeFoursOnLineOne();
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.TextOf("NormalPlayBar/BetInfo/Message") == "Line 1 wins 9"),
+                    "message is " + room.App.TextOf("NormalPlayBar/BetInfo/Message"));
+            }
+        }
+
+        [Fact]
+        public void BetChangeAndMaxBetSetTheSpinsBet()
+        {
+            using (Room room = new Room(100000))
+            {
+                room.App.Do("click increaseButton");
+                Assert.Equal("40", room.App.TextOf("NormalPlayBar/betAmountText"));
+                room.Spin();
+                Assert.Equal(100000 - 40 + room.Controller.SlotDataHandler.TotalWin, room.Server.BalanceOf("tester"));
+                room.App.Do("click toMaxButton");
+                Assert.Equal("2,000", room.App.TextOf("NormalPlayBar/betAmountText"));
+            }
+        }
+
+        [Fact]
+        public void AutoSpinRunsUntilStopped()
+        {
+            using (Room room = new Room(100000))
+            {
+                room.App.Do("click AutoSpinButton");
+                room.App.Do("click Item0");
+                Assert.True(room.App.WaitFor(() => room.Count("Spin") == 2), "auto spin did not go on");
+                Assert.True(room.Controller.GetAutoSpinHandler.IsAutoSpining());
+                Assert.True(room.App.IsShown("stopAutoSpinButton"));
+                // The stop-auto-spin button reacts to the pointer's release.
+                UnityEngine.StandIn.Engine.Find("stopAutoSpinButton").GetComponent<SelectableEventReactor>()
+                    .OnPointerUp(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                Assert.True(room.App.WaitFor(() => !room.Controller.GetAutoSpinHandler.IsAutoSpining() && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle, 30f),
+                    "auto spin not stopped");
+                int played = room.Count("Spin");
+                room.App.WaitFor(() => false, 3f);
+                Assert.Equal(played, room.Count("Spin"));
+                Assert.InRange(played, 2, 3);
+                Assert.False(room.App.IsShown("stopAutoSpinButton"));
+            }
+        }
+
+        [Fact]
+        public void ThreeScattersRunTheFreeSpinsAndComeBack()
+        {
+            using (Room room = new Room(5000))
+            {
+                room.Server.Room("7300").FreeSpinCount = 3;
+                // Scatters (2) on reels 1, 3 and 5.
+                room.Server.ForceNext = new[] { new[] { 2, 5, 6 }, new[] { 6, 7, 8 }, new[] { 7, 2, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 2 } };
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.Controller.GetCurrentLayout() == SlotMachineController.MainLayoutHandler.Layout.FreeSpin), "free spins not entered");
+                // The summary tells the free spins' total; collecting it goes back to base play.
+                Assert.True(room.App.WaitFor(() => room.Count("FreeSpin") >= 3 && room.App.IsShown("FreeSpinSummary/CollectButton"), 60f),
+                    "no summary after " + room.Count("FreeSpin") + " free spins");
+                room.App.Do("click CollectButton");
+                Assert.True(room.App.WaitFor(() => room.Controller.GetCurrentLayout() == SlotMachineController.MainLayoutHandler.Layout.Normal
+                    && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle), "not back to base play");
+                Assert.False(room.App.IsShown("FreeSpinSummary/CollectButton"));
+                Assert.Equal(1, room.Count("Spin"));
+                Assert.Equal(room.Server.BalanceOf("tester"), room.Controller.SlotDataHandler.CoinBalance);
+            }
+        }
+
+        [Fact]
+        public void SpinWithTooLowBalanceShowsInsufficientCoins()
+        {
+            using (Room room = new Room(10))
+            {
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.TextOf("ErrorPanel(Clone)/Title") == "Insufficient coins"), "no error panel");
+                Assert.Contains("40703", room.App.TextOf("ErrorPanel(Clone)/Description"));
+                Assert.True(room.App.WaitFor(() => room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle));
+                Assert.Equal(10, room.Server.BalanceOf("tester"));
+                Assert.Equal(Coins(10), room.App.TextOf("CoinsBalance"));
+                // The room is not left waiting on the refused spin: the next one goes out.
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.Count("Spin") == 2), "second spin not sent");
+            }
+        }
+    }
+}

@@ -1,0 +1,206 @@
+// Issue 6, jobs 26-27 (tournaments): the lobby lists the tournament and its tile polls the session countdown and
+// ticket progress; the tournament opens from the lobby, logs in, lists the running session's rooms, shows a room's
+// leaderboard and joins a room (its game opens with the ticket the join gave). Rules: a closed session shows the code's
+// timeout notice; a player without tickets cannot join.
+using System.Collections.Generic;
+using System.Reflection;
+using BriveMex;
+using BriveMex.Game;
+using BriveMex.Tournament;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Tournament
+{
+    public class TournamentTests
+    {
+        static GameServer.Tournament.TournamentServer Server { get { return Player.TournamentScenes.Server; } }
+
+        // The lobby with the tournament (and, for joining, the slot rooms its rooms play) on the stand-in servers.
+        static AppSession InLobby(bool withSlots = false)
+        {
+            AppSession app = new AppSession(lobby =>
+            {
+                if (withSlots) Player.SlotScenes.StartServers(lobby);
+                Player.TournamentScenes.StartServers(lobby);
+            });
+            app.LogInToLobby();
+            if (withSlots)
+            {
+                // A tournament room plays a lobby game that is on this machine: the first click fetches its bundle.
+                app.Do("click BtnFilterSlot");
+                Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Slot 7300"), 5f), string.Join(",", app.ShownTiles()));
+                app.Do("click \"Slot 7300\"");
+                Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, "7300")), "slot not downloaded");
+            }
+            return app;
+        }
+
+        static void Stop()
+        {
+            Player.TournamentScenes.StopServers();
+            Player.SlotScenes.StopServers();
+        }
+
+        // Opens the tournament from its lobby tile (the first click fetches the scene bundle) and waits for its rooms.
+        static void OpenTournament(AppSession app)
+        {
+            app.Do("click BtnFilterTournament");
+            Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Slot Tournament"), 5f), string.Join(",", app.ShownTiles()));
+            app.Do("click \"Slot Tournament\"");
+            Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, Player.TournamentScenes.TournamentGameId)), "not downloaded");
+            app.Do("click \"Slot Tournament\"");
+            Assert.True(app.WaitForScene(Player.TournamentScenes.TournamentScene), "scene is " + app.SceneName);
+            Assert.True(app.WaitFor(() => app.IsShown("btnJoinRoom")), "no rooms listed");
+        }
+
+        [Fact]
+        public void TileCountsDownAndShowsTicketProgress()
+        {
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    app.Do("click BtnFilterTournament");
+                    Assert.True(app.WaitFor(() => app.TilePath("Slot Tournament") != null, 5f));
+                    GameRoom room = UnityEngine.StandIn.Engine.Find(app.TilePath("Slot Tournament")).GetComponent<GameRoom>();
+                    GameData data = (GameData)typeof(GameRoom).GetField("gameData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(room);
+                    Assert.Equal(Server.BaseUrl, data.customData.serviceUrl);
+
+                    // The tile's animated content, as its bundle's prefab holds it.
+                    GameObject content = new GameObject("TournamentTile", typeof(RectTransform));
+                    TournamentPrefabGameRoomHandler tile = content.AddComponent<TournamentPrefabGameRoomHandler>();
+                    UnityEngine.StandIn.Engine.FillSerializedFields(tile);
+                    Server.State.TurnoverGoal = 1000;
+                    tile.InsertData(room, data, 1f);
+                    tile.SetThumbnailParent(room.transform);
+
+                    Text desc = (Text)typeof(TournamentPrefabGameRoomHandler).GetField("txtDesc", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tile);
+                    Text percentage = (Text)typeof(TournamentPrefabGameRoomHandler).GetField("txtPercentage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tile);
+                    Assert.True(app.WaitFor(() => desc.text.Contains(":")), "no countdown");
+                    Assert.Matches(@"00:(09|10):\d\d$", desc.text);
+                    Assert.Equal("0%", percentage.text);
+                    Assert.Contains(Server.RequestLog, r => r.StartsWith("GET /Game/CurrentSessionInfoLite?lsToken="));
+                }
+            }
+            finally { Stop(); }
+        }
+
+        [Fact]
+        public void OpenShowLeaderboardAndJoinRoom()
+        {
+            try
+            {
+                using (AppSession app = InLobby(true))
+                {
+                    OpenTournament(app);
+                    Assert.Equal("5", app.TextOf("txtRemainingTicket"));
+                    Assert.Matches(@"^\d+/50$", app.TextOf("TournamentSessionGameDetail(Clone)/txtTotalPlayers"));
+
+                    // A running room's leaderboard: the bots' names on the podium.
+                    app.Do("click btnActiveLeaderboard");
+                    Assert.True(app.WaitFor(() => app.TextOf("leaderboardRankFirst/txtName") != "-"), "leaderboard not shown");
+                    Assert.Contains(Server.RequestLog, r => r == "POST /Game/GetLeaderboard");
+                    app.Do("click btnBack");
+
+                    // Joining pays a ticket and opens the room's game with the join's ticket.
+                    app.Do("click btnJoinRoom");
+                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName);
+                    GameServer.Tournament.TournamentState.Player player = Server.State.Players["P10001"];
+                    Assert.Equal(4, player.Tickets);
+                    Assert.True(Server.State.RankOf(player.JoinedRoom, "P10001") > 0);
+                    Assert.Equal(player.JoinedRoom.GameId, ValbeTiaGameManager.Instance.CurrentRunningGameData.gameId);
+                }
+            }
+            finally { Stop(); }
+        }
+
+        [Fact]
+        public void GrandTournamentRegistersUnderTheChosenName()
+        {
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    app.Do("click BtnFilterTournament");
+                    Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Grand Tournament"), 5f));
+                    app.Do("click \"Grand Tournament\"");
+                    Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, Player.TournamentScenes.GrandTournamentGameId)), "not downloaded");
+                    app.Do("click \"Grand Tournament\"");
+                    Assert.True(app.WaitForScene(Player.TournamentScenes.GrandTournamentScene), "scene is " + app.SceneName);
+                    Assert.True(app.WaitFor(() => app.TextOf("txtRemainingTicket") == "5"), "not logged in");
+
+                    app.Do("click btnRegister");
+                    app.Do("type inputRegister AceOne");
+                    app.Do("click btnConfirmRegister");
+                    Assert.True(app.WaitFor(() => Server.RequestLog.Contains("POST /Game/PreRegister")), "no registration");
+                    GameServer.Tournament.TournamentState.Player player = Server.State.Players["P10001"];
+                    Assert.True(app.WaitFor(() => player.DisplayName == "AceOne"));
+                    Assert.Contains(Server.State.CurrentOrNext().Id, player.RegisteredSessions);
+                }
+            }
+            finally { Stop(); }
+        }
+
+        [Fact]
+        public void TtmTournamentShowsRoomsPrizesAndLeaderboard()
+        {
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    app.Do("click BtnFilterTournament");
+                    Assert.True(app.WaitFor(() => app.ShownTiles().Contains("TTM Tournament"), 5f));
+                    app.Do("click \"TTM Tournament\"");
+                    Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, Player.TournamentScenes.TTMTournamentGameId)), "not downloaded");
+                    app.Do("click \"TTM Tournament\"");
+                    Assert.True(app.WaitForScene(Player.TournamentScenes.TTMTournamentScene), "scene is " + app.SceneName);
+                    // The V2 resolvers read the running session, its rooms and the shown room's leaderboard.
+                    Assert.True(app.WaitFor(() => app.TextOf("RoomBEGINNER/txtPrizeAmountFirst") == "1,000"), app.TextOf("RoomBEGINNER/txtPrizeAmountFirst"));
+                    Assert.Matches(@"^\d+/50$", app.TextOf("RoomBEGINNER/txtParticipant"));
+                    Assert.True(app.WaitFor(() => app.TextOf("RoomCHALLENGER/playerListScrollRect/Content/CurrentGameViewPlayerRank(Clone)/parent-rank/txtRank") == "1st"), "no leaderboard");
+                    Assert.NotNull(app.TextOf("upcomingGameSessionReference(Clone)/txtStartTime"));
+                }
+            }
+            finally { Stop(); }
+        }
+
+        [Fact]
+        public void ClosedSessionShowsTheTimeoutNotice()
+        {
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    OpenTournament(app);
+                    Server.CloseCurrentSession();
+                    app.Do("click btnActiveLeaderboard");
+                    Assert.True(app.WaitFor(() => TournamentGameManager.Instance.ErrorStatusCode == 800800), "no closed-session reply");
+                    Assert.True(app.WaitFor(() => app.TextOf("PopupDefault/parent/message") != null), "no notice");
+                    Assert.Equal(Player.TournamentScenes.TournamentScene, app.SceneName);
+                }
+            }
+            finally { Stop(); }
+        }
+
+        [Fact]
+        public void NoTicketNoJoin()
+        {
+            try
+            {
+                using (AppSession app = InLobby(true))
+                {
+                    Server.State.StartTickets = 0;
+                    OpenTournament(app);
+                    app.Do("click btnJoinRoom");
+                    Assert.True(app.WaitFor(() => TournamentGameManager.Instance.ErrorStatusCode == 800703), "join not refused");
+                    app.WaitFor(() => false, 1f);
+                    Assert.Equal(Player.TournamentScenes.TournamentScene, app.SceneName);
+                    Assert.Null(Server.State.Players["P10001"].JoinedRoom);
+                }
+            }
+            finally { Stop(); }
+        }
+    }
+}
