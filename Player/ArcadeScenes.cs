@@ -4,7 +4,7 @@
 // wires them (Wire): a field of a game class that a component of the same scope already is gets that
 // component, else a child object carrying it; a GameObject field gets the widget the code asks of it
 // (GetComponent<Button/Text/Image>); arrays get the entries the code indexes; templates (rows, beads)
-// are inactive objects carrying their row view; popups start hidden.
+// are prefabs under an inactive holder, carrying their row view; popups start hidden.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -20,30 +20,28 @@ namespace Player
         public const string BaccaratLobbyScene = "SM_TB_Baccarat_Lobby";
         public const string BaccaratTableScene = "SM_TB_Baccarat_Game";
         public const string BaccaratGameId = "3001";
+        public const string MonkeyKingScene = "SM_AC_MonkeyKing";
+        public const string MonkeyKingGameId = "3101";
+        public const string FenriviaSlotScene = "FenriviaSlot";
+        public const string FenriviaSlotGameId = "3201";
+        public const string HorseRacingScene = "SM_AC_HorseRacing";
+        public const string HorseRacingGameId = "3301";
 
         /// <summary>The ticket a scene loaded without the lobby logs in with (the servers open a guest account for it).</summary>
         public static string DirectTicket = "direct-ticket";
 
         static GameServer.Baccarat.BaccaratServer baccaratServer;
         static GameServer.MonkeyKing.MonkeyKingServer monkeyKingServer;
-
-        public const string MonkeyKingScene = "SM_AC_MonkeyKing";
-        public const string HorseRacingScene = "SM_AC_HorseRacing";
-        public const string HorseRacingGameId = "3301";
-        public const string FenriviaSlotScene = "FenriviaSlot";
-        public const string FenriviaSlotGameId = "3201";
-
         static GameServer.FenriviaSlot.FenriviaSlotServer fenriviaSlotServer;
 
-        /// <summary>The Fenrivia slot server stand-in this process started (null before StartServers).</summary>
-        public static GameServer.FenriviaSlot.FenriviaSlotServer FenriviaSlotServer { get { return fenriviaSlotServer; } }
-        public const string MonkeyKingGameId = "3101";
+        /// <summary>The baccarat server stand-in this process started (null before StartServers).</summary>
+        public static GameServer.Baccarat.BaccaratServer BaccaratServer { get { return baccaratServer; } }
 
         /// <summary>The MonkeyKing service stand-in this process started (null before StartServers).</summary>
         public static GameServer.MonkeyKing.MonkeyKingServer MonkeyKingServer { get { return monkeyKingServer; } }
 
-        /// <summary>The baccarat server stand-in this process started (null before StartServers).</summary>
-        public static GameServer.Baccarat.BaccaratServer BaccaratServer { get { return baccaratServer; } }
+        /// <summary>The Fenrivia slot server stand-in this process started (null before StartServers).</summary>
+        public static GameServer.FenriviaSlot.FenriviaSlotServer FenriviaSlotServer { get { return fenriviaSlotServer; } }
 
         public static void Register()
         {
@@ -247,6 +245,7 @@ namespace Player
             }
             GameObject root = new GameObject("HorseRacing", typeof(RectTransform));
             Child(root, "Game").AddComponent(T("Fenrivia.Arcade.HorseRacingGameController"));
+            Child(root, "Sound").AddComponent(T("HorseRacingSoundManager"));
             Component simulator = Child(root, "Simulator").AddComponent(T("Fenrivia.Arcade.HorseRacingResultSimulator"));
             // Odds of the 15 pairs of horses, and the last five races.
             Set(simulator, "oddsArr", new[] { 5, 8, 10, 15, 20, 8, 10, 15, 20, 10, 15, 20, 15, 20, 30 });
@@ -286,6 +285,27 @@ namespace Player
             w.Add(new GameObject("FenriviaGameImpl"), "Fenrivia.Slot.GameImpl");
             w.Add(Child(root, "DataManager"), "Fenrivia.Slot.SlotDataManager");
             w.Add(Child(root, "Slot"), "Fenrivia.Slot.BaseController");
+            if (T("BaseTopPanelMainView") != null && T("Fenrivia.Slot.BaseSoundMainView") != null)
+            {
+                // The top bar: name and credit (TextMeshPro texts), settings with the sound toggles, the pay table's info
+                // button, the jackpot panels, and the home button wired to BackToLobby in the inspector.
+                Component topPanel = w.Add(Child(root, "TopPanel"), "BaseTopPanelMainView");
+                foreach (string field in new[] { "playerNameObj", "playerCreditObj" })
+                {
+                    GameObject text = Child(topPanel.gameObject, field);
+                    text.AddComponent<TMPro.TextMeshProUGUI>();
+                    Set(topPanel, field, text);
+                }
+                GameObject home = Child(topPanel.gameObject, "HomeButton");
+                home.AddComponent<Image>();
+                MethodInfo backToLobby = topPanel.GetType().GetMethod("BackToLobby");
+                home.AddComponent<Button>().onClick.AddListener(() => backToLobby.Invoke(topPanel, null));
+                Component paytable = w.Add(Child(root, "Paytable"), "Fenrivia.Slot.BasePaytableController");
+                GameObject paytablePanel = Child(paytable.gameObject, "PaytablePanel");
+                paytablePanel.SetActive(false);
+                Set(paytable, "paytablePanel", paytablePanel);
+                w.Add(Child(root, "Sound"), "Fenrivia.Slot.BaseSoundMainView");
+            }
             w.WireAll();
         }
 
@@ -357,7 +377,7 @@ namespace Player
                 "background", "bg", "yesBtn", "viewButton", "vibrationBtn", "scoreBoardBtn", "scoreBoardBackgroundBtn", "playerListButton",
                 "nextButton", "moreTableButton", "menuButton", "languageBtn", "howToPlayBtn", "homeButton", "homeBtn", "historyBtn", "guideBtn",
                 "expandButton", "emojiButton", "dialogButton", "dealerBtn", "chatButton", "bgObj", "backButton", "rotateBtn",
-                "expandBtn", "menuBtn", "spinButton" });
+                "expandBtn", "menuBtn", "spinButton", "settingBtn", "infoBtn", "jackpotWinBtn", "transparentBtn" });
             add(typeof(Text), new[] { "winLoseText", "totalWinLoseText", "nettyObj", "tableText", "pearlRoadText", "bigRoadText", "validBetText",
                 "tranIdText", "tranDateText", "totalPayoutText", "totalBetText", "timerText", "tiePayoutText", "tieBetText", "tableMinObj",
                 "tableMaxObj", "playerPayoutText", "playerPairPayoutBetText", "playerPairBetText", "playerNameObj", "playerBetText",
@@ -365,7 +385,7 @@ namespace Player
                 "roundNameObj", "moreTableText", "totalPlayerText", "notificationContent", "notificationTitle" });
             add(typeof(Image), new[] { "cardDeck", "shuffleCards", "playerCards", "flagObj", "bankerCards",
                 "battleBG", "continueBtn", "continueBtnObject", "continueClearBetBtnObject", "soundIcon", "statementBar", "timerBG", "versusOpponent" });
-            add(typeof(CanvasGroup), new[] { "refTicketPlus1", "battlePanel", "betPanel", "bonusController", "helpPanel", "historyPanel", "resultPanel", "spinPanel",
+            add(typeof(CanvasGroup), new[] { "jackpotWinnerPanel", "topBar", "refTicketPlus1", "battlePanel", "betPanel", "bonusController", "helpPanel", "historyPanel", "resultPanel", "spinPanel",
                 "statementPanel", "timerPanel", "versusPanel", "waitingPanel" });
             add(typeof(Animator), new[] { "menuButton", "dragonKing", "erLangShen", "monkeyKing", "princess", "resultPanel", "settingPanel", "spider",
                 "spinPanel", "wuKong" });
@@ -397,7 +417,7 @@ namespace Player
             { "playerCardImages", 3 }, { "bankerCardImages", 3 }, { "playerCards", 3 }, { "bankerCards", 3 },
             { "emojiButton", 6 }, { "dialogButton", 6 }, { "emojiSprites", 6 },
             { "closeBtn", 2 }, { "tableListColumn", 2 }, { "guideContent", 2 }, { "timerText", 2 }, { "cardDeckSprite", 2 },
-            { "reelTexts", 5 },
+            { "reelTexts", 5 }, { "gambleColourButtons", 2 }, { "bonusPickButtons", 3 },
             { "englishObj", 2 }, { "chineseObj", 2 },
             // MonkeyKing
             { "rouletteIcons", 24 }, { "timerBGs", 3 }, { "helpPages", 3 }, { "continueSprites", 2 }, { "waitingTitle", 2 },

@@ -104,7 +104,7 @@ namespace Player
         {
             foreach (Component c in go.GetComponents<Component>())
             {
-                if (c is IPointerClickHandler) return true;
+                if (c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler) return true;
                 if (c != null && c.GetType().GetMethod("SimulateClick", BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null) != null) return true;
             }
             return false;
@@ -113,6 +113,25 @@ namespace Player
         static bool ClickObject(GameObject go)
         {
             bool clicked = false;
+            // As a touch does: pointer down, then up, then the click.
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                IPointerDownHandler down = c as IPointerDownHandler;
+                if (down != null)
+                {
+                    down.OnPointerDown(PointerData(go));
+                    clicked = true;
+                }
+            }
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                IPointerUpHandler up = c as IPointerUpHandler;
+                if (up != null)
+                {
+                    up.OnPointerUp(PointerData(go));
+                    clicked = true;
+                }
+            }
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (c == null) continue;
@@ -136,6 +155,14 @@ namespace Player
                 }
             }
             return clicked;
+        }
+
+        static PointerEventData PointerData(GameObject go)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.button = PointerEventData.InputButton.Left;
+            data.pointerPress = go;
+            return data;
         }
 
         // ---- type ----

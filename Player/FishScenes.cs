@@ -242,7 +242,7 @@ namespace Player
                     {
                         foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
                         {
-                            bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized;
+                            bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false);
                             if (!f.IsStatic && serialized && f.FieldType == typeof(Sprite[]) && (f.GetValue(c) == null || ((Sprite[])f.GetValue(c)).Length == 0))
                             {
                                 // Art the scene holds: blank sprites for each look the code switches between.
@@ -393,6 +393,40 @@ namespace Player
             return features;
         }
 
+        /// <summary>Blank clips in each clip field, and in the clip lists the controller groups (voice-overs...).</summary>
+        static void FillClips(object target, Type type, int depth)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsStatic)
+                    {
+                        continue;
+                    }
+                    if (f.FieldType == typeof(AudioClip))
+                    {
+                        f.SetValue(target, AudioClip.Create(f.Name, 1, 1, 44100, false));
+                    }
+                    else if (f.FieldType == typeof(AudioClip[]))
+                    {
+                        AudioClip[] clips = new AudioClip[12];
+                        for (int i = 0; i < clips.Length; i++)
+                        {
+                            clips[i] = AudioClip.Create(f.Name + i, 1, 1, 44100, false);
+                        }
+                        f.SetValue(target, clips);
+                    }
+                    else if (depth == 0 && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.Namespace == type.Namespace)
+                    {
+                        object group = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true);
+                        FillClips(group, f.FieldType, 1);
+                        f.SetValue(target, group);
+                    }
+                }
+            }
+        }
+
         /// <summary>A button for the component's field of that name, where this copy has the field.</summary>
         static void PutButton(Component c, string field, GameObject parent, string name, bool shown)
         {
@@ -505,7 +539,7 @@ namespace Player
                 go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
                 Component bullet = Add(go, p + "Fish_BulletBehavior");
                 Put(bullet, "speed", 12f);
-                Put(bullet, "_bulletType", type);
+                Put(bullet, "_bulletType", 0);
                 Put(bullet, "explosivePrefab", net);
                 Put(bullet, "betCategorySprite", new Sprite[] { Resources.Load<Sprite>("Fish/Bullet0"), Resources.Load<Sprite>("Fish/Bullet1"), Resources.Load<Sprite>("Fish/Bullet2") });
             });
@@ -578,25 +612,7 @@ namespace Player
                 {
                     continue;
                 }
-                for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
-                    {
-                        if (f.FieldType == typeof(AudioClip))
-                        {
-                            f.SetValue(c, AudioClip.Create(f.Name, 1, 1, 44100, false));
-                        }
-                        else if (f.FieldType == typeof(AudioClip[]))
-                        {
-                            AudioClip[] clips = new AudioClip[12];
-                            for (int i = 0; i < clips.Length; i++)
-                            {
-                                clips[i] = AudioClip.Create(f.Name + i, 1, 1, 44100, false);
-                            }
-                            f.SetValue(c, clips);
-                        }
-                    }
-                }
+                FillClips(c, c.GetType(), 0);
             }
             return controllers;
         }

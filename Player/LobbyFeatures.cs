@@ -49,6 +49,7 @@ namespace Player
             Feature("profile", () => SetupProfile(canvas, side, sideTexts));
             Feature("nickname", () => SetupNickname(canvas, sideTexts));
             Feature("announcement", () => SetupAnnouncement(canvas, side, sideTexts, templates));
+            HookBundleAssets();
             Feature("gifts", () => SetupGifts(canvas, side, sideTexts, templates));
             Feature("wallet", () => SetupWallet(canvas, side, sideTexts));
             Feature("special events", () => SetupSpecialEvents(canvas, templates));
@@ -233,23 +234,32 @@ namespace Player
         // ---------------- lobby sound (NewAppLobbySoundController): the gift music and coin sounds play through it ----------------
         static void SetupSound(GameObject canvas)
         {
-            GameObject go = Child(canvas, "LobbySound");
-            NewAppLobbySoundController sound = go.AddComponent<NewAppLobbySoundController>();
-            sound.baseAudio = new ValbeTia.SlotMachine.Sound.AudioManager.BaseAudio();
-            sound.baseAudio.asSfx = Child(go, "Sfx").AddComponent<AudioSource>();
-            sound.baseAudio.asBGM = Child(go, "BGM").AddComponent<AudioSource>();
+            // One lobby sound controller (the gift panel finds it by type): the game list's, when the scene has it.
+            Transform gameList = canvas.transform.Find("GameList");
+            BriveMex.Game.LobbyMobileGameListPanelController list = gameList == null ? null : gameList.GetComponent<BriveMex.Game.LobbyMobileGameListPanelController>();
+            NewAppLobbySoundController sound = list == null ? null : Get(list, "soundController") as NewAppLobbySoundController;
+            if (sound == null)
+            {
+                GameObject own = Child(canvas, "LobbySound");
+                sound = own.AddComponent<NewAppLobbySoundController>();
+                sound.baseAudio = new ValbeTia.SlotMachine.Sound.AudioManager.BaseAudio();
+                sound.baseAudio.asSfx = Child(own, "Sfx").AddComponent<AudioSource>();
+                sound.baseAudio.asBGM = Child(own, "BGM").AddComponent<AudioSource>();
+                Set(sound, "audioClips", new NewAppLobbySoundController.AudioClipProperties[0]);
+                if (list != null) Set(list, "soundController", sound);
+            }
+            GameObject go = sound.gameObject;
             Set(sound, "asMultiSource", new[] { Child(go, "Multi0").AddComponent<AudioSource>(), Child(go, "Multi1").AddComponent<AudioSource>() });
             Set(sound, "clipBgm", new[] { Resources.Load<AudioClip>("Audio/lobby_bgm") });
             Set(sound, "dailyQuestbgm", Resources.Load<AudioClip>("Audio/daily_quest_bgm"));
-            Set(sound, "audioClips", new NewAppLobbySoundController.AudioClipProperties[0]);
-            Transform gameList = canvas.transform.Find("GameList");
-            if (gameList != null && gameList.GetComponent<BriveMex.Game.LobbyMobileGameListPanelController>() != null)
-                Set(gameList.GetComponent<BriveMex.Game.LobbyMobileGameListPanelController>(), "soundController", sound);
             GameObject fx = Child(canvas, "LobbyAudio");
             ValbeTia.SlotMachine.Sound.NewLobbyAudioManager audio = fx.AddComponent<ValbeTia.SlotMachine.Sound.NewLobbyAudioManager>();
             audio.baseAudio = new ValbeTia.SlotMachine.Sound.AudioManager.BaseAudio();
             audio.baseAudio.asSfx = Child(fx, "Sfx").AddComponent<AudioSource>();
             audio.baseAudio.asBGM = Child(fx, "BGM").AddComponent<AudioSource>();
+            AudioSource[] multi = new AudioSource[5];
+            for (int i = 0; i < multi.Length; i++) multi[i] = Child(fx, "Multi" + i).AddComponent<AudioSource>();
+            audio.asMultiSource = multi;
         }
 
         static LobbyPlayerDataController PlayerData(GameObject canvas)
@@ -463,6 +473,244 @@ namespace Player
                 // The older quest-based gift panel is not the one this lobby shows.
                 Set(playerData, "questManager", Child(templates, "QuestManager").AddComponent<BriveMex.LobbyGiftController>());
             }
+        }
+
+        // ---------------- the gift games: the prefabs of the gift bundles ({giftUrl}/android_{code}.unity3d) ----------------
+        static bool bundleHooked;
+
+        /// <summary>Fills a bundle's blank prefab with what it holds, once, when the code loads it from its bundle.</summary>
+        static void HookBundleAssets()
+        {
+            if (bundleHooked) return;
+            bundleHooked = true;
+            BundleAssets.Loaded += (name, asset) =>
+            {
+                GameObject root = asset as GameObject;
+                if (root == null || root.GetComponent<BriveMex.Lobby.Gift.BaseGiftGameController>() != null) return;
+                switch (name)
+                {
+                    case "AngpaoGiftGame": BuildAngpao(root); break;
+                    case "GachaponGiftGame": BuildGachapon(root); break;
+                    case "ScratchCardGiftGame": BuildScratchCard(root, false); break;
+                    case "ChickyScratchGiftGame": BuildScratchCard(root, true); break;
+                }
+            };
+        }
+
+        /// <summary>Red envelope: tap the envelope (drawing, then it opens), then Collect (the coin flies to the balance).</summary>
+        static void BuildAngpao(GameObject root)
+        {
+            Hidden(root);
+            root.AddComponent<Animator>().runtimeAnimatorController = Controller(
+                Clip("AngpaoIdle", 1f),
+                Clip("Angpao-drawingResult", 1f, Event("OnAnimeOpened", 1f, 0)),
+                Clip("AngpaoOpen", 1f, Event("MakeOverlayPlayerBalanceVisible", 0.5f, 1)),
+                Clip("Angpao-collected", 2f, Event("DoTheFlyingCoinAnimation", 0.2f, 1)));
+            BriveMex.Lobby.Gift.AngpaoGiftGameController game = root.AddComponent<BriveMex.Lobby.Gift.AngpaoGiftGameController>();
+            GameObject bag = Child(root, "AngpaoBag");
+            bag.AddComponent<Image>();
+            PersistentCalls.Add(bag.AddComponent<Button>().onClick, game, "StartAngpaoQuest");
+            GameObject cover = Child(bag, "AngpaoCover");
+            cover.AddComponent<Image>();
+            Set(game, "tmPro", Tmp(root, "TxtAngpaoAmount"));
+            Set(game, "angpaoBag", bag);
+            Set(game, "angpaoCover", cover);
+            Set(game, "angpaoRarityCovers", Sprites("Gifts/angpao_cover_", 3));
+            Set(game, "angpaoRarityPacks", Sprites("Gifts/angpao_pack_", 3));
+            PersistentCalls.Add(TextButton(root, "BtnAngpaoCollect", "Collect", null, null).onClick, game, "CollectAngpao");
+            Set(game, "coinParticle", Coin(root));
+        }
+
+        /// <summary>Capsule machine: the machine drops in, Spin draws a ball, Collect pays it (the machine's own animations end each step).</summary>
+        static void BuildGachapon(GameObject root)
+        {
+            Hidden(root);
+            BriveMex.Lobby.Gift.GachaponGiftGameController game = root.AddComponent<BriveMex.Lobby.Gift.GachaponGiftGameController>();
+            Set(game, "bgmGachapon", Resources.Load<AudioClip>("Gifts/gachapon_bgm"));
+            Set(game, "sfxStartSpin", Resources.Load<AudioClip>("Gifts/gachapon_spin"));
+            Set(game, "sfxGachaponIn", Resources.Load<AudioClip>("Gifts/gachapon_in"));
+            Set(game, "sfxCollectClick", Resources.Load<AudioClip>("Gifts/gachapon_collect"));
+            GameObject machine = Child(root, "GachaponMachine");
+            Set(game, "gpMachine", machine.AddComponent<DragonBones.UnityArmatureComponent>());
+            Set(game, "machineTypes", Objects(machine, "MachineType", 3));
+            Set(game, "machineDropBalls", Objects(machine, "DropBall", 4));
+            Set(game, "machineBalls", Objects(machine, "Ball", 4));
+            Set(game, "machineOpenBalls", Objects(machine, "OpenBall", 4));
+            Set(game, "spinBtn", TextButton(root, "BtnGachaponSpin", "Spin", null, null));
+            Set(game, "collectBtn", TextButton(root, "BtnGachaponCollect", "Collect", null, null));
+            Set(game, "amountTxt", Label(root, "TxtGachaponAmount", "0", null, null));
+            Set(game, "coinParticle", Coin(root));
+        }
+
+        /// <summary>
+        /// Scratch card (SC01) and chicky scratch (SC03): the card flips in, a click on ScratchSurface scratches a quarter,
+        /// Collect shows once some is scratched; the collect animation flies the coin and readies the next card.
+        /// </summary>
+        static void BuildScratchCard(GameObject root, bool chicky)
+        {
+            Hidden(root);
+            Animator animator = root.AddComponent<Animator>();
+            BriveMex.Lobby.Gift.BaseGiftGameController game;
+            if (chicky)
+            {
+                RuntimeAnimatorController controller = Controller(
+                    Clip("StartScratchGame", 1f, Event("OnAnimateOpened", 1f, 0)),
+                    Clip("ScratchCardWin", 1f),
+                    Clip("CloseScratchGame", 3f, Event("RunFinishAnimation", 2.5f, 0), Event("PrepareForNextCard", 3f, 0)));
+                // The win animation brings the collect button in (the clip's curve on its active state).
+                controller.AddState("Idle");
+                controller.AddState("ScratchCardWin", controller.animationClips[1]).behaviours.Add(new ShowOnState { path = "BtnChickyCollect" });
+                animator.runtimeAnimatorController = controller;
+                game = root.AddComponent<BriveMex.Lobby.Gift.ChickyScratchGiftGameController>();
+            }
+            else
+            {
+                animator.runtimeAnimatorController = Controller(
+                    Clip("ShowScratchCardAnimation", 1f, Event("StartReposition", 0f, 0), Event("StartFlippingAnimation", 0.1f, 0), Event("OnAnimateOpened", 0.6f, 0)),
+                    Clip("CollectScratchCardAnimation", 3f, Event("RunFireParticle", 0.2f, 1), Event("DoTheFlyingCoinAnimation", 0.3f, 1), Event("RunFinishAnimation", 2.5f, 0), Event("PrepareForNextCard", 2.8f, 0)),
+                    Clip("HideScratchGame", 1f),
+                    Clip("HideScratchCardAnimation", 1f));
+                game = root.AddComponent<BriveMex.Lobby.Gift.ScratchCardGiftGameController>();
+                GameObject parent = Child(root, "ScratchCardParent");
+                Set(game, "cgScratchCardParent", parent.AddComponent<CanvasGroup>());
+                Set(game, "titleBackground", Child(root, "TitleBackground").AddComponent<Image>());
+                Set(game, "ticketOverlay", Child(root, "TicketOverlay").AddComponent<Image>());
+                Set(game, "frameGlow", Child(root, "FrameGlow").AddComponent<Image>());
+                Set(game, "overlayColors", new[] { Color.white, Color.cyan, Color.magenta });
+                Set(game, "particleClaim", Particles(root, "ClaimParticle", 3));
+                Set(game, "particleBg", Particles(root, "BgParticle", 3));
+            }
+            int items = chicky ? 12 : 6;
+            GameObject card = Child(root, "CardManager");
+            ScratchCardManager manager = card.AddComponent<ScratchCardManager>();
+            EraseProgress surface = Child(card, "ScratchSurface").AddComponent<EraseProgress>();
+            Set(game, "EraseProgress", surface);
+            Set(game, "CardManager", manager);
+            Set(game, "indicatorGlow", Child(root, "IndicatorGlow"));
+            Set(game, "coinParticle", Coin(root));
+            Button collect = TextButton(root, chicky ? "BtnChickyCollect" : "BtnScratchCollect", "Collect", null, null);
+            collect.gameObject.AddComponent<Animator>();
+            PersistentCalls.Add(collect.onClick, game, "CollectButtonClicked");
+            Set(game, "collectBtn", collect);
+            Set(game, "gamePanel", root);
+            Set(game, "scratchHereTxtObject", Label(root, "TxtScratchHere", "Scratch here", null, null).gameObject);
+            Set(game, "emptyDisplay", Child(root, "EmptyDisplay"));
+            Set(game, "scratchCardList", Child(root, "ScratchCardList"));
+            Set(game, "titleHolder", Child(root, "TitleHolder"));
+            foreach (string image in new[] { "ticketBackground", "scratchTitle", "scratchTitleCN", "scratchBaseImg", "scratchFrameImg", "scratchResultImg" })
+                Set(game, image, Child(root, image).AddComponent<Image>());
+            Image[] itemBgs = new Image[items];
+            TMPro.TextMeshProUGUI[] amounts = new TMPro.TextMeshProUGUI[items];
+            GameObject list = Child(root, "Items");
+            for (int i = 0; i < items; i++)
+            {
+                itemBgs[i] = Child(list, "Item" + i).AddComponent<Image>();
+                itemBgs[i].gameObject.AddComponent<Animator>();
+                Child(itemBgs[i].gameObject, "ItemIcon").AddComponent<Image>();
+                amounts[i] = Tmp(itemBgs[i].gameObject, "Amount");
+            }
+            Set(game, "itemBgs", itemBgs);
+            Set(game, "amountTxts", amounts);
+            Set(game, "itemBgSprites", Sprites("Gifts/scratch_item_", 3));
+            TMPro.TMP_SpriteAsset[] fonts = new TMPro.TMP_SpriteAsset[3];
+            for (int i = 0; i < fonts.Length; i++) fonts[i] = ScriptableObject.CreateInstance<TMPro.TMP_SpriteAsset>();
+            Set(game, "fontDatas", fonts);
+            Set(game, "backgroundTypes", Sprites("Gifts/scratch_bg_", 3));
+            Set(game, "titleBgTypes", Sprites("Gifts/scratch_title_bg_", 3));
+            Set(game, "titles", Sprites("Gifts/scratch_title_", 2));
+            Set(game, "titlesCN", Sprites("Gifts/scratch_title_cn_", 2));
+            Set(game, "scratchBases", Sprites("Gifts/scratch_base_", 3));
+            Set(game, "scratchFrames", Sprites("Gifts/scratch_frame_", 3));
+            Set(game, "scratchResults", Sprites("Gifts/scratch_result_", items));
+            Set(game, "scratchClips", new[] { Resources.Load<AudioClip>("Gifts/scratch") });
+            if (chicky)
+            {
+                Set(game, "scratchResultsBlinkItems", Objects(root, "ResultBlink", items));
+                GameObject chick = Child(root, "Chicky");
+                chick.AddComponent<Animator>();
+                Set(game, "chickyGO", chick);
+                Set(game, "funnyChickenHolder", Child(root, "FunnyChicken").AddComponent<Animator>());
+                Set(game, "rewardAmountTxt", Tmp(root, "TxtChickyReward"));
+                Set(game, "waitTime", 1f);
+            }
+        }
+
+        /// <summary>An animation clip's curve on a child's active state: the child shows when the state is entered.</summary>
+        class ShowOnState : StateMachineBehaviour
+        {
+            public string path;
+
+            public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+            {
+                Transform child = animator.transform.Find(path);
+                if (child != null) child.gameObject.SetActive(true);
+            }
+        }
+
+        static void Hidden(GameObject root)
+        {
+            CanvasGroup group = root.AddComponent<CanvasGroup>();
+            group.alpha = 0f;
+            group.interactable = false;
+            group.blocksRaycasts = false;
+        }
+
+        static GameObject Coin(GameObject root)
+        {
+            GameObject coin = Child(root, "CoinParticle");
+            coin.SetActive(false);
+            return coin;
+        }
+
+        static TMPro.TextMeshProUGUI Tmp(GameObject parent, string name)
+        {
+            return Child(parent, name).AddComponent<TMPro.TextMeshProUGUI>();
+        }
+
+        static Sprite[] Sprites(string path, int count)
+        {
+            Sprite[] sprites = new Sprite[count];
+            for (int i = 0; i < count; i++) sprites[i] = Resources.Load<Sprite>(path + i);
+            return sprites;
+        }
+
+        static GameObject[] Objects(GameObject parent, string name, int count)
+        {
+            GameObject[] objects = new GameObject[count];
+            for (int i = 0; i < count; i++) objects[i] = Child(parent, name + i);
+            return objects;
+        }
+
+        static ParticleSystem[] Particles(GameObject parent, string name, int count)
+        {
+            ParticleSystem[] particles = new ParticleSystem[count];
+            for (int i = 0; i < count; i++) particles[i] = Child(parent, name + i).AddComponent<ParticleSystem>();
+            return particles;
+        }
+
+        static RuntimeAnimatorController Controller(params AnimationClip[] clips)
+        {
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            controller.animationClips = clips;
+            return controller;
+        }
+
+        static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.name = name;
+            clip.length = length;
+            clip.events = events;
+            return clip;
+        }
+
+        static AnimationEvent Event(string function, float time, int intParameter)
+        {
+            AnimationEvent e = new AnimationEvent();
+            e.functionName = function;
+            e.time = time;
+            e.intParameter = intParameter;
+            return e;
         }
 
         /// <summary>The gift card prefab: claim button, description, expiry countdown, and one card face per gift code and rarity.</summary>

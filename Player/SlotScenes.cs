@@ -74,10 +74,12 @@ namespace Player
         const string Controller = UI + "SlotMachineController";
 
         static readonly long[] LineBets = { 1, 2, 5, 10, 20, 50, 100 };
-        const int SymbolCount = 10;
+        const int SymbolCount = 11;
         const int WildId = 1;
         const int ScatterId = 2;
         const int BonusId = 3;
+        /// <summary>The room's jackpot symbol: it pays no line (the server's room 7300 spec likewise).</summary>
+        const int JackpotId = 11;
 
         static void SetupRoom7300()
         {
@@ -167,21 +169,172 @@ namespace Player
             SetupCrucialEvents(checker);
             Set(smc, "crucialEventConditionChecker", checker);
             SetupResultPresent(Get(smc, "resultPresentHandler"));
-            SetupFreeSpinSummary(root, Get(smc, "popOutHandler"));
+            SetupPopOuts(root, Get(smc, "popOutHandler"));
+            Set(Get(smc, "jackpotHandler"), "jackpotEnabled", true);
+            Set(Get(smc, "jackpotHandler"), "jackpotController", Child(root, "JackpotController").AddComponent(T(UI + "Jackpot.JackpotController")));
 
             // The camera the canvases render with, the loading indicator the room shows first, and the canvases the
             // controller loads from Resources (top bar with balance and home button, error messages).
             Set(Get(smc, "requiredComponentHandler"), "mainCamera", camera);
             LoadingIndicatorPrefab();
             SetupRequiredCanvases(Get(smc, "requiredComponentHandler"));
+            Set(smc, "eventDispatcher", Child(root, "EventDispatcher").AddComponent(T(UI + "EventDispatcher")));
+            SetupTopBarEvents(root);
+            SetupPaytable(root, smc);
+            SetupWildPresenter(root, smc);
 
             // The rest of the scene's references, then what the scene's transitions fade.
             FillAll(root);
             SetupTransitions(root);
         }
 
+        /// <summary>The room's pop-outs: the free-spin summary, the jackpot wheel and win, big win and five of a kind.</summary>
+        static void SetupPopOuts(GameObject root, object popOutHandler)
+        {
+            List<object> all = new List<object>();
+            all.Add(PopOutEntry("FreeSpinFinal", FreeSpinSummary(root)));
+            all.Add(PopOutEntry("MiniGame_Jackpot", JackpotWheel(root)));
+            all.Add(PopOutEntry("JackpotFinal", JackpotWin(root)));
+            all.Add(PopOutEntry("BigWin", BigWin(root)));
+            all.Add(PopOutEntry("FiveOfAKind", WinBanner(root, "FiveOfAKind")));
+            Set(popOutHandler, "popOutPropertieses", ToArray(T(UI + "PopOut.PopOutController+PopOutProperties"), all));
+        }
+
+        static object PopOutEntry(string popOutType, Component panel)
+        {
+            string po = UI + "PopOut.";
+            object props = Activator.CreateInstance(T(po + "PopOutController+PopOutProperties"), true);
+            Set(props, "popOutType", Enum.Parse(T(po + "PopOutController+PopOutType"), popOutType));
+            Set(props, "popOutBase", panel);
+            return props;
+        }
+
+        /// <summary>The jackpot wheel: one layer of the four tiers; its spin button turns it onto the tier won.</summary>
+        static Component JackpotWheel(GameObject root)
+        {
+            string mg = UI + "PopOut.MiniGame.";
+            GameObject go = Child(root, "JackpotWheel");
+            Component panel = go.AddComponent(T(mg + "JackpotWheelGame"));
+            Set(panel, "stateTriggerHandler", go.AddComponent(T(UI + "GenericUnityEventTriggerHandler")));
+            Set(panel, "keyGetter", go.AddComponent(T(mg + "RevealResult.StringJackpotResultRevealer")));
+            Set(panel, "spinButton", Child(go, "SpinWheelButton").AddComponent<UnityEngine.UI.Button>());
+            Set(panel, "hideAfterSpinFinished", true);
+            Set(panel, "postSpinFinishHidePanelDelay", 1f);
+            GameObject wheel = Child(go, "Wheel");
+            Component rotator = wheel.AddComponent(T(UI + "Utils.CurveRotator"));
+            Set(rotator, "curve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+            Set(rotator, "curveSegmentEvaluateCount", 8);
+            Set(rotator, "direction", 1);
+            string lp = mg + "JackpotWheelGame+LayerProperties";
+            object layer = New(lp);
+            Set(layer, "spinObject", wheel);
+            Set(layer, "totalSpinRound", 2);
+            Set(layer, "direction", 1);
+            Set(layer, "duration", 1.5f);
+            Set(layer, "rotator", rotator);
+            List<object> sections = new List<object>();
+            foreach (string tier in new[] { "Grand", "Major", "Minor", "Mini" })
+            {
+                object section = New(lp + "+AngleProperties");
+                Set(section, "key", tier);
+                sections.Add(section);
+            }
+            Set(layer, "anglePropertieses", ToArray(T(lp + "+AngleProperties"), sections));
+            Set(panel, "layerPropertieses", ToArray(T(lp), new List<object> { layer }));
+            return panel;
+        }
+
+        /// <summary>
+        /// The big win: the tier the win ratio reaches (big 10, mega 25, super 50 times the bet) shows its art while the win counts
+        /// up; it closes when the count ends, or at once with its collect button.
+        /// </summary>
+        static Component BigWin(GameObject root)
+        {
+            string po = UI + "PopOut.";
+            GameObject go = Child(root, "BigWin");
+            Component panel = go.AddComponent(T(po + "BigWinPopOutPanel"));
+            WinCounter(go, panel, "BigWinAmount", "BigWinCollectButton");
+            List<object> tiers = new List<object>();
+            List<object> states = new List<object>();
+            string[] names = { "BigWin", "MegaWin", "SuperWin" };
+            float[] ratios = { 10f, 25f, 50f };
+            List<GameObject> arts = new List<GameObject>();
+            for (int i = 0; i < names.Length; i++)
+            {
+                object tier = New(po + "BigWinPopOutPanel+BinWinProperties");
+                Set(tier, "bigWinType", Enum.Parse(T(po + "BigWinType"), names[i]));
+                Set(tier, "ratio", ratios[i]);
+                Set(tier, "duration", 2f);
+                tiers.Add(tier);
+                arts.Add(Child(go, names[i] + "Art"));
+            }
+            for (int i = 0; i < names.Length; i++)
+            {
+                GameObject shown = arts[i];
+                UnityEngine.Events.UnityEvent listener = new UnityEngine.Events.UnityEvent();
+                listener.AddListener(() => { foreach (GameObject art in arts) art.SetActive(art == shown); });
+                object state = New(UI + "GenericUnityEventTriggerHandler+EventProperties");
+                Set(state, "key", "PreActivePanel/Target:" + names[i]);
+                Set(state, "listener", listener);
+                states.Add(state);
+            }
+            Set(panel, "bigWinPropertieses", ToArray(T(po + "BigWinPopOutPanel+BinWinProperties"), tiers));
+            Component stateHandler = go.AddComponent(T(UI + "GenericUnityEventTriggerHandler"));
+            Set(stateHandler, "eventPropertieses", ToArray(T(UI + "GenericUnityEventTriggerHandler+EventProperties"), states));
+            Set(panel, "stateTriggerHandler", stateHandler);
+            return panel;
+        }
+
+        /// <summary>A banner with the win (five of a kind), closed by its collect button.</summary>
+        static Component WinBanner(GameObject root, string name)
+        {
+            GameObject go = Child(root, name);
+            Component panel = go.AddComponent(T(UI + "PopOut.EventWinPopOutPanel"));
+            Set(panel, "collectButton", Child(go, name + "CollectButton").AddComponent<UnityEngine.UI.Button>());
+            Set(panel, "winAmountText", Child(go, name + "Amount").AddComponent<UnityEngine.UI.Text>());
+            // The amount is the one it is shown with: no count-up to another figure.
+            Set(panel, "manualSetNumber", true);
+            Set(panel, "postCollectClickedEndTime", 0.5f);
+            Set(panel, "collectButtonAppearDelay", 0.5f);
+            return panel;
+        }
+
+        static void WinCounter(GameObject go, Component panel, string amountName, string buttonName)
+        {
+            Set(panel, "collectButton", Child(go, buttonName).AddComponent<UnityEngine.UI.Button>());
+            Component counter = NumberSlider(go, amountName);
+            Set(counter, "slideDuration", 1.5f);
+            Set(panel, "winAmountText", counter.GetComponent<UnityEngine.UI.Text>());
+            Set(panel, "useSlider", true);
+            Set(panel, "hideAfterFinishSlide", true);
+            Set(panel, "postCollectClickedEndTime", 0.5f);
+            Set(panel, "collectButtonAppearDelay", 0.5f);
+        }
+
+        /// <summary>The jackpot win: the tier's art, the amount counting up, and a collect button.</summary>
+        static Component JackpotWin(GameObject root)
+        {
+            string po = UI + "PopOut.";
+            GameObject go = Child(root, "JackpotWin");
+            Component panel = go.AddComponent(T(po + "JackpotFinalPopOutPanel"));
+            Set(panel, "collectButton", Child(go, "JackpotCollectButton").AddComponent<UnityEngine.UI.Button>());
+            Set(panel, "winAmountText", NumberSlider(go, "JackpotWinAmount").GetComponent<UnityEngine.UI.Text>());
+            Set(panel, "useSlider", true);
+            Set(panel, "collectButtonAppearDelay", 0.5f);
+            List<object> arts = new List<object>();
+            foreach (string tier in new[] { "Grand", "Major", "Minor", "Mini" })
+            {
+                object art = New(po + "JackpotFinalPopOutPanel+Properties");
+                Set(art, "jackpotType", Enum.Parse(T(UI + "Jackpot.JackpotCategory"), tier));
+                Set(art, "objectReference", Child(go, tier + "JackpotArt"));
+                arts.Add(art);
+            }
+            Set(panel, "propertieses", ToArray(T(po + "JackpotFinalPopOutPanel+Properties"), arts));
+            return panel;
+        }
+
         /// <summary>The free-spin summary pop-out: the total won and a collect button that closes it and goes back to base play.</summary>
-        static void SetupFreeSpinSummary(GameObject root, object popOutHandler)
+        static Component FreeSpinSummary(GameObject root)
         {
             string po = UI + "PopOut.";
             GameObject go = Child(root, "FreeSpinSummary");
@@ -194,30 +347,183 @@ namespace Player
             collected.AddListener(() => hide.Invoke(panel, null));
             Set(trigger, "onCollectButtonClicked", collected);
             Set(panel, "freeSpinFinalTriggerEvent", trigger);
-
-            Type propsType = T(po + "PopOutController+PopOutProperties");
-            object props = Activator.CreateInstance(propsType, true);
-            Set(props, "popOutType", Enum.Parse(T(po + "PopOutController+PopOutType"), "FreeSpinFinal"));
-            Set(props, "popOutBase", panel);
-            Array all = Array.CreateInstance(propsType, 1);
-            all.SetValue(props, 0);
-            Set(popOutHandler, "popOutPropertieses", all);
+            return panel;
         }
 
         const string TopBarPath = "SlotMachine/TopBarCanvas";
         const string ErrorMessagePath = "SlotMachine/ErrorMessageCanvas";
+        const string TopJackpotPath = "SlotMachine/TopJackpotCanvas";
+        const string SettingPath = "SlotMachine/SettingCanvas";
+        const string JackpotWinnerPath = "SlotMachine/JackpotWinnerCanvas";
+        static readonly string[] Tiers = { "Grand", "Major", "Minor", "Mini" };
 
         static void SetupRequiredCanvases(object handler)
         {
             string r = Controller + "+RequiredComponentHandler+";
             Type propsType = T(r + "ComponentProperties");
-            Array props = Array.CreateInstance(propsType, 2);
-            props.SetValue(Activator.CreateInstance(propsType, Enum.Parse(T(r + "ComponentIdentifier"), "TopBarCanvas"), Enum.ToObject(T(r + "ComponentType"), 0), TopBarPath), 0);
-            props.SetValue(Activator.CreateInstance(propsType, Enum.Parse(T(r + "ComponentIdentifier"), "ErrorMessageCanvas"), Enum.ToObject(T(r + "ComponentType"), 0), ErrorMessagePath), 1);
+            string[][] canvases =
+            {
+                new[] { "TopBarCanvas", TopBarPath }, new[] { "ErrorMessageCanvas", ErrorMessagePath },
+                new[] { "TopJackpotCanvas", TopJackpotPath }, new[] { "JackpotWinnerCanvas", JackpotWinnerPath },
+                new[] { "SettingCanvas", SettingPath },
+            };
+            Array props = Array.CreateInstance(propsType, canvases.Length);
+            for (int i = 0; i < canvases.Length; i++)
+            {
+                props.SetValue(Activator.CreateInstance(propsType, Enum.Parse(T(r + "ComponentIdentifier"), canvases[i][0]), Enum.ToObject(T(r + "ComponentType"), 0), canvases[i][1]), i);
+            }
             Set(handler, "defaultComponentPropertieses", props);
             Set(handler, "platformComponentPropertieses", Array.CreateInstance(T(r + "PlatformComponentProperties"), 0));
             TopBarPrefab();
             ErrorMessagePrefab();
+            TopJackpotPrefab();
+            JackpotWinnerPrefab();
+            SettingPrefab();
+        }
+
+        /// <summary>The settings panel (the top bar's setting button): music, sound effects and quick spin toggles.</summary>
+        static void SettingPrefab()
+        {
+            GameObject prefab = Resources.Load<GameObject>(SettingPath);
+            if (prefab.GetComponent<Canvas>() != null)
+            {
+                return;
+            }
+            prefab.AddComponent<Canvas>();
+            string sp = UI + "Setting.SettingPanelControl";
+            GameObject go = Child(prefab, "SettingPanel");
+            Component panel = go.AddComponent(T(sp));
+            Set(panel, "exitMask", Child(prefab, "SettingExitMask").AddComponent<UnityEngine.UI.Button>());
+            Set(panel, "transitionHandler", FadeTransition(go));
+            List<object> nodes = new List<object>();
+            foreach (string option in new[] { "ToggleBGM", "ToggleSFX", "ToggleQuickSpin" })
+            {
+                GameObject node = Child(go, option);
+                Component toggleNode = node.AddComponent(T(UI + "Setting.ToggleNode"));
+                UnityEngine.UI.Toggle toggle = node.AddComponent<UnityEngine.UI.Toggle>();
+                // Each toggle is authored opposite to the value the room starts it with (music and sound on, quick spin off),
+                // so the node's start-up change is the one it skips (SettingPanelNode.Setup).
+                Set(toggle, "m_IsOn", option == "ToggleQuickSpin");
+                Set(toggleNode, "toggleComponent", toggle);
+                object reference = New(sp + "+NodeHandler+ReferenceProperties");
+                Set(reference, "optionType", Enum.Parse(T(UI + "Setting.OptionType"), option));
+                Set(reference, "nodeControl", toggleNode);
+                nodes.Add(reference);
+            }
+            object handler = New(sp + "+NodeHandler");
+            Set(handler, "referencePropertieses", ToArray(T(sp + "+NodeHandler+ReferenceProperties"), nodes));
+            Set(panel, "nodeHandler", handler);
+        }
+
+        /// <summary>The jackpot meter under the top bar: the four tiers (scaled by the bet) and the button that folds it.</summary>
+        static void TopJackpotPrefab()
+        {
+            GameObject prefab = Resources.Load<GameObject>(TopJackpotPath);
+            if (prefab.GetComponent<Canvas>() != null)
+            {
+                return;
+            }
+            prefab.AddComponent<Canvas>();
+            string j = UI + "Jackpot.JackPotTopBarController";
+            GameObject bar = Child(prefab, "TopJackpot");
+            Component controller = bar.AddComponent(T(j));
+            List<object> categories = new List<object>();
+            foreach (string tier in Tiers)
+            {
+                object category = New(j + "+CategoryProperties");
+                Set(category, "category", Enum.Parse(T(UI + "Jackpot.JackpotCategory"), tier));
+                Set(category, "textComponent", Child(bar, tier).AddComponent<UnityEngine.UI.Text>());
+                categories.Add(category);
+            }
+            Set(controller, "categoryPropertieses", ToArray(T(j + "+CategoryProperties"), categories));
+            Set(controller, "iconImage", Sprites(bar, "Icon"));
+            Set(controller, "pointingDirectionImage", Sprites(bar, "PointingDirection"));
+            Set(controller, "toggleViewButton", Child(bar, "ToggleJackpotButton").AddComponent<UnityEngine.UI.Button>());
+            Set(controller, "transitionHandler", FadeTransition(Child(bar, "Bar")));
+            Set(controller, "usualSlideDuration", 0.5f);
+            Set(controller, "usualSlideCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            object sliding = New(j + "+BetAmountSlidingProperties");
+            Set(sliding, "duration", 0.3f);
+            Set(controller, "betAmountSlidingProperties", sliding);
+        }
+
+        static Component Sprites(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            Component sprites = go.AddComponent(T(UI + "SpriteCollection"));
+            Set(sprites, "imageComponent", go.AddComponent<UnityEngine.UI.Image>());
+            Set(sprites, "propertieses", Array.CreateInstance(T(UI + "SpriteCollection+Properties"), 0));
+            return sprites;
+        }
+
+        /// <summary>The jackpot winners panel (the top bar's jackpot button): a page per tier listing its last winners.</summary>
+        static void JackpotWinnerPrefab()
+        {
+            GameObject prefab = Resources.Load<GameObject>(JackpotWinnerPath);
+            if (prefab.GetComponent<Canvas>() != null)
+            {
+                return;
+            }
+            prefab.AddComponent<Canvas>();
+            string j = UI + "Jackpot.VerticalJackpotPanelController";
+            GameObject go = Child(prefab, "JackpotPanel");
+            Component panel = go.AddComponent(T(j));
+            Set(panel, "exitMask", Child(prefab, "JackpotExitMask").AddComponent<UnityEngine.UI.Button>());
+            Set(panel, "transitionHandler", FadeTransition(go));
+            GameObject scroll = Child(go, "Pages");
+            ValbeTia.Utils.UI.SnappableScrollRect scrollRect = scroll.AddComponent<ValbeTia.Utils.UI.SnappableScrollRect>();
+            GameObject content = Child(scroll, "Content");
+            content.AddComponent<ValbeTia.Utils.UI.UISnapper>();
+            Set(content.GetComponent<ValbeTia.Utils.UI.UISnapper>(), "snapCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            Set(content.GetComponent<ValbeTia.Utils.UI.UISnapper>(), "snapDuration", 0.2f);
+            Set(scrollRect, "contentHolder", content.AddComponent<UnityEngine.UI.GridLayoutGroup>());
+            Set(panel, "scrollRect", scrollRect);
+            foreach (string button in new[] { "nextButton", "previousButton" })
+            {
+                GameObject b = Child(go, button);
+                UnityEngine.UI.Button reference = b.AddComponent<UnityEngine.UI.Button>();
+                reference.targetGraphic = b.AddComponent<UnityEngine.UI.Image>();
+                Set(panel, button, reference);
+            }
+            // Each tier's page lists its last three winners: name, amount, date, time and the game's thumbnail.
+            string setter = UI + "Utils.GenericPropertiesSetter";
+            List<object> pages = new List<object>();
+            foreach (string tier in Tiers)
+            {
+                GameObject page = Child(content, tier + "Winners");
+                object node = New(j + "+JackpotWinnersNodeReference");
+                Set(node, "jackpotType", Enum.Parse(T(UI + "Jackpot.JackpotCategory"), tier));
+                Array setters = Array.CreateInstance(T(setter), 3);
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject row = Child(page, "Winner" + (i + 1));
+                    Component rowSetter = row.AddComponent(T(setter));
+                    List<object> fields = new List<object>();
+                    foreach (string key in new[] { "Username", "Amount", "Date", "Time", "Thumbnail" })
+                    {
+                        GameObject field = Child(row, key);
+                        object prop = New(setter + "+Properties");
+                        Set(prop, "key", key);
+                        Set(prop, "gameObject", field);
+                        if (key == "Thumbnail")
+                        {
+                            field.AddComponent<ValbeTia.Utils.GrabThumbnailUtility>();
+                            Set(prop, "propertiesType", Enum.Parse(T(setter + "+PropertiesType"), "GameObject"));
+                        }
+                        else
+                        {
+                            field.AddComponent<UnityEngine.UI.Text>();
+                            Set(prop, "propertiesType", Enum.Parse(T(setter + "+PropertiesType"), "Text"));
+                        }
+                        fields.Add(prop);
+                    }
+                    Set(rowSetter, "properties", ToArray(T(setter + "+Properties"), fields));
+                    setters.SetValue(rowSetter, i);
+                }
+                Set(node, "nodePropertiesSetters", setters);
+                pages.Add(node);
+            }
+            Set(panel, "jackpotWinnersNodeReferences", ToArray(T(j + "+JackpotWinnersNodeReference"), pages));
         }
 
         /// <summary>The top bar canvas: user name, coin balance, total jackpot, and the setting, jackpot and home buttons.</summary>
@@ -251,6 +557,156 @@ namespace Player
             Set(controller, "userNameText", Child(bar, "UserName").AddComponent<UnityEngine.UI.Text>());
             Set(controller, "coinsBalanceTextSlider", NumberSlider(bar, "CoinsBalance"));
             Set(controller, "totalJackpotTextSlider", NumberSlider(bar, "TotalJackpot"));
+        }
+
+        /// <summary>
+        /// The room's events the top bar reacts to: the jackpot status gives the total jackpot. (The scene links them to the
+        /// top bar the room generates; the stand-in engine keeps no argument-passing links, so the link finds it when called.)
+        /// </summary>
+        static void SetupTopBarEvents(GameObject root)
+        {
+            Component reactor = Child(root, "TopBarEvents").AddComponent(T(UI + "EventDispatcherReactor"));
+            Set(reactor, "registerOnAwake", true);
+            Set(reactor, "eventDispatcher", root.GetComponentInChildren(T(UI + "EventDispatcher"), true));
+            Type topBar = T(UI + "TopBar.TopBarController");
+            MethodInfo jackpotUpdated = topBar.GetMethod("JackpotDataUpdated");
+            Set(reactor, "listenerHandler", Listeners(new KeyValuePair<string, Action<object[]>>("Jackpot_JackpotStatusUpdated",
+                p => jackpotUpdated.Invoke(root.GetComponentInChildren(topBar, true), new object[] { p }))));
+        }
+
+        /// <summary>
+        /// The paytable (the play bar's paytable button): a page of each paying symbol's pays for 3, 4 and 5 at the current bet,
+        /// and a page of the paylines; next/previous turn the pages, the exit mask closes it. The bet reaches it by event.
+        /// </summary>
+        static void SetupPaytable(GameObject root, Component smc)
+        {
+            string pt = UI + "PayTable.";
+            GameObject go = Child(root, "Paytable");
+            Component paytable = go.AddComponent(T(pt + "PaytableController"));
+            Set(smc, "paytableController", paytable);
+            Set(paytable, "panelTransitionHandler", FadeTransition(go));
+            Set(paytable, "actionExecutor", go.AddComponent(T(UI + "GenericActionListExecutor")));
+            GameObject content = Child(go, "Content");
+            Set(paytable, "contentTransitionHandler", FadeTransition(content));
+            GameObject pays = Child(content, "SymbolPays");
+            GameObject paylines = Child(content, "Paylines");
+            Set(paytable, "contents", new[] { pays, paylines });
+            MethodInfo hide = paytable.GetType().GetMethod("Hide", Type.EmptyTypes);
+            MethodInfo toggle = paytable.GetType().GetMethod("Toggle", Type.EmptyTypes);
+            MethodInfo change = paytable.GetType().GetMethod("ChangeItem", new[] { typeof(bool) });
+            GameObject exitMask = Child(root, "PaytableExitMask");
+            exitMask.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => hide.Invoke(paytable, null));
+            Set(paytable, "exitMask", exitMask);
+            GameObject next = Child(go, "PaytableNext");
+            next.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => change.Invoke(paytable, new object[] { true }));
+            Set(paytable, "nextButton", next);
+            GameObject previous = Child(go, "PaytablePrevious");
+            previous.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => change.Invoke(paytable, new object[] { false }));
+            Set(paytable, "previousButton", previous);
+            GameObject open = Child(FindChild(root, "NormalPlayBar"), "PaytableButton");
+            open.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => toggle.Invoke(paytable, null));
+
+            // A row per paying symbol (wild and 4..10; scatter, bonus and jackpot pay no line): count and amount for 3, 4, 5.
+            Component dynamicPay = pays.AddComponent(T(pt + "DynamicPayController"));
+            string ds = pt + "DynamicPaySymbol";
+            List<object> symbols = new List<object>();
+            for (int id = 1; id < JackpotId; id++)
+            {
+                if (id == ScatterId || id == BonusId)
+                {
+                    continue;
+                }
+                GameObject row = Child(pays, "Pays" + id);
+                Component paySymbol = row.AddComponent(T(ds));
+                Set(paySymbol, "symbolIds", new[] { id });
+                List<object> payObjects = new List<object>();
+                for (int count = 3; count <= 5; count++)
+                {
+                    object payObject = New(ds + "+PayObject");
+                    object refs = New(ds + "+PayObject+ComponentReference");
+                    Set(refs, "indicatorObject", Child(row, "Win" + count));
+                    Set(refs, "symbolCountText", Child(row, "Count" + count).AddComponent<UnityEngine.UI.Text>());
+                    Set(refs, "winAmountText", Child(row, "Pay" + count).AddComponent<UnityEngine.UI.Text>());
+                    Set(payObject, "payObjectProperties", refs);
+                    payObjects.Add(payObject);
+                }
+                Set(paySymbol, "payObjects", ToArray(T(ds + "+PayObject"), payObjects));
+                symbols.Add(paySymbol);
+            }
+            Set(dynamicPay, "paySymbolObjects", ToArray(T(ds), symbols));
+            Set(paytable, "dynamicPayHandler", dynamicPay);
+
+            // The bet the player sets reaches the pays.
+            Component reactor = Child(go, "PaytableEvents").AddComponent(T(UI + "EventDispatcherReactor"));
+            Set(reactor, "registerOnAwake", true);
+            Set(reactor, "eventDispatcher", root.GetComponentInChildren(T(UI + "EventDispatcher"), true));
+            MethodInfo betChanged = paytable.GetType().GetMethod("ReceivedBetAmountChanged");
+            Set(reactor, "listenerHandler", Listeners(new KeyValuePair<string, Action<object[]>>("Generic_TotalBetAmountUpdated", p => betChanged.Invoke(paytable, new object[] { p }))));
+        }
+
+        /// <summary>
+        /// Room 7300's wild presenter: a reel landing all wilds gets a wild reel over it, held through the re-spin the
+        /// server sends and removed after. It follows the room's spin start, maturity and login by event.
+        /// </summary>
+        static void SetupWildPresenter(GameObject root, Component smc)
+        {
+            Type presenterType = T(UI + "SlotRoom7300.Room7300WildPresenter");
+            GameObject go = Child(root, "WildPresenter");
+            Component presenter = go.AddComponent(presenterType);
+            Set(presenter, "targetId", WildId);
+            Set(presenter, "presentationDuration", 1f);
+            Set(presenter, "smc", smc);
+            Set(presenter, "targetReelController", Get(smc, "reelController"));
+            // The wild reel copied over each reel of wilds; it removes itself when told the wilds are gone.
+            GameObject wildReel = Child(go, "WildReel");
+            wildReel.SetActive(false);
+            Component events = wildReel.AddComponent(T(UI + "GenericUnityEventTriggerHandler"));
+            Component destroyer = wildReel.AddComponent<ValbeTia.SlotMachine.UnityUI.ResultPresent.HoneyGold.HoneyGoldWildPresenterBehaviour>();
+            UnityEngine.Events.UnityEvent destroyed = new UnityEngine.Events.UnityEvent();
+            PersistentCalls.Add(destroyed, destroyer, "DestroySelf");
+            object destroyedEvent = New(UI + "GenericUnityEventTriggerHandler+EventProperties");
+            Set(destroyedEvent, "key", "OnDestroyed");
+            Set(destroyedEvent, "listener", destroyed);
+            Set(events, "eventPropertieses", ToArray(T(UI + "GenericUnityEventTriggerHandler+EventProperties"), new List<object> { destroyedEvent }));
+            Set(presenter, "wildReelPrefab", events);
+            Array executors = Array.CreateInstance(T(UI + "Reel.ReelResultPresentExecutor"), 1);
+            executors.SetValue(presenter, 0);
+            Set(smc, "reelResultPresentExecutors", executors);
+
+            Component reactor = Child(go, "WildPresenterEvents").AddComponent(T(UI + "EventDispatcherReactor"));
+            Set(reactor, "registerOnAwake", true);
+            Set(reactor, "eventDispatcher", root.GetComponentInChildren(T(UI + "EventDispatcher"), true));
+            MethodInfo spinStarted = presenterType.GetMethod("OnSpinStarted");
+            MethodInfo matured = presenterType.GetMethod("OnResultMatured");
+            MethodInfo initChecking = presenterType.GetMethod("DoInitChecking");
+            Set(reactor, "listenerHandler", Listeners(
+                new KeyValuePair<string, Action<object[]>>("Spin_SpinRequested", p => spinStarted.Invoke(presenter, null)),
+                new KeyValuePair<string, Action<object[]>>("Spin_ResultPresentMatured", p => matured.Invoke(presenter, null)),
+                new KeyValuePair<string, Action<object[]>>("Generic_LoadingCompleted", p => initChecking.Invoke(presenter, null))));
+        }
+
+        static GameObject FindChild(GameObject root, string name)
+        {
+            return root.transform.Find(name).gameObject;
+        }
+
+        /// <summary>An EventDispatcherReactor's listeners: each slot machine event with what it calls.</summary>
+        static object Listeners(params KeyValuePair<string, Action<object[]>>[] links)
+        {
+            string r = UI + "EventDispatcherReactor+";
+            object handler = New(r + "ListenerHandler");
+            List<object> props = new List<object>();
+            foreach (KeyValuePair<string, Action<object[]>> link in links)
+            {
+                object p = New(r + "ListenerHandler+Properties");
+                Set(p, "eventId", Enum.Parse(T(UI + "SlotMachineEvent"), link.Key));
+                UnityEngine.Events.UnityEvent<object[]> listener = (UnityEngine.Events.UnityEvent<object[]>)New(r + "EventListener");
+                listener.AddListener(new UnityEngine.Events.UnityAction<object[]>(link.Value));
+                Set(p, "eventListener", listener);
+                props.Add(p);
+            }
+            Set(handler, "listenerPropertieses", ToArray(T(r + "ListenerHandler+Properties"), props));
+            return handler;
         }
 
         static Component NumberSlider(GameObject parent, string name)
@@ -426,7 +882,7 @@ namespace Player
             Set(symbol, "wildIds", new[] { WildId });
             Set(symbol, "freeSpinId", ScatterId);
             Set(symbol, "bonusId", BonusId);
-            Set(symbol, "jackpotId", 0);
+            Set(symbol, "jackpotId", JackpotId);
             Type propsType = T(s + "Symbol+SymbolProperties");
             Type payType = T(s + "Symbol+SymbolProperties+PayInfo");
             Array props = Array.CreateInstance(propsType, SymbolCount);
@@ -439,10 +895,10 @@ namespace Player
                 Set(p, "symbolId", id);
                 Set(p, "reelObjectSymbol", reelSymbol);
                 // The paytable the server pays (SlotRoomSpec.Build): 3, 4 and 5 of a kind per line bet.
-                int rank = SymbolCount - id + 1;
+                int rank = JackpotId - id;
                 int[] pays = { 2 + rank, 5 + rank * 4, 20 + rank * 20 };
-                Array payInfos = Array.CreateInstance(payType, 3);
-                for (int k = 0; k < 3; k++)
+                Array payInfos = Array.CreateInstance(payType, id == JackpotId ? 0 : 3);
+                for (int k = 0; k < payInfos.Length; k++)
                 {
                     object pay = Activator.CreateInstance(payType, true);
                     Set(pay, "count", k + 3);

@@ -16,11 +16,16 @@ namespace Player
         public const string Room5000Scene = "SlotRoom5000";
         public const string Room5000Title = "Buffalo";
 
+        public const int Room01Index = 102;
+        public const string Room01Scene = "SlotRoom01";
+        public const string Room01Title = "Wild Turkey";
+
         const string G2 = "ValbeTia.SlotMachine.";
 
         public static void Register()
         {
             Engine.RegisterScene(Room5000Index, Room5000Scene, SetupRoom5000);
+            Engine.RegisterScene(Room01Index, Room01Scene, SetupRoom01);
         }
 
         /// <summary>
@@ -35,14 +40,21 @@ namespace Player
                 return;
             }
             AddRoom(server, lobby, "5000", Room5000Title, Room5000Scene, G2 + "SlotRoom5000Buffalo", 5);
+            // Room 01 (Banana server) has no free spin, bonus or jackpot game of its own: its reels pay lines only.
+            GameServer.Slot.SlotRoomSpec room01 = AddRoom(server, lobby, "01", Room01Title, Room01Scene, G2 + "SlotRoom01WildTurkey", 0);
+            if (room01 != null)
+            {
+                room01.ScatterId = 0;
+                room01.BonusId = 0;
+            }
         }
 
-        static void AddRoom(GameServer.Slot.SlotServer server, GameServer.LobbyService lobby, string slotId, string title, string scene, string roomType, int jackpotId)
+        static GameServer.Slot.SlotRoomSpec AddRoom(GameServer.Slot.SlotServer server, GameServer.LobbyService lobby, string slotId, string title, string scene, string roomType, int jackpotId)
         {
             Type type = T(roomType);
             if (type == null)
             {
-                return;
+                return null;
             }
             // The room's layout methods read no scene state: they are asked on an object that is not in any scene.
             object room = RuntimeHelpers.GetUninitializedObject(type);
@@ -50,7 +62,7 @@ namespace Player
             int cols = (int)type.GetMethod("Cols").Invoke(room, null);
             int[][] lines = (int[][])type.GetMethod("LineDefinition").Invoke(room, null);
             int[] bets = (int[])type.GetMethod("LineBetValues").Invoke(room, null);
-            server.AddG2Room(slotId, cols, rows, lines, Array.ConvertAll(bets, b => (long)b), jackpotId);
+            GameServer.Slot.SlotRoomSpec spec = server.AddG2Room(slotId, cols, rows, lines, Array.ConvertAll(bets, b => (long)b), jackpotId);
             lobby?.AddGame(new GameServer.LobbyGame
             {
                 Id = slotId,
@@ -65,6 +77,7 @@ namespace Player
                     return b < 0 ? (double?)null : b;
                 },
             });
+            return spec;
         }
 
         // ---------------- scene 101: G2 room 5000 (SlotRoom5000Buffalo, server P051) ----------------
@@ -96,7 +109,7 @@ namespace Player
             Set(room, "audioManager", Audio(Child(root, "Audio").AddComponent(T(G2 + "Sound.Room5000AudioManager")), 6));
             Set(room, "playController", PlayBar(Child(root, "PlayController"), T(G2 + "Controller.Room5000PlayControllerManager")));
             Set(room, "freeSpinPlayController", FreeSpinBar(Child(root, "FreeSpinController"), T(G2 + "Controller.FreeSpinControllerV4")));
-            TopBar(root);
+            PayTable(TopBar(root), "5000", 6);
             PopUps(Child(root, "PopUp").AddComponent(T(G2 + "PopUpManagerV2")));
             GameObject bigWin = Child(root, "BigWin");
             Component bigWinView = bigWin.AddComponent(T(G2 + "CustomBigWin.CustomBigWinV2"));
@@ -105,6 +118,38 @@ namespace Player
             Set(room, "bigWinContent", bigWin);
             Child(root, "Help").AddComponent(T(G2 + "HelpManagerV3"));
             Set(room, "jackpotGame", JackpotGame(Child(root, "JackpotGame"), T(G2 + "Game.Room5000FlipThreeJackpotGame"), 12));
+        }
+
+        // ---------------- scene 102: G1 room 01 (SlotRoom01WildTurkey, Banana server) ----------------
+        static void SetupRoom01()
+        {
+            if (!Available(Room01Scene, G2 + "SlotRoom01WildTurkey", G2 + "ReelSpinManager", G2 + "ReelManagerV2", G2 + "SymbolManager",
+                G2 + "LineManagerV2", "SM_PlayControllerManager"))
+            {
+                return;
+            }
+            SlotScenes.PointAtSlotServer();
+            MainCamera();
+            GameObject root = new GameObject("SlotRoom01WildTurkey");
+            Component room = root.AddComponent(T(G2 + "SlotRoom01WildTurkey"));
+            Set(room, "gameId", "01");
+            Component spinManager = root.AddComponent(T(G2 + "ReelSpinManager"));
+            Set(room, "spinManager", spinManager);
+            Set(spinManager, "slotReelsObject", Reels(root, 5, 3, T(G2 + "ReelManagerV2"), T(G2 + "SymbolManager")));
+            Component lines = root.AddComponent(T(G2 + "LineManagerV2"));
+            Lines(lines, 3, 5, 3);
+            // The win amount text on each row (top to bottom).
+            object payout = Get(lines, "payout") ?? New(G2 + "LineManagerV2+PayoutInfo");
+            GameObject[] payoutTexts = new GameObject[3];
+            for (int r = 0; r < payoutTexts.Length; r++)
+            {
+                payoutTexts[r] = Child(lines.gameObject, "payout" + r);
+                payoutTexts[r].AddComponent<EasyFontTextMesh>();
+            }
+            Set(payout, "textPayout", payoutTexts);
+            Set(lines, "payout", payout);
+            Set(room, "playController", PlayBar(Child(root, "PlayController"), T("SM_PlayControllerManager")));
+            TopBar(root);
         }
 
         /// <summary>
@@ -156,16 +201,54 @@ namespace Player
         }
 
         /// <summary>The top bar: player name and balance, setting and help buttons.</summary>
-        static void TopBar(GameObject root)
+        static Component TopBar(GameObject root)
         {
             Type topBarType = T("SM_TopUIBarManager");
             if (topBarType == null)
             {
-                return;
+                return null;
             }
             Component topBar = Child(root, "TopBar").AddComponent(topBarType);
             Give(topBar, "usernameText", typeof(Text));
             Give(topBar, "balanceText", typeof(Text));
+            return topBar;
+        }
+
+        /// <summary>
+        /// The help pop-up of the top bar (hidden until the help button opens it), holding the paytable block of one
+        /// symbol: a row per count (3 of a kind up to a full line) with its pay per line bet, as the room's server pays.
+        /// </summary>
+        static void PayTable(Component topBar, string slotId, int symbol)
+        {
+            Type payType = T(G2 + "PayTable.DynamicPayManagerV2");
+            if (topBar == null || payType == null)
+            {
+                return;
+            }
+            Give(topBar, "helpButton", typeof(Button));
+            GameObject help = Give(topBar, "helpPopUp");
+            help.SetActive(false);
+            GameObject block = Child(help, "PaySymbol" + symbol);
+            Component pay = block.AddComponent(payType);
+            Set(pay, "symbolCode", symbol);
+            int[] pays = SlotScenes.SlotServer.Room(slotId).Paytable[symbol];
+            Type rowType = T(G2 + "PayTable.DynamicPayManagerV2+SymbolPayout");
+            Array rows = Array.CreateInstance(rowType, pays.Length);
+            for (int n = 0; n < pays.Length; n++)
+            {
+                object row = Activator.CreateInstance(rowType);
+                Set(row, "count", n + 3);
+                Set(row, "multiplier", pays[n]);
+                Set(row, "indicator", Child(block, "indicator" + (n + 3)));
+                GameObject count = Child(block, "count" + (n + 3));
+                count.AddComponent<Text>();
+                Set(row, "countTxtObj", count);
+                GameObject amount = Child(block, "pay" + (n + 3));
+                amount.AddComponent<Text>();
+                Set(row, "multiplierTxtObj", amount);
+                rows.SetValue(row, n);
+            }
+            Set(pay, "symbolPayout", rows);
         }
 
         /// <summary>The scene's camera (the rooms scale their bars to its aspect).</summary>
@@ -209,7 +292,7 @@ namespace Player
             Set(lineManager, "reelsSymbols", plates);
             // The win amount texts on each cell (reels left to right, rows top to bottom).
             Type payoutType = T(G2 + "LineManagerV3+PayoutInfoV2");
-            if (payoutType != null && payoutType.IsInstanceOfType(Get(lineManager, "payout") ?? New(G2 + "LineManagerV3+PayoutInfoV2")))
+            if (payoutType != null && T(G2 + "LineManagerV3").IsInstanceOfType(lineManager))
             {
                 object payout = Get(lineManager, "payout") ?? New(G2 + "LineManagerV3+PayoutInfoV2");
                 Type reelType = T(G2 + "LineManagerV3+PayoutInfoV2+PayoutReel");

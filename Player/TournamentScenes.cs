@@ -39,6 +39,8 @@ namespace Player
 
         public static void Register()
         {
+            // The lobby's tournament tiles come from their animated tile bundles (thumbnails/at_{id}.unity3d).
+            BundleAssets.Loaded += BuildTile;
             Engine.RegisterScene(TournamentIndex, TournamentScene, SetupTournament);
             Engine.RegisterScene(GrandTournamentIndex, GrandTournamentScene, SetupGrandTournament);
             Engine.RegisterScene(TTMTournamentIndex, TTMTournamentScene, SetupTTMTournament);
@@ -61,6 +63,7 @@ namespace Player
             lobby.AddGame(new GameServer.LobbyGame
             {
                 Id = TournamentGameId,
+                AnimatedTile = "TournamentTile",
                 Title = "Slot Tournament",
                 Scene = TournamentScene,
                 Category = 8,
@@ -72,6 +75,7 @@ namespace Player
             lobby.AddGame(new GameServer.LobbyGame
             {
                 Id = TTMTournamentGameId,
+                AnimatedTile = "SpinTournamentTile",
                 Title = "TTM Tournament",
                 Scene = TTMTournamentScene,
                 Category = 8,
@@ -83,6 +87,7 @@ namespace Player
             lobby.AddGame(new GameServer.LobbyGame
             {
                 Id = GrandTournamentGameId,
+                AnimatedTile = "GrandTournamentTile",
                 Title = "Grand Tournament",
                 Scene = GrandTournamentScene,
                 Category = 8,
@@ -91,6 +96,41 @@ namespace Player
                 Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
                 OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId),
             });
+        }
+
+        /// <summary>
+        /// A tournament tile prefab: its handler with the countdown text, the ticket progress bar and percentage, the
+        /// "+1 ticket" that flies up, and the frame, thumbnail and info parts it moves into the game tile.
+        /// </summary>
+        static void BuildTile(string name, UnityEngine.Object asset)
+        {
+            Type handler;
+            switch (name)
+            {
+                case "TournamentTile": handler = typeof(BriveMex.Game.TournamentPrefabGameRoomHandler); break;
+                case "GrandTournamentTile": handler = typeof(BriveMex.Game.GrandTournamentPrefabGameRoomHandler); break;
+                case "SpinTournamentTile": handler = typeof(PelveRix.TournamentSpin.SpinTournamentPrefabGameRoomHandler); break;
+                case "FreeRollTournamentTile": handler = typeof(PelveRix.Tournament.FreeRollTournamentPrefabGameRoomHandler); break;
+                default: return;
+            }
+            GameObject root = asset as GameObject;
+            if (root == null || root.GetComponent<BriveMex.Game.BasePrefabGameRoomHandler>() != null) return;
+            Component tile = root.AddComponent(handler);
+            GameObject frame = Child(root, "TileFrame");
+            GameObject thumbnail = Child(root, "TileThumbnail");
+            GameObject info = Child(root, "TileInfo");
+            Set(tile, "rtFrame", frame.GetComponent<RectTransform>());
+            Set(tile, "rtThumbnail", thumbnail.GetComponent<RectTransform>());
+            Set(tile, "rtInfo", info.GetComponent<RectTransform>());
+            Set(tile, "txtDesc", Child(info, "TxtTourCountdown").AddComponent<Text>());
+            Set(tile, "txtPercentage", Child(info, "TxtTourProgress").AddComponent<Text>());
+            Image fill = Child(info, "TourProgressFill").AddComponent<Image>();
+            fill.type = Image.Type.Filled;
+            Set(tile, "imgFill", fill);
+            GameObject ticket = Child(info, "TicketPlus1");
+            CanvasGroup group = ticket.AddComponent<CanvasGroup>();
+            group.alpha = 0f;
+            Set(tile, "refTicketPlus1", ticket);
         }
 
         public static void StopServers()
@@ -113,6 +153,9 @@ namespace Player
             {
                 TournamentState.PlayerInfo info;
                 lock (gameTokens) if (gameTokens.TryGetValue(token, out info)) return info;
+                // A lobby tile's poll (CurrentSessionInfoLite) sends the lobby token.
+                GameServer.LobbyService.Account account = lobby.AccountOfToken(token);
+                if (account != null) return new TournamentState.PlayerInfo { PlayerId = account.PlayerId, DisplayName = account.DisplayName, Currency = account.Currency };
                 return fallback(token);
             };
 

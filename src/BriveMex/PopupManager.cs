@@ -352,6 +352,11 @@ namespace BriveMex
         #endregion
 
         #region Support Method
+        public void SetBlockerActive(bool isActive)
+        {
+            panelBlocker.gameObject.SetActive(isActive);
+        }
+
         private void OnSceneFinishLoading()
         {
 

@@ -27,7 +27,7 @@ namespace BriveMex
 
         /// <summary>
         /// One asset request and, once finished, its result (a Texture2D for texture types, the
-        /// downloaded bytes otherwise).
+        /// bundle's prefab for prefab types, the downloaded bytes otherwise).
         /// </summary>
         public class RequestData
         {
@@ -182,6 +182,11 @@ namespace BriveMex
                     {
                         request.result = www.texture;
                     }
+                    else if (request.requestAssetType == RequestAssetType.prefab)
+                    {
+                        request.result = LoadBundlePrefab(www.bytes, request.id);
+                        if (request.result == null) request.error = "no prefab in " + request.url;
+                    }
                     else
                     {
                         request.result = www.bytes;
@@ -207,6 +212,22 @@ namespace BriveMex
         }
 
         /// <summary>
+        /// A prefab bundle holds the prefab: the first asset it names (else one named after the id).
+        /// </summary>
+        private static GameObject LoadBundlePrefab(byte[] _bytes, string _id)
+        {
+            AssetBundle bundle = AssetBundle.LoadFromMemory(_bytes);
+            if (bundle == null)
+            {
+                return null;
+            }
+            string[] names = bundle.GetAllAssetNames();
+            GameObject prefab = bundle.LoadAsset<GameObject>(names.Length > 0 ? names[0] : _id);
+            bundle.Unload(false);
+            return prefab;
+        }
+
+        /// <summary>
         /// An asset that names its own url keeps it; otherwise the url is built under the download
         /// server, in the folder of its kind, e.g. {downloadUrl}{roomUrl}/android_{id}.unity3d or
         /// {downloadUrl}/thumbnails/{id}_L.png.
@@ -228,6 +249,9 @@ namespace BriveMex
                     return downloadUrl + giftUrl + bundleName;
                 case RequestType.loadingAssetPrefab:
                     return downloadUrl + loadingUrl + bundleName;
+                case RequestType.thumbnailAnimatedPrefab:
+                    // The animated tile beside the thumbnails, named as GameData.AnimatedThumbnail.DownloadFileName: at_{id}.unity3d.
+                    return downloadUrl + "/thumbnails/at_" + _id + ".unity3d";
                 case RequestType.thumbnailTextureLarge:
                 case RequestType.thumbnailTextureSmall:
                     // The download server's thumbnails folder, as GrabThumbnailService names the files: {id}[_CN][_L].png.

@@ -512,6 +512,8 @@ namespace BriveMex
             // loading.
             hasBackButtonEnable = true;          // availble for all scene
             AGameHelper.FindAndDestroyIt();
+            // Popups still queued belong to the scene that was unloaded.
+            popupPanelList.Clear();
 
             int _buildIndex = _scene.buildIndex;
             if (_buildIndex == SCENE_ID_APPSTART || _buildIndex == SCENE_ID_APPLOGIN || _buildIndex == SCENE_ID_APPLOADING || _buildIndex == SCENE_ID_APPLOBBY)

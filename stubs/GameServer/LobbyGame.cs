@@ -19,6 +19,8 @@ namespace GameServer
         public bool IsNew;
         /// <summary>Null for an "Assets" item; else the "Special" group it belongs to: casino, MiniGame, Tournament or Event.</summary>
         public string Special;
+        /// <summary>The prefab its animated tile bundle holds ({downloadUrl}/thumbnails/at_{id}.unity3d), or null for a still tile.</summary>
+        public string AnimatedTile;
         /// <summary>Fields of the item beyond the common ones (customData, customValue, mode, prefab...).</summary>
         public JsonObject Extra;
         /// <summary>gameLogin.url: the game's server (or the HTML5 game's page).</summary>

@@ -52,6 +52,12 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>The account a lobby token belongs to, or null: another stand-in server (a tournament tile's poll) maps a lobby token to its player with it.</summary>
+        public Account AccountOfToken(string lobbyToken)
+        {
+            lock (gate) return AccountOf(lobbyToken);
+        }
+
         Account AccountOf(string token)
         {
             Account account;
@@ -186,6 +192,12 @@ namespace GameServer
         /// <summary>The gift games this server hands out: bonus code and the version of its asset.</summary>
         static readonly string[] giftCodes = { "AP01", "SC01", "GP01", "SC03" };
 
+        /// <summary>The game prefab each gift code's bundle ({giftUrl}/android_{code}.unity3d) holds.</summary>
+        public static readonly Dictionary<string, string> GiftGamePrefabs = new Dictionary<string, string>
+        {
+            { "AP01", "AngpaoGiftGame" }, { "SC01", "ScratchCardGiftGame" }, { "GP01", "GachaponGiftGame" }, { "SC03", "ChickyScratchGiftGame" },
+        };
+
         string WithFeatureVersion(string reply)
         {
             JsonObject node = ParseBody(reply) as JsonObject;
@@ -206,6 +218,44 @@ namespace GameServer
             vnapi["miniGameHubName"] = MiniGameHubName;
             vnapi["hasMiniGame"] = MiniGameHubUrl != null;
             return node.ToJsonString(JsonOptions);
+        }
+
+        /// <summary>
+        /// The features' images: announcement pages /download/announcements/{id}_{locale}.png, survey answers
+        /// /download/survey/{file}, event banners /download/events/{file}, and the uploaded avatars /download/avatars/{file}.
+        /// </summary>
+        bool AnswerFeatureFile(string path, out byte[] body, out string contentType, out int httpStatus)
+        {
+            body = null;
+            contentType = "image/png";
+            httpStatus = 200;
+            if (path.StartsWith("/download/avatars/", StringComparison.Ordinal))
+            {
+                string url = BaseUrl + path;
+                foreach (Profile profile in Profiles.Values)
+                    if (profile.Image != null && profile.ImageUrl == url) body = profile.Image;
+                if (body != null && path.EndsWith(".jpg", StringComparison.Ordinal)) contentType = "image/jpeg";
+            }
+            else if (path.StartsWith("/download/announcements/", StringComparison.Ordinal))
+            {
+                string file = path.Substring("/download/announcements/".Length);
+                int id;
+                if (int.TryParse(file.Split('_')[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out id) && AnnouncementList.Exists(n => n.Id == id)) body = Thumbnail;
+            }
+            else if (path.StartsWith("/download/survey/", StringComparison.Ordinal) || path.StartsWith("/download/events/", StringComparison.Ordinal))
+            {
+                if (path.EndsWith(".png", StringComparison.Ordinal)) body = Thumbnail;
+            }
+            else
+            {
+                return false;
+            }
+            if (body == null)
+            {
+                httpStatus = 404;
+                body = new byte[0];
+            }
+            return true;
         }
 
         /// <summary>Adds the profile's status and image, the pending-nickname flag and the open gifts to a login or playerinfo reply.</summary>
@@ -502,7 +552,7 @@ namespace GameServer
             long start = DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeSeconds();
             var list = new JsonArray
             {
-                new JsonObject { ["Id"] = 1, ["AssetType"] = 1, ["AssetUrl"] = string.Empty, ["AssetPath"] = "/events/banner1.png", ["ExecuteType"] = 2, ["ExecuteParam"] = BaseUrl + "/pages/event1", ["VersionHash"] = "0000000000000000000000000000000a", ["StartDate"] = start },
+                new JsonObject { ["Id"] = 1, ["AssetType"] = 1, ["AssetUrl"] = "/events/banner1.png", ["AssetPath"] = "/events/banner1.png", ["ExecuteType"] = 2, ["ExecuteParam"] = BaseUrl + "/pages/event1", ["VersionHash"] = "0000000000000000000000000000000a", ["StartDate"] = start },
             };
             return new JsonObject { ["SpecialEvent"] = list }.ToJsonString(JsonOptions);
         }
@@ -543,6 +593,8 @@ namespace GameServer
         {
             AddTexts("en-us", new Dictionary<string, string>
             {
+                { "tournament_thumbnailStart", "Starts in" },
+                { "tournament_thumbnailEnd", "Ends in" },
                 { "lobby_statement", "Statement" },
                 { "lobby_btnLogout", "Logout" },
                 { "lobby_btnCashOut", "Cash Out" },
@@ -604,6 +656,8 @@ namespace GameServer
             });
             AddTexts("zh-cn", new Dictionary<string, string>
             {
+                { "tournament_thumbnailStart", "距开始" },
+                { "tournament_thumbnailEnd", "距结束" },
                 { "lobby_statement", "账单" },
                 { "lobby_btnLogout", "退出" },
                 { "lobby_btnCashOut", "提现" },

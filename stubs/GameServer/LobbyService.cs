@@ -464,6 +464,7 @@ namespace GameServer
             };
             // A web game has no scene bundle: without "scene" it needs no download.
             if (game.Scene != null) item["scene"] = game.Scene;
+            if (game.AnimatedTile != null) item["animatedThumbnail"] = new JsonObject { ["versionHash"] = "1" };
             if (game.Extra != null)
             {
                 foreach (var pair in game.Extra) item[pair.Key] = pair.Value == null ? null : pair.Value.DeepClone();
@@ -534,7 +535,8 @@ namespace GameServer
             if (balance.HasValue) account.FundBalance = balance.Value;
         }
 
-        // Files and pages: GET /download/thumbnails/{id}[_CN][_L].png, /download/rooms/android_{scene}.unity3d,
+        // Files and pages: GET /download/thumbnails/{id}[_CN][_L].png, /download/thumbnails/at_{id}.unity3d,
+        // /download/gifts/android_{code}.unity3d, /download/rooms/android_{scene}.unity3d,
         // /html5/{id}?t=gameToken, /live/{provider}?t=gameToken and the web pages /pages/{name}.
         bool AnswerFile(string method, string path, System.Collections.Specialized.NameValueCollection query, out byte[] body, out string contentType, out int httpStatus)
         {
@@ -543,6 +545,29 @@ namespace GameServer
             httpStatus = 200;
             lock (gate)
             {
+                if (AnswerFeatureFile(path, out body, out contentType, out httpStatus)) return true;
+                if (path.StartsWith("/download/thumbnails/at_", StringComparison.Ordinal) && path.EndsWith(".unity3d", StringComparison.Ordinal))
+                {
+                    // An animated tile bundle: {"assets":[prefab]}.
+                    string id = path.Substring("/download/thumbnails/at_".Length, path.Length - "/download/thumbnails/at_".Length - ".unity3d".Length);
+                    LobbyGame game = Games.Find(g => g.Id == id && g.AnimatedTile != null);
+                    contentType = "application/octet-stream";
+                    if (game != null) body = System.Text.Encoding.UTF8.GetBytes(new JsonObject { ["assets"] = new JsonArray(game.AnimatedTile) }.ToJsonString());
+                    else { httpStatus = 404; body = new byte[0]; }
+                    return true;
+                }
+                if (path.StartsWith("/download/gifts/", StringComparison.Ordinal))
+                {
+                    // A gift game bundle, android_{code}.unity3d: {"assets":[its game prefab]}.
+                    string file = path.Substring("/download/gifts/".Length);
+                    string prefab = null;
+                    if (file.StartsWith("android_", StringComparison.Ordinal) && file.EndsWith(".unity3d", StringComparison.Ordinal))
+                        GiftGamePrefabs.TryGetValue(file.Substring(8, file.Length - 8 - 8), out prefab);
+                    contentType = "application/octet-stream";
+                    if (prefab != null) body = System.Text.Encoding.UTF8.GetBytes(new JsonObject { ["assets"] = new JsonArray(prefab) }.ToJsonString());
+                    else { httpStatus = 404; body = new byte[0]; }
+                    return true;
+                }
                 if (path.StartsWith("/download/thumbnails/", StringComparison.Ordinal))
                 {
                     string file = path.Substring("/download/thumbnails/".Length);

@@ -183,6 +183,7 @@ namespace Tests.Fish
         [InlineData("SM_AC_Fish4")]
         [InlineData("SM_AC_Fish5")]
         [InlineData("SM_AC_Fish9")]
+        [InlineData("SM_AC_MicroFish")]
         public void OtherFamilyRoomSitsFiresAndIsPaid(string scene)
         {
             AppSession app = InRoom(scene: scene);

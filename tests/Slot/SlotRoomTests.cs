@@ -39,12 +39,13 @@ namespace Tests.Slot
                 return Array.FindAll(Server.Requests(), r => r.EndsWith("/" + method)).Length;
             }
 
-            /// <summary>Clicks spin and waits until the spin has been played out (the room idle again).</summary>
+            /// <summary>Clicks spin and waits until the spin has been played out (the room idle again, the play bar given back).</summary>
             public void Spin()
             {
                 int before = Count("Spin");
                 App.Do("click startSpinButton");
-                Assert.True(App.WaitFor(() => Count("Spin") == before + 1 && Controller.CurrentState == SlotMachineController.SlotMachineState.Idle, 30f), "spin not played out");
+                Assert.True(App.WaitFor(() => Count("Spin") == before + 1 && Controller.CurrentState == SlotMachineController.SlotMachineState.Idle
+                    && Controller.GetMainLayoutHandler.NormalPlayBar.StartSpinButton.interactable, 30f), "spin not played out");
             }
 
             public void Dispose()
@@ -196,6 +197,117 @@ namespace Tests.Slot
                 Assert.False(room.App.IsShown("FreeSpinSummary/CollectButton"));
                 Assert.Equal(1, room.Count("Spin"));
                 Assert.Equal(room.Server.BalanceOf("tester"), room.Controller.SlotDataHandler.CoinBalance);
+            }
+        }
+
+        [Fact]
+        public void JackpotMeterShowsTheTiersForTheBet()
+        {
+            using (Room room = new Room(100000))
+            {
+                // The tiers scale with the bet (20 of the highest 2,000); the top bar sums them unscaled.
+                Assert.True(room.App.WaitFor(() => room.App.TextOf("TopJackpot/Grand") == Coins(5000) && room.App.TextOf("TopJackpot/Mini") == Coins(5)),
+                    "meter shows " + room.App.TextOf("TopJackpot/Grand"));
+                Assert.True(room.App.WaitFor(() => room.App.TextOf("TopBar/TotalJackpot") == Coins(555500)), "total shows " + room.App.TextOf("TopBar/TotalJackpot"));
+                room.App.Do("click increaseButton");
+                Assert.True(room.App.WaitFor(() => room.App.TextOf("TopJackpot/Grand") == Coins(10000)), "meter shows " + room.App.TextOf("TopJackpot/Grand"));
+            }
+        }
+
+        [Fact]
+        public void ThreeJackpotSymbolsSpinTheWheelAndPayTheMini()
+        {
+            using (Room room = new Room(5000))
+            {
+                // Jackpot symbols (11) on reels 1 to 3: the Mini, 500 plus this spin's share.
+                room.Server.ForceNext = new[] { new[] { 11, 5, 6 }, new[] { 11, 6, 7 }, new[] { 11, 7, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("JackpotWheel/SpinWheelButton")), "no jackpot wheel");
+                room.App.Do("click SpinWheelButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("JackpotWin/JackpotCollectButton") && room.App.TextOf("JackpotWinAmount") == Coins(501)),
+                    "jackpot win shows " + room.App.TextOf("JackpotWinAmount"));
+                Assert.True(room.App.IsShown("JackpotWin/MiniJackpotArt"));
+                room.App.Do("click JackpotCollectButton");
+                Assert.True(room.App.WaitFor(() => !room.App.IsShown("JackpotWin") && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle), "not back to play");
+                Assert.Equal(5000 - 20 + 501, room.Server.BalanceOf("tester"));
+                Assert.Equal(Coins(5481), room.App.TextOf("CoinsBalance"));
+            }
+        }
+
+        [Fact]
+        public void FiveWildsShowTheBigWinThenFiveOfAKind()
+        {
+            using (Room room = new Room(5000))
+            {
+                // Wilds across the middle row: five of a kind paying over 10 times the bet.
+                room.Server.ForceNext = new[] { new[] { 5, 1, 10 }, new[] { 6, 1, 9 }, new[] { 7, 1, 8 }, new[] { 8, 1, 7 }, new[] { 9, 1, 6 } };
+                room.App.Do("click startSpinButton");
+                // The big win counts up to the win and closes by itself; the five-of-a-kind banner closes on collect.
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("BigWin/BigWinArt") && room.App.TextOf("BigWinAmount") == Coins(room.Controller.SlotDataHandler.TotalWin)),
+                    "big win shows " + room.App.TextOf("BigWinAmount"));
+                Assert.False(room.App.IsShown("BigWin/MegaWinArt"));
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("FiveOfAKind/FiveOfAKindCollectButton") && !room.App.IsShown("BigWin")), "no five-of-a-kind banner");
+                room.App.Do("click FiveOfAKindCollectButton");
+                Assert.Equal(Coins(room.Controller.SlotDataHandler.TotalWin), room.App.TextOf("FiveOfAKindAmount"));
+                Assert.True(room.App.WaitFor(() => !room.App.IsShown("FiveOfAKind") && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle), "not back to play");
+                Assert.Equal(5000 - 20 + room.Controller.SlotDataHandler.TotalWin, room.Server.BalanceOf("tester"));
+            }
+        }
+
+        [Fact]
+        public void SettingsPanelTurnsQuickSpinAndMusic()
+        {
+            using (Room room = new Room(5000))
+            {
+                bool music = BriveMex.ValbeTiaGameManager.mSettingManagerHandler.Sound.HasMusic;
+                room.App.Do("click SettingButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("SettingExitMask")), "settings not opened");
+                room.App.Do("click ToggleQuickSpin");
+                room.App.Do("click ToggleBGM");
+                Assert.True(room.Controller.GetSettingHandler.FastSpin);
+                Assert.Equal(!music, BriveMex.ValbeTiaGameManager.mSettingManagerHandler.Sound.HasMusic);
+                room.App.WaitFor(() => false, 0.5f);
+                room.App.Do("click SettingExitMask");
+                Assert.True(room.App.WaitFor(() => !room.App.IsShown("SettingExitMask")), "settings not closed");
+                room.Spin();
+            }
+        }
+
+        [Fact]
+        public void PaytableShowsThePaysForTheBet()
+        {
+            using (Room room = new Room(100000))
+            {
+                // Line bet 2: three 4s pay 9 x 2, five wilds 220 x 2.
+                room.App.Do("click increaseButton");
+                room.App.Do("click PaytableButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("SymbolPays/Pays4/Pay3") && room.App.IsShown("PaytableExitMask")), "paytable not opened");
+                Assert.Equal("3", room.App.TextOf("Pays4/Count3"));
+                Assert.Equal("18", room.App.TextOf("Pays4/Pay3"));
+                Assert.Equal("440", room.App.TextOf("Pays1/Pay5"));
+                room.App.Do("click PaytableNext");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("Content/Paylines") && !room.App.IsShown("Content/SymbolPays")), "page not turned");
+                room.App.Do("click PaytableExitMask");
+                Assert.True(room.App.WaitFor(() => !room.App.IsShown("Paytable")), "paytable not closed");
+            }
+        }
+
+        [Fact]
+        public void AReelOfWildsIsHeldForAReSpin()
+        {
+            using (Room room = new Room(5000))
+            {
+                // Reel 2 all wilds, nothing paying: a wild reel over it, then a re-spin without bet that holds it.
+                int[][] grid = { new[] { 5, 6, 7 }, new[] { 1, 1, 1 }, new[] { 8, 9, 10 }, new[] { 5, 6, 7 }, new[] { 8, 9, 10 } };
+                room.Server.ForceNext = grid;
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("WildPresenter/WildReel(Clone)")), "no wild reel");
+                room.Server.ForceNext = new[] { grid[0], new[] { 9, 9, 9 }, grid[2], grid[3], grid[4] };
+                Assert.True(room.App.WaitFor(() => room.Count("Spin") == 2 && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle
+                    && !room.App.IsShown("WildPresenter/WildReel(Clone)"), 30f), "re-spin not played");
+                Assert.Equal(new[] { 1, 1, 1 }, room.Controller.GetReelController.GetSymbolIds()[1]);
+                Assert.Equal(4980, room.Server.BalanceOf("tester"));
+                Assert.Equal(Coins(4980), room.App.TextOf("CoinsBalance"));
             }
         }
 

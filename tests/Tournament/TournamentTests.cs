@@ -24,6 +24,7 @@ namespace Tests.Tournament
             {
                 if (withSlots) Player.SlotScenes.StartServers(lobby);
                 Player.TournamentScenes.StartServers(lobby);
+                Player.LobbyFeatures.StartServers(lobby);
             });
             app.LogInToLobby();
             if (withSlots)
@@ -35,6 +36,12 @@ namespace Tests.Tournament
                 Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, "7300")), "slot not downloaded");
             }
             return app;
+        }
+
+        static GameServer.Tournament.TournamentState.Player TournamentStatePlayer(AppSession app)
+        {
+            Assert.True(app.WaitFor(() => Server.State.Players.ContainsKey("P10001")), "tile poll not seen");
+            return Server.State.Players["P10001"];
         }
 
         static void Stop()
@@ -64,23 +71,18 @@ namespace Tests.Tournament
                 {
                     app.Do("click BtnFilterTournament");
                     Assert.True(app.WaitFor(() => app.TilePath("Slot Tournament") != null, 5f));
-                    GameRoom room = UnityEngine.StandIn.Engine.Find(app.TilePath("Slot Tournament")).GetComponent<GameRoom>();
+                    string tile = app.TilePath("Slot Tournament");
+                    GameRoom room = UnityEngine.StandIn.Engine.Find(tile).GetComponent<GameRoom>();
                     GameData data = (GameData)typeof(GameRoom).GetField("gameData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(room);
                     Assert.Equal(Server.BaseUrl, data.customData.serviceUrl);
 
-                    // The tile's animated content, as its bundle's prefab holds it.
-                    GameObject content = new GameObject("TournamentTile", typeof(RectTransform));
-                    TournamentPrefabGameRoomHandler tile = content.AddComponent<TournamentPrefabGameRoomHandler>();
-                    UnityEngine.StandIn.Engine.FillSerializedFields(tile);
-                    Server.State.TurnoverGoal = 1000;
-                    tile.InsertData(room, data, 1f);
-                    tile.SetThumbnailParent(room.transform);
-
-                    Text desc = (Text)typeof(TournamentPrefabGameRoomHandler).GetField("txtDesc", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tile);
-                    Text percentage = (Text)typeof(TournamentPrefabGameRoomHandler).GetField("txtPercentage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tile);
-                    Assert.True(app.WaitFor(() => desc.text.Contains(":")), "no countdown");
-                    Assert.Matches(@"00:(09|10):\d\d$", desc.text);
-                    Assert.Equal("0%", percentage.text);
+                    // The tile's animated content comes from its bundle (thumbnails/at_9001.unity3d) and moves its parts into the tile.
+                    Assert.True(app.WaitFor(() => room.GetComponentInChildren<TournamentPrefabGameRoomHandler>() != null), "no tile content");
+                    Assert.True(app.WaitFor(() => app.TextOf(tile + "/Container/Info/TileInfo/TxtTourCountdown").Contains(":")), "no countdown");
+                    Assert.Matches(@"^(Starts|Ends) in 00:(09|10):\d\d$", app.TextOf(tile + "/Container/Info/TileInfo/TxtTourCountdown"));
+                    Assert.Equal("0%", app.TextOf(tile + "/Container/Info/TileInfo/TxtTourProgress"));
+                    // The poll's lobby token is the logged-in player's.
+                    Assert.True(Server.State.Players.ContainsKey("P10001"));
                     Assert.Contains(Server.RequestLog, r => r.StartsWith("GET /Game/CurrentSessionInfoLite?lsToken="));
                 }
             }
@@ -192,6 +194,8 @@ namespace Tests.Tournament
                 using (AppSession app = InLobby(true))
                 {
                     Server.State.StartTickets = 0;
+                    // The lobby tile's poll has met the player already.
+                    TournamentStatePlayer(app).Tickets = 0;
                     OpenTournament(app);
                     app.Do("click btnJoinRoom");
                     Assert.True(app.WaitFor(() => TournamentGameManager.Instance.ErrorStatusCode == 800703), "join not refused");

@@ -103,7 +103,7 @@ namespace MinoDex.Dino
 				}
 
 			} else if (connector is Dino_ArcadeGameController) {
-				gameHandler = connector as Dino_ArcadeGameController;
+				gameHandler = connector as Dino_GameController;
 
 				// usually this one will not check as it already on game scene
 				if (restoreSession) {

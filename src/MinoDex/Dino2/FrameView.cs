@@ -22,9 +22,6 @@ namespace MinoDex.Dino2
 			}
 		}
 
-		public FrameView() { } // the engine builds components through a parameterless constructor
-
-
 		public FrameView(FishGameController gvc)
 		{
 			this.gvc = gvc;

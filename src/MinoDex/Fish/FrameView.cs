@@ -15,8 +15,6 @@ namespace MinoDex.Fish {
         Text timeText;
         int displayCurrentTime;
         
-        public FrameView() { } // the engine builds components through a parameterless constructor
-
         public FrameView(FishGameController gvc) {
 
         }

@@ -30,7 +30,6 @@ namespace MinoDex.Fish10
         private int displayCurrentTime = 0;
 
 
-        public FrameView() { } // the engine builds components through a parameterless constructor
 
 
 

@@ -29,10 +29,6 @@ namespace MinoDex.Fish4
         private int displayCurrentTime = 0;
 
 
-        public FrameView() { } // the engine builds components through a parameterless constructor
-
-
-
         public FrameView(FishGameController gvc)
         {
 

@@ -24,7 +24,6 @@ namespace MinoDex.Fish5
 		private int displayCurrentTime;
 
 
-		public FrameView() { } // the engine builds components through a parameterless constructor
 
 
 

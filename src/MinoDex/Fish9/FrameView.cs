@@ -23,10 +23,6 @@ namespace MinoDex.Fish9
 		private int displayCurrentTime;
 
 
-		public FrameView() { } // the engine builds components through a parameterless constructor
-
-
-
 		public FrameView(FishGameController gvc)
 		{
 

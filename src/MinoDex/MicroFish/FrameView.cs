@@ -19,9 +19,6 @@ namespace MinoDex.MicroFish {
 
         int displayCurrentTime;
 
-        public FrameView() { } // the engine builds components through a parameterless constructor
-
-
         public FrameView(FishGameController gvc) {
         }
 

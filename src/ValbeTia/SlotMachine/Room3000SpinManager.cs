@@ -721,7 +721,7 @@ namespace ValbeTia.SlotMachine
             SM_PlayControllerManager.Show(false);
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
-            SlotMachineEvent.DoShowEnterFeaturePopUp((int)SlotMachineEvent.EnterPopupEventType.FreeSpin);
+            SlotMachineEvent.DoShowEnterFeaturePopUp((int)PopUpManagerV1.FeatureType.FreeSpin);
             StartCoroutine(PopUpManagerV1.GetInstance().ShowFreeSpin());
             Debug.Log("freespin is active!");
         }

@@ -7,6 +7,7 @@ using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 
 namespace ValbeTia.SlotMachine
 {

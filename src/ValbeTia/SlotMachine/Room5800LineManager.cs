@@ -411,15 +411,15 @@ namespace ValbeTia.SlotMachine
         /// Exactly one set of artwork stays active: English for EN, Chinese for CN. Any other
         /// locale hides both sets.
         /// </summary>
-        public void ChangeLanguage(Utils.LanguageData data)
+        public void ChangeLanguage(ValbeTia.Utils.LanguageData data)
         {
             foreach (var item in englishObject)
             {
-                item.SetActive(data.localeCode == Utils.LocaleCode.EN);
+                item.SetActive(data.localeCode == ValbeTia.Utils.LocaleCode.EN);
             }
             foreach (var item in chineseObject)
             {
-                item.SetActive(data.localeCode == Utils.LocaleCode.CN);
+                item.SetActive(data.localeCode == ValbeTia.Utils.LocaleCode.CN);
             }
 
         }

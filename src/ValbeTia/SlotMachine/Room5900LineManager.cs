@@ -4,7 +4,7 @@ namespace ValbeTia.SlotMachine {
     using System.Collections.Generic;
     using SlotMachine.Model;
     using Sound;
-    using Utils;
+    using ValbeTia.Utils;
     using UnityEngine;
 
     /// <summary>

@@ -1077,7 +1077,7 @@ namespace ValbeTia.SlotMachine
             if (currentSlotMachine.freeSpinPlayController)
             {
                 Debug.Log("About to show the free spin panel");
-                currentSlotMachine.freeSpinPlayController.ShowPanel();
+                currentSlotMachine.freeSpinPlayController.ShowPanel(true);
             }
 
             for (int i = 0; i < slotReelsObject.Length; i++)

@@ -245,7 +245,7 @@ namespace ValbeTia.SlotMachine
             HideStickyWild(false);
             (currentSlotMachine as SlotRoom6300DiegoZ).ToastMessageObject().transform.localScale = new Vector3 (1, 1, 1);
             SM_PlayControllerManager.Instance.ResetCoinTxtSize();
-            SlotMachine.Controller.SM_FreeSpinControllerManager.Instance.ShowSpinButton(false);
+            SM_FreeSpinControllerManager.Instance.ShowSpinButton(false);
             (audioMixerManager as WinBgmGameAudioManager).ChangeWinBgm(audioMixerManager.clip.normalWinBgm, true);
             ResetWildAnimation();
             ResetStickyWild();

@@ -60,7 +60,7 @@ namespace ValbeTia.SlotMachine
         protected override void Awake() {
 			base.Awake();
             if (isWinBgm) {
-                audioManager.ChangeWinBgm(audioManager.clip.normalWinBgm, true);
+                ((WinBgmGameAudioManager)audioManager).ChangeWinBgm(audioManager.clip.normalWinBgm, true);
             }
 			LanguageManager.Register (this);
 		}
@@ -72,7 +72,7 @@ namespace ValbeTia.SlotMachine
 
 		public override void CancelCoinBgm() {
 	        GetCustomAudioV2().StopSfx();
-			audioManager.WinBgmFadeInOut(false);
+			((WinBgmGameAudioManager)audioManager).WinBgmFadeInOut(false);
         }
 		/// <summary>
 		/// freespinTxt is indexed by the locale code value, so its order must match LocaleCode and

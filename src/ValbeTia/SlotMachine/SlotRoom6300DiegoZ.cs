@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Extra;

@@ -125,6 +125,9 @@ namespace ValbeTia.SlotMachine
 
         protected List<WinningLine> winningLineList = new List<WinningLine>();
         protected List<int> coinsWin = new List<int>();
+        /// <summary>The winning lines and their symbol counts, kept beside coinsWin by the rooms that read the wins themselves.</summary>
+        protected List<int> line = new List<int>();
+        protected List<int> numberOfSymbol = new List<int>();
         protected List<List<SymbolData>> masterSymbolsList = new List<List<SymbolData>>();
 
         protected SlotMachineCore currentSlotMachine;
@@ -713,6 +716,8 @@ namespace ValbeTia.SlotMachine
             inBigWin = false;
             winningLineList.Clear();
             coinsWin.Clear();
+            line.Clear();
+            numberOfSymbol.Clear();
             slotdata.totalWin = 0;
             slotdata.winLineCount = 0;
             slotdata.totalWinOfAKind = 0;

@@ -15,13 +15,28 @@ namespace GameServer.FenriviaSlot
     /// AesLineConnection): a known ticket (AcceptTicket) opens its account, an unknown one a guest
     /// account with StartCredit (OpenTickets). The client then gets connected (0,1) [id, username,
     /// credit, dateTime] and the start data (2,1) [[0], [name, credit], -1] (no game to restore).
-    /// Requests {"id","actionId","eventData":[strings]}: ping 0,2; spin 2,6 ["[0]",
-    /// "[lines,bet,multiplier]", "[bet]"]. A spin costs lines x bet x multiplier; the reels (5 x 3,
-    /// symbols "1" to "9") come from a seeded generator; a line pays bet x multiplier x Pay(symbol,
-    /// count) for 3 to 5 of a kind from the left. The answer is the result (2,9) [[1, 0,
-    /// multiplier, -1, lines, bet, win, win, 0, 0], [reels, reelPositions], [[line, symbol, count,
-    /// win, 0]...], [-1]] and the credit (0,3) [0, credit]; a spin above the credit gets only the
-    /// credit (0,3) [-1, credit].
+    /// Requests {"id","actionId","eventData":[strings]}: ping 0,2; game requests 2,6, read by the
+    /// account's mode (the first array names the request, as SlotDataManager sends them):
+    /// - normal: spin ["[0]", "[lines,bet,multiplier]", "[bet]"]; gamble the last win ["[2]"].
+    ///   A spin costs lines x bet x multiplier; the reels (5 x 3, symbols "1" to "9") come from a
+    ///   seeded generator; a line pays bet x multiplier x Pay(symbol, count) for 3 to 5 of a kind
+    ///   from the left. The answer is the result (2,9) [[1, 0, multiplier, -1, lines, bet, win, win,
+    ///   0, 0], [reels, reelPositions], [[line, symbol, count, win, 0]...], [gameAction]] and the
+    ///   credit (0,3) [0, credit]; a spin above the credit gets only the credit (0,3) [-1, credit].
+    ///   FreeSpinSymbol on 3 or more reels starts FreeSpinCount free spins (gameAction 1, then the
+    ///   change mode (2,2) [[1, spinsLeft]]); else BonusSymbol on 3 or more reels starts a bonus of
+    ///   BonusPicks picks (gameAction 4, then (2,2) [[4, picksLeft]]).
+    /// - free spins: any spin (["[1]", "[lines,bet,multiplier]"] or the normal one) costs nothing,
+    ///   pays FreeSpinMultiplier times the line wins, and is answered as free-spin info (2,9) [[2, 0,
+    ///   FreeSpinMultiplier, spinsLeft, lines, bet, freeTotal, winBefore, 0, 0], [reels, positions],
+    ///   wins, [gameAction 0 more to come, -1 last]]; after the last one, (2,2) [[0, freeTotal]].
+    /// - bonus: a pick ["[n]"] wins lines x bet x multiplier x (1 to 5), answered as bonus info
+    ///   (2,9) [[4, picksLeft, n, prize, bonusTotal]]; after the last pick, (2,2) [[0, bonusTotal]].
+    /// - gamble: ["[2]"] in normal mode stakes the last spin's win (taken from the credit) and
+    ///   answers (2,2) [[2, stake]]; a guess ["[0]", "[colour 0 red / 1 black]"] draws a colour:
+    ///   right doubles the stake ((2,2) [[2, stake, colour]]), wrong loses it ((2,2) [[0, 0,
+    ///   colour]]); collect ["[1]"] pays the stake ((2,2) [[0, stake]]). Each step also sends the
+    ///   credit (0,3). A request the mode does not take is logged and not answered.
     /// </summary>
     public class FenriviaSlotServer : IDisposable
     {
@@ -29,6 +44,14 @@ namespace GameServer.FenriviaSlot
         public const int Rows = 3;
         public const int SymbolCount = 9;
         public static readonly int[][] Lines = GameServer.Slot.SlotRoomSpec.StandardLines;
+        public const int FreeSpinSymbol = 9;
+        public const int BonusSymbol = 8;
+        public const int FreeSpinCount = 5;
+        public const int FreeSpinMultiplier = 2;
+        public const int BonusPicks = 3;
+
+        /// <summary>The account's mode: what its game requests mean.</summary>
+        public const int Normal = 0, FreeSpins = 1, Gamble = 2, Bonus = 4;
 
         private readonly object sync = new object();
         private readonly Random random;
@@ -49,6 +72,11 @@ namespace GameServer.FenriviaSlot
             public int id;
             public string username;
             public double credit;
+            public int mode;
+            public int lines = 1, bet = 1, multiplier = 1;
+            public double lastWin;
+            public int left;
+            public double modeTotal;
         }
 
         public FenriviaSlotServer(int seed = 1)
@@ -176,8 +204,11 @@ namespace GameServer.FenriviaSlot
                 connection.Owner = account;
                 Log("fenrivia slot: " + account.username + " connected");
                 string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                // A player back in the middle of free spins, a bonus or a gamble is told the mode again.
+                string mode = account.mode == Normal ? string.Empty
+                    : Message(2, 2, new object[] { new object[] { account.mode, account.mode == Gamble ? account.modeTotal : account.left } });
                 connection.Send(Message(0, 1, new object[] { account.id, account.username, account.credit, now })
-                    + Message(2, 1, new object[] { new[] { 0 }, new object[] { account.username, account.credit }, -1 }));
+                    + Message(2, 1, new object[] { new[] { 0 }, new object[] { account.username, account.credit }, -1 }) + mode);
             }
         }
 
@@ -210,11 +241,83 @@ namespace GameServer.FenriviaSlot
                     return;
                 if (id == "0" && actionId == "2")
                     connection.Send(Message(0, 2, new object[0]));
-                else if (id == "2" && actionId == "6" && data.Count >= 2 && Ints(data[0]).FirstOrDefault() == 0)
-                    Spin(connection, account, Ints(data[1]));
+                else if (id == "2" && actionId == "6" && data.Count >= 1 && GameRequest(connection, account, Ints(data[0]).FirstOrDefault(), data.Skip(1).Select(Ints).ToList()))
+                    return;
                 else
                     Log("fenrivia slot: unknown request " + id + "," + actionId + " " + string.Join(" ", data));
             }
+        }
+
+        /// <summary>A game request (2,6) in the account's mode; false when the mode does not take it.</summary>
+        private bool GameRequest(AesLineConnection connection, Account account, int first, List<int[]> rest)
+        {
+            switch (account.mode)
+            {
+                case Normal:
+                    if (first == 0 && rest.Count >= 1)
+                        Spin(connection, account, rest[0]);
+                    else if (first == 2 && rest.Count == 0 && account.lastWin > 0)
+                    {
+                        account.credit -= account.lastWin;
+                        account.modeTotal = account.lastWin;
+                        account.lastWin = 0;
+                        account.mode = Gamble;
+                        connection.Send(Message(2, 2, new object[] { new object[] { Gamble, account.modeTotal } }) + Message(0, 3, new object[] { 0, account.credit }));
+                    }
+                    else
+                        return false;
+                    return true;
+                case FreeSpins:
+                    if (rest.Count == 0)
+                        return false;
+                    FreeSpin(connection, account);
+                    return true;
+                case Bonus:
+                    if (rest.Count != 0)
+                        return false;
+                    double prize = (double)account.lines * account.bet * account.multiplier * random.Next(1, 6);
+                    account.left--;
+                    account.modeTotal += prize;
+                    account.credit += prize;
+                    string reply = Message(2, 9, new object[] { new object[] { Bonus, account.left, first, prize, account.modeTotal } });
+                    if (account.left == 0)
+                        reply += EndMode(account, account.modeTotal);
+                    connection.Send(reply + Message(0, 3, new object[] { 0, account.credit }));
+                    return true;
+                case Gamble:
+                    if (first == 0 && rest.Count == 1 && rest[0].Length == 1)
+                    {
+                        int colour = random.Next(0, 2);
+                        if (colour == rest[0][0])
+                        {
+                            account.modeTotal *= 2;
+                            connection.Send(Message(2, 2, new object[] { new object[] { Gamble, account.modeTotal, colour } }));
+                        }
+                        else
+                        {
+                            account.mode = Normal;
+                            account.modeTotal = 0;
+                            connection.Send(Message(2, 2, new object[] { new object[] { Normal, 0, colour } }));
+                        }
+                    }
+                    else if (first == 1 && rest.Count == 0)
+                    {
+                        account.credit += account.modeTotal;
+                        connection.Send(EndMode(account, account.modeTotal) + Message(0, 3, new object[] { 0, account.credit }));
+                    }
+                    else
+                        return false;
+                    return true;
+            }
+            return false;
+        }
+
+        private static string EndMode(Account account, double total)
+        {
+            account.mode = Normal;
+            account.modeTotal = 0;
+            account.left = 0;
+            return Message(2, 2, new object[] { new object[] { Normal, total } });
         }
 
         private void Spin(AesLineConnection connection, Account account, int[] lineBetMultiplier)
@@ -229,9 +332,72 @@ namespace GameServer.FenriviaSlot
                 return;
             }
             account.credit -= cost;
+            account.lines = lines;
+            account.bet = bet;
+            account.multiplier = multiplier;
 
-            int[][] reels = new int[Reels][];
-            int[] positions = new int[Reels];
+            int[][] reels;
+            int[] positions;
+            List<object> wins;
+            double win = Deal(lines, bet * multiplier, out reels, out positions, out wins);
+            account.credit += win;
+            account.lastWin = win;
+            int gameAction = -1;
+            string change = string.Empty;
+            if (ReelsShowing(reels, FreeSpinSymbol) >= 3)
+            {
+                gameAction = FreeSpins;
+                account.mode = FreeSpins;
+                account.left = FreeSpinCount;
+                account.modeTotal = 0;
+                change = Message(2, 2, new object[] { new object[] { FreeSpins, account.left } });
+            }
+            else if (ReelsShowing(reels, BonusSymbol) >= 3)
+            {
+                gameAction = Bonus;
+                account.mode = Bonus;
+                account.left = BonusPicks;
+                account.modeTotal = 0;
+                change = Message(2, 2, new object[] { new object[] { Bonus, account.left } });
+            }
+            if (gameAction != -1)
+                account.lastWin = 0;
+            connection.Send(Message(2, 9, new object[]
+            {
+                new object[] { 1, 0, multiplier, -1, lines, bet, win, win, 0, 0 },
+                new object[] { Symbols(reels), positions },
+                wins,
+                new[] { gameAction }
+            }) + change + Message(0, 3, new object[] { 0, account.credit }));
+        }
+
+        private void FreeSpin(AesLineConnection connection, Account account)
+        {
+            int[][] reels;
+            int[] positions;
+            List<object> wins;
+            double win = Deal(account.lines, account.bet * account.multiplier * FreeSpinMultiplier, out reels, out positions, out wins);
+            double before = account.modeTotal;
+            account.left--;
+            account.modeTotal += win;
+            account.credit += win;
+            string reply = Message(2, 9, new object[]
+            {
+                new object[] { 2, 0, FreeSpinMultiplier, account.left, account.lines, account.bet, account.modeTotal, before, 0, 0 },
+                new object[] { Symbols(reels), positions },
+                wins,
+                new[] { account.left > 0 ? 0 : -1 }
+            });
+            if (account.left == 0)
+                reply += EndMode(account, account.modeTotal);
+            connection.Send(reply + Message(0, 3, new object[] { 0, account.credit }));
+        }
+
+        /// <summary>Deals the reels and pays the lines (each line win is pay x stake); returns the total win.</summary>
+        private double Deal(int lines, int stake, out int[][] reels, out int[] positions, out List<object> wins)
+        {
+            reels = new int[Reels][];
+            positions = new int[Reels];
             for (int r = 0; r < Reels; r++)
             {
                 reels[r] = new int[Rows];
@@ -239,7 +405,7 @@ namespace GameServer.FenriviaSlot
                     reels[r][row] = random.Next(1, SymbolCount + 1);
                 positions[r] = random.Next(0, 100);
             }
-            List<object> wins = new List<object>();
+            wins = new List<object>();
             double win = 0;
             for (int line = 0; line < lines; line++)
             {
@@ -250,20 +416,22 @@ namespace GameServer.FenriviaSlot
                 int pay = Pay(symbol, count);
                 if (pay > 0)
                 {
-                    double amount = (double)pay * bet * multiplier;
+                    double amount = (double)pay * stake;
                     win += amount;
                     wins.Add(new object[] { line + 1, symbol.ToString(), count, amount, 0 });
                 }
             }
-            account.credit += win;
-            string[][] symbols = reels.Select(r => r.Select(s => s.ToString()).ToArray()).ToArray();
-            connection.Send(Message(2, 9, new object[]
-            {
-                new object[] { 1, 0, multiplier, -1, lines, bet, win, win, 0, 0 },
-                new object[] { symbols, positions },
-                wins,
-                new[] { -1 }
-            }) + Message(0, 3, new object[] { 0, account.credit }));
+            return win;
+        }
+
+        private static int ReelsShowing(int[][] reels, int symbol)
+        {
+            return reels.Count(reel => reel.Contains(symbol));
+        }
+
+        private static string[][] Symbols(int[][] reels)
+        {
+            return reels.Select(r => r.Select(s => s.ToString()).ToArray()).ToArray();
         }
 
         private void OnClosed(AesLineConnection connection)

@@ -43,6 +43,8 @@ namespace GameServer.Slot
         /// <summary>PreFreeSpin choices: FreeType → (spins, multiplier).</summary>
         public int[][] FreeSpinChoices = { new[] { 15, 1 }, new[] { 10, 2 }, new[] { 5, 3 } };
         public int BonusMultiplier = 5;
+        /// <summary>When true, a reel landing all wilds is held and the next Spin is a re-spin with it (no bet; NextRespin 1).</summary>
+        public bool WildReelRespin = false;
         /// <summary>Pays per line bet for 3, 4, 5 of a kind, indexed by symbol id.</summary>
         public int[][] Paytable;
         /// <summary>Scatter pays per total bet for 3, 4, 5 scatters.</summary>
@@ -59,12 +61,7 @@ namespace GameServer.Slot
         {
             if (Paytable == null)
             {
-                Paytable = new int[SymbolCount + 1][];
-                for (int s = 1; s <= SymbolCount; s++)
-                {
-                    int rank = SymbolCount - s + 1;
-                    Paytable[s] = new[] { 2 + rank, 5 + rank * 4, 20 + rank * 20 };
-                }
+                Paytable = RankedPaytable(SymbolCount);
             }
             if (Strips == null)
             {
@@ -86,6 +83,18 @@ namespace GameServer.Slot
                 }
             }
             return this;
+        }
+
+        /// <summary>Pays for symbols 1..symbols: higher ids pay less.</summary>
+        public static int[][] RankedPaytable(int symbols)
+        {
+            int[][] paytable = new int[symbols + 1][];
+            for (int s = 1; s <= symbols; s++)
+            {
+                int rank = symbols - s + 1;
+                paytable[s] = new[] { 2 + rank, 5 + rank * 4, 20 + rank * 20 };
+            }
+            return paytable;
         }
 
         /// <summary>A draw: for each reel a random stop on its strip and the rows below it (grid[reel][row], row 0 = top).</summary>

@@ -31,7 +31,8 @@
 // Accounts: a lobby ticket is accepted through AcceptTicket(ticket, user, balance); an unknown ticket opens a guest
 // account with GuestBalance coins. Balance falls by LineBet x TotalLines on Spin and rises by each win.
 // Features: 3+ scatters → free spins (or a pending choice when the room's PreFreeSpinChoice is set); 3+ bonus symbols
-// → BonusAmount (paid by Bonus); 3+ jackpot symbols → a jackpot tier (3 Mini, 4 Minor, 5 Major) paid at once.
+// → BonusAmount (paid by Bonus); 3+ jackpot symbols → a jackpot tier (3 Mini, 4 Minor, 5 Major) paid at once; a reel of
+// wilds (rooms with WildReelRespin) → NextRespin 1, and the next Spin is a re-spin without bet that holds that reel.
 //
 // Settings (public members): Seed (constructor), GuestBalance, Rooms (SlotRoomSpec per SlotId; unknown ids get a
 // default room), ForceNext (grid[reel][row], row 0 = top in every room: the next Spin/FreeSpin shows it instead of a draw; a test
@@ -69,6 +70,8 @@ namespace GameServer.Slot
             public int LastJackpotType = -1;
             public long LastJackpotAmount;
             public int[][] LastReels;
+            public int NextRespin;
+            public bool[] HeldReels;
         }
 
         public class Session
@@ -158,6 +161,16 @@ namespace GameServer.Slot
                     spec = new SlotRoomSpec(slotId);
                     spec.LineBase = IsG3(slotId) ? 1 : 0;
                     spec.RowsBottomFirst = IsG3(slotId);
+                    if (slotId == "7300")
+                    {
+                        // Room 7300's scene (its DefaultSpec.Symbol.jackpotId) has a jackpot symbol of its own, id 11,
+                        // that pays no line: symbols 1-10 keep their pays.
+                        spec.SymbolCount = 11;
+                        spec.JackpotId = 11;
+                        spec.Paytable = SlotRoomSpec.RankedPaytable(10);
+                        // Its wild presenter holds a reel of wilds for a re-spin (Room7300WildPresenter).
+                        spec.WildReelRespin = true;
+                    }
                     Rooms[slotId] = spec;
                 }
                 if (spec.Strips == null || spec.Paytable == null) spec.Build(random);
@@ -253,7 +266,13 @@ namespace GameServer.Slot
 
             long bet = 0;
             int multiplier = 1;
-            if (!free)
+            bool respin = !free && state.NextRespin > 0;
+            if (respin)
+            {
+                // A re-spin: no bet; the held wild reels stay.
+                state.NextRespin = 0;
+            }
+            else if (!free)
             {
                 if (state.Mode != 0 && state.CurrentFreeSpins < state.TotalFreeSpins) return Error(g3 ? 40701 : 701, sessionId, "free spins pending");
                 long lineBet = Num(req, "LineBet");
@@ -278,6 +297,29 @@ namespace GameServer.Slot
 
             int[][] grid = ForceNext ?? spec.Draw(random);
             ForceNext = null;
+            for (int r = 0; respin && state.HeldReels != null && r < grid.Length; r++)
+            {
+                if (state.HeldReels[r])
+                {
+                    for (int y = 0; y < grid[r].Length; y++) grid[r][y] = spec.WildId;
+                }
+            }
+            if (spec.WildReelRespin && !free)
+            {
+                // A reel of wilds not held yet is held for one more re-spin; with none new the held reels go.
+                bool[] held = state.HeldReels ?? new bool[grid.Length];
+                bool added = false;
+                for (int r = 0; r < grid.Length; r++)
+                {
+                    if (!held[r] && Array.TrueForAll(grid[r], symbol => symbol == spec.WildId))
+                    {
+                        held[r] = true;
+                        added = true;
+                    }
+                }
+                state.NextRespin = added ? 1 : 0;
+                state.HeldReels = added ? held : null;
+            }
             state.LastReels = grid;
             SlotRoomSpec.Evaluation e = spec.Evaluate(grid, state.LineBet, state.TotalLines, multiplier);
             long win = e.LineWin + e.ScatterWin;
@@ -475,7 +517,7 @@ namespace GameServer.Slot
                 ["TotalFreeSpins"] = state.TotalFreeSpins,
                 ["CurrentFreeSpins"] = state.CurrentFreeSpins,
                 ["TotalRetrigger"] = state.TotalRetrigger,
-                ["NextRespin"] = 0,
+                ["NextRespin"] = state.NextRespin,
                 ["SubFeatureType"] = 0,
                 ["SubFeatureSymbol"] = 0,
                 ["FSState"] = new JsonObject

@@ -4,6 +4,9 @@ using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Component
 {
+    using Utils = ValbeTia.Utils;
+    using VMAppUpdater = BriveMex.VMAppUpdater;
+
     /// <summary>
     /// Update popup: the button first starts the download, and once the updater reports done it is
     /// rewired to install.
@@ -27,7 +30,7 @@ namespace ValbeTia.SlotMachine.Component
         [SerializeField] private GameObject animationObj2;
         [SerializeField] private GameObject percentage;
 
-        ValbeTia.Utils.VMAppUpdater vmAppUpdater;
+        VMAppUpdater vmAppUpdater;
         private int newVersionInfo = -1;
         private bool hasPreparedToDownloadAndroid = false;
         private bool hasDisplayedDownloadCompleted = false;

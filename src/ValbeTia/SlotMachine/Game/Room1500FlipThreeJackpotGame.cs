@@ -83,7 +83,7 @@ namespace ValbeTia.SlotMachine.Game
 
 		protected override void SetSelectionChildrenIndex ()
 		{
-			SetupSelection (grandIndex : 2, triggerIndex : 1, revealIndex : 0);
+			SetupSelection (collectableIndex : 2, effectIndex : 1, clickableIndex : 0);
 		}
 
 		protected override void ClickableRespond (GameObject clickable)

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using SlotMachineCore;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;
 

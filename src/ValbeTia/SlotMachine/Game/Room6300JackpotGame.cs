@@ -274,12 +274,12 @@ namespace ValbeTia.SlotMachine.Game
         /// <summary>
         /// Only EN and CN are handled. Other locales keep the current sprites and objects.
         /// </summary>
-        public override void ChangeLanguage(Utils.LanguageData data) {
+        public override void ChangeLanguage(ValbeTia.Utils.LanguageData data) {
 			switch (data.localeCode) {
-			case Utils.LocaleCode.EN:
+			case ValbeTia.Utils.LocaleCode.EN:
 				collectableSprite = englishCollectableSprite;
 				break;
-			case Utils.LocaleCode.CN:
+			case ValbeTia.Utils.LocaleCode.CN:
 				collectableSprite = chineseCollectableSprite;
 				break;
 			}
@@ -288,11 +288,11 @@ namespace ValbeTia.SlotMachine.Game
 			if (languageGameObject != null) {
 				foreach(var x in languageGameObject) {
 					switch (data.localeCode) {
-					case Utils.LocaleCode.EN:
+					case ValbeTia.Utils.LocaleCode.EN:
 						x.chineseGO.SetActive(false);
 						x.englishGO.SetActive(true);
 						break;
-					case Utils.LocaleCode.CN:
+					case ValbeTia.Utils.LocaleCode.CN:
 						x.englishGO.SetActive(false);
 						x.chineseGO.SetActive(true);
 						break;

@@ -42,6 +42,7 @@ namespace ValbeTia.SlotMachine.UnityUI
         [SerializeField] private ReelSpinExecutor quickSpinExecutor;
         [SerializeField] private ReelResultPresentExecutor[] reelResultPresentExecutors = new ReelResultPresentExecutor[0];
         [SerializeField] private TournamentHandler tournamentHandler;
+        [SerializeField] private PayTable.PaytableController paytableController;
         [SerializeField] private bool pollJackpotStatus = true;
         [SerializeField] private float jackpotStatusInterval = 10f;
         [SerializeField] private float freeSpinNextSpinDelay = 0.5f;
@@ -332,6 +333,12 @@ namespace ValbeTia.SlotMachine.UnityUI
             {
                 jackpotTopBar = GetComponentInChildren<Jackpot.JackPotTopBarController>(true);
             }
+            // The paytable pays for the bet the room opens with; later bets reach it by the scene's event links.
+            if (paytableController != null)
+            {
+                paytableController.Setup(slotDataHandler.TotalLines, slotDataHandler.TotalBet, defaultSpec.SymbolData.GetPaytableSymbolSetupPropertieses(), defaultSpec.SymbolData.WildIds);
+            }
+
             jackpotReady = jackpotPanel != null;
             if (jackpotReady)
             {
@@ -654,7 +661,11 @@ namespace ValbeTia.SlotMachine.UnityUI
 
         private void OnResultMatured()
         {
-            state = SlotMachineState.ResultMatured;
+            // A short presentation may complete before the minimum mature time is over: the room is idle by then.
+            if (state == SlotMachineState.PresentResult)
+            {
+                state = SlotMachineState.ResultMatured;
+            }
             UpdateDispatcherEvent(SlotMachineEvent.Spin_ResultPresentMatured, new object[0]);
             mainLayoutHandler.ExecuteEvent(EventType.ReelResultDisplayMatured);
         }

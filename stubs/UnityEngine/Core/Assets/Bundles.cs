@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Hash128, AssetBundle (plain files: {"scenes":[...]} or empty), Caching over a folder, Resources.
+// Stand-in for the Unity engine: Hash128, AssetBundle (plain files: {"scenes":[...]}, {"assets":[...]} or empty), Caching over a folder, Resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -117,6 +117,7 @@ namespace UnityEngine
     {
         static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
         string[] m_Scenes = new string[0];
+        string[] m_Assets = new string[0];
         string m_Source;
 
         AssetBundle() { }
@@ -136,12 +137,14 @@ namespace UnityEngine
             AssetBundle ab = new AssetBundle();
             ab.name = name ?? "";
             ab.m_Source = source;
-            ab.m_Scenes = ParseScenes(bytes);
+            ab.m_Scenes = ParseNames(bytes, "scenes");
+            ab.m_Assets = ParseNames(bytes, "assets");
             lock (s_Loaded) s_Loaded.Add(ab);
             return ab;
         }
 
-        static string[] ParseScenes(byte[] bytes)
+        // A bundle file here is {"scenes":[...]} (a scene bundle) or {"assets":[...]} (the names of its prefabs).
+        static string[] ParseNames(byte[] bytes, string key)
         {
             if (bytes == null || bytes.Length == 0) return new string[0];
             try
@@ -151,7 +154,7 @@ namespace UnityEngine
                 using (JsonDocument doc = JsonDocument.Parse(text))
                 {
                     JsonElement scenes;
-                    if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("scenes", out scenes) && scenes.ValueKind == JsonValueKind.Array)
+                    if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty(key, out scenes) && scenes.ValueKind == JsonValueKind.Array)
                     {
                         List<string> res = new List<string>();
                         foreach (JsonElement e in scenes.EnumerateArray())
@@ -171,7 +174,7 @@ namespace UnityEngine
             for (int i = 0; i < res.Length; i++) res[i] = m_Scenes[i].Contains("/") ? m_Scenes[i] : "Assets/Scenes/" + m_Scenes[i] + ".unity";
             return res;
         }
-        public string[] GetAllAssetNames() { return new string[0]; }
+        public string[] GetAllAssetNames() { return (string[])m_Assets.Clone(); }
         public bool Contains(string name) { return !isStreamedSceneAssetBundle; }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
@@ -180,7 +183,9 @@ namespace UnityEngine
         {
             if (name == null) throw new NullReferenceException("The input asset name cannot be null.");
             if (isStreamedSceneAssetBundle) { Debug.LogError("This method cannot be used on a streamed scene AssetBundle."); return null; }
-            return Resources.BlankAsset(this.name + "/" + name, type == typeof(Object) ? typeof(GameObject) : type);
+            Object asset = Resources.BlankAsset(this.name + "/" + name, type == typeof(Object) ? typeof(GameObject) : type);
+            if (asset != null && BundleAssets.Loaded != null) BundleAssets.Loaded(name, asset);
+            return asset;
         }
         public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }

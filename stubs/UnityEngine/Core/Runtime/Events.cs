@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent with runtime listeners really invoked).
+// Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent with runtime listeners and no-argument persistent calls really invoked).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -37,10 +37,32 @@ namespace UnityEngine.Events
             return m_Calls.ToArray();
         }
 
-        public int GetPersistentEventCount() { return 0; }
-        public Object GetPersistentTarget(int index) { return null; }
-        public string GetPersistentMethodName(int index) { return ""; }
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
+        // Listeners set in the inspector (a scene or prefab's target object and method name, no argument); copied and
+        // remapped with their object by Instantiate. The player's setup adds them through StandIn.PersistentCalls.
+        [Serializable]
+        internal class PersistentCall
+        {
+            [SerializeField] internal Object m_Target;
+            [SerializeField] internal string m_MethodName;
+            [SerializeField] internal UnityEventCallState m_CallState = UnityEventCallState.RuntimeOnly;
+        }
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void InvokePersistent()
+        {
+            if (m_PersistentCalls == null) return;
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                if (call.m_CallState == UnityEventCallState.Off || call.m_Target == null) continue;
+                MethodInfo m = GetValidMethodInfo(call.m_Target, call.m_MethodName, Type.EmptyTypes);
+                if (m != null) m.Invoke(call.m_Target, null);
+            }
+        }
+
+        public int GetPersistentEventCount() { return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count; }
+        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].m_Target; }
+        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].m_MethodName; }
+        public void SetPersistentListenerState(int index, UnityEventCallState state) { m_PersistentCalls[index].m_CallState = state; }
         public void RemoveAllListeners() { if (m_Calls != null) m_Calls.Clear(); }
         internal int ListenerCount { get { return m_Calls == null ? 0 : m_Calls.Count; } }
         public override string ToString() { return base.ToString() + " " + GetType().FullName; }
@@ -59,6 +81,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in Snapshot()) ((UnityAction)d)();
         }
     }
@@ -108,6 +131,21 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
         {
             foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
+        }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    public static class PersistentCalls
+    {
+        /// <summary>What the inspector does: adds a call of target's method (no argument) to the event, kept when its object is instantiated.</summary>
+        public static void Add(UnityEngine.Events.UnityEventBase unityEvent, Object target, string methodName)
+        {
+            UnityEngine.Events.UnityEventBase.PersistentCall call = new UnityEngine.Events.UnityEventBase.PersistentCall();
+            call.m_Target = target;
+            call.m_MethodName = methodName;
+            unityEvent.m_PersistentCalls.Add(call);
         }
     }
 }

@@ -310,7 +310,7 @@ namespace UnityEngine.StandIn
             Component c;
             try
             {
-                c = (Component)Activator.CreateInstance(type, true);
+                c = (Component)NewComponent(type);
             }
             finally
             {
@@ -318,6 +318,19 @@ namespace UnityEngine.StandIn
             }
             c.m_GameObject = go;
             return c;
+        }
+
+        // A component class with only constructors that take parameters is still created, as Unity does: the object is
+        // made without a constructor of its own and the nearest base class's parameterless one runs.
+        static object NewComponent(Type type)
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (type.GetConstructor(any, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(type, true);
+            object o = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            Type b = type.BaseType;
+            while (b.GetConstructor(any, null, Type.EmptyTypes, null) == null) b = b.BaseType;
+            b.GetConstructor(any, null, Type.EmptyTypes, null).Invoke(o, null);
+            return o;
         }
 
         static readonly Dictionary<Type, int> s_ExecOrder = new Dictionary<Type, int>();

@@ -140,19 +140,30 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             if (foregroundSymbolsAppliedCallback != null) foregroundSymbolsAppliedCallback(GetForegroundSymbolObjects());
             if (stopImmediately)
             {
-                StopSpin();
+                Stop(true);
             }
         }
 
         public void StopSpin()
         {
+            Stop(false);
+        }
+
+        /// <summary>
+        /// Stops the strip. Only a reel landing on a result from a spin reports that its stop matured (not the reels laid out
+        /// at login, nor a spin given up).
+        /// </summary>
+        private void Stop(bool landed)
+        {
+            bool wasSpinning = spinning;
             spinning = false;
             spinSpeed = 0f;
             ClearBackground();
             ResetSymbolsPosition();
+            // The reel has landed (its listeners set up what covers it), then its symbols settle.
+            if (reelStopMaturedCallback != null && wasSpinning && landed) reelStopMaturedCallback(GetForegroundSymbolObjects());
             SetForegroundState(ReelSymbolState.Idle);
             if (foregroundActivatedCallback != null) foregroundActivatedCallback(GetForegroundSymbolObjects());
-            if (reelStopMaturedCallback != null) reelStopMaturedCallback(GetForegroundSymbolObjects());
             if (reelStateUpdatedCallback != null) reelStateUpdatedCallback(ReelResultPresentExecutor.ExecutorState.Stopped, GetForegroundSymbolObjects());
         }
 

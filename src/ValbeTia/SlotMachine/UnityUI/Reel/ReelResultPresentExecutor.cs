@@ -161,6 +161,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
         private void OnForegroundSymbolsApplied(List<ReelObjectSymbol> symbols)
         {
+            // The reels the room opens with (the login's last reels) are no result this presenter was given.
+            if (PresentProperties == null)
+            {
+                return;
+            }
             for (int i = 0; i < symbols.Count; i++)
             {
                 OnAppliedForegroundSymbolGenerated(symbols[i]);

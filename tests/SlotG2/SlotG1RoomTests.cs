@@ -1,0 +1,59 @@
+// Issue 8 (G1 fruit room 01, SlotRoom01WildTurkey on the Banana server): opened from the lobby's tile, a spin pays its
+// win line into the balance, and the back key returns to the lobby with that balance.
+using System.Globalization;
+using System.Linq;
+using Player;
+using Xunit;
+
+namespace Tests.SlotG2
+{
+    public class SlotG1RoomTests
+    {
+        // grid[reel][row], row 0 = top: the middle line holds three of symbol 6, the other two lines pay nothing.
+        static readonly int[][] MiddleLine = { new[] { 7, 6, 8 }, new[] { 8, 6, 9 }, new[] { 9, 6, 10 }, new[] { 10, 9, 7 }, new[] { 7, 8, 9 } };
+
+        static long Number(AppSession app, string path)
+        {
+            return long.Parse(app.TextOf(path), NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void Room01FromTheLobbySpinsPaysAndGoesBack()
+        {
+            AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); SlotScenesG2.StartServers(lobby); });
+            try
+            {
+                app.LogInToLobby();
+                app.Do("click BtnFilterSlot");
+                Assert.True(app.WaitFor(() => app.TilePath(SlotScenesG2.Room01Title) != null), string.Join(",", app.ShownTiles()));
+                // The first click downloads the room's bundle, the next one opens it.
+                for (int i = 0; i < 5 && app.SceneName != SlotScenesG2.Room01Scene; i++)
+                {
+                    app.Do("click " + app.TilePath(SlotScenesG2.Room01Title));
+                    app.WaitForScene(SlotScenesG2.Room01Scene, 4f);
+                }
+                Assert.Equal(SlotScenesG2.Room01Scene, app.SceneName);
+                Assert.True(app.WaitFor(() => app.TextOf("PlayController/TotalBet") == "3" && app.IsShown("PlayController/SpinButton"), 10f), "the room did not get ready");
+                Assert.Equal(1000, Number(app, "TopBar/balanceText"));
+
+                SlotScenes.SlotServer.ForceNext = MiddleLine;
+                app.Do("click PlayController/SpinButton");
+                long win = SlotScenes.SlotServer.Room("01").Evaluate(MiddleLine, 1, 3, 1).LineWin;
+                Assert.True(win > 0);
+                Assert.True(app.WaitFor(() => app.TextOf("PlayController/TotalWin") == win.ToString(CultureInfo.InvariantCulture), 15f), "win shown: " + app.TextOf("PlayController/TotalWin"));
+                Assert.True(app.WaitFor(() => Number(app, "TopBar/balanceText") == 1000 - 3 + win, 5f), "balance " + app.TextOf("TopBar/balanceText"));
+                Assert.True(app.WaitFor(() => app.IsShown("PlayController/SpinButton"), 10f));
+                Assert.Equal(1, SlotScenes.SlotServer.Requests().Count(r => r.EndsWith("/Spin")));
+
+                app.Do("key Escape");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not reached, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => app.TextOf("txtPlayerWallets") == "MYR " + (1000 - 3 + win).ToString("N2", CultureInfo.InvariantCulture)), app.TextOf("txtPlayerWallets"));
+            }
+            finally
+            {
+                app.Dispose();
+                SlotScenes.StopServers();
+            }
+        }
+    }
+}
