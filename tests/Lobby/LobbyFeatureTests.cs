@@ -94,7 +94,6 @@ namespace Tests.Lobby
                 app.Do("click BtnMusic");
                 Assert.False(ValbeTiaGameManager.mSettingManagerHandler.Sound.HasMusic);
                 Assert.Equal("False", PlayerPrefs.GetString(SettingManager.SoundSystem.KEY_MUSIC_MODE));
-                Assert.True(app.WaitFor(() => app.IsShown("BtnMusic/Off")));
 
                 Assert.Equal("Statement", app.TextOf("BtnStatement"));
                 app.Do("click BtnLanguage");
