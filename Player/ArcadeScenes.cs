@@ -58,61 +58,38 @@ namespace Player
             baccaratServer = new GameServer.Baccarat.BaccaratServer();
             baccaratServer.Start();
             GameServer.Baccarat.BaccaratServer bs = baccaratServer;
-            if (lobby != null)
-            {
-                lobby.AddGame(new GameServer.LobbyGame
-                {
-                    Id = BaccaratGameId,
-                    Title = "Baccarat",
-                    Scene = BaccaratLobbyScene,
-                    Category = 2,
-                    Url = "127.0.0.1:" + bs.Port,
-                    OnGameLogin = (token, playerId, balance) => bs.AcceptTicket(token, playerId, balance),
-                    BalanceOf = playerId => bs.GetCredit(playerId),
-                });
-            }
+            AddGame(lobby, BaccaratGameId, "Baccarat", BaccaratLobbyScene, 2, "127.0.0.1:" + bs.Port, bs.AcceptTicket, bs.GetCredit);
 
             // The Fenrivia slot's data manager dials FENRIVIA_SLOT_SERVER (host:port) when it is set.
             fenriviaSlotServer = new GameServer.FenriviaSlot.FenriviaSlotServer();
             string fenrivia = fenriviaSlotServer.Start();
             Environment.SetEnvironmentVariable("FENRIVIA_SLOT_SERVER", fenrivia);
             GameServer.FenriviaSlot.FenriviaSlotServer fs = fenriviaSlotServer;
-            if (lobby != null)
-            {
-                lobby.AddGame(new GameServer.LobbyGame
-                {
-                    Id = FenriviaSlotGameId,
-                    Title = "Fenrivia Slot",
-                    Scene = FenriviaSlotScene,
-                    Category = 0,
-                    Url = fenrivia,
-                    OnGameLogin = (token, playerId, balance) => fs.AcceptTicket(token, playerId, balance),
-                    BalanceOf = playerId => fs.GetCredit(playerId),
-                });
-            }
+            AddGame(lobby, FenriviaSlotGameId, "Fenrivia Slot", FenriviaSlotScene, 0, fenrivia, fs.AcceptTicket, fs.GetCredit);
 
             // Horse racing has no server of its own (the code holds no transport): its scene runs the code's result simulator.
-            if (lobby != null)
-            {
-                lobby.AddGame(new GameServer.LobbyGame { Id = HorseRacingGameId, Title = "Horse Racing", Scene = HorseRacingScene, Category = 1, Url = string.Empty });
-            }
+            AddGame(lobby, HorseRacingGameId, "Horse Racing", HorseRacingScene, 1, string.Empty, null, null);
 
             monkeyKingServer = new GameServer.MonkeyKing.MonkeyKingServer();
             monkeyKingServer.Start();
             GameServer.MonkeyKing.MonkeyKingServer mk = monkeyKingServer;
-            if (lobby != null)
+            AddGame(lobby, MonkeyKingGameId, "Monkey King", MonkeyKingScene, 1, mk.ServiceUrl, mk.AcceptTicket, mk.GetBalance);
+        }
+
+        /// <summary>Lists a game in the lobby: its gamelogin hands url and a ticket that onGameLogin (token, playerId, balance) makes the server accept.</summary>
+        static void AddGame(GameServer.LobbyService lobby, string id, string title, string scene, int category, string url,
+            Action<string, string, double> onGameLogin, Func<string, double> balanceOf)
+        {
+            if (lobby == null)
             {
-                lobby.AddGame(new GameServer.LobbyGame
-                {
-                    Id = MonkeyKingGameId,
-                    Title = "Monkey King",
-                    Scene = MonkeyKingScene,
-                    Category = 1,
-                    Url = mk.ServiceUrl,
-                    OnGameLogin = (token, playerId, balance) => mk.AcceptTicket(token, playerId, balance),
-                    BalanceOf = playerId => mk.GetBalance(playerId),
-                });
+                return;
             }
+            GameServer.LobbyGame game = new GameServer.LobbyGame { Id = id, Title = title, Scene = scene, Category = category, Url = url, OnGameLogin = onGameLogin };
+            if (balanceOf != null)
+            {
+                game.BalanceOf = playerId => balanceOf(playerId);
+            }
+            lobby.AddGame(game);
         }
 
         public static void StopServers()
@@ -153,9 +130,7 @@ namespace Player
             Component data = w.Add(new GameObject("BaccaratDataManager"), Cy + "Baccarat_DataManager");
             // Loaded without the lobby (no host object), the game logs in with this ticket.
             Set(data, "standaloneTicket", DirectTicket);
-            w.Add(Child(root, "Sfx"), "CybeTra.Sound.Baccarat_SfxController");
-            w.Add(Child(root, "Music"), "CybeTra.Sound.Baccarat_MusicController");
-            w.Add(Child(root, "LoadingView"), CyGame + "LoadingView");
+            AddBaccaratCommon(w, root);
             w.Add(Child(root, "LobbyMain"), "CybeTra.Lobby.Baccarat_LobbyMainView");
             w.Add(Child(root, "TopInfoView"), CyGame + "Baccarat_LobbyTopInfoView");
             w.Add(Child(root, "SettingView"), CyGame + "Baccarat_LobbySettingView");
@@ -172,9 +147,7 @@ namespace Player
             }
             Wiring w = new Wiring();
             GameObject root = new GameObject("BaccaratTable", typeof(RectTransform));
-            w.Add(Child(root, "Sfx"), "CybeTra.Sound.Baccarat_SfxController");
-            w.Add(Child(root, "Music"), "CybeTra.Sound.Baccarat_MusicController");
-            w.Add(Child(root, "LoadingView"), CyGame + "LoadingView");
+            AddBaccaratCommon(w, root);
             Component controller = w.Add(Child(root, "GameController"), CyGame + "Baccarat_GameController");
             // Each orientation has its own views; both get every table event.
             Component landscape = w.Add(Child(root, "Landscape"), CyGame + "Landscape_GameMainView", "Landscape");
@@ -187,6 +160,14 @@ namespace Player
                 w.Add(Child(root, "Proximity"), proximity.FullName, "Landscape");
             }
             w.WireAll();
+        }
+
+        /// <summary>What both baccarat scenes hold: the sound controllers and the loading view.</summary>
+        static void AddBaccaratCommon(Wiring w, GameObject root)
+        {
+            w.Add(Child(root, "Sfx"), "CybeTra.Sound.Baccarat_SfxController");
+            w.Add(Child(root, "Music"), "CybeTra.Sound.Baccarat_MusicController");
+            w.Add(Child(root, "LoadingView"), CyGame + "LoadingView");
         }
 
         // ---------------- scene 302: MonkeyKing ----------------
@@ -225,7 +206,24 @@ namespace Player
             w.Add(Child(root, "Result"), Mk + "MonkeyKingResultObject");
             w.Add(Child(root, "Bonus"), Mk + "MonkeyKingBonusController");
             w.Add(Child(root, "Audio"), Mk + "MonkeyKingAudioManager");
-            w.Add(Child(root, "Battle"), Mk + "MonkeyKingBattleViewManager");
+            Component battle = w.Add(Child(root, "Battle"), Mk + "MonkeyKingBattleViewManager");
+            // The fighters: each animator, on the fighter's own object, sends the clips' events (hit, attack over, defeated) to it.
+            foreach (string fighter in new[] { "WuKong", "SpiderDemon", "ErLangShen", "Princess", "DragonKing" })
+            {
+                GameObject go = Child(battle.gameObject, "bc" + fighter);
+                Animator animator = go.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController
+                {
+                    animationClips = new[]
+                    {
+                        Clip("Skill", 1.5f, Event("OnAttackHit", 0.8f), Event("OnAttackOver", 1.5f)), Clip("Hurt", 0.5f),
+                        Clip("Lose", 1f, Event("OnDefeated", 1f)), Clip("Win", 1f),
+                    },
+                };
+                Component character = w.Add(go, Mk + "BattleCharacter" + fighter);
+                Set(character, "animator", animator);
+                Set(battle, "bc" + fighter, character);
+            }
             w.Add(Child(root, "Timer"), Mk + "MonkeyKingTimerManager");
             w.Add(Child(root, "Setting"), Mk + "MonkeyKingSettingManager");
             w.WireAll();
@@ -243,8 +241,10 @@ namespace Player
             {
                 return;
             }
+            Wiring w = new Wiring();
             GameObject root = new GameObject("HorseRacing", typeof(RectTransform));
-            Child(root, "Game").AddComponent(T("Fenrivia.Arcade.HorseRacingGameController"));
+            // The race's texts (state, player, balance, result, payout, history) under Game.
+            w.Add(Child(root, "Game"), "Fenrivia.Arcade.HorseRacingGameController");
             Child(root, "Sound").AddComponent(T("HorseRacingSoundManager"));
             Component simulator = Child(root, "Simulator").AddComponent(T("Fenrivia.Arcade.HorseRacingResultSimulator"));
             // Odds of the 15 pairs of horses, and the last five races.
@@ -270,6 +270,7 @@ namespace Player
                 button.onClick.AddListener(() => call.Invoke(simulator, null));
                 Child(go, "Text").AddComponent<Text>().text = method.Substring("Generate".Length);
             }
+            w.WireAll();
         }
 
         // ---------------- scene 304: Fenrivia slot ----------------
@@ -392,7 +393,7 @@ namespace Player
             return map;
         }
 
-        /// <summary>What a GameObject field holds besides its widget: localised texts, the vibration switch.</summary>
+        /// <summary>What a GameObject field holds besides its widget: localised texts, the vibration switch, the volume sliders' range.</summary>
         static void Extras(GameObject go, string field)
         {
             if (field == "roundNameObj" || field == "moreTableText" || field == "totalPlayerText")
@@ -406,6 +407,11 @@ namespace Player
             else if (field == "vibrationBtn")
             {
                 Child(go, "Toggle").AddComponent<Toggle>();
+            }
+            else if (field == "musicSlider" || field == "sfxSlider")
+            {
+                // The menu's volume sliders run 0 to 100.
+                go.GetComponent<Slider>().maxValue = 100;
             }
         }
 

@@ -13,7 +13,9 @@
 // Layout (world units, camera 19.2 x 10.8): seats 1-2 at the bottom, 3-4 at the top; fish swim the routes between the
 // edges; bullets bounce off the walls. The own gun fires toward the mouse while Mouse0 is held (`key Mouse0`), or
 // straight on with auto shot (`click AutoButton`); `click BetPlus`/`BetMinus` change the bet, `click WeaponButton` asks
-// for the next weapon, `click HomeButton` leaves for the lobby.
+// for the next weapon, `click HomeButton` leaves for the lobby (after `click OptionArrow` where the options fold away).
+// Fish5 and Fish9 swap the auto button for `stopShootButton` while auto shot is on. The Dino prototype ("Dino Classic")
+// opens on its own lobby of three maps (SM_AC_Dino_Lobby), which loads the map's room (SM_AC_Dino_Map).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -43,6 +45,10 @@ namespace Player
             new[] { "207", "SM_AC_Dino2", "MinoDex.Dino2", "FishGameController", "8008", "Dino Hunter" },
         };
 
+        /// <summary>The Dino prototype: its lobby (map selection) and its map (the room), named as its code loads them.</summary>
+        public const string DinoLobbyScene = "SM_AC_Dino_Lobby";
+        public const string DinoMapScene = "SM_AC_Dino_Map";
+
         /// <summary>The game ticket a directly loaded room plays with (the server's account DirectPlayer).</summary>
         public const string DirectTicket = "direct-fish-ticket";
         public const string DirectPlayer = "guest";
@@ -59,6 +65,8 @@ namespace Player
                 string[] r = room;
                 Engine.RegisterScene(int.Parse(r[0]), r[1], () => SetupRoom(r[2], r[1], r[3]));
             }
+            Engine.RegisterScene(208, DinoLobbyScene, SetupDinoLobby);
+            Engine.RegisterScene(209, DinoMapScene, SetupDinoMap);
         }
 
         /// <summary>Starts the stand-in servers and adds their games to the lobby's game list (lobby is null when LOBBY_SERVER_URL named another server).</summary>
@@ -90,6 +98,16 @@ namespace Player
                         BalanceOf = playerId => server.HasAccount(playerId) ? server.GetCredit(playerId) : (double?)null,
                     });
                 }
+                lobby.AddGame(new GameServer.LobbyGame
+                {
+                    Id = "8009",
+                    Title = "Dino Classic",
+                    Scene = DinoLobbyScene,
+                    Category = 1,
+                    Url = server.LoginUrl,
+                    OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, balance),
+                    BalanceOf = playerId => server.HasAccount(playerId) ? server.GetCredit(playerId) : (double?)null,
+                });
             }
         }
 
@@ -146,6 +164,8 @@ namespace Player
             BoxCollider2D areaBox = area.AddComponent<BoxCollider2D>();
             areaBox.isTrigger = true;
             areaBox.size = new Vector2(HalfWidth * 2f, HalfHeight * 2f);
+            // On the Ignore Raycast layer: a gun that asks the physics which collider is under its bullet finds the fish, not the area.
+            area.layer = 2;
             area.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             Wall(game, "WallLeft", new Vector2(-HalfWidth - 0.5f, 0f), new Vector2(1f, 14f), new Vector2(-HalfWidth + 0.2f, 0f));
             Wall(game, "WallRight", new Vector2(HalfWidth + 0.5f, 0f), new Vector2(1f, 14f), new Vector2(HalfWidth - 0.2f, 0f));
@@ -177,14 +197,18 @@ namespace Player
 
             GameObject net = NetPrefab(scene, p);
             GameObject[] bullets = { BulletPrefab(scene, p, 1, net), BulletPrefab(scene, p, 2, net) };
+            // Dino2's pool spawns every group of a normal type (a school too) from that type's prefab, so its prefabs hold
+            // the largest group the server deals it (a school: FishGameInfo.groupInfo[2] = 4).
+            int perPrefab = scene == "SM_AC_Dino2" ? 4 : 1;
             List<GameObject> singles = new List<GameObject>();
             for (int type = 1; type <= FishTypes; type++)
             {
-                singles.Add(FishPrefab(scene, p, "Fish" + type, type, 1));
+                singles.Add(FishPrefab(scene, p, "Fish" + type, type, perPrefab));
             }
             Put(pool, "group1Pref", singles.ToArray());
             Put(pool, "groupPref", new GameObject[] { FishPrefab(scene, p, "School", 1, 5) });
             Put(pool, "coin", Prefab(scene + "/Coin", go => go.AddComponent<SpriteRenderer>()));
+            Put(pool, "bloodPrefab", new GameObject[] { Prefab(scene + "/Blood", go => go.AddComponent<SpriteRenderer>()) });
             GameObject payout = Prefab(scene + "/Payout", go => Label(go, "Amount", string.Empty).gameObject.AddComponent<Animator>());
             Put(pool, "payoutTextPrefab", new GameObject[] { payout, payout, payout, payout });
 
@@ -226,6 +250,7 @@ namespace Player
             Put(pool, "sfxController", sound[0]);
             Put(pool, "musicController", sound[1]);
             Component features = SetupBottomBar(game, p, pool);
+            Put(impl, "sideBarController", SetupSideBar(game, p));
 
             // References between the scene's objects (what the room's components point at by type).
             Link(new[] { implGo, dmGo, game }, new[] { impl, dm, controller, gameArea, background, pool, rc, fv, ev, sound[0], sound[1], features });
@@ -358,6 +383,7 @@ namespace Player
             GameObject bar = Child(game, "BottomBar");
             Component features = Add(bar, p + "Fish_BottomFeaturesController");
             GameObject options = Child(bar, "Options");
+            options.AddComponent<Animator>();
             Put(features, "optionContent", options);
             PutButton(features, "arrowObj", bar, "OptionArrow", true);
             PutButton(features, "homeObj", options, "HomeButton", true);
@@ -391,6 +417,56 @@ namespace Player
                 TextButton(bar, "WeaponButton", "Weapon").onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), pool, change));
             }
             return features;
+        }
+
+        /// <summary>
+        /// Fish10's bars instead of the options bar: the side bar (menu arrow, home, sound, help) and the bottom bar's
+        /// auto-shoot and lock-target nodes (each a button and the object shown while it is on).
+        /// </summary>
+        static Component SetupSideBar(GameObject game, string p)
+        {
+            Type sideType = T(p + "SideBarController");
+            Type nodeType = T(p + "BottomBarNode");
+            if (sideType == null || nodeType == null)
+            {
+                return null;
+            }
+            GameObject side = Child(game, "SideBar");
+            Component sideBar = side.AddComponent(sideType);
+            GameObject content = Child(side, "Options");
+            Put(sideBar, "baseObject", content);
+            Put(sideBar, "menuButton", TextButton(side, "OptionArrow", "Menu"));
+            GameObject shown = Child(side, "MenuShown");
+            shown.SetActive(false);
+            Put(sideBar, "menuButtonShowObject", shown);
+            Put(sideBar, "homeButton", TextButton(content, "HomeButton", "Home"));
+            Put(sideBar, "audioButton", TextButton(content, "AudioButton", "Audio"));
+            GameObject audioOff = Child(content, "AudioOff");
+            audioOff.SetActive(false);
+            Put(sideBar, "audioDisabledObject", audioOff);
+            Put(sideBar, "helpPanelButton", TextButton(content, "InfoButton", "Help"));
+
+            GameObject bottom = game.transform.Find("BottomBar").gameObject;
+            Component bar = Add(bottom, p + "BottomBarController");
+            Type propsType = bar.GetType().GetNestedType("NodeProperties");
+            Array nodes = Array.CreateInstance(propsType, 2);
+            string[] names = { "AutoShoot", "LockTarget" };
+            string[] buttons = { "AutoButton", "LockButton" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                GameObject nodeGo = Child(bottom, names[i]);
+                Component node = nodeGo.AddComponent(nodeType);
+                Put(node, "buttonObject", TextButton(nodeGo, buttons[i], names[i]));
+                GameObject on = Child(nodeGo, names[i] + "On");
+                on.SetActive(false);
+                Put(node, "nodeActivatedObject", on);
+                object props = Activator.CreateInstance(propsType);
+                Put(props, "nodeType", Enum.Parse(nodeType.GetNestedType("NodeType"), names[i]));
+                Put(props, "node", node);
+                nodes.SetValue(props, i);
+            }
+            Put(bar, "nodeProperties", nodes);
+            return sideBar;
         }
 
         /// <summary>Blank clips in each clip field, and in the clip lists the controller groups (voice-overs...).</summary>
@@ -478,6 +554,316 @@ namespace Player
             }
         }
 
+        // ---------------- the Dino prototype ----------------
+        /// <summary>
+        /// The Dino lobby: the game's manager object (GameImpl and the data manager on one object, which
+        /// GameImpl.OnInitialize keeps across the Dino scenes), the player's name and credit, and the three maps
+        /// (`click SelectMap1`, then `click EnterMap1` loads map 1, whose room joins table 1).
+        /// </summary>
+        static void SetupDinoLobby()
+        {
+            const string p = "MinoDex.Dino.";
+            if (!Available(DinoLobbyScene, p + "Dino_FishLobbyController", p + "Dino_DataManager", p + "GameImpl"))
+            {
+                return;
+            }
+            PointAtFishServer();
+            DinoCommon(p);
+
+            GameObject lobby = new GameObject("Lobby", typeof(RectTransform));
+            Component controller = lobby.AddComponent(T(p + "Dino_FishLobbyController"));
+            Component content = Add(Child(lobby, "Content"), p + "Dino_LobbyContentView");
+            GameObject infoGo = Child(lobby, "Info");
+            Component info = Add(infoGo, p + "Dino_LobbyInfoView");
+            Put(info, "usernameObj", Label(infoGo, "Username", string.Empty).gameObject);
+            Put(info, "creditObj", Label(infoGo, "Credit", string.Empty).gameObject);
+            GameObject loading = Child(lobby, "Loading");
+            Label(loading, "Text", "Loading...");
+
+            GameObject mapsGo = Child(lobby, "MapSelection");
+            Component maps = Add(mapsGo, p + "Dino_Lobby_MapSelection");
+            Component earth = Add(Child(mapsGo, "Earth"), p + "Dino_Lobby_EarthBehavior");
+            Put(earth, "positionY", new float[] { 0f, 120f, 240f });
+            Put(maps, "earth", earth);
+            Button[] select = new Button[3];
+            Button[] enter = new Button[3];
+            GameObject[] effect = new GameObject[3];
+            GameObject[] infoObj = new GameObject[3];
+            GameObject[] multiplier = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                select[i] = TextButton(mapsGo, "SelectMap" + (i + 1), "Map " + (i + 1));
+                enter[i] = TextButton(mapsGo, "EnterMap" + (i + 1), "Enter");
+                effect[i] = Child(mapsGo, "Selected" + (i + 1));
+                infoObj[i] = Child(mapsGo, "Info" + (i + 1));
+                multiplier[i] = Child(mapsGo, "Multiplier" + (i + 1));
+            }
+            Put(maps, "selectMapButton", select);
+            Put(maps, "enterMapButton", enter);
+            Put(maps, "selectEffect", effect);
+            Put(maps, "info", infoObj);
+            Put(maps, "multiplier", multiplier);
+            GameObject mapLoading = Child(lobby, "MapLoading");
+            mapLoading.SetActive(false);
+            Put(maps, "loadingScreen", mapLoading);
+            Put(maps, "buttonSfx", DinoSounds(p, 1).GetValue(0));
+            Put(maps, "mapSelection", DinoSounds(p, 3));
+            FillClips(maps, maps.GetType(), 0);
+
+            // The lobby's own buttons: paytable, settings, and back to the app's lobby.
+            Component buttons = Add(lobby, p + "Dino_LobbyController");
+            Put(buttons, "paytableButton", TextButton(lobby, "PaytableButton", "Paytable"));
+            Put(buttons, "settingButton", TextButton(lobby, "SettingButton", "Setting"));
+            Put(buttons, "exitButton", TextButton(lobby, "HomeButton", "Home"));
+
+            Put(controller, "mainView", content);
+            Put(controller, "errorView", DinoError(lobby, p, true));
+            Put(controller, "loading", loading);
+            Put(content, "controller", controller);
+            Put(content, "mapSelectUI", maps);
+            Put(content, "infoView", info);
+            Put(maps, "contentView", content);
+        }
+
+        /// <summary>
+        /// The Dino map: the room of the map chosen in the Dino lobby, laid out as the families' rooms (seats, routes,
+        /// walls, the dinosaurs of types 1-10 in groups of 1 and 5); `click MenuToggle` opens the menu with AutoButton
+        /// and HomeButton (back to the Dino lobby).
+        /// </summary>
+        static void SetupDinoMap()
+        {
+            const string p = "MinoDex.Dino.";
+            if (!Available(DinoMapScene, p + "Dino_GameController", p + "Dino_PoolView", p + "Dino_GunView"))
+            {
+                return;
+            }
+            DinoCommon(p);
+
+            GameObject game = new GameObject("Game", typeof(RectTransform));
+            Component controller = Child(game, "GameController").AddComponent(T(p + "Dino_GameController"));
+            GameObject area = Child(game, "GameArea");
+            Add(area, p + "Dino_GameAreaBehavior");
+            BoxCollider2D areaBox = area.AddComponent<BoxCollider2D>();
+            areaBox.isTrigger = true;
+            areaBox.size = new Vector2(HalfWidth * 2f, HalfHeight * 2f);
+            area.layer = 2;
+            area.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            Wall(game, "WallLeft", new Vector2(-HalfWidth - 0.5f, 0f), new Vector2(1f, 14f), new Vector2(-HalfWidth + 0.2f, 0f));
+            Wall(game, "WallRight", new Vector2(HalfWidth + 0.5f, 0f), new Vector2(1f, 14f), new Vector2(HalfWidth - 0.2f, 0f));
+            Wall(game, "WallTop", new Vector2(0f, HalfHeight + 0.5f), new Vector2(22f, 1f), new Vector2(0f, HalfHeight - 0.2f));
+            Wall(game, "WallBtm", new Vector2(0f, -HalfHeight - 0.5f), new Vector2(22f, 1f), new Vector2(0f, -HalfHeight + 0.2f));
+
+            GameObject poolGo = Child(game, "PoolView");
+            Component pool = Add(poolGo, p + "Dino_PoolView");
+            GameObject routes = Child(poolGo, "Routes");
+            Component rc = Add(routes, p + "Dino_RouteCollection");
+            Put(rc, "leftPoint", Point(routes, "Left", -HalfWidth - 1.5f, 0f));
+            Put(rc, "rightPoint", Point(routes, "Right", HalfWidth + 1.5f, 0f));
+            Put(rc, "topPoint", Point(routes, "Top", 0f, HalfHeight + 1.2f));
+            Put(rc, "btmPoint", Point(routes, "Bottom", 0f, -HalfHeight - 1.2f));
+            Put(rc, "topLeftPoint", Point(routes, "TopLeft", -HalfWidth - 1.5f, HalfHeight + 1.2f));
+            Put(rc, "topRightPoint", Point(routes, "TopRight", HalfWidth + 1.5f, HalfHeight + 1.2f));
+            Put(rc, "bottomLeftPoint", Point(routes, "BottomLeft", -HalfWidth - 1.5f, -HalfHeight - 1.2f));
+            Put(rc, "bottomRightPoint", Point(routes, "BottomRight", HalfWidth + 1.5f, -HalfHeight - 1.2f));
+            Put(pool, "rc", rc);
+            Put(pool, "fishHolder", Child(poolGo, "FishHolder"));
+            Component bg = Add(Child(game, "Background"), p + "Dino_BackgroundBehavior");
+            GameObject[] maps = new GameObject[3];
+            for (int i = 0; i < maps.Length; i++)
+            {
+                maps[i] = Child(bg.gameObject, "Map" + (i + 1));
+            }
+            Put(bg, "bg2", maps);
+            Put(bg, "bgPrefab", maps);
+            Put(pool, "bb", bg);
+            Put(pool, "bgm", DinoSounds(p, 3));
+            GameObject payText = Prefab(DinoMapScene + "/PayText", go => Label(go, "Amount", string.Empty));
+            GameObject coinPiece = Prefab(DinoMapScene + "/CoinPiece", go => go.AddComponent<SpriteRenderer>());
+            Put(pool, "coinEffectPrefab", Prefab(DinoMapScene + "/Coins", go =>
+            {
+                Component coins = Add(go, p + "Dino_CoinDroping");
+                Put(coins, "silverCoinPrefab", coinPiece);
+                Put(coins, "goldCoinPrefab", coinPiece);
+                Put(coins, "lowPayTextPrefab", payText);
+                Put(coins, "midPayTextPrefab", payText);
+                Put(coins, "highPayTextPrefab", payText);
+            }));
+            FillClips(pool, pool.GetType(), 0);
+
+            // The dinosaurs: one prefab per type, and the groups that place them (group 1 one, group 2 five).
+            Type unitInfo = T(p + "Dino_PrefabUnitInfo");
+            Array units = Array.CreateInstance(unitInfo, FishTypes);
+            for (int type = 1; type <= FishTypes; type++)
+            {
+                int t = type;
+                object u = Activator.CreateInstance(unitInfo, true);
+                Put(u, "prefab", new GameObject[] { Prefab(DinoMapScene + "/Dino" + t, go =>
+                {
+                    go.tag = "Dino";
+                    go.AddComponent<SpriteRenderer>();
+                    BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+                    box.isTrigger = true;
+                    box.size = new Vector2(1f, 1.2f);
+                    Add(go, p + "Dino_UnitBehavior");
+                }) });
+                units.SetValue(u, type - 1);
+            }
+            Put(pool, "unitPrefab", units);
+            GameObject[] groups = new GameObject[2];
+            for (int g = 0; g < groups.Length; g++)
+            {
+                int count = g == 0 ? 1 : 5;
+                groups[g] = Template("DinoGroup" + (g + 1), go =>
+                {
+                    GameObject body = Child(go, "Body");
+                    body.AddComponent<Animator>();
+                    GameObject[] holders = new GameObject[count];
+                    for (int i = 0; i < count; i++)
+                    {
+                        holders[i] = Child(body, "Holder" + i);
+                        holders[i].transform.localPosition = new Vector3(0f, (i - (count - 1) / 2f) * 1.1f, 0f);
+                    }
+                    Put(Add(go, p + "Dino_GroupBehavior"), "holder", holders);
+                });
+            }
+            Put(pool, "groupPrefab", groups);
+
+            GameObject net = Prefab(DinoMapScene + "/Net", go =>
+            {
+                CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
+                circle.isTrigger = true;
+                circle.radius = 0.8f;
+                go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                Add(go, p + "Dino_NetBehavior");
+            });
+            GameObject[] bullets = new GameObject[2];
+            for (int b = 0; b < bullets.Length; b++)
+            {
+                bullets[b] = Prefab(DinoMapScene + "/Bullet" + (b + 1), go =>
+                {
+                    go.AddComponent<SpriteRenderer>();
+                    BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+                    box.isTrigger = true;
+                    box.size = new Vector2(0.3f, 0.3f);
+                    go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                    Component bullet = Add(go, p + "Dino_BulletBehavior");
+                    Put(bullet, "speed", 12f);
+                    Put(bullet, "netPrefab", net);
+                });
+            }
+
+            GameObject seatHolder = Child(poolGo, "SeatHolder");
+            Array guns = Array.CreateInstance(T(p + "Dino_GunView"), Seats);
+            Array users = Array.CreateInstance(T(p + "Dino_UserInfoView"), Seats);
+            for (int i = 0; i < Seats; i++)
+            {
+                bool top = i >= 2;
+                GameObject seat = Child(seatHolder, "Seat" + (i + 1));
+                seat.AddComponent<Image>();
+                seat.transform.localPosition = new Vector3(i == 0 || i == 3 ? -4.5f : 4.5f, top ? HalfHeight - 0.5f : -HalfHeight + 0.5f, 0f);
+                seat.transform.localEulerAngles = new Vector3(0f, 0f, top ? 180f : 0f);
+                Component gun = Gun(seat, p.Substring(0, p.Length - 1) + ".Dino_", bullets);
+                Put(gun, "autoOnImage", gun.transform.Find("AutoOn").gameObject.AddComponent<Image>());
+                Put(gun, "bgButton", TextButton(seat, "GunBase", "Gun"));
+                Put(gun, "bulletOneShotSound", DinoSounds(p, 1));
+                Put(gun, "bulletTwoShotSound", DinoSounds(p, 1));
+                guns.SetValue(gun, i);
+                GameObject userGo = Child(seat, "User");
+                userGo.transform.localPosition = new Vector3(2f, 0f, 0f);
+                Component user = Add(userGo, p + "Dino_UserInfoView");
+                Put(user, "nameText", Label(userGo, "Name", string.Empty));
+                Put(user, "coinText", Label(userGo, "Credit", string.Empty));
+                users.SetValue(user, i);
+            }
+            Put(pool, "gunList", guns);
+            Put(pool, "userList", users);
+
+            GameObject frame = Child(game, "FrameView");
+            Component fv = Add(frame, p + "Dino_FrameView");
+            Put(fv, "timeText", Label(frame, "Time", string.Empty));
+            Put(controller, "pv", pool);
+            Put(controller, "fv", fv);
+            Put(controller, "ev", DinoError(game, p, true));
+
+            // The bet panel: one button per bet of the table (Dino_Constants: 1, 2, 3, 5, 10), the chosen one highlighted.
+            GameObject betGo = Child(game, "BetPanel");
+            Component bet = Add(betGo, p + "Dino_BetBehavior");
+            Button[] betButtons = new Button[5];
+            Image[] highlights = new Image[5];
+            for (int i = 0; i < betButtons.Length; i++)
+            {
+                betButtons[i] = TextButton(betGo, "Bet" + (i + 1), "Bet " + (i + 1));
+                highlights[i] = Child(betButtons[i].gameObject, "Chosen").AddComponent<Image>();
+            }
+            Put(bet, "pv", pool);
+            Put(bet, "betButton", betButtons);
+            Put(bet, "selectionHighlight", highlights);
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+
+            GameObject menuGo = Child(game, "Menu");
+            Component menu = Add(menuGo, p + "Dino_MenuBehavior");
+            GameObject options = Child(menuGo, "Options");
+            Put(menu, "menuObject", options);
+            Put(menu, "toggleButton", TextButton(menuGo, "MenuToggle", "Menu"));
+            Put(menu, "homeButton", TextButton(options, "HomeButton", "Home"));
+            Put(menu, "infoButton", TextButton(options, "InfoButton", "Info"));
+            Put(menu, "autoButton", TextButton(options, "AutoButton", "Auto"));
+            Put(menu, "soundButton", new Button[] { TextButton(options, "SoundOff", "Sound off"), TextButton(options, "SoundOn", "Sound on") });
+            Put(menu, "musicButton", new Button[] { TextButton(options, "MusicOff", "Music off"), TextButton(options, "MusicOn", "Music on") });
+            GameObject menuLoading = Child(menuGo, "Loading");
+            menuLoading.SetActive(false);
+            Put(menu, "loadingObject", menuLoading);
+        }
+
+        /// <summary>What both Dino scenes hold: the camera, the sound and music players, and (once) the game's manager object.</summary>
+        static void DinoCommon(string p)
+        {
+            GameObject cameraGo = new GameObject("Main Camera");
+            cameraGo.tag = "MainCamera";
+            cameraGo.transform.position = new Vector3(0f, 0f, -10f);
+            Camera cam = cameraGo.AddComponent<Camera>();
+            cam.orthographic = true;
+            cam.orthographicSize = HalfHeight;
+            cameraGo.AddComponent<AudioListener>();
+
+            GameObject sound = new GameObject("Sound");
+            Add(sound, p + "SoundManager");
+            Component music = Add(Child(sound, "Music"), p + "MusicManager");
+            Put(music, "source", music.gameObject.AddComponent<AudioSource>());
+
+            if (UnityEngine.Object.FindObjectOfType(T(p + "Dino_DataManager")) == null)
+            {
+                GameObject manager = new GameObject("GameManager");
+                manager.AddComponent(T(p + "GameImpl"));
+                Put(manager.AddComponent(T(p + "Dino_DataManager")), "integrateWithOneS", true);
+            }
+        }
+
+        static Component DinoError(GameObject parent, string p, bool gameLobby)
+        {
+            GameObject errorGo = Child(parent, "ErrorView");
+            Component ev = Add(errorGo, p + "Dino_ErrorView");
+            Put(ev, "errorMessage", Label(errorGo, "Message", string.Empty).gameObject);
+            Put(ev, "exitButton", TextButton(errorGo, "ExitButton", "OK").gameObject);
+            Put(ev, "gameLobby", gameLobby);
+            errorGo.SetActive(false);
+            return ev;
+        }
+
+        /// <summary>A list of Dino sounds (a clip with its volume and pitch).</summary>
+        static Array DinoSounds(string p, int count)
+        {
+            Type type = T(p + "Sound");
+            Array sounds = Array.CreateInstance(type, count);
+            for (int i = 0; i < count; i++)
+            {
+                object sound = Activator.CreateInstance(type, true);
+                Put(sound, "clip", AudioClip.Create("Sound" + i, 1, 1, 44100, false));
+                sounds.SetValue(sound, i);
+            }
+            return sounds;
+        }
+
         // ---------------- prefabs ----------------
         /// <summary>A prefab (an asset, built once).</summary>
         static GameObject Prefab(string path, Action<GameObject> build)
@@ -536,8 +922,10 @@ namespace Player
                 BoxCollider2D box = go.AddComponent<BoxCollider2D>();
                 box.isTrigger = true;
                 box.size = new Vector2(0.3f, 0.3f);
-                go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+                body.bodyType = RigidbodyType2D.Kinematic;
                 Component bullet = Add(go, p + "Fish_BulletBehavior");
+                Put(bullet, "rb", body);
                 Put(bullet, "speed", 12f);
                 Put(bullet, "_bulletType", 0);
                 Put(bullet, "explosivePrefab", net);

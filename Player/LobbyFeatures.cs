@@ -695,24 +695,6 @@ namespace Player
             return controller;
         }
 
-        static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
-        {
-            AnimationClip clip = new AnimationClip();
-            clip.name = name;
-            clip.length = length;
-            clip.events = events;
-            return clip;
-        }
-
-        static AnimationEvent Event(string function, float time, int intParameter)
-        {
-            AnimationEvent e = new AnimationEvent();
-            e.functionName = function;
-            e.time = time;
-            e.intParameter = intParameter;
-            return e;
-        }
-
         /// <summary>The gift card prefab: claim button, description, expiry countdown, and one card face per gift code and rarity.</summary>
         static GameObject GiftCard(GameObject templates)
         {
@@ -890,24 +872,6 @@ namespace Player
             Button button = go.AddComponent<Button>();
             Label(go, "Text", text, texts, key);
             return button;
-        }
-
-        static LocaleDependentUITextBehaviour.LocaleDependentText LocaleText(Text target, string key)
-        {
-            LocaleDependentUITextBehaviour.LocaleDependentText entry = new LocaleDependentUITextBehaviour.LocaleDependentText();
-            entry.targetTextComponent = target;
-            entry.key = key;
-            entry.values = new string[0];
-            entry.defaultSize = target.fontSize;
-            return entry;
-        }
-
-        static BaseLocaleDependentBehaviour.LobbyLocale LobbyLocale(string key)
-        {
-            BaseLocaleDependentBehaviour.LobbyLocale entry = new BaseLocaleDependentBehaviour.LobbyLocale();
-            entry.key = key;
-            entry.values = new string[0];
-            return entry;
         }
 
         /// <summary>Starts the mini-game hub stand-in and what else the lobby features talk to (lobby is null when LOBBY_SERVER_URL named another server).</summary>

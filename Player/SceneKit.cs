@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using BriveMex.Language;
 
 namespace Player
 {
@@ -91,6 +93,42 @@ namespace Player
                 if (p != null && p.CanRead) return p.GetValue(target);
             }
             throw new MissingMemberException(target.GetType().Name, member);
+        }
+
+        internal static LocaleDependentUITextBehaviour.LocaleDependentText LocaleText(Text target, string key)
+        {
+            LocaleDependentUITextBehaviour.LocaleDependentText entry = new LocaleDependentUITextBehaviour.LocaleDependentText();
+            entry.targetTextComponent = target;
+            entry.key = key;
+            entry.values = new string[0];
+            entry.defaultSize = target.fontSize;
+            return entry;
+        }
+
+        internal static BaseLocaleDependentBehaviour.LobbyLocale LobbyLocale(string key)
+        {
+            BaseLocaleDependentBehaviour.LobbyLocale entry = new BaseLocaleDependentBehaviour.LobbyLocale();
+            entry.key = key;
+            entry.values = new string[0];
+            return entry;
+        }
+
+        internal static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.name = name;
+            clip.length = length;
+            clip.events = events;
+            return clip;
+        }
+
+        internal static AnimationEvent Event(string function, float time, int intParameter = 0)
+        {
+            AnimationEvent e = new AnimationEvent();
+            e.functionName = function;
+            e.time = time;
+            e.intParameter = intParameter;
+            return e;
         }
     }
 }

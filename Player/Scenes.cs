@@ -9,6 +9,7 @@ using UnityEngine.StandIn;
 using BriveMex;
 using BriveMex.Game;
 using BriveMex.Language;
+using static Player.SceneKit;
 
 namespace Player
 {
@@ -61,6 +62,7 @@ namespace Player
             ArcadeScenes.StartServers(lobbyService);
             TournamentScenes.StartServers(lobbyService);
             LobbyFeatures.StartServers(lobbyService);
+            LobbyMiniGame.StartServers(lobbyService);
         }
 
         public static void StopServers()
@@ -70,6 +72,7 @@ namespace Player
             ArcadeScenes.StopServers();
             TournamentScenes.StopServers();
             LobbyFeatures.StopServers();
+            LobbyMiniGame.StopServers();
             if (lobbyService != null)
             {
                 lobbyService.Stop();
@@ -222,6 +225,7 @@ namespace Player
             Set(lobby, "gameListController", gameList);
             Set(lobby, "jackpotController", jackpot);
             LobbyFeatures.Setup(canvas);
+            LobbyMiniGame.Setup(canvas);
             // The lobby's one sound controller (LobbyFeatures may hand the game list its own) plays the game list's effects too.
             AddGameListSounds((NewAppLobbySoundController)SceneKit.Get(gameList, "soundController"));
         }
@@ -566,39 +570,6 @@ namespace Player
             input.textComponent = Label(go.transform, "Text", string.Empty);
             input.contentType = contentType;
             return input;
-        }
-
-        static LocaleDependentUITextBehaviour.LocaleDependentText LocaleText(Text target, string key)
-        {
-            LocaleDependentUITextBehaviour.LocaleDependentText entry = new LocaleDependentUITextBehaviour.LocaleDependentText();
-            entry.targetTextComponent = target;
-            entry.key = key;
-            entry.values = new string[0];
-            entry.defaultSize = target.fontSize;
-            return entry;
-        }
-
-        static BaseLocaleDependentBehaviour.LobbyLocale LobbyLocale(string key)
-        {
-            BaseLocaleDependentBehaviour.LobbyLocale entry = new BaseLocaleDependentBehaviour.LobbyLocale();
-            entry.key = key;
-            entry.values = new string[0];
-            return entry;
-        }
-
-        /// <summary>Sets a serialized field the way the scene file would (private [SerializeField] fields included).</summary>
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

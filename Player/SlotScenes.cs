@@ -1,5 +1,6 @@
 // The Player's slot scenes: what the scene of a slot room holds (root objects, components, the inspector values a job
-// needs), for the G3 rooms (7300), and the start of the slot server stand-in they talk to.
+// needs), for the G3 rooms (7300 with its wild re-spin; 4400 with its pre-free-spin fight, jackpot fight and sticky
+// wilds), and the start of the slot server stand-in they talk to.
 //
 // The slot classes are found by name in the game's assembly: a room whose classes are not in the build yet is
 // registered but loads empty (a "[slot]" line says which class is missing).
@@ -20,6 +21,8 @@ namespace Player
     {
         public const int Room7300Index = 100;
         public const string Room7300Scene = "SlotRoom7300";
+        public const int Room4400Index = 110;
+        public const string Room4400Scene = "SlotRoom4400";
 
         /// <summary>The game ticket a directly loaded room logs in with (the server opens a guest account for an unknown one).</summary>
         public static string DirectTicket = "direct-ticket";
@@ -32,6 +35,7 @@ namespace Player
         public static void Register()
         {
             Engine.RegisterScene(Room7300Index, Room7300Scene, SetupRoom7300);
+            Engine.RegisterScene(Room4400Index, Room4400Scene, SetupRoom4400);
         }
 
         /// <summary>Starts the slot server stand-in unless SLOT_SERVER_URL already names one.</summary>
@@ -57,6 +61,16 @@ namespace Player
                 OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, (long)balance),
                 BalanceOf = playerId => { long b = server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
+            lobby?.AddGame(new GameServer.LobbyGame
+            {
+                Id = "4400",
+                Title = "Slot 4400",
+                Scene = Room4400Scene,
+                Category = 0,
+                Url = server.GameServiceUrl,
+                OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, (long)balance),
+                BalanceOf = playerId => { long b = server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
+            });
         }
 
         public static void StopServers()
@@ -69,24 +83,131 @@ namespace Player
             }
         }
 
-        // ---------------- scene 100: G3 room 7300 ----------------
+        // ---------------- scenes 100 and 110: G3 rooms 7300 and 4400 ----------------
         const string UI = "ValbeTia.SlotMachine.UnityUI.";
         const string Controller = UI + "SlotMachineController";
 
-        static readonly long[] LineBets = { 1, 2, 5, 10, 20, 50, 100 };
-        const int SymbolCount = 11;
         const int WildId = 1;
         const int ScatterId = 2;
         const int BonusId = 3;
-        /// <summary>The room's jackpot symbol: it pays no line (the server's room 7300 spec likewise).</summary>
-        const int JackpotId = 11;
+        /// <summary>Symbols 1..PayingSymbols pay lines (wild and scatter among them, as the server's rooms pay).</summary>
+        const int PayingSymbols = 10;
+
+        /// <summary>What differs between the G3 rooms' scenes: their names, bets, symbols and room features.</summary>
+        class RoomDef
+        {
+            public string Scene;
+            public string SlotId;
+            public long[] LineBets;
+            /// <summary>The room's jackpot symbol (it pays no line; the server's room spec likewise), or 0 for none.</summary>
+            public int JackpotId;
+            /// <summary>Three scatters ask for the pre-free-spin game before the free spins start.</summary>
+            public bool PreFreeSpin;
+            public int SymbolCount { get { return JackpotId != 0 ? JackpotId : PayingSymbols; } }
+        }
+
+        static readonly RoomDef Room7300 = new RoomDef { Scene = Room7300Scene, SlotId = "7300", LineBets = new long[] { 1, 2, 5, 10, 20, 50, 100 }, JackpotId = 11 };
+        static readonly RoomDef Room4400 = new RoomDef { Scene = Room4400Scene, SlotId = "4400", LineBets = new long[] { 1, 2, 5, 10, 25, 50 }, JackpotId = 11, PreFreeSpin = true };
 
         static void SetupRoom7300()
         {
-            if (!Available(Room7300Scene, Controller, UI + "Reel.ReelController", UI + "Reel.UIBasedReelObject", UI + "Reel.PlainSpinExecutor",
-                UI + "PlayBar.NormalPlayBarInterface", UI + "Line.LineController"))
+            Component smc = SetupRoom(Room7300);
+            if (smc == null)
             {
                 return;
+            }
+            GameObject root = smc.gameObject;
+            SetupWildPresenter(root, smc);
+
+            // The rest of the scene's references, then what the scene's transitions fade.
+            FillAll(root);
+            SetupTransitions(root);
+        }
+
+        /// <summary>
+        /// Room 4400: three scatters start the pre-free-spin fight (each hit on the boss counts a free spin up to the
+        /// award), whose end sends the PreFreeSpin request; the free spins follow.
+        /// </summary>
+        static void SetupRoom4400()
+        {
+            Component smc = SetupRoom(Room4400);
+            if (smc == null)
+            {
+                return;
+            }
+            GameObject root = smc.gameObject;
+            SetupStickyWilds(root, smc);
+            FillAll(root);
+            SetupTransitions(root);
+            // The room's audio requests read "Entity/Key"; the fight plays its music and hits through the room's controller.
+            Component audio = (Component)Get(Get(smc, "audioHandler"), "audioController");
+            Set(audio, "formatSplitSeperator", '/');
+            // Each audio entity's settings (the room's clips are assets the stand-in has none of).
+            string ae = UI + "Audio.SlotMachineAudioController+AudioEntityHandler";
+            List<object> entities = new List<object>();
+            foreach (object entity in Enum.GetValues(T(UI + "Audio.AudioEntity")))
+            {
+                object props = New(ae + "+EntityProperties");
+                Set(props, "entity", entity);
+                Set(props, "fadeOutTime", 0.3f);
+                entities.Add(props);
+            }
+            object entityHandler = Get(audio, "entityHandler");
+            Set(entityHandler, "entityPropertieses", ToArray(T(ae + "+EntityProperties"), entities));
+            GameObject fight = FindChild(root, "PreFreeSpinFight");
+            Set(fight.GetComponent(T(UI + "PopOut.Room4400_PreFreeSpinPopOut")), "AudioController", audio);
+            Set(fight.GetComponent(T(UI + "PopOut.Room4400_PreFreeSpinManager")), "AudioController", audio);
+            Set(FindChild(FindChild(root, "JackpotFight"), "Enemies").GetComponent(T(UI + "Room4400_JackpotSelectionManager")), "AudioController", audio);
+            Set(FindChild(root, "StickyWilds").GetComponent(T(UI + "Reel.Room4400_StickyWildManager")), "AudioController", audio);
+        }
+
+        /// <summary>
+        /// Room 4400's sticky wilds: in free spins each wild landed gets a wild object over its place, kept until the free
+        /// spins end. The presenter follows the free spins' start and end, the manager learns the reels once loaded, by event.
+        /// </summary>
+        static void SetupStickyWilds(GameObject root, Component smc)
+        {
+            string r = UI + "Reel.";
+            GameObject go = Child(root, "StickyWilds");
+            Component manager = go.AddComponent(T(r + "Room4400_StickyWildManager"));
+            Set(manager, "MainCanvas", Child(go, "StickyWildLayer"));
+            GameObject prefabs = Child(go, "StickyWildPrefabs");
+            prefabs.SetActive(false);
+            GameObject wild = Child(prefabs, "StickyWild");
+            Set(wild.AddComponent(T(r + "ReelObjectSymbol")), "id", WildId);
+            Component wildEvents = wild.AddComponent(T(UI + "GenericUnityEventTriggerHandler"));
+            Set(wildEvents, "eventPropertieses", Array.CreateInstance(T(UI + "GenericUnityEventTriggerHandler+EventProperties"), 0));
+            Set(manager, "PrefabToSpawn", wild);
+            Component reelController = (Component)Get(smc, "reelController");
+            Set(manager, "reelController", reelController);
+
+            Type presenterType = T(r + "Room4400_StickyWildPresenter");
+            Component presenter = go.AddComponent(presenterType);
+            Set(presenter, "RelevantSymbolsID", WildId);
+            Array executors = Array.CreateInstance(T(r + "ReelResultPresentExecutor"), 1);
+            executors.SetValue(presenter, 0);
+            Set(smc, "reelResultPresentExecutors", executors);
+
+            Component reactor = Child(go, "StickyWildEvents").AddComponent(T(UI + "EventDispatcherReactor"));
+            Set(reactor, "registerOnAwake", true);
+            Set(reactor, "eventDispatcher", root.GetComponentInChildren(T(UI + "EventDispatcher"), true));
+            MethodInfo init = manager.GetType().GetMethod("Init");
+            MethodInfo reels = reelController.GetType().GetMethod("GetReelObjects", Type.EmptyTypes);
+            MethodInfo enter = presenterType.GetMethod("OnEnterFreeSpin");
+            MethodInfo exit = presenterType.GetMethod("OnExitFreeSpin");
+            Set(reactor, "listenerHandler", Listeners(
+                new KeyValuePair<string, Action<object[]>>("Generic_LoadingCompleted", p => init.Invoke(manager, new[] { reels.Invoke(reelController, null) })),
+                new KeyValuePair<string, Action<object[]>>("Generic_FreeSpinStarted", p => enter.Invoke(presenter, null)),
+                new KeyValuePair<string, Action<object[]>>("Generic_FreeSpinEnded", p => exit.Invoke(presenter, null))));
+        }
+
+        /// <summary>The scene parts every G3 room has; returns the room's controller, or null when its classes are not in the build.</summary>
+        static Component SetupRoom(RoomDef room)
+        {
+            if (!Available(room.Scene, Controller, UI + "Reel.ReelController", UI + "Reel.UIBasedReelObject", UI + "Reel.PlainSpinExecutor",
+                UI + "PlayBar.NormalPlayBarInterface", UI + "Line.LineController"))
+            {
+                return null;
             }
             PointAtSlotServer();
 
@@ -95,9 +216,9 @@ namespace Player
             cameraObject.tag = "MainCamera";
             Camera camera = cameraObject.AddComponent<Camera>();
 
-            GameObject root = new GameObject(Room7300Scene, typeof(RectTransform));
+            GameObject root = new GameObject(room.Scene, typeof(RectTransform));
             Component smc = root.AddComponent(T(Controller));
-            Set(smc, "slotId", "7300");
+            Set(smc, "slotId", room.SlotId);
             Set(smc, "protocolVersion", "25.0.0");
 
             // Reels: 5 reels of 3 rows, one symbol object per id to copy from.
@@ -119,15 +240,15 @@ namespace Player
             GameObject symbolPrefabs = Child(root, "SymbolPrefabs");
             symbolPrefabs.SetActive(false);
             object defaultSpec = Get(smc, "defaultSpec");
-            SetupDefaultSpec(defaultSpec, symbolPrefabs);
+            SetupDefaultSpec(room, defaultSpec, symbolPrefabs);
 
             // Play bars: the normal one (spin/stop, bet, auto spin) and the free-spin one.
             object layoutHandler = Get(smc, "mainLayoutHandler");
             Type layoutType = T(Controller + "+MainLayoutHandler+LayoutProperties");
             Type layoutEnum = T(Controller + "+MainLayoutHandler+Layout");
             Array layouts = Array.CreateInstance(layoutType, 2);
-            layouts.SetValue(LayoutEntry(root, layoutType, layoutEnum, "Normal", "NormalPlayBar", UI + "PlayBar.NormalPlayBarInterface"), 0);
-            layouts.SetValue(LayoutEntry(root, layoutType, layoutEnum, "FreeSpin", "FreeSpinPlayBar", UI + "PlayBar.FreeSpinPlayBarInterface"), 1);
+            layouts.SetValue(LayoutEntry(room, root, layoutType, layoutEnum, "Normal", "NormalPlayBar", UI + "PlayBar.NormalPlayBarInterface"), 0);
+            layouts.SetValue(LayoutEntry(room, root, layoutType, layoutEnum, "FreeSpin", "FreeSpinPlayBar", UI + "PlayBar.FreeSpinPlayBarInterface"), 1);
             Set(layoutHandler, "layoutPropertieses", layouts);
             Set(layoutHandler, "reelBackgroundImages", new UnityEngine.UI.Image[0]);
             Set(layoutHandler, "playbarEventController", Child(root, "PlayBarEventController").AddComponent(T(UI + "PlayBar.PlayBarEventController")));
@@ -166,10 +287,10 @@ namespace Player
 
             // Crucial events and what the result presentation does for each.
             Component checker = Child(root, "CrucialEventConditionChecker").AddComponent(T(UI + "CrucialEventConditionChecker"));
-            SetupCrucialEvents(checker);
+            SetupCrucialEvents(room, checker);
             Set(smc, "crucialEventConditionChecker", checker);
-            SetupResultPresent(Get(smc, "resultPresentHandler"));
-            SetupPopOuts(root, Get(smc, "popOutHandler"));
+            SetupResultPresent(room, Get(smc, "resultPresentHandler"));
+            SetupPopOuts(room, root, Get(smc, "popOutHandler"));
             Set(Get(smc, "jackpotHandler"), "jackpotEnabled", true);
             Set(Get(smc, "jackpotHandler"), "jackpotController", Child(root, "JackpotController").AddComponent(T(UI + "Jackpot.JackpotController")));
 
@@ -181,23 +302,110 @@ namespace Player
             Set(smc, "eventDispatcher", Child(root, "EventDispatcher").AddComponent(T(UI + "EventDispatcher")));
             SetupTopBarEvents(root);
             SetupPaytable(root, smc);
-            SetupWildPresenter(root, smc);
-
-            // The rest of the scene's references, then what the scene's transitions fade.
-            FillAll(root);
-            SetupTransitions(root);
+            return smc;
         }
 
         /// <summary>The room's pop-outs: the free-spin summary, the jackpot wheel and win, big win and five of a kind.</summary>
-        static void SetupPopOuts(GameObject root, object popOutHandler)
+        static void SetupPopOuts(RoomDef room, GameObject root, object popOutHandler)
         {
             List<object> all = new List<object>();
             all.Add(PopOutEntry("FreeSpinFinal", FreeSpinSummary(root)));
-            all.Add(PopOutEntry("MiniGame_Jackpot", JackpotWheel(root)));
+            all.Add(PopOutEntry("MiniGame_Jackpot", room.PreFreeSpin ? JackpotFight(root) : JackpotWheel(root)));
             all.Add(PopOutEntry("JackpotFinal", JackpotWin(root)));
             all.Add(PopOutEntry("BigWin", BigWin(root)));
             all.Add(PopOutEntry("FiveOfAKind", WinBanner(root, "FiveOfAKind")));
+            if (room.PreFreeSpin)
+            {
+                all.Add(PopOutEntry("MiniGame_PreFreeSpin", PreFreeSpinFight(root)));
+            }
             Set(popOutHandler, "popOutPropertieses", ToArray(T(UI + "PopOut.PopOutController+PopOutProperties"), all));
+        }
+
+        /// <summary>
+        /// Room 4400's pre-free-spin fight: the fighter and the boss (DragonBones armatures, the fighter's Animator for its
+        /// run), the free-spin count the hits add up, and the fight button that starts it.
+        /// </summary>
+        static Component PreFreeSpinFight(GameObject root)
+        {
+            string po = UI + "PopOut.";
+            GameObject go = Child(root, "PreFreeSpinFight");
+            Component panel = go.AddComponent(T(po + "Room4400_PreFreeSpinPopOut"));
+            Component manager = go.AddComponent(T(po + "Room4400_PreFreeSpinManager"));
+            GameObject fighter = Child(go, "Fighter");
+            fighter.AddComponent<DragonBones.UnityArmatureComponent>();
+            fighter.AddComponent<Animator>();
+            GameObject boss = Child(go, "Boss");
+            boss.AddComponent<DragonBones.UnityArmatureComponent>();
+            Set(manager, "BruceLee", fighter);
+            Set(manager, "Boss", boss);
+            Set(manager, "TXT_CurrentFreeSpinAmount", Child(go, "FreeSpinCount").AddComponent<UnityEngine.UI.Text>());
+            Set(panel, "PreFreeSpinManager", manager);
+            UnityEngine.UI.Button fight = Child(go, "FightButton").AddComponent<UnityEngine.UI.Button>();
+            PersistentCalls.Add(fight.onClick, panel, "OnButtonClicked");
+            return panel;
+        }
+
+        /// <summary>
+        /// Room 4400's jackpot game: two enemies (woman and man) come in; each one the player knocks out reveals a tier
+        /// (three of the tier won, with a fake among four reveals); the pop-out closes a while after the last reveal.
+        /// </summary>
+        static Component JackpotFight(GameObject root)
+        {
+            string po = UI + "PopOut.";
+            GameObject go = Child(root, "JackpotFight");
+            Component panel = go.AddComponent(T(po + "Room4400_JackpotPopOut"));
+            Set(panel, "DelayHideOnCompleted", 2f);
+            GameObject fighter = Child(go, "JackpotFighter");
+            fighter.AddComponent<DragonBones.UnityArmatureComponent>();
+
+            // The tiers' reveal slots, in jackpot type order (0 Grand .. 3 Mini), three each.
+            GameObject results = Child(go, "JackpotResults");
+            Component resultManager = results.AddComponent(T(po + "Room4400_JackpotResultManager"));
+            GameObject particle = Child(results, "RevealParticle");
+            particle.SetActive(false);
+            Array resultHandlers = Array.CreateInstance(T(po + "Room4400_JackpotResultHandler"), Tiers.Length);
+            for (int i = 0; i < Tiers.Length; i++)
+            {
+                GameObject tier = Child(results, Tiers[i] + "Reveals");
+                Component handler = tier.AddComponent(T(po + "Room4400_JackpotResultHandler"));
+                GameObject[] slots = new GameObject[3];
+                for (int k = 0; k < 3; k++)
+                {
+                    slots[k] = Child(tier, Tiers[i] + "Reveal" + (k + 1));
+                }
+                Set(handler, "ResultGO", slots);
+                Set(handler, "ResultParticles", particle);
+                resultHandlers.SetValue(handler, i);
+            }
+            Set(resultManager, "AllHandler", resultHandlers);
+
+            // The enemies: each comes in (its entry animation), then stands as the button the player hits.
+            GameObject enemies = Child(go, "Enemies");
+            Component selection = enemies.AddComponent(T(UI + "Room4400_JackpotSelectionManager"));
+            Set(selection, "BruceLeeGO", fighter);
+            Set(selection, "PopOutReference", panel);
+            string[] names = { "Woman", "Man" };
+            GameObject[] entries = new GameObject[names.Length];
+            Array selectionHandlers = Array.CreateInstance(T(UI + "Room4400_JackpotSelectionHandler"), names.Length);
+            for (int i = 0; i < names.Length; i++)
+            {
+                entries[i] = Child(enemies, names[i] + "Entry");
+                entries[i].AddComponent<Animator>();
+                entries[i].SetActive(false);
+                GameObject enemy = Child(enemies, names[i]);
+                GameObject button = Child(enemy, names[i] + "Button");
+                button.AddComponent<UnityEngine.UI.Button>();
+                button.AddComponent<Animator>();
+                button.SetActive(false);
+                Component handler = enemy.AddComponent(T(UI + "Room4400_JackpotSelectionHandler"));
+                Set(handler, "Clickable", button);
+                Set(handler, "MyManager", selection);
+                selectionHandlers.SetValue(handler, i);
+                Set(resultManager, names[i], enemy);
+            }
+            Set(selection, "EntryBadPeople", entries);
+            Set(selection, "AllSelectionHandler", selectionHandlers);
+            return panel;
         }
 
         static object PopOutEntry(string popOutType, Component panel)
@@ -610,7 +818,7 @@ namespace Player
             Component dynamicPay = pays.AddComponent(T(pt + "DynamicPayController"));
             string ds = pt + "DynamicPaySymbol";
             List<object> symbols = new List<object>();
-            for (int id = 1; id < JackpotId; id++)
+            for (int id = 1; id <= PayingSymbols; id++)
             {
                 if (id == ScatterId || id == BonusId)
                 {
@@ -867,11 +1075,11 @@ namespace Player
             }
         }
 
-        static void SetupDefaultSpec(object spec, GameObject symbolPrefabs)
+        static void SetupDefaultSpec(RoomDef room, object spec, GameObject symbolPrefabs)
         {
             string s = UI + "DefaultSpec+";
             object betValue = New(s + "BetValue");
-            Set(betValue, "availableBetValues", LineBets);
+            Set(betValue, "availableBetValues", room.LineBets);
             Set(spec, "betValue", betValue);
 
             object autoSpin = New(s + "AutoSpin");
@@ -882,11 +1090,11 @@ namespace Player
             Set(symbol, "wildIds", new[] { WildId });
             Set(symbol, "freeSpinId", ScatterId);
             Set(symbol, "bonusId", BonusId);
-            Set(symbol, "jackpotId", JackpotId);
+            Set(symbol, "jackpotId", room.JackpotId);
             Type propsType = T(s + "Symbol+SymbolProperties");
             Type payType = T(s + "Symbol+SymbolProperties+PayInfo");
-            Array props = Array.CreateInstance(propsType, SymbolCount);
-            for (int id = 1; id <= SymbolCount; id++)
+            Array props = Array.CreateInstance(propsType, room.SymbolCount);
+            for (int id = 1; id <= room.SymbolCount; id++)
             {
                 GameObject symbolObject = Child(symbolPrefabs, "Symbol" + id);
                 Component reelSymbol = symbolObject.AddComponent(T(UI + "Reel.ReelObjectSymbol"));
@@ -895,9 +1103,9 @@ namespace Player
                 Set(p, "symbolId", id);
                 Set(p, "reelObjectSymbol", reelSymbol);
                 // The paytable the server pays (SlotRoomSpec.Build): 3, 4 and 5 of a kind per line bet.
-                int rank = JackpotId - id;
+                int rank = PayingSymbols + 1 - id;
                 int[] pays = { 2 + rank, 5 + rank * 4, 20 + rank * 20 };
-                Array payInfos = Array.CreateInstance(payType, id == JackpotId ? 0 : 3);
+                Array payInfos = Array.CreateInstance(payType, id > PayingSymbols ? 0 : 3);
                 for (int k = 0; k < payInfos.Length; k++)
                 {
                     object pay = Activator.CreateInstance(payType, true);
@@ -957,7 +1165,7 @@ namespace Player
             Set(spec, "delay", delay);
         }
 
-        static object LayoutEntry(GameObject root, Type layoutType, Type layoutEnum, string layout, string barName, string barType)
+        static object LayoutEntry(RoomDef room, GameObject root, Type layoutType, Type layoutEnum, string layout, string barName, string barType)
         {
             object entry = Activator.CreateInstance(layoutType, true);
             Set(entry, "layout", Enum.Parse(layoutEnum, layout));
@@ -987,7 +1195,7 @@ namespace Player
             }
             else
             {
-                Console.WriteLine("[slot] " + Room7300Scene + ": no concrete PlayBarEventExecutor in the build");
+                Console.WriteLine("[slot] " + room.Scene + ": no concrete PlayBarEventExecutor in the build");
             }
             return entry;
         }
@@ -1019,7 +1227,7 @@ namespace Player
         }
 
         // Events as constant checkers: a live value (left) compared with a constant (right, key Undefined, never updated).
-        static void SetupCrucialEvents(Component checker)
+        static void SetupCrucialEvents(RoomDef room, Component checker)
         {
             string c = UI + "CrucialEventConditionChecker+";
             const int Spin = 1, FreeSpin = 3;
@@ -1033,6 +1241,11 @@ namespace Player
                 CrucialEvent(c, "BigWin", Cond(c, "WinAmountRatio", "MoreThanOrEquals", 10)),
                 CrucialEvent(c, "FiveOfAKind", Cond(c, "HighestWinSymbolCount", "MoreThanOrEquals", 5)),
             };
+            if (room.PreFreeSpin)
+            {
+                // The server answers the trigger with the free spins pending (mode 2) until the PreFreeSpin request.
+                events.Insert(0, CrucialEvent(c, "PreFreespin", Cond(c, "FreeSpinMode", "Equals", 2), Cond(c, "NetworkRequestType", "Equals", Spin)));
+            }
             Set(checker, "crucialEventPropertieses", ToArray(T(c + "CrucialEventProperties"), events));
 
             Type keyType = T(c + "ConditionChecker");
@@ -1066,13 +1279,13 @@ namespace Player
         }
 
         // "Crucial": pop-outs of the triggered events, then the lines; "Normal": the lines.
-        static void SetupResultPresent(object handler)
+        static void SetupResultPresent(RoomDef room, object handler)
         {
             string r = Controller + "+ResultPresentHandler+";
             Type setType = T(r + "ActionPropertiesSet");
             Type propType = T(r + "ActionPropertiesSet+Properties");
             Type id = T(r + "ActionIdentifier");
-            string[] crucial = { "FreeSpinFinish", "Jackpot", "BonusGame", "BigWin", "FiveOfKind", "PresentLineNormal", "FreeSpinRetrigger", "FreeSpin" };
+            string[] crucial = { "FreeSpinFinish", "Jackpot", "BonusGame", "BigWin", "FiveOfKind", "PresentLineNormal", "FreeSpinRetrigger", "PreFreeSpin", "FreeSpin" };
             string[] normal = { "PresentLineNormal" };
             List<object> sets = new List<object>();
             foreach (KeyValuePair<string, string[]> kv in new[] { new KeyValuePair<string, string[]>("Crucial", crucial), new KeyValuePair<string, string[]>("Normal", normal) })

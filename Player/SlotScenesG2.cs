@@ -20,12 +20,28 @@ namespace Player
         public const string Room01Scene = "SlotRoom01";
         public const string Room01Title = "Wild Turkey";
 
+        // The other servers' rooms take 150 and up (the G3 rooms count up from 100).
+        public const int Room100Index = 150;
+        public const string Room100Scene = "SlotRoom100";
+        public const string Room100Title = "Santa Surprise";
+
+        public const int Room201Index = 151;
+        public const string Room201Scene = "SlotRoom201";
+        public const string Room201Title = "Lucky Angler";
+
+        public const int Room3000Index = 152;
+        public const string Room3000Scene = "SlotRoom3000";
+        public const string Room3000Title = "Fu Man";
+
         const string G2 = "ValbeTia.SlotMachine.";
 
         public static void Register()
         {
             Engine.RegisterScene(Room5000Index, Room5000Scene, SetupRoom5000);
             Engine.RegisterScene(Room01Index, Room01Scene, SetupRoom01);
+            Engine.RegisterScene(Room100Index, Room100Scene, () => SetupG1Room(Room100Scene, "SlotRoom100SantaSurprise", "100"));
+            Engine.RegisterScene(Room201Index, Room201Scene, () => SetupG1Room(Room201Scene, "SlotRoom201LuckyAngler", "201"));
+            Engine.RegisterScene(Room3000Index, Room3000Scene, SetupRoom3000);
         }
 
         /// <summary>
@@ -40,13 +56,43 @@ namespace Player
                 return;
             }
             AddRoom(server, lobby, "5000", Room5000Title, Room5000Scene, G2 + "SlotRoom5000Buffalo", 5);
+            AddRoom(server, lobby, "3000", Room3000Title, Room3000Scene, G2 + "SlotRoom3000FuMan", 5);
             // Room 01 (Banana server) has no free spin, bonus or jackpot game of its own: its reels pay lines only.
-            GameServer.Slot.SlotRoomSpec room01 = AddRoom(server, lobby, "01", Room01Title, Room01Scene, G2 + "SlotRoom01WildTurkey", 0);
-            if (room01 != null)
+            // The fruit rooms of the Banana, Coconut and Dragon servers: their reels pay lines only here.
+            foreach (GameServer.Slot.SlotRoomSpec fruit in new[]
             {
-                room01.ScatterId = 0;
-                room01.BonusId = 0;
+                AddRoom(server, lobby, "01", Room01Title, Room01Scene, G2 + "SlotRoom01WildTurkey", 0),
+                AddRoom(server, lobby, "100", Room100Title, Room100Scene, G2 + "SlotRoom100SantaSurprise", 0),
+                AddRoom(server, lobby, "201", Room201Title, Room201Scene, G2 + "SlotRoom201LuckyAngler", 0),
+            })
+            {
+                if (fruit != null)
+                {
+                    fruit.ScatterId = 0;
+                    fruit.BonusId = 0;
+                }
             }
+        }
+
+        /// <summary>
+        /// The protocol version ("N.0.0") of the game server a room's base class stands for (SlotMachineBanana,
+        /// SlotMachineP051...), from the game's connection book.
+        /// </summary>
+        static string ServerVersion(Type roomType)
+        {
+            Type bookType = T(G2 + "ConnectionBook");
+            System.Collections.IDictionary versions = (System.Collections.IDictionary)Get(Activator.CreateInstance(bookType), "protocolVersion");
+            for (Type t = roomType; t != null; t = t.BaseType)
+            {
+                foreach (object server in versions.Keys)
+                {
+                    if (t.Name == "SlotMachine" + server)
+                    {
+                        return (string)versions[server];
+                    }
+                }
+            }
+            return null;
         }
 
         static GameServer.Slot.SlotRoomSpec AddRoom(GameServer.Slot.SlotServer server, GameServer.LobbyService lobby, string slotId, string title, string scene, string roomType, int jackpotId)
@@ -69,7 +115,7 @@ namespace Player
                 Title = title,
                 Scene = scene,
                 Category = 0,
-                Url = server.GameServiceUrl,
+                Url = server.G2ServiceUrl(ServerVersion(type)),
                 OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, (long)balance),
                 BalanceOf = playerId =>
                 {
@@ -120,19 +166,141 @@ namespace Player
             Set(room, "jackpotGame", JackpotGame(Child(root, "JackpotGame"), T(G2 + "Game.Room5000FlipThreeJackpotGame"), 12));
         }
 
+        // ---------------- scene 152: G2 room 3000 (SlotRoom3000FuMan, server P031) ----------------
+        static void SetupRoom3000()
+        {
+            if (!Available(Room3000Scene, G2 + "SlotRoom3000FuMan", G2 + "Room3000SpinManager", G2 + "Room3000ReelManager",
+                G2 + "Slot3000SymbolManager", G2 + "Room3000LineManager", G2 + "Controller.Room3000PlayController",
+                G2 + "Sound.Room3000AudioManager", G2 + "SM_FreeSpinControllerManagerV3", G2 + "Game.Room3000PopUp",
+                G2 + "Game.Room3000HelpManager", G2 + "Game.Room3000FlipThreeJackpotGame"))
+            {
+                return;
+            }
+            SlotScenes.PointAtSlotServer();
+            MainCamera();
+            GameObject root = new GameObject("SlotRoom3000FuMan");
+            Component room = root.AddComponent(T(G2 + "SlotRoom3000FuMan"));
+            Set(room, "gameId", "3000");
+            Component spinManager = root.AddComponent(T(G2 + "Room3000SpinManager"));
+            Set(room, "spinManager", spinManager);
+            GameObject[] climax = new GameObject[6];
+            for (int i = 0; i < climax.Length; i++)
+            {
+                climax[i] = Child(root, "ReelClimax" + (i + 1));
+            }
+            Set(room, "reelClimaxFrame", climax);
+            Set(spinManager, "slotReelsObject", Reels(root, 6, 4, T(G2 + "Room3000ReelManager"), T(G2 + "Slot3000SymbolManager"), "frame"));
+            Lines(root.AddComponent(T(G2 + "Room3000LineManager")), 50, 6, 4);
+            Set(room, "audioManager", Audio(Child(root, "Audio").AddComponent(T(G2 + "Sound.Room3000AudioManager")), 6));
+            Set(room, "playController", PlayBar(Child(root, "PlayController"), T(G2 + "Controller.Room3000PlayController")));
+            Set(room, "freeSpinPlayController", FreeSpinBar(Child(root, "FreeSpinController"), T(G2 + "SM_FreeSpinControllerManagerV3")));
+            Help(root, TopBar(root), T(G2 + "Game.Room3000HelpManager"), 8);
+            PopUps3000(Child(root, "PopUp"));
+            GameObject bigWin = Child(root, "BigWin");
+            Component bigWinView = bigWin.AddComponent(T(G2 + "CustomBigWin.CustomBigWinV2"));
+            Give(bigWinView, "textBigWinAmount", typeof(tk2dTextMesh));
+            Give(bigWinView, "bigWinContinueBtn", typeof(tk2dUIItem), typeof(tk2dSprite));
+            Set(room, "bigWinContent", bigWin);
+            Set(room, "jackpotGame", JackpotGame(Child(root, "JackpotGame"), T(G2 + "Game.Room3000FlipThreeJackpotGame"), 12));
+        }
+
+        /// <summary>
+        /// The help panel (a HelpManagerV1): it waits above the reels and slides in when the top bar's help button
+        /// (its click wired to Show(true) in the scene) is pressed; its next, previous and close buttons turn the pages,
+        /// the first page showing. A feature opens it at its own page.
+        /// </summary>
+        static void Help(GameObject root, Component topBar, Type helpType, int pages)
+        {
+            GameObject holder = Child(root, "Help");
+            holder.transform.localPosition = new Vector3(0f, 3.5f, 0f);
+            holder.SetActive(false);
+            Component help = holder.AddComponent(helpType);
+            GameObject[] pageObjects = new GameObject[pages];
+            for (int i = 0; i < pages; i++)
+            {
+                pageObjects[i] = Child(holder, "page" + (i + 1));
+                pageObjects[i].SetActive(i == 0);
+            }
+            Set(help, "pages", pageObjects);
+            foreach (string button in new[] { "nextButton", "previousButton", "closeButton" })
+            {
+                Give(help, button, typeof(Button));
+            }
+            holder.SetActive(true);
+            System.Reflection.MethodInfo show = helpType.GetMethod("Show", new[] { typeof(bool) });
+            Give(topBar, "helpButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => show.Invoke(help, new object[] { true }));
+        }
+
+        /// <summary>
+        /// Room 3000's pop-ups (Room3000PopUp): a background, and the free spin board that slides in from the side
+        /// (its frame two levels above the board) with its titles, win amount and continue and collect buttons.
+        /// </summary>
+        static void PopUps3000(GameObject holder)
+        {
+            GameObject frame = Child(holder, "freeSpinPopUp");
+            GameObject board = Child(Child(frame, "Frame"), "popOutObject");
+            GameObject background = Child(holder, "popUpBackground");
+            background.AddComponent<SpriteRenderer>();
+            GameObject bonus = Child(holder, "bonusPopUp");
+            // The manager wakes up with the scene's references in place.
+            holder.SetActive(false);
+            Component popUps = holder.AddComponent(T(G2 + "Game.Room3000PopUp"));
+            Set(popUps, "freeSpinPopUp", frame);
+            Set(popUps, "popOutObject", board);
+            Set(popUps, "popUpBackground", background);
+            Set(popUps, "bonusPopUp", bonus);
+            Set(popUps, "popUpFreeSpinButton", Tk2dButton(board, "ContinueButton"));
+            Set(popUps, "popUpCollectBtn", Tk2dButton(board, "CollectButton"));
+            Set(popUps, "popUpBonusButton", Tk2dButton(bonus, "ContinueButton"));
+            foreach (string title in new[] { "youWinGO", "freeSpinGO", "congratzGO" })
+            {
+                GameObject go = Child(board, title);
+                go.AddComponent<tk2dSprite>();
+                Set(popUps, title, go);
+            }
+            Set(popUps, "cloudListEnter", Child(board, "cloudListEnter"));
+            Set(popUps, "cloudListExit", Child(board, "cloudListExit"));
+            Set(popUps, "freeSpinWinAmount", Child(board, "freeSpinWinAmount").AddComponent<tk2dTextMesh>());
+            Set(popUps, "titleFreeSpinNumber", Child(board, "titleFreeSpinNumber").AddComponent<tk2dTextMesh>());
+            Set(popUps, "titleFreeSpinCount", Child(board, "titleFreeSpinCount").AddComponent<EasyFontTextMesh>());
+            GameObject bonusText = Child(bonus, "textBonus");
+            bonusText.AddComponent<tk2dTextMesh>();
+            Set(popUps, "textBonus", bonusText);
+            Set(popUps, "englishObject", Child(holder, "englishObject"));
+            Set(popUps, "chineseObject", Child(holder, "chineseObject"));
+            holder.SetActive(true);
+        }
+
+        static GameObject Tk2dButton(GameObject parent, string name)
+        {
+            GameObject button = Child(parent, name);
+            button.AddComponent<tk2dUIItem>();
+            button.AddComponent<tk2dSprite>();
+            return button;
+        }
+
         // ---------------- scene 102: G1 room 01 (SlotRoom01WildTurkey, Banana server) ----------------
         static void SetupRoom01()
         {
-            if (!Available(Room01Scene, G2 + "SlotRoom01WildTurkey", G2 + "ReelSpinManager", G2 + "ReelManagerV2", G2 + "SymbolManager",
+            SetupG1Room(Room01Scene, "SlotRoom01WildTurkey", "01");
+        }
+
+        /// <summary>
+        /// A G1 fruit room (scenes 102, 150, 151: rooms 01 Banana, 100 Coconut, 201 Dragon): 5 reels of 3 rows, a pay
+        /// line per row, the reel spin manager, the play bar and the top bar.
+        /// </summary>
+        static void SetupG1Room(string scene, string roomClass, string gameId)
+        {
+            if (!Available(scene, G2 + roomClass, G2 + "ReelSpinManager", G2 + "ReelManagerV2", G2 + "SymbolManager",
                 G2 + "LineManagerV2", "SM_PlayControllerManager"))
             {
                 return;
             }
             SlotScenes.PointAtSlotServer();
             MainCamera();
-            GameObject root = new GameObject("SlotRoom01WildTurkey");
-            Component room = root.AddComponent(T(G2 + "SlotRoom01WildTurkey"));
-            Set(room, "gameId", "01");
+            GameObject root = new GameObject(roomClass);
+            Component room = root.AddComponent(T(G2 + roomClass));
+            Set(room, "gameId", gameId);
             Component spinManager = root.AddComponent(T(G2 + "ReelSpinManager"));
             Set(room, "spinManager", spinManager);
             Set(spinManager, "slotReelsObject", Reels(root, 5, 3, T(G2 + "ReelManagerV2"), T(G2 + "SymbolManager")));
@@ -168,10 +336,26 @@ namespace Player
                 pieces[i].AddComponent<Image>();
                 pieces[i].AddComponent<Button>();
                 Child(pieces[i], "cover").AddComponent<Image>();
-                Child(pieces[i], "effect");
+                Child(pieces[i], "effect").AddComponent<Image>();
                 Child(pieces[i], "prize").AddComponent<Image>();
             }
             Set(game, "selectionHolder", pieces);
+            // The tier art of each sprite set the game has (one per language, the pick effect's), a sprite per tier.
+            Type setType = T(G2 + "Game.JackpotGameManagerV2+CollectableSprite");
+            foreach (System.Reflection.FieldInfo f in gameType.GetFields())
+            {
+                if (f.FieldType == setType)
+                {
+                    object set = Activator.CreateInstance(setType);
+                    foreach (string tier in new[] { "grand", "major", "minor", "mini" })
+                    {
+                        Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+                        sprite.name = f.Name + "_" + tier;
+                        Set(set, tier + "Sprite", sprite);
+                    }
+                    f.SetValue(game, set);
+                }
+            }
             object progression = Get(game, "progressionBar");
             foreach (string tier in new[] { "grand", "major", "minor", "mini" })
             {
@@ -332,6 +516,29 @@ namespace Player
                 multi[i] = Child(audio.gameObject, "asMulti" + (i + 1)).AddComponent<AudioSource>();
             }
             Set(audio, "asMultiSource", multi);
+            // The room's own source and clip lists (a source and a clip a symbol sound, ...).
+            foreach (System.Reflection.FieldInfo f in audio.GetType().GetFields())
+            {
+                Array list = f.GetValue(audio) as Array;
+                if (f.FieldType == typeof(AudioSource[]) && (list == null || list.Length < cols))
+                {
+                    AudioSource[] sources = new AudioSource[cols];
+                    for (int i = 0; i < cols; i++)
+                    {
+                        sources[i] = Child(audio.gameObject, f.Name + (i + 1)).AddComponent<AudioSource>();
+                    }
+                    f.SetValue(audio, sources);
+                }
+                else if (f.FieldType == typeof(AudioClip[]) && (list == null || list.Length < cols))
+                {
+                    AudioClip[] clips = new AudioClip[cols];
+                    for (int i = 0; i < cols; i++)
+                    {
+                        clips[i] = AudioClip.Create(f.Name + i, 1, 1, 44100, false);
+                    }
+                    f.SetValue(audio, clips);
+                }
+            }
             UnityEngine.Audio.AudioMixer mixer = new UnityEngine.Audio.AudioMixer();
             MixerGroups(audio, mixer);
             object baseAudio = Get(audio, "baseAudio");
@@ -393,8 +600,11 @@ namespace Player
             stopButton.AddComponent<tk2dUIItem>();
             stopButton.AddComponent<tk2dSprite>();
             Give(bar, "spinBtn", typeof(tk2dUIItem), typeof(tk2dSprite));
-            Give(bar, "SpinBtnText", typeof(tk2dSprite));
-            Give(bar, "StopBtnText", typeof(tk2dSprite));
+            if (T(G2 + "Controller.FreeSpinControllerV4").IsInstanceOfType(bar))
+            {
+                Give(bar, "SpinBtnText", typeof(tk2dSprite));
+                Give(bar, "StopBtnText", typeof(tk2dSprite));
+            }
             return bar;
         }
 
@@ -402,7 +612,7 @@ namespace Player
         /// cols reels, each a reel manager over rows visible cells and as many above them (bottom to top, one unit
         /// apart), every cell a symbol manager.
         /// </summary>
-        static GameObject[] Reels(GameObject root, int cols, int rows, Type reelType, Type symbolType)
+        static GameObject[] Reels(GameObject root, int cols, int rows, Type reelType, Type symbolType, params string[] cellChildren)
         {
             GameObject holder = Child(root, "Reels");
             GameObject[] reels = new GameObject[cols];
@@ -419,6 +629,10 @@ namespace Player
                     GameObject symbol = Child(cell, "symbol");
                     symbol.AddComponent<tk2dSprite>();
                     symbol.AddComponent<tk2dSpriteAnimator>();
+                    foreach (string name in cellChildren)
+                    {
+                        Child(cell, name);
+                    }
                     cell.AddComponent(symbolType);
                     slotReels[c] = cell;
                 }

@@ -29,6 +29,9 @@ namespace Player
         public const int TTMTournamentIndex = 402;
         public const string TTMTournamentScene = "TournamentTTM2020Mobile";
         public const string TTMTournamentGameId = "9003";
+        public const string FishTournamentGameId = "9004";
+        /// <summary>The star-ranking schedule the lobby's star-ranking panel shows.</summary>
+        public const int StarRankScheduleId = 1;
 
         static TournamentServer server;
         // Game tokens the lobby handed out for a tournament, by token: the player they name.
@@ -44,6 +47,11 @@ namespace Player
             Engine.RegisterScene(TournamentIndex, TournamentScene, SetupTournament);
             Engine.RegisterScene(GrandTournamentIndex, GrandTournamentScene, SetupGrandTournament);
             Engine.RegisterScene(TTMTournamentIndex, TTMTournamentScene, SetupTTMTournament);
+            // The star-ranking panel is part of the lobby scene.
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name == "_newAppLobbyMobile") SetupStarRanking(Array.Find(scene.GetRootGameObjects(), go => go.name == "Canvas"));
+            };
         }
 
         /// <summary>Starts the stand-in servers and adds their games to the lobby's game list (lobby is null when LOBBY_SERVER_URL named another server).</summary>
@@ -55,47 +63,22 @@ namespace Player
                 server = new TournamentServer();
                 url = server.Start();
                 Environment.SetEnvironmentVariable("TOURNAMENT_SERVER_URL", url);
+                // The star-rank service is on the same server: the setting the lobby service data reads.
+                Environment.SetEnvironmentVariable("STAR_RANK_SERVER_URL", url);
+                Environment.SetEnvironmentVariable("STAR_RANK_SERVICE_PATH", server.StarRankPath);
                 Console.WriteLine("[server] tournament server stand-in at " + url);
                 if (lobby != null) JoinToLobby(server, lobby);
             }
             if (lobby == null) return;
 
-            lobby.AddGame(new GameServer.LobbyGame
-            {
-                Id = TournamentGameId,
-                AnimatedTile = "TournamentTile",
-                Title = "Slot Tournament",
-                Scene = TournamentScene,
-                Category = 8,
-                Special = "Tournament",
-                Url = url,
-                Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
-                OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId),
-            });
-            lobby.AddGame(new GameServer.LobbyGame
-            {
-                Id = TTMTournamentGameId,
-                AnimatedTile = "SpinTournamentTile",
-                Title = "TTM Tournament",
-                Scene = TTMTournamentScene,
-                Category = 8,
-                Special = "Tournament",
-                Url = url,
-                Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
-                OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId),
-            });
-            lobby.AddGame(new GameServer.LobbyGame
-            {
-                Id = GrandTournamentGameId,
-                AnimatedTile = "GrandTournamentTile",
-                Title = "Grand Tournament",
-                Scene = GrandTournamentScene,
-                Category = 8,
-                Special = "Tournament",
-                Url = url,
-                Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
-                OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId),
-            });
+            void Add(string id, string tile, string title, string scene) => lobby.AddGame(new GameServer.LobbyGame { Id = id, AnimatedTile = tile, Title = title,
+                Scene = scene, Category = 8, Special = "Tournament", Url = url, Extra = new JsonObject { ["customData"] = new JsonObject { ["serviceUrl"] = url } },
+                OnGameLogin = (token, playerId, balance) => RememberToken(lobby, token, playerId) });
+            Add(TournamentGameId, "TournamentTile", "Slot Tournament", TournamentScene);
+            Add(TTMTournamentGameId, "SpinTournamentTile", "TTM Tournament", TTMTournamentScene);
+            Add(GrandTournamentGameId, "GrandTournamentTile", "Grand Tournament", GrandTournamentScene);
+            // The fish tile polls /Lobby/CurrentSessionInfoLite; the tree has no fish tournament scene, so it opens the TTM tournament.
+            Add(FishTournamentGameId, "FishTournamentTile", "Fish Tournament", TTMTournamentScene);
         }
 
         /// <summary>
@@ -111,6 +94,7 @@ namespace Player
                 case "GrandTournamentTile": handler = typeof(BriveMex.Game.GrandTournamentPrefabGameRoomHandler); break;
                 case "SpinTournamentTile": handler = typeof(PelveRix.TournamentSpin.SpinTournamentPrefabGameRoomHandler); break;
                 case "FreeRollTournamentTile": handler = typeof(PelveRix.Tournament.FreeRollTournamentPrefabGameRoomHandler); break;
+                case "FishTournamentTile": handler = typeof(PelveRix.TournamentFish.FishTournamentPrefabRoomHandler); break;
                 default: return;
             }
             GameObject root = asset as GameObject;
@@ -140,6 +124,8 @@ namespace Player
                 server.Stop();
                 server = null;
                 Environment.SetEnvironmentVariable("TOURNAMENT_SERVER_URL", null);
+                Environment.SetEnvironmentVariable("STAR_RANK_SERVER_URL", null);
+                Environment.SetEnvironmentVariable("STAR_RANK_SERVICE_PATH", null);
             }
             lock (gameTokens) gameTokens.Clear();
         }
@@ -168,6 +154,9 @@ namespace Player
             {
                 tournament.StarRank.Games[i] = roomGames[i % roomGames.Count].Id;
             }
+            // The game list marks the star-ranking game with game mode 9 (no mode tile: its end time has passed).
+            GameServer.LobbyGame starRankGame = lobby.Games.Find(g => g.Id == tournament.StarRank.Games[0]);
+            if (starRankGame != null) (starRankGame.Extra = starRankGame.Extra ?? new JsonObject())["mode"] = "9|0";
 
             tournament.GameUrlFor = gameId =>
             {
@@ -194,6 +183,162 @@ namespace Player
                 Currency = account == null ? null : account.Currency,
             };
             lock (gameTokens) gameTokens[token] = info;
+        }
+
+        // ---------------- the lobby's star-ranking panel (PelveRix LobbyModeStarRankingController) ----------------
+        /// <summary>
+        /// The panel and its open button (shown by the code when a star-rank domain is set): the ongoing and previous
+        /// session tabs, each with its podium and list, the payout info, the instruction and the player's history.
+        /// Built inactive and then switched on, so its scripts wake with their references set.
+        /// </summary>
+        public static void SetupStarRanking(GameObject canvas)
+        {
+            GameObject root = Child(canvas, "StarRanking");
+            root.SetActive(false);
+            var controller = root.AddComponent<PelveRix.Lobby.GameMode.StarRanking.LobbyModeStarRankingController>();
+            root.AddComponent<AudioSource>().clip = AudioClip.Create("star_rank_bgm", 4410, 1, 44100, false);
+
+            GameObject handlerGo = Child(root, "ConnectionHandler");
+            var handler = handlerGo.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankingConnectionHandler>();
+            Set(handler, "customCurrentSessionResolver", handlerGo.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankGetSessionResolver>());
+            Set(handler, "customPreviousSessionResolver", handlerGo.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankGetPreviousSessionResolver>());
+            var leaderboard = handlerGo.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankGetLeaderBoardResolver>();
+            Set(handler, "customCurrentLeaderboardResolver", leaderboard);
+            Set(handler, "customPreviousLeaderboardResolver", leaderboard);
+            Set(handler, "customHistoryResolver", handlerGo.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankGetPlayerHistoryResolver>());
+            Set(controller, "connectionHandler", handler);
+            Set(controller, "gameManager", Child(root, "GameManager").AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankGameManager>());
+            Set(controller, "ScheduleId", StarRankScheduleId);
+
+            Button show = TextButton(canvas, "BtnStarRanking", "Star Ranking");
+            show.gameObject.SetActive(false);
+            Set(controller, "btnShowPopup", show);
+            GameObject panel = Child(root, "Panel");
+            panel.AddComponent<CanvasGroup>().alpha = 0f;
+            Set(controller, "targetRectTransform", panel.GetComponent<RectTransform>());
+            Set(controller, "btnClosePopup", TextButton(panel, "BtnClose", "Close"));
+            foreach (string b in new[] { "btnHistory:History", "btnHistoryClosed:Close", "btnJoin:Join", "btnInfo:Info", "btnInfoClosed:Close",
+                "btnPreviousSession:Previous", "btnOnGoingSession:Ongoing", "btnInstruction:How to play", "btnInstructionClosed:Close" })
+            {
+                string[] pair = b.Split(':');
+                Set(controller, pair[0], TextButton(panel, pair[0], pair[1]));
+            }
+
+            // Payout info: one item per rank row (its gold, purple and green balls), and the reward ranges.
+            GameObject payout = Child(panel, "PayoutInfo");
+            Set(controller, "cgPayoutInfo", payout.AddComponent<CanvasGroup>());
+            var payInfos = new PelveRix.Lobby.GameMode.StarRanking.StarRankPayInfoItem[3];
+            for (int i = 0; i < payInfos.Length; i++)
+            {
+                GameObject item = Child(payout, "PayInfo" + (i + 1));
+                item.AddComponent<CanvasGroup>();
+                foreach (string ball in new[] { "goldBall", "purpleBall", "greenBall" })
+                {
+                    GameObject b = Child(item, ball);
+                    b.AddComponent<Image>();
+                    Child(b, "txtBallAmount").AddComponent<Text>();
+                }
+                payInfos[i] = item.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankPayInfoItem>();
+            }
+            Set(controller, "arrPayInfos", payInfos);
+            foreach (string t in new[] { "txtAmountLuxury", "txtAmountSupreme", "txtAmountCommon" }) Set(controller, t, Child(payout, t).AddComponent<Text>());
+
+            // The player's history: a list of cloned rows.
+            GameObject history = Child(panel, "History");
+            Set(controller, "cgPersonalHistory", history.AddComponent<CanvasGroup>());
+            Set(controller, "cgEmptyHistory", Child(history, "Empty").AddComponent<CanvasGroup>());
+            ScrollRect historyList = List(history, "historyScrollRect");
+            Set(controller, "historyScrollRect", historyList);
+            Set(controller, "objRefParentHistory", historyList.content);
+            Set(controller, "crHistoryTopGlow", Child(history, "TopGlow").AddComponent<CanvasRenderer>());
+            Set(controller, "crHistoryBottomGlow", Child(history, "BottomGlow").AddComponent<CanvasRenderer>());
+            GameObject historyRow = Child(history, "HistoryItem");
+            historyRow.SetActive(false);
+            historyRow.AddComponent<CanvasGroup>();
+            Child(historyRow, "imgBase").AddComponent<Image>();
+            Child(Child(historyRow, "parent-date"), "txtDate").AddComponent<Text>();
+            Child(Child(historyRow, "parent-time"), "txtTime").AddComponent<Text>();
+            Child(Child(historyRow, "parent-game"), "imgGame").AddComponent<RawImage>();
+            Child(Child(historyRow, "parent-rank"), "txtRank").AddComponent<Text>();
+            GameObject reward = Child(historyRow, "parent-reward");
+            foreach (string img in new[] { "imgOrange", "imgPurple", "imgGreen" })
+            {
+                GameObject go = Child(reward, img);
+                go.AddComponent<Image>();
+                Child(go, "txtAmountRewards").AddComponent<Text>();
+            }
+            Set(controller, "refHistoryItem", historyRow.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankingPlayerHistoryItem>());
+
+            // The two session tabs: previous and ongoing, each a podium (the list's first three rows) and a list.
+            foreach (string tab in new[] { "Previous", "OnGoing" })
+            {
+                GameObject page = Child(panel, tab);
+                Set(controller, "cg" + tab, page.AddComponent<CanvasGroup>());
+                string list = tab == "OnGoing" ? "current" : "previous";
+                string empty = tab == "OnGoing" ? "Current" : "Previous";
+                Set(controller, "cg" + empty + "Empty", Child(page, "Empty").AddComponent<CanvasGroup>());
+                Set(controller, "txt" + empty + "EmptySession", Child(page, "txtEmptySession").AddComponent<Text>());
+                Set(controller, "txt" + empty + "EmptyPlayer", Child(page, "txtEmptyPlayer").AddComponent<Text>());
+                Set(controller, tab == "OnGoing" ? "txtCurrentGameTitle" : "txtPrevGameTitle", Child(page, "txtGameTitle").AddComponent<Text>());
+                Set(controller, "imgBase" + tab, Child(page, "imgBase").AddComponent<Image>());
+                Set(controller, "imgGame" + tab + "Session", Child(page, "imgGame").AddComponent<RawImage>());
+                ScrollRect players = List(page, list + "PlayerListScrollRect");
+                Set(controller, list + "PlayerListScrollRect", players);
+                Set(controller, "objRefParent" + tab, players.content);
+                Set(controller, "cr" + empty + "TopGlow", Child(page, "TopGlow").AddComponent<CanvasRenderer>());
+                Set(controller, "cr" + empty + "BottomGlow", Child(page, "BottomGlow").AddComponent<CanvasRenderer>());
+                string prefix = tab == "OnGoing" ? "onGoingPlayer" : "previousPlayer";
+                Set(controller, prefix + "Champion", RankRow(players.content, "Champion"));
+                Set(controller, prefix + "Second", RankRow(players.content, "Second"));
+                Set(controller, prefix + "Third", RankRow(players.content, "Third"));
+                var template = RankRow(page, "LeaderboardPlayerItem");
+                template.gameObject.SetActive(false);
+                Set(controller, "refLeaderboardPlayerItem" + tab, template);
+            }
+            GameObject onGoing = panel.transform.Find("OnGoing").gameObject;
+            Set(controller, "txtOnGoingPlayerCount", new[] { Child(onGoing, "txtPlayerCount").AddComponent<Text>(), Child(onGoing, "txtPlayerCount2").AddComponent<Text>() });
+            Set(controller, "txtOnGoingDateTime", new[] { Child(onGoing, "txtDateTime").AddComponent<Text>(), Child(onGoing, "txtDateTime2").AddComponent<Text>() });
+            Set(controller, "cgInstruction", Child(onGoing, "Instruction").AddComponent<CanvasGroup>());
+            Image filler = Child(onGoing, "imgDownloadProgressFiller").AddComponent<Image>();
+            filler.type = Image.Type.Filled;
+            Set(controller, "imgDownloadProgressFiller", filler);
+            GameObject previous = panel.transform.Find("Previous").gameObject;
+            Set(controller, "txtPreviousPlayerCount", Child(previous, "txtPlayerCount").AddComponent<Text>());
+            Set(controller, "txtPreviousDateTime", Child(previous, "txtDateTime").AddComponent<Text>());
+            Set(controller, "cgLoading", Child(panel, "Loading").AddComponent<CanvasGroup>());
+            Set(controller, "spriteUnknown", new Texture2D(2, 2));
+            Dress(root);
+            root.SetActive(true);
+        }
+
+        // A leaderboard row of the star-ranking panel: rank (with the podium medals), name, won amount and reward.
+        static PelveRix.Lobby.GameMode.StarRanking.StarRankingLeaderboardPlayerInfoController RankRow(Transform parent, string name)
+        {
+            GameObject row = Child(parent.gameObject, name);
+            row.AddComponent<CanvasGroup>();
+            Child(row, "imgBackground").AddComponent<Image>();
+            GameObject details = Child(row, "parent-details");
+            Child(details, "txtName").AddComponent<Text>();
+            Child(details, "txtAmount").AddComponent<Text>();
+            GameObject rank = Child(row, "parent-rank");
+            Child(rank, "txtRank").AddComponent<Text>();
+            foreach (string medal in new[] { "imgFirst", "imgSecond", "imgThird" }) Child(rank, medal).AddComponent<Image>();
+            GameObject rewards = Child(row, "parent-rewards");
+            Child(rewards, "txtAmountRewards").AddComponent<Text>();
+            foreach (string img in new[] { "imgOrange", "imgPurple", "imgGreen" }) Child(rewards, img).AddComponent<Image>();
+            return row.AddComponent<PelveRix.Lobby.GameMode.StarRanking.StarRankingLeaderboardPlayerInfoController>();
+        }
+
+        static PelveRix.Lobby.GameMode.StarRanking.StarRankingLeaderboardPlayerInfoController RankRow(GameObject parent, string name)
+        {
+            return RankRow(parent.transform, name);
+        }
+
+        static ScrollRect List(GameObject parent, string name)
+        {
+            ScrollRect scroll = Child(parent, name).AddComponent<ScrollRect>();
+            scroll.content = Child(scroll.gameObject, "Content").GetComponent<RectTransform>();
+            return scroll;
         }
 
         // ---------------- scene 400: BriveMex.Tournament ----------------

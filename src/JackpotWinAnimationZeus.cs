@@ -165,7 +165,7 @@ public class JackpotWinAnimationZeus : MonoBehaviour
         if (audioManager != null)
         {
             audioManager.PlayJackpotWinAnimationBGM ();
-            audioManager.PlaySfx(audioManager.clip.customJackpotSound[2], true);
+            audioManager.PlaySfx(audioManager.clip.customJackpotSound[2], null, true);
         }
         else
         {

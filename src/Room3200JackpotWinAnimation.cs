@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using ValbeTia.SlotMachine;
 
 /// <summary>
 /// Full-screen jackpot celebration. It fades in a backdrop and counts the payout up from zero, then

@@ -42,7 +42,7 @@ public class SymbolReelTopHider : MonoBehaviour
                     replaceSymbolId,
                     posIndex,
                     ReelObject.GenerateSymbolVariant.Replace,
-                    ReelSymbolState.Spining
+                    ReelSymbolState.Spining, -1, Vector2.zero
                 );
         }
     }

@@ -105,7 +105,7 @@ public class YetiAnimationState : MonoBehaviour
         GetComponent<Animator>().Play("excited");
     }
 
-    private void AnimateYetiFreeSpinYes(bool isShowing, int winIconCode, int totalKindOfWin, int iconPos)
+    private void AnimateYetiFreeSpinYes()
     {
         SoundManager.PlaySFX(yesSfx);
         GetComponent<Animator>().Play("yes");

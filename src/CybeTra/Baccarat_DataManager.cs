@@ -66,13 +66,7 @@ namespace CybeTra
         /// </summary>
         private void Awake()
         {
-            if (instance != null && instance != this)
-            {
-                DestroyImmediate(gameObject);
-                return;
-            }
-            instance = this;
-            DontDestroyOnLoad(gameObject);
+            Baccarat_KeptObject.Keep(ref instance, this);
         }
 
         private void Start()
@@ -95,10 +89,7 @@ namespace CybeTra
 
         private void OnDestroy()
         {
-            if (instance == this)
-            {
-                instance = null;
-            }
+            Baccarat_KeptObject.Release(ref instance, this);
         }
 
         #region Connection

@@ -229,6 +229,7 @@ namespace GameServer
             body = null;
             contentType = "image/png";
             httpStatus = 200;
+            if (AnswerMiniGameBundle(path, ref body, ref contentType)) return true;
             if (path.StartsWith("/download/avatars/", StringComparison.Ordinal))
             {
                 string url = BaseUrl + path;

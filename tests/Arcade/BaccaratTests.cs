@@ -128,6 +128,9 @@ namespace Tests.Arcade
             using (ArcadeRun run = SitAtTable())
             {
                 run.Do("click landscapeTopView/menuButton");
+                // Opening the menu keeps the volumes (the sliders show them in percent).
+                Assert.Equal("100", run.TextOf("menuView/musicText"));
+                Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<CybeTra.Sound.Baccarat_MusicController>().GetMusicVolume());
                 run.Do("click menuView/languageBtn");
                 // The round name is written in Chinese from the next round on.
                 Assert.True(run.WaitFor(() => run.TextOf("landscapeInfoView/roundNameObj").Contains("牌局"), 20));

@@ -26,6 +26,10 @@ namespace Tests.Arcade
                 Assert.Equal(HorseRacingGameController.RaceState.Finished, race.State);
                 Assert.Equal(1000 - 500 + 10000, race.Balance);
                 Assert.Same(race.LastWinning, race.History[0]);
+                // The result as the scene shows it.
+                Assert.Equal(race.LastWinning.winner1 + " - " + race.LastWinning.winner2 + " x400", run.TextOf("HorseRacing/Game/resultText"));
+                Assert.Equal("10,500.00", run.TextOf("HorseRacing/Game/balanceText"));
+                Assert.Equal("Bet 500.00  Payout 10,000.00", run.TextOf("HorseRacing/Game/payoutText"));
                 Assert.Equal(HorseRacingGameController.HISTORY_LENGTH, race.History.Count);
             }
         }

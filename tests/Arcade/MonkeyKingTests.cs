@@ -1,7 +1,8 @@
-// Tests of the MonkeyKing job (bets, roulette, result, statement) over its HTTP service, and a bet above the balance.
+// Tests of the MonkeyKing job (bets, roulette, result, battle bonus, statement) over its HTTP service, and a bet above the balance.
 using System.Globalization;
 using Player;
 using UnityEngine;
+using UnityEngine.StandIn;
 using ValbeTia.Arcade.MonkeyKing;
 using Xunit;
 
@@ -12,11 +13,13 @@ namespace Tests.Arcade
         const string Panel = "MonkeyKing/BetPanel/";
 
         /// <param name="betSeconds">betting time of a round: the result stays up 7.5 s, so a shorter round would show the next round's win</param>
-        static ArcadeRun Open(double balance = 0, double betSeconds = 9)
+        /// <param name="bonusOneIn">one round in this many brings a battle bonus</param>
+        static ArcadeRun Open(double balance = 0, double betSeconds = 9, int bonusOneIn = 20)
         {
             ArcadeRun run = new ArcadeRun(ArcadeScenes.MonkeyKingScene, () =>
             {
                 ArcadeScenes.MonkeyKingServer.BetSeconds = betSeconds;
+                ArcadeScenes.MonkeyKingServer.BonusOneIn = bonusOneIn;
                 if (balance > 0)
                 {
                     ArcadeScenes.MonkeyKingServer.AcceptTicket(ArcadeScenes.DirectTicket, "guest-direct", balance);
@@ -60,6 +63,27 @@ namespace Tests.Arcade
                 Assert.True(run.WaitFor(() => run.IsShown("statementDataContainer/statementDataPrefab(Clone)/txtTotalBet"), 5));
                 Assert.Equal("100", run.TextOf("statementDataContainer/statementDataPrefab(Clone)/txtTotalBet"));
                 Assert.Equal(win.ToString(), run.TextOf("statementDataContainer/statementDataPrefab(Clone)/txtTotalWin"));
+            }
+        }
+
+        [Fact]
+        public void M1_BattleBonus_TheBattleIsFoughtThenTheRoundIsPaid()
+        {
+            using (ArcadeRun run = Open(0, 9, 1))
+            {
+                run.Do("click " + Panel + "chipButtons1");
+                run.Do("click Icon22");
+                Assert.True(run.WaitFor(() => run.TextOf(Panel + "balanceText") == "99,950.00", 5));
+
+                Assert.True(run.WaitFor(() => Controller().State == MonkeyKingGameState.Result, 20));
+                GameData result = Controller().CurrentGameData;
+                Assert.NotEqual(0, result.resultBonusType);
+                Assert.True(run.WaitFor(() => Engine.Find("Battle/battlePanel").GetComponent<CanvasGroup>().alpha == 1, 10), "no battle");
+
+                // The roulette stops once the fight is over; then the win, bonus included, is paid.
+                double win = result.GetTotalWin;
+                Assert.True(run.WaitFor(() => run.TextOf(Panel + "winText") == win.ToString("#,##0.00", CultureInfo.InvariantCulture), 40));
+                Assert.Equal(99950 + win, ArcadeScenes.MonkeyKingServer.GetBalance("guest-direct"));
             }
         }
 

@@ -127,6 +127,52 @@ namespace Tests.Fish
         }
 
         [Fact]
+        public void Fish10BarsAutoShootAndLeave()
+        {
+            AppSession app = InRoom(fromLobby: true, scene: "SM_AC_Fish10");
+            try
+            {
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/AutoOn") && FishScenes.FishServer.GetCredit(FishScenes.DirectPlayer) < FishServer.START_CREDIT), "auto shot not on");
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => !app.IsShown(Own + "/Gun/AutoOn")), "auto shot not off");
+                app.Do("click OptionArrow");
+                app.Do("click HomeButton");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not reached, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => !FishScenes.FishServer.HasSession(FishScenes.DirectPlayer)), "still connected");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void DinoPrototypeMapFromItsLobbyIsPaidAndLeaves()
+        {
+            AppSession app = InRoom(ticket: FishScenes.DirectTicket, scene: FishScenes.DinoLobbyScene);
+            try
+            {
+                Assert.True(app.WaitFor(() => app.TextOf("Lobby/Info/Username") == FishScenes.DirectPlayer), "not connected");
+                app.Do("click SelectMap1");
+                app.Do("click EnterMap1");
+                Assert.True(app.WaitForScene(FishScenes.DinoMapScene), "map not loaded");
+                Assert.True(app.WaitFor(() => app.TextOf("SeatHolder/Seat1/User/Name") == FishScenes.DirectPlayer), "own seat not taken");
+                double low = double.MaxValue;
+                bool paid = app.WaitFor(() =>
+                {
+                    if (Time.frameCount % 20 == 0) Engine.PressKey(KeyCode.Mouse0);
+                    double now = FishScenes.FishServer.GetCredit(FishScenes.DirectPlayer);
+                    if (now > low) return true;
+                    low = Math.Min(low, now);
+                    return false;
+                }, 60f);
+                Assert.True(paid, "no catch paid");
+                app.Do("click MenuToggle");
+                app.Do("click HomeButton");
+                Assert.True(app.WaitForScene(FishScenes.DinoLobbyScene), "Dino lobby not reached");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
         public void ServerSeatPlaysBeside()
         {
             AppSession app = InRoom();
@@ -184,6 +230,9 @@ namespace Tests.Fish
         [InlineData("SM_AC_Fish5")]
         [InlineData("SM_AC_Fish9")]
         [InlineData("SM_AC_MicroFish")]
+        [InlineData("SM_AC_Fish10")]
+        [InlineData("SM_AC_LiKuiFish")]
+        [InlineData("SM_AC_Dino2")]
         public void OtherFamilyRoomSitsFiresAndIsPaid(string scene)
         {
             AppSession app = InRoom(scene: scene);

@@ -1,6 +1,6 @@
 // Issue 7 (G3 slot room 7300): the room's jobs played through its own code (scene 100 as the Player sets it up) against
 // the slot server stand-in: enter the room, spin, win lines, bet change, auto spin, free spins, back to the lobby, and
-// the error a spin gets with too low a balance.
+// the error a spin gets with too low a balance; room 4400 (scene 110): its tile, pre-free-spin fight and jackpot fight.
 using System;
 using GameServer.Slot;
 using Player;
@@ -18,12 +18,15 @@ namespace Tests.Slot
             public readonly AppSession App;
             public SlotServer Server { get { return SlotScenes.SlotServer; } }
 
-            public Room(long balance)
+            readonly string scene;
+
+            public Room(long balance, string scene = SlotScenes.Room7300Scene)
             {
+                this.scene = scene;
                 App = new AppSession(lobby => SlotScenes.StartServers(lobby));
                 Assert.True(App.WaitForScene("_newAppLoginMobile"), "login scene not reached");
                 Server.AcceptTicket(SlotScenes.DirectTicket, "tester", balance);
-                SceneManager.LoadScene(SlotScenes.Room7300Scene);
+                SceneManager.LoadScene(scene);
                 Assert.True(App.WaitFor(() => App.TextOf("CoinsBalance") == Coins(balance) && Controller != null && Controller.CurrentState == SlotMachineController.SlotMachineState.Idle),
                     "room not entered; balance shows " + App.TextOf("CoinsBalance"));
                 App.WaitFor(() => false, 2.5f);
@@ -31,7 +34,7 @@ namespace Tests.Slot
 
             public SlotMachineController Controller
             {
-                get { UnityEngine.GameObject go = UnityEngine.StandIn.Engine.Find(SlotScenes.Room7300Scene); return go == null ? null : go.GetComponent<SlotMachineController>(); }
+                get { UnityEngine.GameObject go = UnityEngine.StandIn.Engine.Find(scene); return go == null ? null : go.GetComponent<SlotMachineController>(); }
             }
 
             public int Count(string method)
@@ -197,6 +200,95 @@ namespace Tests.Slot
                 Assert.False(room.App.IsShown("FreeSpinSummary/CollectButton"));
                 Assert.Equal(1, room.Count("Spin"));
                 Assert.Equal(room.Server.BalanceOf("tester"), room.Controller.SlotDataHandler.CoinBalance);
+            }
+        }
+
+        [Fact]
+        public void Room4400OpensFromItsTileAndSpins()
+        {
+            AppSession app = new AppSession(lobby => SlotScenes.StartServers(lobby));
+            try
+            {
+                app.LogInToLobby();
+                app.Do("click BtnFilterSlot");
+                app.Do("click \"Slot 4400\"");
+                // A first visit downloads the room's bundle; the next click opens it.
+                if (!app.WaitForScene(SlotScenes.Room4400Scene, 5f))
+                {
+                    app.Do("click \"Slot 4400\"");
+                }
+                Assert.True(app.WaitForScene(SlotScenes.Room4400Scene), "room not opened, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => app.TextOf("CoinsBalance") == Coins(1000)), "balance shows " + app.TextOf("CoinsBalance"));
+                app.WaitFor(() => false, 2.5f);
+                app.Do("click startSpinButton");
+                Assert.True(app.WaitFor(() => Array.FindAll(SlotScenes.SlotServer.Requests(), r => r.EndsWith("/Spin")).Length == 1
+                    && app.TextOf("CoinsBalance") == Coins(SlotScenes.SlotServer.BalanceOf("P10001"))), "spin not played");
+                // The room's line bets end at 50: 1,000 on its 20 lines.
+                app.WaitFor(() => false, 3f);
+                app.Do("click toMaxButton");
+                Assert.Equal("1,000", app.TextOf("NormalPlayBar/betAmountText"));
+            }
+            finally
+            {
+                app.Dispose();
+                SlotScenes.StopServers();
+            }
+        }
+
+        [Fact]
+        public void Room4400PreFreeSpinFightStartsTheFreeSpins()
+        {
+            using (Room room = new Room(5000, SlotScenes.Room4400Scene))
+            {
+                room.Server.Room("4400").FreeSpinCount = 4;
+                room.Server.ForceNext = new[] { new[] { 2, 5, 6 }, new[] { 6, 7, 8 }, new[] { 7, 2, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 2 } };
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("PreFreeSpinFight/FightButton")), "no pre-free-spin game");
+                Assert.Equal("0", room.App.TextOf("PreFreeSpinFight/FreeSpinCount"));
+                // The first free spin lands a wild (reel 3, top row): it sticks through the free spins.
+                room.Server.ForceNext = new[] { new[] { 5, 6, 7 }, new[] { 8, 9, 10 }, new[] { 1, 5, 6 }, new[] { 7, 8, 9 }, new[] { 10, 5, 6 } };
+                room.App.Do("click FightButton");
+                // The hits count the award up; its end sends the PreFreeSpin request, then the free spins run.
+                Assert.True(room.App.WaitFor(() => room.Count("PreFreeSpin") == 1, 30f), "no PreFreeSpin request");
+                Assert.Equal("4", room.App.TextOf("FreeSpinCount"));
+                Assert.True(room.App.WaitFor(() => room.Controller.GetCurrentLayout() == SlotMachineController.MainLayoutHandler.Layout.FreeSpin
+                    && !room.App.IsShown("PreFreeSpinFight")), "free spins not entered");
+                Assert.True(room.App.WaitFor(() => room.Count("FreeSpin") >= 4 && room.App.IsShown("FreeSpinSummary/CollectButton"), 60f),
+                    "no summary after " + room.Count("FreeSpin") + " free spins");
+                Assert.True(room.App.IsShown("StickyWildLayer/StickyWild(Clone)"), "no sticky wild");
+                // The last free spin still shows it.
+                Assert.Contains(1, room.Controller.GetReelController.GetSymbolIds()[2]);
+                room.App.Do("click CollectButton");
+                Assert.True(room.App.WaitFor(() => room.Controller.GetCurrentLayout() == SlotMachineController.MainLayoutHandler.Layout.Normal
+                    && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle), "not back to base play");
+                Assert.False(room.App.IsShown("StickyWildLayer/StickyWild(Clone)"));
+                Assert.Equal(room.Server.BalanceOf("tester"), room.Controller.SlotDataHandler.CoinBalance);
+            }
+        }
+
+        [Fact]
+        public void Room4400JackpotFightRevealsTheTierAndPays()
+        {
+            using (Room room = new Room(5000, SlotScenes.Room4400Scene))
+            {
+                // Jackpot symbols (11) on reels 1 to 3: the Mini (type 3), 500 plus this spin's share.
+                room.Server.ForceNext = new[] { new[] { 11, 5, 6 }, new[] { 11, 6, 7 }, new[] { 11, 7, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+                room.App.Do("click startSpinButton");
+                // Each enemy knocked out reveals a tier; three Mini reveals end the game.
+                for (int hits = 0; hits < 4 && !room.App.IsShown("MiniReveals/MiniReveal3"); hits++)
+                {
+                    string enemy = hits % 2 == 0 ? "WomanButton" : "ManButton";
+                    Assert.True(room.App.WaitFor(() => room.App.IsShown(enemy)), "no " + enemy);
+                    room.App.Do("click " + enemy);
+                    room.App.WaitFor(() => !room.App.IsShown(enemy), 5f);
+                }
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("MiniReveals/MiniReveal3")), "Mini not revealed three times");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("JackpotWin/JackpotCollectButton") && room.App.TextOf("JackpotWinAmount") == Coins(501)),
+                    "jackpot win shows " + room.App.TextOf("JackpotWinAmount"));
+                Assert.False(room.App.IsShown("JackpotFight"));
+                room.App.Do("click JackpotCollectButton");
+                Assert.True(room.App.WaitFor(() => room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle && !room.App.IsShown("JackpotWin")), "not back to play");
+                Assert.Equal(5000 - 20 + 501, room.Server.BalanceOf("tester"));
             }
         }
 

@@ -189,6 +189,25 @@ namespace Tests.Slot
         }
 
         [Fact]
+        public void Room_4400_trigger_awards_the_spins_pending_until_its_pre_free_spin()
+        {
+            server.AcceptTicket("T-44", "tester", 10000);
+            Login("4400", "T-44");
+            int sc = server.Room("4400").ScatterId;
+            server.ForceNext = Grid(new[] { sc, 9, 8 }, new[] { 7, sc, 8 }, new[] { 6, 9, sc }, new[] { 9, 10, 4 }, new[] { 8, 7, 6 });
+            JsonObject r = Spin("4400", "T-44", 1);
+            Assert.Equal(2, (int)r["CurrentMode"]);
+            Assert.Equal(10, (int)r["TotalFreeSpins"]);
+            // Neither a base spin nor a free spin is played before the pre-free-spin request.
+            Assert.Equal(40701, (int)Spin("4400", "T-44", 1)["Status"]);
+            Assert.Equal(400, (int)FreeSpin("4400", "T-44", 1)["Status"]);
+            JsonObject p = Post("PreFreeSpin", new JsonObject { ["ProtocolVersion"] = "25.0.0", ["SessionId"] = "T-44", ["Client"] = 1, ["SlotId"] = "4400", ["FreeType"] = 1 });
+            Assert.Equal(1, (int)p["CurrentMode"]);
+            Assert.Equal(10, (int)p["TotalFreeSpins"]);
+            Assert.Equal(2, (int)FreeSpin("4400", "T-44", 1)["Multiplier"]);
+        }
+
+        [Fact]
         public void Too_low_a_balance_gets_the_insufficient_coins_status()
         {
             server.AcceptTicket("T-6", "poor", 30);

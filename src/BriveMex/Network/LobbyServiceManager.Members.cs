@@ -11,8 +11,8 @@ public partial class LobbyServiceManager
     {
         public string live22cashUrl;
         public string newsLinkUrl;
-        public string starRankDomainUrl;
-        public string starRankServicePath;
+        public string starRankDomainUrl = System.Environment.GetEnvironmentVariable("STAR_RANK_SERVER_URL"); // stand-in setting: the star-rank service
+        public string starRankServicePath = System.Environment.GetEnvironmentVariable("STAR_RANK_SERVICE_PATH"); // stand-in setting: its service path
     }
 
     /// <summary>

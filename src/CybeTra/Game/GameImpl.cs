@@ -34,13 +34,10 @@ namespace CybeTra.Game
         /// </summary>
         private void Awake()
         {
-            if (instance != null && instance != this)
+            if (!Baccarat_KeptObject.Keep(ref instance, this))
             {
-                DestroyImmediate(gameObject);
                 return;
             }
-            instance = this;
-            DontDestroyOnLoad(gameObject);
             musicVolume = PlayerPrefs.GetFloat(KEY_MUSIC, 1f);
             sfxVolume = PlayerPrefs.GetFloat(KEY_SFX, 1f);
             languageCode = PlayerPrefs.GetInt(KEY_LANGUAGE, 0);
@@ -109,10 +106,7 @@ namespace CybeTra.Game
 
         private void OnDestroy()
         {
-            if (instance == this)
-            {
-                instance = null;
-            }
+            Baccarat_KeptObject.Release(ref instance, this);
         }
 
         /// <summary>
@@ -151,28 +145,32 @@ namespace CybeTra.Game
         public void SetMusicVolume(float value)
         {
             musicVolume = value;
-            if (loadFromOnes)
-            {
-                gameHelper.SetMusicVolume(value);
-            }
-            else
-            {
-                PlayerPrefs.SetFloat(KEY_MUSIC, value);
-                PlayerPrefs.Save();
-            }
+            SaveVolume(KEY_MUSIC, value);
         }
 
         public void SetSfxVolume(float value)
         {
             sfxVolume = value;
-            if (loadFromOnes)
+            SaveVolume(KEY_SFX, value);
+        }
+
+        /// <summary>
+        /// To the host when the game was started from it, else to PlayerPrefs under key.
+        /// </summary>
+        private void SaveVolume(string key, float value)
+        {
+            if (!loadFromOnes)
             {
-                gameHelper.SetSfxVolume(value);
+                PlayerPrefs.SetFloat(key, value);
+                PlayerPrefs.Save();
+            }
+            else if (key == KEY_MUSIC)
+            {
+                gameHelper.SetMusicVolume(value);
             }
             else
             {
-                PlayerPrefs.SetFloat(KEY_SFX, value);
-                PlayerPrefs.Save();
+                gameHelper.SetSfxVolume(value);
             }
         }
 

@@ -5,34 +5,38 @@ using UnityEngine;
 namespace CybeTra.Sound
 {
     /// <summary>
-    /// Loops the game music on one AudioSource. The volume (0 to 1) is GameImpl's music volume;
-    /// PlayOn and PlayOff switch it between the last audible value and 0.
+    /// Loops the game music on one AudioSource, at the music volume (Baccarat_VolumeController).
     /// </summary>
-    public class Baccarat_MusicController : MonoBehaviour
+    public class Baccarat_MusicController : Baccarat_VolumeController
     {
         [SerializeField] private AudioSource musicSource;
         [SerializeField] private AudioClip gameMusic;
         [SerializeField] private AudioClip buttonClip;
 
-        private float musicVolume = 1f;
-        private float lastVolume = 1f;
-
-        private void Awake()
+        protected override void Awake()
         {
             if (musicSource == null)
             {
                 musicSource = gameObject.AddComponent<AudioSource>();
             }
-            GameImpl gameImpl = FindObjectOfType<GameImpl>();
-            if (gameImpl != null)
-            {
-                musicVolume = gameImpl.musicVolume;
-            }
-            if (musicVolume > 0)
-            {
-                lastVolume = musicVolume;
-            }
-            musicSource.volume = musicVolume;
+            base.Awake();
+            musicSource.volume = volume;
+        }
+
+        protected override float SavedVolume(GameImpl gameImpl)
+        {
+            return gameImpl.musicVolume;
+        }
+
+        protected override void SaveVolume(GameImpl gameImpl, float value)
+        {
+            gameImpl.SetMusicVolume(value);
+        }
+
+        protected override void ChangeVolume(float value)
+        {
+            base.ChangeVolume(value);
+            musicSource.volume = volume;
         }
 
         /// <summary>
@@ -42,45 +46,23 @@ namespace CybeTra.Sound
         {
             musicSource.clip = gameMusic;
             musicSource.loop = true;
-            musicSource.volume = musicVolume;
+            musicSource.volume = volume;
             musicSource.Play();
         }
 
         public float GetMusicVolume()
         {
-            return musicVolume;
+            return volume;
         }
 
         public void SetMusicVolume(float value)
         {
-            musicVolume = Mathf.Clamp01(value);
-            if (musicVolume > 0)
-            {
-                lastVolume = musicVolume;
-            }
-            musicSource.volume = musicVolume;
-            GameImpl gameImpl = FindObjectOfType<GameImpl>();
-            if (gameImpl != null)
-            {
-                gameImpl.SetMusicVolume(musicVolume);
-            }
+            ChangeVolume(value);
         }
 
         public bool MusicCondition()
         {
-            return musicVolume > 0;
-        }
-
-        public void PlayOn()
-        {
-            SetMusicVolume(lastVolume > 0 ? lastVolume : 1f);
-        }
-
-        public void PlayOff()
-        {
-            float keep = musicVolume > 0 ? musicVolume : lastVolume;
-            SetMusicVolume(0);
-            lastVolume = keep;
+            return volume > 0;
         }
 
         /// <summary>

@@ -7,10 +7,9 @@ namespace CybeTra.Sound
 {
     /// <summary>
     /// One clip per cue. Every cue plays on its own AudioSource, removed when the clip ends, so
-    /// sounds never cut each other off. The volume (0 to 1) is GameImpl's sfx volume; PlayOn and
-    /// PlayOff switch it between 1 and 0.
+    /// sounds never cut each other off, at the effects volume (Baccarat_VolumeController).
     /// </summary>
-    public class Baccarat_SfxController : MonoBehaviour
+    public class Baccarat_SfxController : Baccarat_VolumeController
     {
         [Header("Buttons")]
         [SerializeField] private AudioClip popUpClip;
@@ -45,39 +44,24 @@ namespace CybeTra.Sound
         [SerializeField] private AudioClip placeYourBetClip;
         [SerializeField] private AudioClip noMoreBetClip;
 
-        private float sfxVolume = 1f;
-        private float lastVolume = 1f;
-
-        private void Awake()
+        protected override float SavedVolume(GameImpl gameImpl)
         {
-            GameImpl gameImpl = FindObjectOfType<GameImpl>();
-            if (gameImpl != null)
-            {
-                sfxVolume = gameImpl.sfxVolume;
-            }
-            if (sfxVolume > 0)
-            {
-                lastVolume = sfxVolume;
-            }
+            return gameImpl.sfxVolume;
+        }
+
+        protected override void SaveVolume(GameImpl gameImpl, float value)
+        {
+            gameImpl.SetSfxVolume(value);
         }
 
         public float GetSfxVolume()
         {
-            return sfxVolume;
+            return volume;
         }
 
         public void SetSfxVolume(float value)
         {
-            sfxVolume = Mathf.Clamp01(value);
-            if (sfxVolume > 0)
-            {
-                lastVolume = sfxVolume;
-            }
-            GameImpl gameImpl = FindObjectOfType<GameImpl>();
-            if (gameImpl != null)
-            {
-                gameImpl.SetSfxVolume(sfxVolume);
-            }
+            ChangeVolume(value);
         }
 
         /// <summary>
@@ -85,22 +69,7 @@ namespace CybeTra.Sound
         /// </summary>
         public bool SoundCondition()
         {
-            return sfxVolume > 0;
-        }
-
-        /// <summary>
-        /// Turns effects back on at the last audible volume.
-        /// </summary>
-        public void PlayOn()
-        {
-            SetSfxVolume(lastVolume > 0 ? lastVolume : 1f);
-        }
-
-        public void PlayOff()
-        {
-            float keep = sfxVolume > 0 ? sfxVolume : lastVolume;
-            SetSfxVolume(0);
-            lastVolume = keep;
+            return volume > 0;
         }
 
         public void PlayPopUp() => Play(popUpClip);
@@ -135,7 +104,7 @@ namespace CybeTra.Sound
         {
             // Nothing to play while muted, without a clip, or while the object is inactive
             // (a coroutine can't start there).
-            if (clip == null || sfxVolume <= 0 || !gameObject.activeInHierarchy)
+            if (clip == null || volume <= 0 || !gameObject.activeInHierarchy)
             {
                 return;
             }
@@ -146,7 +115,7 @@ namespace CybeTra.Sound
         {
             AudioSource source = gameObject.AddComponent<AudioSource>();
             source.clip = clip;
-            source.volume = sfxVolume;
+            source.volume = volume;
             source.Play();
             yield return new WaitForSeconds(clip.length);
             Destroy(source);

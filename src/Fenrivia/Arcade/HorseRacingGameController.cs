@@ -1,7 +1,9 @@
 // Project class (was missing): keeps the horse-racing arcade's state (player, odds, race results, history) from the server's data.
 using System;
 using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Fenrivia.Arcade
 {
@@ -10,7 +12,7 @@ namespace Fenrivia.Arcade
     /// 15 pairs: (1,2), (1,3) ... (1,6), (2,3) ... (5,6), whose odds are multiplier[0..14].
     /// OnReceiveSystemConnected starts the countdown to the next race; the start data opens the
     /// race (odds and history), the win data closes it (winners, payout, balance) and adds it to
-    /// the history, newest first.
+    /// the history, newest first. Each change of state is shown on the scene's texts.
     /// </summary>
     public class HorseRacingGameController : MonoBehaviour
     {
@@ -28,6 +30,14 @@ namespace Fenrivia.Arcade
         public event Action<HorseRacingGameController> onStateChanged;
 
         [SerializeField] private int historyLength = HISTORY_LENGTH;
+
+        [Header("View")]
+        [SerializeField] private Text stateText;
+        [SerializeField] private Text playerNameText;
+        [SerializeField] private Text balanceText;
+        [SerializeField] private Text resultText;
+        [SerializeField] private Text payoutText;
+        [SerializeField] private Text historyText;
 
         public RaceState State { get; private set; }
         public string ConnectionMessage { get; private set; }
@@ -160,9 +170,37 @@ namespace Fenrivia.Arcade
         {
             State = state;
             Debug.Log("Horse racing: " + state);
+            ShowState();
             if (onStateChanged != null)
             {
                 onStateChanged(this);
+            }
+        }
+
+        /// <summary>
+        /// The race on the texts: state, player, balance, the last race's winners and payout, and
+        /// the history (newest first, "winner1-winner2 xodds").
+        /// </summary>
+        private void ShowState()
+        {
+            SetText(stateText, State == RaceState.Connected ? State + ": " + ConnectionMessage : State.ToString());
+            SetText(playerNameText, PlayerName);
+            SetText(balanceText, Balance.ToString("#,##0.00"));
+            SetText(resultText, LastWinning == null ? string.Empty : LastWinning.winner1 + " - " + LastWinning.winner2 + " x" + LastWinning.winnerMultiply);
+            SetText(payoutText, State == RaceState.Finished ? "Bet " + BetAmount.ToString("#,##0.00") + "  Payout " + PayOut.ToString("#,##0.00") : string.Empty);
+            StringBuilder history = new StringBuilder();
+            foreach (ArcadeHistoryModel race in History)
+            {
+                history.Append(history.Length > 0 ? " | " : string.Empty).Append(race.winner1 + "-" + race.winner2 + " x" + race.winnerMultiply);
+            }
+            SetText(historyText, history.ToString());
+        }
+
+        private static void SetText(Text text, string value)
+        {
+            if (text != null)
+            {
+                text.text = value ?? string.Empty;
             }
         }
     }

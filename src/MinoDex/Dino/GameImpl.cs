@@ -55,6 +55,8 @@ namespace MinoDex.Dino {
 				port = 8800;
 			}
 
+			string standInServer = System.Environment.GetEnvironmentVariable("FISH_SERVER"); // stand-in setting: the fish server (host:port) for every environment
+			if (!string.IsNullOrEmpty(standInServer)) { url = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); }
 			dataManager.InitGame (url, port, ticket);
 
 			// Only codes 0 and 1 set a language; other codes leave the current one.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ValbeTia.Component;
 using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine

@@ -71,7 +71,7 @@ namespace ValbeTia.SlotMachine
                 // spin left; every other case moves straight on to the finish callback.
                 if (spinType == Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == Mode.MainGame && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == Mode.Normal && slotdata.freeSpinTotalCount == 0)
                         SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
 
                     // Gives the win lines 2 seconds on screen before the looping line animation
@@ -145,7 +145,7 @@ namespace ValbeTia.SlotMachine
                         // Checks the digits of the icon number: any icon whose number starts with
                         // the jackpot code counts as a jackpot symbol, so a jackpot code of 5
                         // would also match 50.
-                        bool IsJackpotSymbol = iconNo.ToString().StartsWith(((int)ECps.CPS_JACKPOT).ToString());
+                        bool IsJackpotSymbol = iconNo.ToString().StartsWith(((int)ReelManagerV2.ECps.CPS_JACKPOT).ToString());
                         if (IsJackpotSymbol)
                         {
                             if (slotIcon != null)

@@ -97,7 +97,7 @@ namespace ValbeTia.SlotMachine
                     reSpin <= 0 && !IsAutoSpinAvailable())
                 {
                     // The spin button comes back only in normal mode with no free spins pending.
-                    if (currentMode == Model.GameModeManager.Type.NormalSlots &&
+                    if (currentMode == Mode.Normal &&
                         slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);

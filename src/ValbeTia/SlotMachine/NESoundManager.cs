@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Audio;
-using ValbeTia.UtilityBox;
+using UtilityBox;
 
 namespace ValbeTia.SlotMachine
 {

@@ -101,11 +101,17 @@ namespace ValbeTia.SlotMachine
         }
 
         /// <summary>
-        /// The free spin summary after the last free spin; continue leaves free spin mode.
+        /// Waits on the free spin pop-up: the one the feature event opened as the free spins start
+        /// (continue starts them), or else the summary after the last free spin (continue leaves
+        /// free spin mode).
         /// </summary>
         public IEnumerator ShowFreeSpin()
         {
-            OpenFreeSpinPopUp(true);
+            if (!freeSpinPopUpOpen)
+            {
+                OpenFreeSpinPopUp(true);
+            }
+
             yield return StartCoroutine(AutoContinue(() => freeSpinPopUpOpen, PressFreeSpinButton));
         }
 

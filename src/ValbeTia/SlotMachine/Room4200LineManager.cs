@@ -3,12 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 namespace ValbeTia.SlotMachine
 {
-	using App;
-	using App.Datalog;
 	using Model;
 	using Sound;
 	using UnityEngine;
-	using Utils;
+	using ValbeTia.Utils;
 	/// <summary>
 	/// Win-line presenter for this room: dims reel symbols, shows winning lines singly or together,
 	/// and swaps English or Chinese artwork when the language changes.

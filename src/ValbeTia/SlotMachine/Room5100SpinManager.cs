@@ -136,7 +136,7 @@ namespace ValbeTia.SlotMachine
 				if (isItBigWin)
 				{
 					slotdata.totalWin = totalCoinsWin;
-					ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoBigWinEvent();
+					ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoBigWinEvent(true);
 					yield return new WaitForSeconds(AnimateBigWinWildSymbols());
 					currentSlotMachine.ShowBigWin();
 				}
@@ -145,7 +145,7 @@ namespace ValbeTia.SlotMachine
 				// spin. Free-spin, bonus or zero-line results finish straight away.
 				if (spinType == SpinManager.Type.Spin && reSpin <= 0 && (!IsAutoSpinAvailable()))
 				{
-					if (currentMode == SpinManager.GameMode.Normal && slotdata.freeSpinTotalCount == 0)
+					if (currentMode == SpinManager.Mode.Normal && slotdata.freeSpinTotalCount == 0)
 					{
 						SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
 					}
@@ -359,7 +359,7 @@ namespace ValbeTia.SlotMachine
 		{
 			isFreeSpinFromLogin = callFromLogin;
 			StartCoroutine(SM_PlayControllerManager.Instance.TempPressEffect());
-			ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoInputDisabled(isDisable: true);
+			ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoInputDisabled(true);
 			slotdata.totalWin = 0L;
 			yield return new WaitForSeconds(REEL_WAIT_TIME);
 			PlayFreeSpinWinSFX();
@@ -367,13 +367,13 @@ namespace ValbeTia.SlotMachine
 			HighLightFreeSpinSymbol();
 			GetReelSymbolsDoAnimation(SpinManager.ReelAnimation.FreeSpin);
 			yield return new WaitForSeconds(FreeSpinTimeDelay());
-			SM_PlayControllerManager.Show(val: false);
+			SM_PlayControllerManager.Show(false);
 			AutoSpinStopFunction();
 			enterFreeSpinMode = true;
 			audioMixerManager.StopAudioSourceSFX();
 			ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoShowEnterFeaturePopUp(1);
 			ShowSymbol();
-			if (currentMode == SpinManager.GameMode.BonusWin)
+			if (currentMode == SpinManager.Mode.Bonus)
 			{
 				PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
 				(audioMixerManager as WinBgmGameAudioManager).PlayBGMFadeOut();
@@ -428,7 +428,7 @@ namespace ValbeTia.SlotMachine
 			HideStickyWild(isHide: false);
 			(currentSlotMachine as SlotMachineP052).ToastMessageObject().transform.localScale = new Vector3(1f, 1f, 1f);
 			SM_PlayControllerManager.Instance.ResetCoinTxtSize();
-			SM_FreeSpinControllerManager.Instance.ShowSpinButton(show: false);
+			SM_FreeSpinControllerManager.Instance.ShowSpinButton(false);
 			(audioMixerManager as WinBgmGameAudioManager).ChangeWinBgm(audioMixerManager.clip.normalWinBgm);
 			dimSymbolsLayer.SetActive(value: false);
 			ResetWildAnimation();

@@ -93,8 +93,8 @@ namespace ValbeTia.SlotMachine
 		{
 			// Symbols stay white when they won or belong to the active feature: 25 in free spins,
 			// 3 in bonus, 5 when a jackpot is set. Every other symbol is grayed.
-			if (((currentSlotMachine.spinManager.currentMode == SpinManager.GameMode.FreeSpin && Icon == 25) ||
-				(currentSlotMachine.spinManager.currentMode == SpinManager.GameMode.Bonus && Icon == 3) ||
+			if (((currentSlotMachine.spinManager.currentMode == SpinManager.Mode.FreeSpin && Icon == 25) ||
+				(currentSlotMachine.spinManager.currentMode == SpinManager.Mode.Bonus && Icon == 3) ||
 				(currentSlotMachine.spinManager.slotdata.jackpotType != -1 && Icon == 5) || isWinningSymbol)
 				)
 			{

@@ -6,11 +6,9 @@ using ValbeTia.SlotMachine.Component;
 using ValbeTia.Common;
 using ValbeTia.SlotMachine.Controller;
 using System;
-using ValbeTia.SlotMachine.Utility;
 using ValbeTia.SlotMachine;
 using ValbeTia.ReportToPortal;
 using ValbeTia.GameCommon;
-using ValbeTia.SlotMachine.Common;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine
@@ -762,13 +760,13 @@ namespace ValbeTia.SlotMachine
 
 		public override void HighLightFreeSpin()
 		{
-			if (Icon == SlotMachineCore.SpecialIconForSlotMachine.SCATTER)
+			if (Icon == (int)SlotMachineCore.SpecialIconForSlotMachine.SCATTER)
 			{
 				spriteAnimator.Play((Icon).ToString());
 			}
 			// Scatters stay at full colour; every other symbol is greyed to half brightness.
 			Color color = new Color(1f, 1f, 1f, 1f);
-			if (Icon == SlotMachineCore.SpecialIconForSlotMachine.SCATTER)
+			if (Icon == (int)SlotMachineCore.SpecialIconForSlotMachine.SCATTER)
 			{
 				color = new Color(1f, 1f, 1f, 1f);
 			}
@@ -811,7 +809,7 @@ namespace ValbeTia.SlotMachine
 				return;
 			}
 
-			if (Icon == SlotMachineCore.SpecialIconForSlotMachine.SCATTER)
+			if (Icon == (int)SlotMachineCore.SpecialIconForSlotMachine.SCATTER)
 			{
 				spriteAnimator.Play(Icon + "-Animate");
 			}

@@ -3,7 +3,6 @@ using UnityEngine;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
-using ValbeTia.Game.Config;
 
 namespace ValbeTia.SlotMachine
 {

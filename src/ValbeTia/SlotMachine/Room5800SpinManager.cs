@@ -55,7 +55,7 @@ namespace ValbeTia.SlotMachine
 
             playControllerV5.disableInstantStop = true;
 
-            audioManager.StopASInSpinBgm();
+            room5800audioManager.StopASInSpinBgm();
 
             // The slightly negative z places symbols just in front of their rest depth while wins
             // are shown.

@@ -259,6 +259,21 @@ public class SM_PlayControllerManager : PanelController
         SetButton(slotMachineStopButton, false);
     }
 
+    /// <summary>
+    /// true disables the bar as above; false takes input again with the idle buttons.
+    /// </summary>
+    public virtual void DoDisablePlayControlPanel(bool isDisabled)
+    {
+        if (isDisabled)
+        {
+            DoDisablePlayControlPanel();
+            return;
+        }
+
+        inputDisabled = false;
+        NormalStateButton();
+    }
+
     public override void ShowPanel(bool boolean)
     {
         // The bar slides out of view rather than being switched off, so its coroutines

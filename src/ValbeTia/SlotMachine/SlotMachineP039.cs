@@ -1,11 +1,9 @@
 using UnityEngine;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Service;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
-using SoltaTia;
 
 namespace ValbeTia.SlotMachine
 {
@@ -54,7 +52,7 @@ namespace ValbeTia.SlotMachine
 
         public override string JackpotName()
         {
-            return GameServer.P039.JackpotName();
+            return OneSGameServer.GameServer.P039.JackpotName();
         }
     }
 

@@ -1,5 +1,3 @@
-using LordaVex;
-using OneSAPI;
 using UnityEngine;
 using ValbeTia.Utils;
 namespace ValbeTia.SlotMachine
@@ -50,7 +48,7 @@ namespace ValbeTia.SlotMachine
 
         public override string JackpotName()
         {
-            return LordaVex.GameServerExtension.JackpotName(LordaVexGameServer.GameServer.P042);
+            return GameServerExtension.JackpotName(OneSGameServer.GameServer.P042);
         }
     }
 }

@@ -1,9 +1,6 @@
-using LordaVex;
-using OneSAPI;
 using System;
 using UnityEngine;
 using ValbeTia.SlotMachine.Extra;
-using ValbeTia.SlotMachine.Extra.Effect;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 

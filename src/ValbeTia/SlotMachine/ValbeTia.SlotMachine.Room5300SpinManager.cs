@@ -16,6 +16,8 @@ namespace ValbeTia.SlotMachine
     /// </summary>
     public class Room5300SpinManager : ReelSpinManagerV3
     {
+        const int DO_NOT_HAS_JACKPOT = -1;
+        const float SHOW_NEW_ANIMATION_DELAY = 0.2f;
         public GameObject preFreeSpin;
 
         private Room5300AudioManager room5300audioManager;
@@ -323,7 +325,7 @@ namespace ValbeTia.SlotMachine
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(ActionSpinType.TYPE_FREE_SPIN_SHOW_POPUP);
+            SlotMachineEvent.DoShowEnterFeaturePopUp((int)PopUpManagerV1.FeatureType.FreeSpin);
 
             // When entering from bonus mode, the selection popup is shown and the game mode
             // switches back to normal.

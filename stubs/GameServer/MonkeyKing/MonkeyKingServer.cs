@@ -25,8 +25,8 @@ namespace GameServer.MonkeyKing
     ///
     /// The wheel has 24 slots (Wheel); an icon pays its bet times IconPayout (stake included):
     /// 22 for the icons on one slot, 11 on two, 7 on three. The side bet pays 2 on B or P and 8
-    /// on T (drawn 45 / 45 / 10 %). One round in 20 brings a battle bonus (101 to 104), won one
-    /// time in two, which pays the icon bets times BonusMultiplier.
+    /// on T (drawn 45 / 45 / 10 %). One round in BonusOneIn (20) brings a battle bonus (101 to
+    /// 104), won one time in two, which pays the icon bets times BonusMultiplier.
     /// </summary>
     public class MonkeyKingServer : IDisposable
     {
@@ -48,6 +48,7 @@ namespace GameServer.MonkeyKing
         public double StartBalance { get; set; }
         public bool OpenTickets { get; set; }
         public double BetSeconds { get; set; }
+        public int BonusOneIn { get; set; }
         public Func<DateTime> Clock { get; set; }
 
         public class Round
@@ -82,6 +83,7 @@ namespace GameServer.MonkeyKing
             StartBalance = 100000;
             OpenTickets = true;
             BetSeconds = 20;
+            BonusOneIn = 20;
             Clock = () => DateTime.UtcNow;
         }
 
@@ -289,7 +291,7 @@ namespace GameServer.MonkeyKing
             round.icon = Wheel[round.position];
             double side = random.NextDouble();
             round.sideResult = side < 0.45 ? "B" : side < 0.9 ? "P" : "T";
-            if (random.Next(20) == 0)
+            if (random.Next(BonusOneIn) == 0)
             {
                 round.bonusType = 101 + random.Next(4);
                 round.bonusWin = random.Next(2);

@@ -42,6 +42,11 @@ namespace GameServer.Slot
         public bool PreFreeSpinChoice = false;
         /// <summary>PreFreeSpin choices: FreeType → (spins, multiplier).</summary>
         public int[][] FreeSpinChoices = { new[] { 15, 1 }, new[] { 10, 2 }, new[] { 5, 3 } };
+        /// <summary>With PreFreeSpinChoice: the trigger already awards FreeSpinCount spins, pending (CurrentMode 2) until the
+        /// PreFreeSpin request, whose FreeType then sets only the multiplier.</summary>
+        public bool PreFreeSpinCountFirst = false;
+        /// <summary>When true, a wild landed in a free spin stays on its place for the rest of the free spins.</summary>
+        public bool StickyWildsInFreeSpins = false;
         public int BonusMultiplier = 5;
         /// <summary>When true, a reel landing all wilds is held and the next Spin is a re-spin with it (no bet; NextRespin 1).</summary>
         public bool WildReelRespin = false;

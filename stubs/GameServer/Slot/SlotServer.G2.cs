@@ -1,9 +1,23 @@
-// Stand-in for the slot game servers: the room layouts of the G2/G1 (SlotMachineCore) rooms, whose clients read reels
-// top row first and count lines from 0.
+// Stand-in for the slot game servers: the G2/G1 (SlotMachineCore) servers, one URL path per protocol version, and their
+// room layouts (clients read reels top row first and count lines from 0).
 namespace GameServer.Slot
 {
     public partial class SlotServer
     {
+        /// <summary>
+        /// The service URL of the G2/G1 game server of protocol version "N.0.0": the path names the server ("/p051/"),
+        /// so its ServerInfo answers that version; the rooms' calls below it reach the same rooms.
+        /// </summary>
+        public string G2ServiceUrl(string protocolVersion)
+        {
+            int major;
+            if (string.IsNullOrEmpty(protocolVersion) || !int.TryParse(protocolVersion.Split('.')[0], out major))
+            {
+                return GameServiceUrl;
+            }
+            return BaseUrl + "/p" + major.ToString("000") + "/";
+        }
+
         /// <summary>
         /// A G2/G1 room: reels x rows, the room's pay lines (the row, 0 = top, on each reel) and line bets; jackpotId is
         /// the room's jackpot symbol (0 = none). Pays run from 3 of a kind up to a full line.

@@ -12,7 +12,8 @@
 //                                                    the state reply with TotalCoinsWin, SpinResult, WinningLines,
 //                                                    WinningScatter, AddFreeSpins, Multiplier, Jackpot, BonusAmount
 //   FreeSpin {…, FreeType}                           the same for one free spin (no bet; the room's multiplier)
-//   PreFreeSpin {…, SlotId (string), FreeType}       the chosen FreeType starts the pending free spins
+//   PreFreeSpin {…, SlotId (string), FreeType}       the chosen FreeType starts the pending free spins (rooms whose
+//                                                    trigger awards the count first: CurrentMode 2 until then)
 //   JackpotStatus {…}                                Grand/Major/Minor/Mini (integer strings) + *History[{TimeStamp,
 //                                                    Amount, Player, SlotId}]
 //   Bonus {…}                                        pays the pending bonus: {BonusAmount, TotalCoins}
@@ -30,7 +31,7 @@
 //
 // Accounts: a lobby ticket is accepted through AcceptTicket(ticket, user, balance); an unknown ticket opens a guest
 // account with GuestBalance coins. Balance falls by LineBet x TotalLines on Spin and rises by each win.
-// Features: 3+ scatters → free spins (or a pending choice when the room's PreFreeSpinChoice is set); 3+ bonus symbols
+// Features: 3+ scatters → free spins (rooms with StickyWildsInFreeSpins keep each wild landed in them) (or a pending choice when the room's PreFreeSpinChoice is set); 3+ bonus symbols
 // → BonusAmount (paid by Bonus); 3+ jackpot symbols → a jackpot tier (3 Mini, 4 Minor, 5 Major) paid at once; a reel of
 // wilds (rooms with WildReelRespin) → NextRespin 1, and the next Spin is a re-spin without bet that holds that reel.
 //
@@ -72,6 +73,8 @@ namespace GameServer.Slot
             public int[][] LastReels;
             public int NextRespin;
             public bool[] HeldReels;
+            /// <summary>The wilds held through the free spins (rooms with StickyWildsInFreeSpins): [reel][row], row 0 = top.</summary>
+            public bool[][] StickyWilds;
         }
 
         public class Session
@@ -170,6 +173,20 @@ namespace GameServer.Slot
                         spec.Paytable = SlotRoomSpec.RankedPaytable(10);
                         // Its wild presenter holds a reel of wilds for a re-spin (Room7300WildPresenter).
                         spec.WildReelRespin = true;
+                    }
+                    else if (slotId == "4400")
+                    {
+                        // Room 4400's scene: three scatters start its pre-free-spin game, which shows the spins awarded
+                        // and sends the PreFreeSpin request (FreeType 1) when it ends.
+                        spec.LineBets = new long[] { 1, 2, 5, 10, 25, 50 };
+                        // Its jackpot symbol, id 11 as in room 7300, pays no line.
+                        spec.SymbolCount = 11;
+                        spec.JackpotId = 11;
+                        spec.Paytable = SlotRoomSpec.RankedPaytable(10);
+                        spec.PreFreeSpinChoice = true;
+                        spec.PreFreeSpinCountFirst = true;
+                        // Its wilds stick through the free spins (Room4400_StickyWildPresenter shows them).
+                        spec.StickyWildsInFreeSpins = true;
                     }
                     Rooms[slotId] = spec;
                 }
@@ -290,7 +307,7 @@ namespace GameServer.Slot
             }
             else
             {
-                if (state.Mode == 0 || state.CurrentFreeSpins >= state.TotalFreeSpins) return Error(400, sessionId, "no free spins");
+                if (state.Mode == 0 || state.PendingChoice || state.CurrentFreeSpins >= state.TotalFreeSpins) return Error(400, sessionId, "no free spins");
                 multiplier = state.Multiplier;
                 state.CurrentFreeSpins++;
             }
@@ -320,6 +337,19 @@ namespace GameServer.Slot
                 state.NextRespin = added ? 1 : 0;
                 state.HeldReels = added ? held : null;
             }
+            if (free && spec.StickyWildsInFreeSpins)
+            {
+                if (state.StickyWilds == null) state.StickyWilds = new bool[grid.Length][];
+                for (int r = 0; r < grid.Length; r++)
+                {
+                    if (state.StickyWilds[r] == null) state.StickyWilds[r] = new bool[grid[r].Length];
+                    for (int y = 0; y < grid[r].Length; y++)
+                    {
+                        if (state.StickyWilds[r][y]) grid[r][y] = spec.WildId;
+                        else if (grid[r][y] == spec.WildId) state.StickyWilds[r][y] = true;
+                    }
+                }
+            }
             state.LastReels = grid;
             SlotRoomSpec.Evaluation e = spec.Evaluate(grid, state.LineBet, state.TotalLines, multiplier);
             long win = e.LineWin + e.ScatterWin;
@@ -330,6 +360,15 @@ namespace GameServer.Slot
                 if (!free && spec.PreFreeSpinChoice)
                 {
                     state.PendingChoice = true;
+                    if (spec.PreFreeSpinCountFirst)
+                    {
+                        state.Mode = 2;
+                        state.FreeType = -1;
+                        state.TotalFreeSpins = spec.FreeSpinCount;
+                        state.CurrentFreeSpins = 0;
+                        state.TotalRetrigger = 0;
+                        state.FreeSpinWin = 0;
+                    }
                 }
                 else
                 {
@@ -417,6 +456,7 @@ namespace GameServer.Slot
                 state.FreeType = -1;
                 state.Multiplier = 1;
                 state.TotalRetrigger = 0;
+                state.StickyWilds = null;
                 reply["CurrentMode"] = 0;
             }
             return reply;
@@ -434,7 +474,7 @@ namespace GameServer.Slot
             state.PendingChoice = false;
             state.Mode = 1;
             state.FreeType = freeType;
-            state.TotalFreeSpins = spec.FreeSpinChoices[freeType][0];
+            if (!spec.PreFreeSpinCountFirst) state.TotalFreeSpins = spec.FreeSpinChoices[freeType][0];
             state.Multiplier = spec.FreeSpinChoices[freeType][1];
             state.CurrentFreeSpins = 0;
             state.FreeSpinWin = 0;

@@ -49,11 +49,11 @@ namespace GameServer.Tournament
             return reply;
         }
 
-        /// <summary>The session before the running one; none during the first session.</summary>
+        /// <summary>The session before the running one; during the first session a session of id 0 (the app's "none").</summary>
         public JsonObject GetPrevSession(JsonObject reply, int scheduleId)
         {
             long index = Index(tournament.Now);
-            reply["Sessions"] = index == 0 ? new JsonArray() : new JsonArray(Session(SessionId(scheduleId, index - 1)));
+            reply["Sessions"] = new JsonArray(index == 0 ? new JsonObject { ["Id"] = 0, ["StartTS"] = 0, ["EndTS"] = 0, ["Rooms"] = new JsonArray() } : Session(SessionId(scheduleId, index - 1)));
             return reply;
         }
 
@@ -87,13 +87,11 @@ namespace GameServer.Tournament
             return reply;
         }
 
-        /// <summary>"sid|start|end|rank|payout|reward|gameId" for each closed session room the player played.</summary>
+        /// <summary>"sid|start|end|rank|payout|gold:purple:green|gameId" for each closed session room the player played.</summary>
         public JsonObject GetPlayerHistory(JsonObject reply, string playerId)
         {
             var lines = new JsonArray();
             long now = tournament.Now;
-            TournamentState.Player player;
-            tournament.Players.TryGetValue(playerId, out player);
             foreach (var session in rooms.OrderBy(kv => kv.Key))
             {
                 long start = StartOf(session.Key);
@@ -103,7 +101,8 @@ namespace GameServer.Tournament
                     var ranked = Ranked(session.Key, room.Key);
                     int i = ranked.FindIndex(e => e.PlayerId == playerId);
                     if (i < 0) continue;
-                    long reward = i < rankReward.Length ? tournament.InCurrency(rankReward[i], player == null ? null : player.Currency) : 0;
+                    // The reward is the rank's balls "gold:purple:green" (empty past the rewarded ranks).
+                    string reward = i < rankReward.Length ? string.Join(":", Balls(i)) : string.Empty;
                     lines.Add(string.Join("|", session.Key, start, start + SessionSeconds, i + 1, ranked[i].Won, reward, Games[room.Key - 1]));
                 }
             }
@@ -118,7 +117,8 @@ namespace GameServer.Tournament
             var bonus = new JsonArray();
             for (int rank = 0; rank < rankReward.Length; rank++)
             {
-                bonus.Add(new JsonArray(rank < 1 ? 1 : 0, rank < 3 ? 1 : 0, 1));
+                int[] balls = Balls(rank);
+                bonus.Add(new JsonArray(balls[0], balls[1], balls[2]));
             }
             var rwrd = new JsonObject();
             foreach (var currency in tournament.CurrencyRates.Keys)
@@ -132,6 +132,9 @@ namespace GameServer.Tournament
             reply["Rwrd"] = rwrd;
             return reply;
         }
+
+        // The gold, purple and green balls of a rank (0-based): gold for the first, purple for the top three, green for all rewarded.
+        static int[] Balls(int rank) { return new[] { rank < 1 ? 1 : 0, rank < 3 ? 1 : 0, 1 }; }
 
         /// <summary>Adds a win in the game's room of every schedule's running session (schedule 1 unless asked before).</summary>
         public void AddWin(string playerId, string name, string gameId, long amount)

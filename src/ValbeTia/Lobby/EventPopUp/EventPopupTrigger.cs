@@ -6,22 +6,24 @@ namespace ValbeTia.Lobby.EventPopUp
     public class EventPopUpTrigger : MonoBehaviour
     {
         [SerializeField] private string gameId; 
-        [SerializeField] private LobbyManager lobbyManager;
+        [SerializeField] private BriveMex.AppLobbyController lobbyManager;
 
         void Awake()
         {
-            lobbyManager = FindObjectOfType<LobbyManager>();
+            lobbyManager = FindObjectOfType<BriveMex.AppLobbyController>();
         }
         
         public void Trigger()
         {
-            // Only the id is set on this GameData before it is sent to the lobby. Without a
-            // LobbyManager the trigger does nothing.
-            GameData gameData = new GameData();
-            gameData.id = gameId;
+            // Only the id and the in-app web handling are set on this GameData before it is sent
+            // to the lobby. Without an AppLobbyController the trigger does nothing.
+            BriveMex.GameData gameData = new BriveMex.GameData();
+            gameData.gameId = gameId;
+            gameData.type = BriveMex.GameData.Type.HTML5;
+            gameData.webContentHandle = BriveMex.GameData.WebContentHandling.OpenInApp;
             if (lobbyManager != null)
             {
-                lobbyManager.WebContentOpenInApp(gameData);
+                lobbyManager.TriggerDoGameLogin(gameData);
             }
         }
     }

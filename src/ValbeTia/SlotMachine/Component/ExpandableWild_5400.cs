@@ -1,5 +1,6 @@
 using UnityEngine;
 using ValbeTia.SlotMachine.Sound;
+using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Component
 {

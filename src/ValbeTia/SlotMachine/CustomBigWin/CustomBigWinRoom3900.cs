@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Service;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using ValbeTia.Utils;
-using Game.Extensions;
 using ValbeTia.SlotMachine.Game;
 
 namespace ValbeTia.SlotMachine.Game

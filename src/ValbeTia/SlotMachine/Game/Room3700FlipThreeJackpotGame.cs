@@ -5,7 +5,6 @@ namespace ValbeTia.SlotMachine.Game
 	using UnityEngine;
 	using UnityEngine.Events;
 	using UnityEngine.UI;
-	using ValbeTia.UI;
 	using ValbeTia.Utils;
 
 	/// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Component;
-using ValbeTia.SlotMachine.Service;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Game

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.Component;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.Utils;
 

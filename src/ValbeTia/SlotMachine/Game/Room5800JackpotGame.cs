@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using BlackCatSystem.Component;
-using BlackCatSystem.Extension;
-using BlackCatSystem.Utility;
 using ValbeTia.API;
 using ValbeTia.Utils;
 

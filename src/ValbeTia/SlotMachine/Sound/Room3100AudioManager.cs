@@ -50,7 +50,7 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            if (playMode == GameSoundMode.Off)
+            if (playMode == BGMPlayMode.Continuous)
                 return;
 
             // Under auto spin the spin BGM is cut to -80 dB at once, with no fade.

@@ -60,8 +60,8 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            // When game-mode audio is off, the spin music is left as it is.
-            if (playMode == eGameMode.ePGM_OFF)
+            // In Continuous mode the spin music is left as it is.
+            if (playMode == BGMPlayMode.Continuous)
             {
                 return;
             }

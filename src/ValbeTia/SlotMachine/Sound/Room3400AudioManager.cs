@@ -21,7 +21,7 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            if (playMode == PlayBGMMode.STOP)
+            if (playMode == BGMPlayMode.Continuous)
                 return;
             // Mode 1 mutes BGM instantly instead of fading.
             if (spinManager.currentMode == 1)

@@ -67,8 +67,8 @@ namespace ValbeTia.SlotMachine.Sound
 		public override void PlayBGMFadeOut()
 		{
 			Debug.Log ("the music stopped????????");
-			// in null
-			if (this.playMode == PlayMode.none) {
+			// in Continuous mode
+			if (this.playMode == BGMPlayMode.Continuous) {
 				// do nothing
 				return;
 			}

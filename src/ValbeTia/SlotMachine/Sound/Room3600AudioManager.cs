@@ -66,11 +66,11 @@ namespace ValbeTia.SlotMachine.Sound
         {
             Debug.Log("the music stopped????????");
 
-            if (playMode == VMBGM_ON_SPIN_MODE.OFF) //The BGM mode is OFF
+            if (playMode == BGMPlayMode.Continuous) // Continuous mode: nothing to fade
                 return;
 
             // Free spins cut the BGM at once to -80 dB instead of fading.
-            if (spinManager.currentMode == SlotMachine.GameMode.FREE)
+            if (spinManager.currentMode == SpinManager.Mode.Free)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80f);
             }

@@ -4,7 +4,7 @@ namespace ValbeTia.SlotMachine.Sound
     using UnityEngine;
     using ValbeTia.Model;
     using ValbeTia.Utils;
-    using GameServerExtension = OneSGameServer.GameServerExtension;
+    using GameServerExtension = ValbeTia.SlotMachine.GameServerExtension;
     using GameServer = OneSGameServer.GameServer;
 
     /// <summary>

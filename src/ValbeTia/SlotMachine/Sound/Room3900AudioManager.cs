@@ -61,7 +61,7 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            if (this.playMode == BGMPlayMode.NoPlay) return;
+            if (this.playMode == BGMPlayMode.Continuous) return;
 
             if (spinManager.currentMode == 1)
             {

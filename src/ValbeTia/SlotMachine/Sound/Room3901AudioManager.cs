@@ -54,7 +54,7 @@ namespace ValbeTia.SlotMachine.Sound {
 
         public override void PlayBGMFadeOut() {
             Debug.Log("the music stopped????????");
-            if (playMode == WinBgmPlayMode.Environment) {
+            if (playMode == BGMPlayMode.Continuous) {
                 return;
             }
 

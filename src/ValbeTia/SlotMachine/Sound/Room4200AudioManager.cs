@@ -80,7 +80,7 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            if (playMode == PlayMode.Debug)
+            if (playMode == BGMPlayMode.Continuous)
             {
                 return;
             }

@@ -76,12 +76,12 @@ namespace ValbeTia.SlotMachine.Sound
             {
 
                 Debug.Log("the music stopped????????");
-                if (this.playMode == PlayMode.OFF)
+                if (this.playMode == BGMPlayMode.Continuous)
                 {
                     return;
                 }
                 // In free spins the music is cut to -80 dB at once instead of faded.
-                if (this.spinManager.currentMode == ReelSpinManagerV3.SlotMode.FREE_SPIN)
+                if (this.spinManager.currentMode == SpinManager.Mode.FreeSpin)
                 {
                     mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80f);
                     return;

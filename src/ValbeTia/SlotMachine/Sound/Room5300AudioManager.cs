@@ -81,8 +81,8 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            // In SPIN play mode the background music is left playing.
-            if(playMode == PlayMode.SPIN) return;
+            // In Continuous mode the background music is left playing.
+            if(playMode == BGMPlayMode.Continuous) return;
             if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN)
             {
                 // During free spins the music is muted at once (-80 dB) with no fade.

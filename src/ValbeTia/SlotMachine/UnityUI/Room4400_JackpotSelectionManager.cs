@@ -36,6 +36,12 @@ namespace ValbeTia.SlotMachine.UnityUI
             Room4400_JackpotPopOut.OnReset += Reset;
         }
 
+        private void OnDestroy()
+        {
+            OnEnemyDie = null;
+            Room4400_JackpotPopOut.OnReset -= Reset;
+        }
+
         // < 0 will spawn all
         public void BadGuyEntry( int Index = -1)
         {

@@ -191,6 +191,13 @@ namespace UnityEngine.StandIn
 
         public static void Reset()
         {
+            // As when play stops: every live behaviour gets OnDisable/OnDestroy, so handlers it added to static events go.
+            foreach (GameObject go in s_AllObjects.ToArray())
+            {
+                if (go.m_Destroyed || go.m_Transform.m_Parent != null) continue;
+                try { DestroyGameObject(go); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
             foreach (GameObject go in s_AllObjects.ToArray())
             {
                 go.m_Destroyed = true;

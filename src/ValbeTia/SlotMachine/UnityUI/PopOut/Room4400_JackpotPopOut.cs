@@ -18,7 +18,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
         /// <summary>
         /// Static events shared with the result and selection objects; they subscribe in Awake and
-        /// are never removed here.
+        /// unsubscribe when destroyed.
         /// </summary>
         public static System.Action OnReset;
         public static System.Action<int, int> OnEnemyDiedCallback;

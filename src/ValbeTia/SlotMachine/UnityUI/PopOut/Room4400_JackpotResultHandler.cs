@@ -26,10 +26,16 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
         private void Awake()
         {
             // Each instance takes the next type number in Awake order, so scene order decides
-            // which handler is type 0, 1 and so on; the counter is never reset here.
+            // which handler is type 0, 1 and so on; the counter starts again once they are destroyed.
             m_MyWinningType = s_WinningType = ++s_WinningType;
 
             Room4400_JackpotPopOut.OnReset += Reset;
+        }
+
+        private void OnDestroy()
+        {
+            s_WinningType = -1;
+            Room4400_JackpotPopOut.OnReset -= Reset;
         }
 
         public void Won(ref Vector3 StartLocation)

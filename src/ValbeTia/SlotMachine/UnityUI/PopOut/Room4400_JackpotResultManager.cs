@@ -29,6 +29,11 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             Room4400_JackpotPopOut.OnEnemyDiedCallback += OnEnemyDied;
         }
 
+        private void OnDestroy()
+        {
+            Room4400_JackpotPopOut.OnEnemyDiedCallback -= OnEnemyDied;
+        }
+
         public void OnEnemyDied(int WinningType, int EnemyType)
         {
             // Types other than 0 and 1 keep the previous start position.
