@@ -211,6 +211,7 @@ namespace Player
             Put(pool, "bloodPrefab", new GameObject[] { Prefab(scene + "/Blood", go => go.AddComponent<SpriteRenderer>()) });
             GameObject payout = Prefab(scene + "/Payout", go => Label(go, "Amount", string.Empty).gameObject.AddComponent<Animator>());
             Put(pool, "payoutTextPrefab", new GameObject[] { payout, payout, payout, payout });
+            SetupPayouts(poolGo, pool, scene, p);
 
             GameObject seatHolder = Child(poolGo, "SeatHolder");
             Put(pool, "seatHolder", seatHolder);
@@ -445,6 +446,7 @@ namespace Player
             audioOff.SetActive(false);
             Put(sideBar, "audioDisabledObject", audioOff);
             Put(sideBar, "helpPanelButton", TextButton(content, "InfoButton", "Help"));
+            Put(sideBar, "helpPanelView", SetupHelpPanel(game, p));
 
             GameObject bottom = game.transform.Find("BottomBar").gameObject;
             Component bar = Add(bottom, p + "BottomBarController");
@@ -467,6 +469,110 @@ namespace Player
             }
             Put(bar, "nodeProperties", nodes);
             return sideBar;
+        }
+
+        /// <summary>
+        /// Fish10's help panel (hidden until the side bar's help button shows it): a close button, the page buttons and
+        /// number, and two tabs (Fish: pages 1-2, Weapons: page 1), each a tab button, its highlight and its pages.
+        /// </summary>
+        static Component SetupHelpPanel(GameObject game, string p)
+        {
+            GameObject panel = Child(game, "HelpPanel");
+            Component help = Add(panel, p + "HelpPanelView");
+            Put(help, "exitButton", TextButton(panel, "HelpClose", "Close"));
+            Put(help, "nextButton", TextButton(panel, "HelpNext", ">"));
+            Put(help, "previousButton", TextButton(panel, "HelpPrevious", "<"));
+            Put(help, "pageNumberText", Label(panel, "PageNumber", string.Empty));
+            Type tabType = help.GetType().GetNestedType("TabProperties");
+            string[] tabs = { "Fish", "Weapons" };
+            int[] pages = { 2, 1 };
+            Array list = Array.CreateInstance(tabType, tabs.Length);
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                object tab = Activator.CreateInstance(tabType);
+                Put(tab, "tabButton", TextButton(panel, tabs[i] + "Tab", tabs[i]));
+                Put(tab, "highlightObject", Child(panel, tabs[i] + "TabOn"));
+                GameObject holder = Child(panel, tabs[i] + "Pages");
+                GameObject[] contents = new GameObject[pages[i]];
+                for (int j = 0; j < contents.Length; j++)
+                {
+                    contents[j] = Child(holder, "Page" + (j + 1));
+                    contents[j].AddComponent<Image>();
+                }
+                Put(tab, "holder", holder);
+                Put(tab, "contents", contents);
+                list.SetValue(tab, i);
+            }
+            Put(help, "tabProperties", list);
+            panel.SetActive(false);
+            return help;
+        }
+
+        /// <summary>
+        /// Fish10's catch pop-ups, from pools: the payout object (the amount, and the coins that fly from it to the seat)
+        /// listed for the family's fish types, one for the own seat and one for the others' seats; the coins' pool.
+        /// </summary>
+        static void SetupPayouts(GameObject poolGo, Component pool, string scene, string p)
+        {
+            FieldInfo handlerField = pool.GetType().GetField("payoutObjectHandler", Any);
+            if (handlerField == null)
+            {
+                return;
+            }
+            int[] fishTypes = new int[FishTypes];
+            for (int i = 0; i < fishTypes.Length; i++)
+            {
+                fishTypes[i] = i + 1;
+            }
+
+            GameObject coin = Prefab(scene + "/PayoutCoin", go =>
+            {
+                go.AddComponent<SpriteRenderer>();
+                Add(go, p + "PayoutCoin");
+            });
+            object coinHandler = Activator.CreateInstance(pool.GetType().GetNestedType("PayoutCoinHandler"));
+            Put(coinHandler, "coinPool", ObjectPool(poolGo, p, "PayoutCoinPool", coin));
+            Put(pool, "payoutCoinHandler", coinHandler);
+
+            Type variantType = handlerField.FieldType.GetNestedType("VariantProperties");
+            Type propsType = variantType.GetNestedType("PoolProperties");
+            string[] variants = { "Own", "Others" };
+            Array list = Array.CreateInstance(variantType, variants.Length);
+            for (int v = 0; v < variants.Length; v++)
+            {
+                GameObject payout = Prefab(scene + "/Payout" + variants[v], go =>
+                {
+                    Component obj = Add(go, p + "PayoutObject");
+                    Put(obj, "amountText", Label(go, "Amount", string.Empty));
+                    Type coinsType = obj.GetType().GetNestedType("CoinSpawnHandler");
+                    object coins = Activator.CreateInstance(coinsType);
+                    object count = Activator.CreateInstance(coinsType.GetNestedType("SpawnCountProperties"));
+                    Put(count, "fishTypes", fishTypes);
+                    Put(count, "spawnCount", 4);
+                    Put(coins, "spawnCountProperties", count);
+                    Put(obj, "coinSpawnHandler", coins);
+                });
+                object props = Activator.CreateInstance(propsType);
+                Put(props, "fishTypes", fishTypes);
+                Put(props, "objectPool", ObjectPool(poolGo, p, "Payout" + variants[v] + "Pool", payout));
+                object variant = Activator.CreateInstance(variantType);
+                Put(variant, "targetVariant", Enum.Parse(handlerField.FieldType.GetNestedType("Variant"), variants[v]));
+                Put(variant, "poolProperties", props);
+                list.SetValue(variant, v);
+            }
+            object handler = Activator.CreateInstance(handlerField.FieldType);
+            Put(handler, "variantProperties", list);
+            Put(pool, "payoutObjectHandler", handler);
+        }
+
+        /// <summary>The family's object pool of that prefab; its objects wait under it.</summary>
+        static Component ObjectPool(GameObject parent, string p, string name, GameObject prefab)
+        {
+            GameObject go = Child(parent, name);
+            Component objectPool = Add(go, p + "ObjectPool");
+            Put(objectPool, "prefab", prefab);
+            Put(objectPool, "holder", go.transform);
+            return objectPool;
         }
 
         /// <summary>Blank clips in each clip field, and in the clip lists the controller groups (voice-overs...).</summary>
@@ -1020,22 +1126,6 @@ namespace Player
             GameObject go = Child(parent, name);
             go.transform.localPosition = new Vector3(x, y, 0f);
             return go.transform;
-        }
-
-        static Text Label(GameObject parent, string name, string text)
-        {
-            Text label = Child(parent, name).AddComponent<Text>();
-            label.text = text;
-            return label;
-        }
-
-        static Button TextButton(GameObject parent, string name, string text)
-        {
-            GameObject go = Child(parent, name);
-            go.AddComponent<Image>();
-            Button button = go.AddComponent<Button>();
-            Label(go, "Text", text);
-            return button;
         }
 
         /// <summary>

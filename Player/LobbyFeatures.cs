@@ -55,6 +55,50 @@ namespace Player
             Feature("special events", () => SetupSpecialEvents(canvas, templates));
             Feature("version, about, patch notes", () => SetupInfo(canvas, side, sideTexts));
             Feature("survey", () => SetupSurvey(canvas, sideTexts));
+            Feature("contact us, cash market, news", () => SetupCashMarket(canvas, side, templates));
+        }
+
+        // ---------------- contact us list, cash market and news pages (PelveRix.CashMarket) ----------------
+        static void SetupCashMarket(GameObject canvas, GameObject side, GameObject templates)
+        {
+            GameObject contactGo = Child(canvas, "ContactUs");
+            PelveRix.CashMarket.ContactUsController contact = contactGo.AddComponent<PelveRix.CashMarket.ContactUsController>();
+            GameObject contactPanel = Panel(contactGo, "ContactUsPanel");
+            Set(contact, "refParent", Child(contactPanel, "ContactUsList").GetComponent<RectTransform>());
+            Set(contact, "objSpinner", Child(contactPanel, "ContactUsSpinner"));
+            // One row per channel: platform, address and the platform's icon.
+            GameObject item = Child(templates, "ContactUsItem");
+            PelveRix.CashMarket.ContactUsDataItem row = item.AddComponent<PelveRix.CashMarket.ContactUsDataItem>();
+            Set(row, "txtPlatform", Label(item, "TxtPlatform", string.Empty, null, null));
+            Set(row, "txtContent", Label(item, "TxtContent", string.Empty, null, null));
+            Set(row, "imgIcon", Child(item, "Icon").AddComponent<Image>());
+            Set(row, "iconSprites", new Sprite[12]);
+            Set(contact, "dataItem", row);
+            SetPopup(contact, TextButton(side, "BtnContactUs", "Contact Us", null, null), TextButton(contactPanel, "BtnContactUsClose", "X", null, null), contactPanel);
+
+            WebPanel(Child(canvas, "CashMarket").AddComponent<PelveRix.CashMarket.CashMarketController>(), "CashMarket", TextButton(side, "BtnCashMarket", "Cash Market", null, null));
+            // The news button shows only when a news page is set.
+            Button btnNews = TextButton(side, "BtnNews", "News", null, null);
+            btnNews.gameObject.SetActive(false);
+            WebPanel(Child(canvas, "News").AddComponent<PelveRix.CashMarket.NewsController>(), "News", btnNews);
+        }
+
+        /// <summary>A page popup: its spinner, the reference rect the web view fits, and the web view the controller clones under it.</summary>
+        static void WebPanel(PopupPanelBehaviour popup, string name, Button btnShow)
+        {
+            popup.gameObject.AddComponent<CanvasGroup>();
+            GameObject panel = Panel(popup.gameObject, name + "Panel");
+            GameObject spinner = Child(panel, name + "Spinner");
+            spinner.AddComponent<Image>();
+            spinner.AddComponent<CanvasRenderer>();
+            GameObject webRef = Child(panel, name + "WebRef");
+            webRef.AddComponent<CanvasRenderer>();
+            GameObject view = Child(panel, name + "WebView");
+            view.SetActive(false);
+            Set(popup, "spinner", spinner);
+            Set(popup, "webRef", webRef);
+            Set(popup, "mobileWebview", view.AddComponent<UniWebView>());
+            SetPopup(popup, btnShow, TextButton(panel, "Btn" + name + "Close", "X", null, null), panel);
         }
 
         // ---------------- picture poll popup with its form POST (PelveRix.SurveyController) ----------------
@@ -878,10 +922,18 @@ namespace Player
         public static void StartServers(GameServer.LobbyService lobby)
         {
             if (lobby != null) lobby.AddFeatureTexts();
+            // The cash market and news pages are the lobby stand-in's own: the settings the lobby service data reads.
+            if (lobby != null && lobby.BaseUrl != null)
+            {
+                Environment.SetEnvironmentVariable("CASH_MARKET_URL", lobby.BaseUrl + "/pages/cashmarket");
+                Environment.SetEnvironmentVariable("NEWS_URL", lobby.BaseUrl + "/pages/news");
+            }
         }
 
         public static void StopServers()
         {
+            Environment.SetEnvironmentVariable("CASH_MARKET_URL", null);
+            Environment.SetEnvironmentVariable("NEWS_URL", null);
         }
     }
 }

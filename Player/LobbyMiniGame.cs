@@ -468,7 +468,7 @@ namespace Player
         /// </summary>
         static void ListGameMode(GameServer.LobbyService lobby)
         {
-            GameServer.LobbyGame slot = lobby.Games.Find(g => g.Category == 0 && g.Special == null && g.Scene != null && !g.IsWeb);
+            GameServer.LobbyGame slot = lobby.Games.Find(g => g.Category == 0 && g.Special == null && g.Scene != null && !g.IsWeb && (g.Extra == null || g.Extra["mode"] == null));
             if (slot == null) return;
             if (slot.Extra == null) slot.Extra = new System.Text.Json.Nodes.JsonObject();
             long end = DateTimeOffset.UtcNow.AddDays(2).AddHours(3).ToUnixTimeSeconds();
@@ -482,22 +482,6 @@ namespace Player
         }
 
         // ---------------- helpers ----------------
-
-        static Text Label(GameObject parent, string name, string text)
-        {
-            Text label = Child(parent, name).AddComponent<Text>();
-            label.text = text;
-            return label;
-        }
-
-        static Button TextButton(GameObject parent, string name, string text)
-        {
-            GameObject go = Child(parent, name);
-            go.AddComponent<Image>();
-            Button button = go.AddComponent<Button>();
-            Label(go, "Text", text);
-            return button;
-        }
 
         static CanvasGroup Icon(GameObject parent, string name)
         {

@@ -95,6 +95,22 @@ namespace Player
             throw new MissingMemberException(target.GetType().Name, member);
         }
 
+        internal static Text Label(GameObject parent, string name, string text)
+        {
+            Text label = Child(parent, name).AddComponent<Text>();
+            label.text = text;
+            return label;
+        }
+
+        internal static Button TextButton(GameObject parent, string name, string text)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<Image>();
+            Button button = go.AddComponent<Button>();
+            Label(go, "Text", text);
+            return button;
+        }
+
         internal static LocaleDependentUITextBehaviour.LocaleDependentText LocaleText(Text target, string key)
         {
             LocaleDependentUITextBehaviour.LocaleDependentText entry = new LocaleDependentUITextBehaviour.LocaleDependentText();

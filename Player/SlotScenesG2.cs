@@ -33,6 +33,10 @@ namespace Player
         public const string Room3000Scene = "SlotRoom3000";
         public const string Room3000Title = "Fu Man";
 
+        public const int Room300Index = 153;
+        public const string Room300Scene = "SlotRoom300";
+        public const string Room300Title = "Go Banana";
+
         const string G2 = "ValbeTia.SlotMachine.";
 
         public static void Register()
@@ -42,6 +46,7 @@ namespace Player
             Engine.RegisterScene(Room100Index, Room100Scene, () => SetupG1Room(Room100Scene, "SlotRoom100SantaSurprise", "100"));
             Engine.RegisterScene(Room201Index, Room201Scene, () => SetupG1Room(Room201Scene, "SlotRoom201LuckyAngler", "201"));
             Engine.RegisterScene(Room3000Index, Room3000Scene, SetupRoom3000);
+            Engine.RegisterScene(Room300Index, Room300Scene, () => SetupG1Room(Room300Scene, "SlotRoom300GoBanana", "300"));
         }
 
         /// <summary>
@@ -58,12 +63,13 @@ namespace Player
             AddRoom(server, lobby, "5000", Room5000Title, Room5000Scene, G2 + "SlotRoom5000Buffalo", 5);
             AddRoom(server, lobby, "3000", Room3000Title, Room3000Scene, G2 + "SlotRoom3000FuMan", 5);
             // Room 01 (Banana server) has no free spin, bonus or jackpot game of its own: its reels pay lines only.
-            // The fruit rooms of the Banana, Coconut and Dragon servers: their reels pay lines only here.
+            // The fruit rooms of the Banana, Coconut, Dragon and Egghead servers: their reels pay lines only here.
             foreach (GameServer.Slot.SlotRoomSpec fruit in new[]
             {
                 AddRoom(server, lobby, "01", Room01Title, Room01Scene, G2 + "SlotRoom01WildTurkey", 0),
                 AddRoom(server, lobby, "100", Room100Title, Room100Scene, G2 + "SlotRoom100SantaSurprise", 0),
                 AddRoom(server, lobby, "201", Room201Title, Room201Scene, G2 + "SlotRoom201LuckyAngler", 0),
+                AddRoom(server, lobby, "300", Room300Title, Room300Scene, G2 + "SlotRoom300GoBanana", 0),
             })
             {
                 if (fruit != null)
@@ -286,7 +292,7 @@ namespace Player
         }
 
         /// <summary>
-        /// A G1 fruit room (scenes 102, 150, 151: rooms 01 Banana, 100 Coconut, 201 Dragon): 5 reels of 3 rows, a pay
+        /// A G1 fruit room (scenes 102, 150, 151, 153: rooms 01 Banana, 100 Coconut, 201 Dragon, 300 Egghead): 5 reels of 3 rows, a pay
         /// line per row, the reel spin manager, the play bar and the top bar.
         /// </summary>
         static void SetupG1Room(string scene, string roomClass, string gameId)

@@ -48,6 +48,7 @@ namespace GameServer
             if (path.StartsWith("/mobileservice/promotion/", StringComparison.Ordinal)) return Announcements("Promotion");
             if (path.StartsWith("/mobileservice/specialevent/", StringComparison.Ordinal)) return SpecialEvents();
             if (path.StartsWith("/mobileservice/survey/", StringComparison.Ordinal)) return Surveys();
+            if (path.StartsWith("/mobileservice/contactus/", StringComparison.Ordinal)) return ContactUs(method, body);
             if (path == "/survey/answer") return SurveyAnswer(method, body, ref httpStatus);
             return null;
         }
@@ -565,6 +566,26 @@ namespace GameServer
                 new JsonObject { ["reUrl"] = BaseUrl + "/survey/answer", ["Id"] = "S1", ["pIDEntry"] = "101", ["pNameEntry"] = "102", ["ansEntry"] = "103", ["urlHeader"] = BaseUrl + "/download/survey/", ["totalAns"] = 3, ["imgAns"] = "a.png,b.png,c.png" },
             };
             return new JsonObject { ["Survey"] = list }.ToJsonString(JsonOptions);
+        }
+
+        /// <summary>The contact channels the contact-us panel lists, platform -> address (a blank address is not listed).</summary>
+        public readonly Dictionary<string, string> ContactChannels = new Dictionary<string, string>
+        {
+            { "Telegram", "@demo_support" },
+            { "Whatsapp", "+60 12-345 6789" },
+            { "Line", "demo.support" },
+            { "WeChat", string.Empty },
+        };
+
+        // POST /mobileservice/contactus/{appKey}  {"Token":...} -> {"Status":200,"Contacts":{platform:address,...}}
+        string ContactUs(string method, string body)
+        {
+            JsonNode request = ParseBody(body);
+            if (method != "POST" || request == null) return new JsonObject { ["Status"] = 400 }.ToJsonString(JsonOptions);
+            if (AccountOf((string)request["Token"]) == null) return new JsonObject { ["Status"] = 401 }.ToJsonString(JsonOptions);
+            var contacts = new JsonObject();
+            foreach (KeyValuePair<string, string> c in ContactChannels) contacts[c.Key] = c.Value;
+            return new JsonObject { ["Status"] = 200, ["Contacts"] = contacts }.ToJsonString(JsonOptions);
         }
 
         /// <summary>Survey answers received, as (player id, player name, answer).</summary>

@@ -145,6 +145,25 @@ namespace Tests.Fish
         }
 
         [Fact]
+        public void Fish10CatchPopUpShowsPayoutAndHelpShowsPages()
+        {
+            AppSession app = InRoom(scene: "SM_AC_Fish10");
+            try
+            {
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => !string.IsNullOrEmpty(app.TextOf("PayoutOwn(Clone)/Amount")), 60f), "no payout pop-up");
+                Assert.True(double.Parse(app.TextOf("PayoutOwn(Clone)/Amount")) > 0);
+                app.Do("click OptionArrow");
+                app.Do("click InfoButton");
+                Assert.Equal("1 / 2", app.TextOf("HelpPanel/PageNumber"));
+                app.Do("click HelpNext");
+                Assert.Equal("2 / 2", app.TextOf("HelpPanel/PageNumber"));
+                Assert.True(app.IsShown("FishPages/Page2"));
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
         public void DinoPrototypeMapFromItsLobbyIsPaidAndLeaves()
         {
             AppSession app = InRoom(ticket: FishScenes.DirectTicket, scene: FishScenes.DinoLobbyScene);

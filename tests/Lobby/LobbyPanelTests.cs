@@ -1,5 +1,5 @@
 // Issue 5 (lobby features): wallet and live-support pages, special-event banner, version tag / about / patch notes,
-// survey form, cash out then logout.
+// survey form, cash out then logout, contact us / cash market / news panels.
 using System;
 using System.Reflection;
 using BriveMex;
@@ -71,6 +71,36 @@ namespace Tests.Lobby
                 Assert.True(app.WaitFor(() => app.Server.SurveyAnswers.Count == 1));
                 Assert.Equal(new[] { "P10001", "Demo", "B" }, app.Server.SurveyAnswers[0]);
                 Assert.True(app.WaitFor(() => Engine.Find("SurveySuccess").GetComponent<CanvasGroup>().alpha == 1f));
+            }
+        }
+
+        [Fact]
+        public void ContactUsListsTheChannelsAndCashMarketAndNewsOpenTheirPages()
+        {
+            using (AppSession app = new AppSession())
+            {
+                try
+                {
+                    // As the Player does: the lobby stand-in runs first, then the features take its page URLs, then the app starts.
+                    Player.LobbyFeatures.StartServers(app.Server);
+                    app.Start();
+                    LobbyFeatureTests.LogIn(app, "demo", "demo123");
+                    app.Do("click BtnContactUs");
+                    Assert.True(app.WaitFor(() => app.TextOf("ContactUsItem(Clone)/TxtContent") == "@demo_support"), "no contact entry");
+                    Assert.Equal("Telegram", app.TextOf("ContactUsItem(Clone)/TxtPlatform"));
+                    app.Do("click BtnContactUsClose");
+
+                    app.Do("click BtnCashMarket");
+                    Assert.True(app.WaitFor(() => app.IsShown("CashMarketWebView(Clone)")));
+                    Assert.StartsWith(app.Server.BaseUrl + "/pages/cashmarket?c=2&l=en-us&t=", Engine.Find("CashMarketWebView(Clone)").GetComponent<UniWebView>().Url);
+                    app.Do("click BtnNews");
+                    Assert.True(app.WaitFor(() => app.IsShown("NewsWebView(Clone)")));
+                    Assert.StartsWith(app.Server.BaseUrl + "/pages/news?c=2&l=en-us&t=", Engine.Find("NewsWebView(Clone)").GetComponent<UniWebView>().Url);
+                }
+                finally
+                {
+                    Player.LobbyFeatures.StopServers();
+                }
             }
         }
 

@@ -1,5 +1,7 @@
-// Issue 8 (G1 fruit room 01, SlotRoom01WildTurkey on the Banana server): opened from the lobby's tile, a spin pays its
-// win line into the balance, and the back key returns to the lobby with that balance.
+// Issue 8 (G1 fruit rooms: 01 SlotRoom01WildTurkey on the Banana server, 100 SlotRoom100SantaSurprise on Coconut, 201
+// SlotRoom201LuckyAngler on Dragon, 300 SlotRoom300GoBanana on Egghead): opened from the lobby's tile, a spin sent to the
+// room's server (its protocol version in the path) pays its win line into the balance, and the back key returns to the
+// lobby with that balance.
 using System.Globalization;
 using System.Linq;
 using Player;
@@ -17,33 +19,37 @@ namespace Tests.SlotG2
             return long.Parse(app.TextOf(path), NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
         }
 
-        [Fact]
-        public void Room01FromTheLobbySpinsPaysAndGoesBack()
+        [Theory]
+        [InlineData(SlotScenesG2.Room01Title, SlotScenesG2.Room01Scene, "01", "/p001/")]
+        [InlineData(SlotScenesG2.Room100Title, SlotScenesG2.Room100Scene, "100", "/p002/")]
+        [InlineData(SlotScenesG2.Room201Title, SlotScenesG2.Room201Scene, "201", "/p003/")]
+        [InlineData(SlotScenesG2.Room300Title, SlotScenesG2.Room300Scene, "300", "/p004/")]
+        public void FruitRoomFromTheLobbySpinsPaysAndGoesBack(string title, string scene, string slotId, string server)
         {
             AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); SlotScenesG2.StartServers(lobby); });
             try
             {
                 app.LogInToLobby();
                 app.Do("click BtnFilterSlot");
-                Assert.True(app.WaitFor(() => app.TilePath(SlotScenesG2.Room01Title) != null), string.Join(",", app.ShownTiles()));
+                Assert.True(app.WaitFor(() => app.TilePath(title) != null), string.Join(",", app.ShownTiles()));
                 // The first click downloads the room's bundle, the next one opens it.
-                for (int i = 0; i < 5 && app.SceneName != SlotScenesG2.Room01Scene; i++)
+                for (int i = 0; i < 5 && app.SceneName != scene; i++)
                 {
-                    app.Do("click " + app.TilePath(SlotScenesG2.Room01Title));
-                    app.WaitForScene(SlotScenesG2.Room01Scene, 4f);
+                    app.Do("click " + app.TilePath(title));
+                    app.WaitForScene(scene, 4f);
                 }
-                Assert.Equal(SlotScenesG2.Room01Scene, app.SceneName);
+                Assert.Equal(scene, app.SceneName);
                 Assert.True(app.WaitFor(() => app.TextOf("PlayController/TotalBet") == "3" && app.IsShown("PlayController/SpinButton"), 10f), "the room did not get ready");
                 Assert.Equal(1000, Number(app, "TopBar/balanceText"));
 
                 SlotScenes.SlotServer.ForceNext = MiddleLine;
                 app.Do("click PlayController/SpinButton");
-                long win = SlotScenes.SlotServer.Room("01").Evaluate(MiddleLine, 1, 3, 1).LineWin;
+                long win = SlotScenes.SlotServer.Room(slotId).Evaluate(MiddleLine, 1, 3, 1).LineWin;
                 Assert.True(win > 0);
                 Assert.True(app.WaitFor(() => app.TextOf("PlayController/TotalWin") == win.ToString(CultureInfo.InvariantCulture), 15f), "win shown: " + app.TextOf("PlayController/TotalWin"));
                 Assert.True(app.WaitFor(() => Number(app, "TopBar/balanceText") == 1000 - 3 + win, 5f), "balance " + app.TextOf("TopBar/balanceText"));
                 Assert.True(app.WaitFor(() => app.IsShown("PlayController/SpinButton"), 10f));
-                Assert.Equal(1, SlotScenes.SlotServer.Requests().Count(r => r.EndsWith("/Spin")));
+                Assert.Equal(1, SlotScenes.SlotServer.Requests().Count(r => r.EndsWith(server + "Spin")));
 
                 app.Do("key Escape");
                 Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not reached, scene is " + app.SceneName);

@@ -9,8 +9,8 @@ public partial class LobbyServiceManager
 {
     public partial class ServiceData
     {
-        public string live22cashUrl;
-        public string newsLinkUrl;
+        public string live22cashUrl = System.Environment.GetEnvironmentVariable("CASH_MARKET_URL"); // stand-in setting: the cash market page
+        public string newsLinkUrl = System.Environment.GetEnvironmentVariable("NEWS_URL"); // stand-in setting: the news page
         public string starRankDomainUrl = System.Environment.GetEnvironmentVariable("STAR_RANK_SERVER_URL"); // stand-in setting: the star-rank service
         public string starRankServicePath = System.Environment.GetEnvironmentVariable("STAR_RANK_SERVICE_PATH"); // stand-in setting: its service path
     }

@@ -601,6 +601,10 @@ public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
                 urlAPI = Configuration.GetServerUrl(Configuration.Environment.UNASSIGNED) + "/mobileservice/survey/" + Configuration.CurrentAppKeyString;
                 break;
 
+            case LobbyServiceAPI.contactUs:
+                urlAPI = Configuration.GetServerUrl(Configuration.Environment.UNASSIGNED) + "/mobileservice/contactus/" + Configuration.CurrentAppKeyString;
+                break;
+
             case LobbyServiceAPI.bonusStartQuest:
                 urlAPI = serviceData.lobbyServiceUrl + "/startbonus";
                 break;

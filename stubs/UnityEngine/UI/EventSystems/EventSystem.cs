@@ -455,6 +455,8 @@ namespace UnityEngine.EventSystems
                 data.eligibleForClick = true;
                 data.pressPosition = pos;
                 data.pointerPressRaycast = hit;
+                // A press off the selected object deselects it.
+                if (ExecuteEvents.GetEventHandler<ISelectHandler>(target) != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
                 GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
                 if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
                 float time = Time.unscaledTime;
