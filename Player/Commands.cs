@@ -273,10 +273,22 @@ namespace Player
                 string line = Engine.PathOf(go);
                 string text = TextOf(go);
                 if (text != null) line += ": " + text.Replace("\r", "").Replace("\n", "\\n");
+                if (Faded(go)) line += " (hidden)";
                 if (filter.Length > 0 && line.IndexOf(filter, StringComparison.OrdinalIgnoreCase) < 0) continue;
                 sb.Append('\n').Append(line);
             }
             return sb.ToString();
+        }
+
+        // On a canvas group faded out (alpha 0), its own or a parent's: in the scene but not seen.
+        static bool Faded(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.alpha <= 0f) return true;
+            }
+            return false;
         }
 
         static string TextOf(GameObject go)

@@ -15,8 +15,9 @@ namespace Player
 {
     public static class Scenes
     {
-        /// <summary>A live22a production build: Configuration resolves app key _live22a and PROD from it.</summary>
-        public const string AppIdentifier = "com.live22a.app";
+        /// <summary>A live22a production build by default (the APP_IDENTIFIER setting names another brand's build):
+        /// Configuration resolves the app key (_live22a) and PROD from it.</summary>
+        public static readonly string AppIdentifier = Environment.GetEnvironmentVariable("APP_IDENTIFIER") ?? "com.live22a.app";
 
         static GameServer.LobbyService lobbyService;
 

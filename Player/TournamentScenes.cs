@@ -34,6 +34,9 @@ namespace Player
         public const int StarRankScheduleId = 1;
 
         static TournamentServer server;
+        // The slot server's settled-spin listener, removed again by StopServers.
+        static GameServer.Slot.SlotServer spinSource;
+        static Action<string, string, long, long> spinListener;
         // Game tokens the lobby handed out for a tournament, by token: the player they name.
         static readonly Dictionary<string, TournamentState.PlayerInfo> gameTokens = new Dictionary<string, TournamentState.PlayerInfo>();
 
@@ -123,6 +126,8 @@ namespace Player
             {
                 server.Stop();
                 server = null;
+                if (spinSource != null) spinSource.SpinSettled -= spinListener;
+                spinSource = null;
                 Environment.SetEnvironmentVariable("TOURNAMENT_SERVER_URL", null);
                 Environment.SetEnvironmentVariable("STAR_RANK_SERVER_URL", null);
                 Environment.SetEnvironmentVariable("STAR_RANK_SERVICE_PATH", null);
@@ -157,6 +162,16 @@ namespace Player
             // The game list marks the star-ranking game with game mode 9 (no mode tile: its end time has passed).
             GameServer.LobbyGame starRankGame = lobby.Games.Find(g => g.Id == tournament.StarRank.Games[0]);
             if (starRankGame != null) (starRankGame.Extra = starRankGame.Extra ?? new JsonObject())["mode"] = "9|0";
+
+            // The slot server reports each settled spin of a lobby player (its account is the player id): the win counts in
+            // the tournament room the player joined with that game, and in the game's star-rank room.
+            spinSource = SlotScenes.SlotServer;
+            spinListener = (playerId, gameId, bet, win) =>
+            {
+                GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
+                if (account != null) tournament.AddSpin(playerId, account.DisplayName, gameId, bet, win);
+            };
+            if (spinSource != null) spinSource.SpinSettled += spinListener;
 
             tournament.GameUrlFor = gameId =>
             {

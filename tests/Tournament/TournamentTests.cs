@@ -1,6 +1,7 @@
 // Issue 6, jobs 26-27 (tournaments): the lobby lists the tournament and its tile polls the session countdown and
 // ticket progress; the tournament opens from the lobby, logs in, lists the running session's rooms, shows a room's
-// leaderboard and joins a room (its game opens with the ticket the join gave). Rules: a closed session shows the code's
+// leaderboard and joins a room (its game opens with the ticket the join gave); the spins played in the joined room
+// raise the player's score on the room's leaderboard. Rules: a closed session shows the code's
 // timeout notice; a player without tickets cannot join.
 using System.Collections.Generic;
 using System.Reflection;
@@ -29,10 +30,12 @@ namespace Tests.Tournament
             app.LogInToLobby();
             if (withSlots)
             {
-                // A tournament room plays a lobby game that is on this machine: the first click fetches its bundle.
+                // A tournament room plays a lobby game that is on this machine. The lobby fetches its first game by itself
+                // when none is here; else the first click on the tile fetches its bundle (a click on a fetched one opens it).
                 app.Do("click BtnFilterSlot");
                 Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Slot 7300"), 5f), string.Join(",", app.ShownTiles()));
-                app.Do("click \"Slot 7300\"");
+                if (!app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, "7300"), 5f))
+                    app.Do("click \"Slot 7300\"");
                 Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, "7300")), "slot not downloaded");
             }
             return app;
@@ -59,7 +62,14 @@ namespace Tests.Tournament
             Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, Player.TournamentScenes.TournamentGameId)), "not downloaded");
             app.Do("click \"Slot Tournament\"");
             Assert.True(app.WaitForScene(Player.TournamentScenes.TournamentScene), "scene is " + app.SceneName);
-            Assert.True(app.WaitFor(() => app.IsShown("btnJoinRoom")), "no rooms listed");
+            Assert.True(app.WaitFor(() => JoinReady()), "no rooms listed");
+        }
+
+        // A room's join button takes a click once its buttons' group has faded in (they fade in again after a leaderboard).
+        static bool JoinReady()
+        {
+            GameObject join = UnityEngine.StandIn.Engine.Find("btnJoinRoom");
+            return join != null && join.GetComponent<Button>().IsInteractable();
         }
 
         [Fact]
@@ -107,12 +117,56 @@ namespace Tests.Tournament
                     app.Do("click btnBack");
 
                     // Joining pays a ticket and opens the room's game with the join's ticket.
+                    Assert.True(app.WaitFor(() => JoinReady()), "join not offered");
                     app.Do("click btnJoinRoom");
-                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName);
+                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName + " " + string.Join(" ", Server.RequestLog.FindAll(r => !r.StartsWith("GET"))));
                     GameServer.Tournament.TournamentState.Player player = Server.State.Players["P10001"];
                     Assert.Equal(4, player.Tickets);
                     Assert.True(Server.State.RankOf(player.JoinedRoom, "P10001") > 0);
                     Assert.Equal(player.JoinedRoom.GameId, ValbeTiaGameManager.Instance.CurrentRunningGameData.gameId);
+                }
+            }
+            finally { Stop(); }
+        }
+
+        // The won amount on the shown leaderboard row of a player, or null.
+        static string LeaderboardWonOf(string name)
+        {
+            foreach (GameObject go in UnityEngine.StandIn.Engine.AllActiveObjects())
+            {
+                Transform won = go.transform.parent == null ? null : go.transform.parent.Find("txtWonAmount");
+                if (go.name == "txtName" && won != null && go.GetComponent<Text>().text == name) return won.GetComponent<Text>().text;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void SpinsInTheJoinedRoomRaiseTheScore()
+        {
+            try
+            {
+                using (AppSession app = InLobby(true))
+                {
+                    OpenTournament(app);
+                    app.Do("click btnJoinRoom");
+                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName);
+                    ValbeTia.SlotMachine.UnityUI.SlotMachineController slot = UnityEngine.StandIn.Engine.Find(Player.SlotScenes.Room7300Scene).GetComponent<ValbeTia.SlotMachine.UnityUI.SlotMachineController>();
+                    Assert.True(app.WaitFor(() => slot.CurrentState == ValbeTia.SlotMachine.UnityUI.SlotMachineController.SlotMachineState.Idle), "room not entered");
+                    app.WaitFor(() => false, 2.5f);
+                    // Three 4s on line 1 at the room's first bet (1 x 20 lines) win 9.
+                    Player.SlotScenes.SlotServer.ForceNext = new[] { new[] { 5, 4, 6 }, new[] { 6, 4, 7 }, new[] { 7, 4, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+                    app.Do("click startSpinButton");
+                    Assert.True(app.WaitFor(() => app.TextOf("NormalPlayBar/BetInfo/WinAmount") == "9"), "spin not played");
+                    app.Do("click HomeButton");
+                    Assert.True(app.WaitForScene("_newAppLobbyMobile"), "scene is " + app.SceneName);
+
+                    // The session ends: entering the tournament shows the closed room's leaderboard with the player's score.
+                    Server.CloseCurrentSession();
+                    app.Do("click BtnFilterTournament");
+                    Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Slot Tournament"), 5f));
+                    app.Do("click \"Slot Tournament\"");
+                    Assert.True(app.WaitForScene(Player.TournamentScenes.TournamentScene), "scene is " + app.SceneName);
+                    Assert.True(app.WaitFor(() => LeaderboardWonOf("Demo") == "9"), "leaderboard shows " + LeaderboardWonOf("Demo"));
                 }
             }
             finally { Stop(); }

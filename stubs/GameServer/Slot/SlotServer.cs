@@ -90,6 +90,9 @@ namespace GameServer.Slot
         public long GuestBalance = 100000;
         public int[][] ForceNext;
         public readonly Dictionary<string, SlotRoomSpec> Rooms = new Dictionary<string, SlotRoomSpec>();
+        /// <summary>Raised after each settled G3 spin (a free spin or re-spin has bet 0), outside the server's lock:
+        /// the account's user, the room (SlotId), the bet and the win.</summary>
+        public event Action<string, string, long, long> SpinSettled;
 
         readonly object gate = new object();
         readonly Random random;
@@ -101,6 +104,8 @@ namespace GameServer.Slot
         readonly long[] jackpots = new long[4];
         readonly List<JsonObject>[] jackpotHistory = { new List<JsonObject>(), new List<JsonObject>(), new List<JsonObject>(), new List<JsonObject>() };
         int guestCount;
+        // The SpinSettled call of the request being handled, made once the lock is released.
+        Action settledSpin;
 
         public string BaseUrl { get { return host.BaseUrl; } }
         public string GameServiceUrl { get { return host.BaseUrl + "/"; } }
@@ -212,6 +217,8 @@ namespace GameServer.Slot
                 try { req = JsonNode.Parse(body) as JsonObject; } catch (JsonException) { }
             }
             if (req == null) req = new JsonObject();
+            string text;
+            Action settled;
             lock (gate)
             {
                 requestLog.Add(method + " " + path);
@@ -228,8 +235,12 @@ namespace GameServer.Slot
                     case "Jackpot": reply = Jackpot(req); break;
                     default: httpStatus = 404; reply = Error(404, Str(req, "SessionId"), "no such endpoint"); break;
                 }
-                return reply.ToJsonString();
+                text = reply.ToJsonString();
+                settled = settledSpin;
+                settledSpin = null;
             }
+            if (settled != null) settled();
+            return text;
         }
 
         // ---------------- endpoints ----------------
@@ -411,6 +422,11 @@ namespace GameServer.Slot
                 state.LastJackpotAmount = jackpotAmount;
             }
             session.Account.Balance += win;
+            if (g3)
+            {
+                string user = session.Account.User;
+                settledSpin = () => SpinSettled?.Invoke(user, slotId, bet, win);
+            }
             if (free)
             {
                 state.FreeSpinWin += win;

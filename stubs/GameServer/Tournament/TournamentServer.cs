@@ -41,8 +41,8 @@
 //
 // Wiring (public members): ResolvePlayer maps a token (the lobby's game token or lobby token) to the player; by
 // default each new token is a new player. GameUrlFor gives the game server url of a game id for JoinRoom; IssueTicket
-// gives the game ticket. AddScore / AddStarRankWin record a player's wins and AddTurnover the bets that earn tickets,
-// as the game servers would report them.
+// gives the game ticket. AddSpin takes a game server's settled spin (its win to the joined room's score and the star
+// rank); AddScore / AddStarRankWin record a player's wins and AddTurnover the bets that earn tickets.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -120,6 +120,17 @@ namespace GameServer.Tournament
         public bool AddScore(string token, long amount)
         {
             lock (gate) return State.AddScore(PlayerOf(token).PlayerId, amount);
+        }
+
+        /// <summary>A settled spin of a lobby game, as its game server reports it: the win adds to the player's score in the
+        /// tournament room joined when that room plays the game, and to the game's star-rank room.</summary>
+        public void AddSpin(string playerId, string displayName, string gameId, long bet, long win)
+        {
+            lock (gate)
+            {
+                State.AddScore(playerId, win, gameId, bet > 0);
+                StarRank.AddWin(playerId, displayName, gameId, win);
+            }
         }
 
         /// <summary>Adds bets of the player the token names to the turnover that earns tournament tickets.</summary>

@@ -6,7 +6,7 @@
 // app shows the upcoming rooms). CloseCurrentSession() ends the running session at once.
 // Rooms: one per room type (1 classic/beginner, 2 heroic/challenger, 3 mythical/expert, 4 VIP), each with its
 // ticket price, capacity and game. Bots fill part of each room; a bot's score grows at its own rate while the
-// session runs. A player's score grows by AddScore (the game server reports wins) and starts at 0.
+// session runs. A player's score grows by AddScore (the game server reports each spin's win) and starts at 0.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -312,15 +312,17 @@ namespace GameServer.Tournament
             return null;
         }
 
-        /// <summary>Adds a win to the player's score in the room joined, while its session runs.</summary>
-        public bool AddScore(string playerId, long amount)
+        /// <summary>Adds a spin's win to the player's score in the room joined, while its session runs and when the room
+        /// plays the spin's game (null: any game); a paid spin uses one of the room's spins, a free spin or re-spin none.</summary>
+        public bool AddScore(string playerId, long amount, string gameId = null, bool paid = true)
         {
             Player p;
             if (!Players.TryGetValue(playerId, out p)) return false;
             if (p.JoinedRoom == null || Running() != p.JoinedRoom.Session) return false;
+            if (gameId != null && p.JoinedRoom.GameId != gameId) return false;
             Entry e = p.JoinedRoom.Entries.First(x => x.PlayerId == playerId);
             e.BaseScore += amount;
-            if (e.SpinBalance > 0) e.SpinBalance--;
+            if (paid && e.SpinBalance > 0) e.SpinBalance--;
             return true;
         }
 
