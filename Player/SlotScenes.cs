@@ -118,6 +118,7 @@ namespace Player
             }
             GameObject root = smc.gameObject;
             SetupWildPresenter(root, smc);
+            AddClimaxPresenter(root, smc);
 
             // The rest of the scene's references, then what the scene's transitions fade.
             FillAll(root);
@@ -137,6 +138,7 @@ namespace Player
             }
             GameObject root = smc.gameObject;
             SetupStickyWilds(root, smc);
+            AddClimaxPresenter(root, smc);
             FillAll(root);
             SetupTransitions(root);
             // The room's audio requests read "Entity/Key"; the fight plays its music and hits through the room's controller.
@@ -893,6 +895,17 @@ namespace Player
                 new KeyValuePair<string, Action<object[]>>("Generic_LoadingCompleted", p => initChecking.Invoke(presenter, null))));
         }
 
+        /// <summary>The reel-by-reel presenter that holds the climax reels before they stop, next to the room's own presenters.</summary>
+        static void AddClimaxPresenter(GameObject root, Component smc)
+        {
+            Component climax = Child(root, "ClimaxPresenter").AddComponent(T(UI + "Reel.ReelByReelReelResultPresentor"));
+            Array own = (Array)Get(smc, "reelResultPresentExecutors");
+            Array executors = Array.CreateInstance(T(UI + "Reel.ReelResultPresentExecutor"), own.Length + 1);
+            Array.Copy(own, executors, own.Length);
+            executors.SetValue(climax, own.Length);
+            Set(smc, "reelResultPresentExecutors", executors);
+        }
+
         static GameObject FindChild(GameObject root, string name)
         {
             return root.transform.Find(name).gameObject;
@@ -1117,6 +1130,12 @@ namespace Player
                 props.SetValue(p, id - 1);
             }
             Set(symbol, "symbolPropertieses", props);
+            // The climax: two scatters landed make the reels after them wait (three start the free spins).
+            object climax = New(s + "Symbol+ClimaxInfo");
+            Set(climax, "ids", new[] { ScatterId });
+            Set(climax, "activeReelIndexes", new int[0]);
+            Set(climax, "countRequiredToTrigger", 3);
+            Set(symbol, "climaxInfos", ToArray(climax.GetType(), new List<object> { climax }));
             Set(spec, "symbol", symbol);
 
             // The 20 standard paylines, the rows the client draws (row 0 at the top).
@@ -1186,6 +1205,11 @@ namespace Player
                 Child(template, "Text").AddComponent<UnityEngine.UI.Text>();
                 Set(group, "itemTemplate", template.AddComponent<UnityEngine.UI.Button>());
                 Set(playBar, "autoSpinDropDown", group);
+                // The remaining count shows on the stop-auto-spin button and hides with it when the auto spin ends.
+                GameObject stop = Child(bar, "stopAutoSpinButton");
+                Set(playBar, "stopAutoSpinButton", stop.AddComponent(T(UI + "SelectableEventReactor")));
+                Set(playBar, "autoSpinRemainingCountText", Child(stop, "autoSpinRemainingCountText").AddComponent<UnityEngine.UI.Text>());
+                Set(playBar, "autoSpinRemainingCountImage", Child(stop, "autoSpinRemainingCountImage").AddComponent<UnityEngine.UI.Image>());
             }
             // The scene's play-bar event script: the one concrete PlayBarEventExecutor the build holds.
             Type executor = Concrete(UI + "PlayBar.PlayBarEventExecutor");

@@ -37,6 +37,10 @@ namespace Player
         public const string Room300Scene = "SlotRoom300";
         public const string Room300Title = "Go Banana";
 
+        public const int Room06Index = 154;
+        public const string Room06Scene = "SlotRoom06";
+        public const string Room06Title = "Trolls";
+
         const string G2 = "ValbeTia.SlotMachine.";
 
         public static void Register()
@@ -47,6 +51,7 @@ namespace Player
             Engine.RegisterScene(Room201Index, Room201Scene, () => SetupG1Room(Room201Scene, "SlotRoom201LuckyAngler", "201"));
             Engine.RegisterScene(Room3000Index, Room3000Scene, SetupRoom3000);
             Engine.RegisterScene(Room300Index, Room300Scene, () => SetupG1Room(Room300Scene, "SlotRoom300GoBanana", "300"));
+            Engine.RegisterScene(Room06Index, Room06Scene, SetupRoom06);
         }
 
         /// <summary>
@@ -77,6 +82,13 @@ namespace Player
                     fruit.ScatterId = 0;
                     fruit.BonusId = 0;
                 }
+            }
+            // Room 06 (Banana server): three bonus symbols (id 3) anywhere open its rune pick game, which pays the bonus.
+            GameServer.Slot.SlotRoomSpec room06 = T("SM_Room06BonusManager") == null ? null
+                : AddRoom(server, lobby, "06", Room06Title, Room06Scene, G2 + "SlotRoom06Trolls", 0);
+            if (room06 != null)
+            {
+                room06.ScatterId = 0;
             }
         }
 
@@ -295,19 +307,19 @@ namespace Player
         /// A G1 fruit room (scenes 102, 150, 151, 153: rooms 01 Banana, 100 Coconut, 201 Dragon, 300 Egghead): 5 reels of 3 rows, a pay
         /// line per row, the reel spin manager, the play bar and the top bar.
         /// </summary>
-        static void SetupG1Room(string scene, string roomClass, string gameId)
+        static Component SetupG1Room(string scene, string roomClass, string gameId, string spinManagerClass = G2 + "ReelSpinManager")
         {
-            if (!Available(scene, G2 + roomClass, G2 + "ReelSpinManager", G2 + "ReelManagerV2", G2 + "SymbolManager",
+            if (!Available(scene, G2 + roomClass, spinManagerClass, G2 + "ReelManagerV2", G2 + "SymbolManager",
                 G2 + "LineManagerV2", "SM_PlayControllerManager"))
             {
-                return;
+                return null;
             }
             SlotScenes.PointAtSlotServer();
             MainCamera();
             GameObject root = new GameObject(roomClass);
             Component room = root.AddComponent(T(G2 + roomClass));
             Set(room, "gameId", gameId);
-            Component spinManager = root.AddComponent(T(G2 + "ReelSpinManager"));
+            Component spinManager = root.AddComponent(T(spinManagerClass));
             Set(room, "spinManager", spinManager);
             Set(spinManager, "slotReelsObject", Reels(root, 5, 3, T(G2 + "ReelManagerV2"), T(G2 + "SymbolManager")));
             Component lines = root.AddComponent(T(G2 + "LineManagerV2"));
@@ -324,6 +336,70 @@ namespace Player
             Set(lines, "payout", payout);
             Set(room, "playController", PlayBar(Child(root, "PlayController"), T("SM_PlayControllerManager")));
             TopBar(root);
+            return spinManager;
+        }
+
+        // ---------------- scene 154: G1 room 06 (SlotRoom06Trolls, Banana server) with its rune pick bonus game ----------------
+        static void SetupRoom06()
+        {
+            if (!Available(Room06Scene, "SM_Room06BonusManager", "SM_ReelSpinManager", "SM_AudioManager", "SM_JackpotManager"))
+            {
+                return;
+            }
+            Component spinManager = SetupG1Room(Room06Scene, "SlotRoom06Trolls", "06", "SM_ReelSpinManager");
+            if (spinManager == null)
+            {
+                return;
+            }
+            GameObject root = spinManager.gameObject;
+            LoadingIndicatorPrefab();
+            Child(root, "Audio").AddComponent(T("SM_AudioManager"));
+            Child(root, "Jackpot").AddComponent(T("SM_JackpotManager"));
+            Set(spinManager, "bonusGame", RunePick(Child(root, "BonusGame"), 5));
+        }
+
+        /// <summary>The loading indicator prefab (Resources "LoadingIndicatorManager", that the bonus game hides) with what it holds.</summary>
+        static void LoadingIndicatorPrefab()
+        {
+            GameObject prefab = Resources.Load<GameObject>("LoadingIndicatorManager");
+            if (prefab.GetComponent<LoadingIndicatorManager>() == null)
+            {
+                LoadingIndicatorManager manager = prefab.AddComponent<LoadingIndicatorManager>();
+                GameObject title = Child(prefab, "title");
+                title.AddComponent<Text>();
+                manager.title = title;
+                Engine.FillSerializedFields(manager);
+            }
+        }
+
+        /// <summary>
+        /// Room 06's bonus game (SM_Room06BonusManager): its board, hidden until the bonus opens, of count runes to pick
+        /// (each a tk2dUIItem with its sprite and animator) over the medal each reveals, and its loading mark.
+        /// </summary>
+        static Component RunePick(GameObject holder, int count)
+        {
+            holder.SetActive(false);
+            Component game = holder.AddComponent(T("SM_Room06BonusManager"));
+            GameObject board = Child(holder, "bonusMode");
+            board.SetActive(false);
+            GameObject[] boxes = new GameObject[count];
+            GameObject[] values = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                boxes[i] = Child(board, "rune" + (i + 1));
+                boxes[i].AddComponent<tk2dUIItem>();
+                boxes[i].AddComponent<tk2dSprite>();
+                boxes[i].AddComponent<tk2dSpriteAnimator>();
+                values[i] = Child(boxes[i], "medal");
+                values[i].AddComponent<tk2dSprite>();
+            }
+            Set(game, "bonusMode", board);
+            Set(game, "bonusBoxes", boxes);
+            Set(game, "bonusValues", values);
+            Give(game, "titleDescriptionBonusSix", typeof(EasyFontTextMesh));
+            Give(game, "loadingObject").SetActive(false);
+            holder.SetActive(true);
+            return game;
         }
 
         /// <summary>

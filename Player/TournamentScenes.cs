@@ -82,6 +82,15 @@ namespace Player
             Add(GrandTournamentGameId, "GrandTournamentTile", "Grand Tournament", GrandTournamentScene);
             // The fish tile polls /Lobby/CurrentSessionInfoLite; the tree has no fish tournament scene, so it opens the TTM tournament.
             Add(FishTournamentGameId, "FishTournamentTile", "Fish Tournament", TTMTournamentScene);
+            // The grand tournament tile's countdown titles: to the registration, to the start, to the end.
+            foreach (string[] t in new[] { new[] { "en-us", "Registration in", "Starts in", "Ends in" }, new[] { "zh-cn", "距报名", "距开始", "距结束" } })
+            {
+                Dictionary<string, string> table;
+                if (!lobby.Texts.TryGetValue(t[0], out table)) continue;
+                table["tournament_thumbnailProStart"] = t[1];
+                table["tournament_thumbnailProRegister"] = t[2];
+                table["tournament_thumbnailProEnd"] = t[3];
+            }
         }
 
         /// <summary>
@@ -395,6 +404,7 @@ namespace Player
             Set(controller, "btnActiveHistory", TextButton(canvas, "BtnHistory", "History"));
             Dress(canvas);
             Set(Get(controller, "tournamentHistoryController"), "historyDataPrefabObject", HistoryRowPrefab());
+            InfoPages((Component)Get(controller, "tournamentInfoController"));
         }
 
         // ---------------- scene 401: BriveMex.GrandTournament ----------------
@@ -410,7 +420,41 @@ namespace Player
             Set(controller, "btnActiveReplay", TextButton(canvas, "BtnReplay", "Replay"));
             Engine.FillSerializedFields(controller);
             Set(Get(controller, "tournamentHistoryController"), "historyDataPrefabObject", HistoryRowPrefab());
+            InfoPages((Component)Get(controller, "tournamentInfoController"));
+            // The leaderboard's rank rows, the first three on the podium: the name, the incoming name and the amount, and
+            // the action badges.
+            Component board = (Component)Get(controller, "grandTournamentLeaderboard");
+            GameObject podium = ((Component)Get(board, "layoutTop3")).gameObject;
+            var ranks = new BriveMex.GrandTournament.GrandTournamentLeaderboardRank[10];
+            for (int i = 0; i < ranks.Length; i++)
+            {
+                GameObject row = Child(i < 3 ? podium : board.gameObject, "Rank" + (i + 1));
+                GameObject texts = Child(row, "obj-txt");
+                foreach (string t in new[] { "name", "newName", "amount" }) Child(texts, t).AddComponent<Text>().gameObject.AddComponent<CanvasGroup>();
+                GameObject badges = Child(row, "obj-event");
+                foreach (string b in new[] { "win-bigwin", "win-megawin", "win-bonus", "win-freespin", "rank-up", "rank-down", "bet-up", "bet-down" }) Child(badges, b).AddComponent<CanvasRenderer>();
+                ranks[i] = row.AddComponent<BriveMex.GrandTournament.GrandTournamentLeaderboardRank>();
+                Set(ranks[i], "thisRank", i + 1);
+            }
+            Set(board, "leaderboardRanks", ranks);
             Dress(canvas);
+        }
+
+        // The info popup's rule pages: one per language (English, Chinese) for each brand, each with the reward line
+        // whose text names the brand.
+        static void InfoPages(Component info)
+        {
+            foreach (string brand in new[] { "Calmebex", "Belsavio" })
+            {
+                var pages = new CanvasGroup[2];
+                for (int i = 0; i < pages.Length; i++)
+                {
+                    GameObject page = Child(info.gameObject, "Info" + brand + i);
+                    pages[i] = page.AddComponent<CanvasGroup>();
+                    Child(page, "txtReward").AddComponent<TMPro.TextMeshProUGUI>().text = "{0}";
+                }
+                Set(info, "cgInfoParent" + brand, pages);
+            }
         }
 
         // ---------------- scene 402: WelroRio (TTM2020) ----------------

@@ -57,7 +57,6 @@ public class SM_BaseBonusManager : MonoBehaviour, IRequester
         currentMode = spinManager != null ? spinManager.currentMode : 0;
         bonusGameTotalAmount = 0;
         yield return StartCoroutine(GetBonusGameRespondServer());
-        EndBonusGame(1f);
     }
 
     /// <summary>
@@ -149,10 +148,11 @@ public class SM_BaseBonusManager : MonoBehaviour, IRequester
     }
 
     /// <summary>
-    /// The bonus result is in.
+    /// The bonus result is in: the bonus game closes.
     /// </summary>
     protected virtual void OnCollectBonusCompleted()
     {
+        EndBonusGame(1f);
     }
 
     /// <summary>

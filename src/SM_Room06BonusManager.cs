@@ -102,7 +102,7 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
             ShowLoading(true);
         }
         // isBonusSelected lets only one pick through per round.
-        if (!isBonusSelected && currentMode == SlotMachineConstants.Mode.NORMAL && !jackpot)
+        if (!isBonusSelected && currentMode == ValbeTia.SlotMachine.SlotMachineCore.GameMode.NORMAL && !jackpot)
         {
             ShowLoading(false);
             isBonusSelected = true;
@@ -114,7 +114,7 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
             StartCoroutine(UpdateServerEndBonusGame());
             SM_AudioManager.Instance.CoinSfx();
         }
-        else if (currentMode == SlotMachineConstants.Mode.JACKPOT && !jackpot)
+        else if (currentMode == ValbeTia.SlotMachine.SlotMachineCore.GameMode.JACKPOT && !jackpot)
         {
             tempPress = boxNumber;
             isBonusSelected = false;

@@ -107,6 +107,9 @@ namespace Tests.Slot
             {
                 room.Server.ForceNext = ThreeFoursOnLineOne();
                 room.Spin();
+                // Each entry from the lobby brings a fresh game ticket for the same player.
+                room.Server.AcceptTicket("next-ticket", "tester", 4989);
+                BriveMex.ValbeTiaGameManager.Instance.loginGameToken = "next-ticket";
                 SceneManager.LoadScene(SlotScenes.Room7300Scene);
                 Assert.True(room.App.WaitFor(() => room.Count("Login") == 2 && room.Controller != null && room.Controller.SlotDataHandler != null
                     && room.App.TextOf("CoinsBalance") == Coins(4989)), "room not entered again");
@@ -417,6 +420,35 @@ namespace Tests.Slot
                 // The room is not left waiting on the refused spin: the next one goes out.
                 room.App.Do("click startSpinButton");
                 Assert.True(room.App.WaitFor(() => room.Count("Spin") == 2), "second spin not sent");
+            }
+        }
+
+        [Fact]
+        public void TwoScattersMakeTheNextReelsClimax()
+        {
+            using (Room room = new Room(5000))
+            {
+                // Scatters (2) on reels 1 and 2: the reels after them are held before they stop.
+                room.Server.ForceNext = new[] { new[] { 2, 5, 6 }, new[] { 6, 2, 7 }, new[] { 7, 8, 9 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+                var climax = room.Controller.GetComponentInChildren<ValbeTia.SlotMachine.UnityUI.Reel.ReelByReelReelResultPresentor>().ReelClimaxHandler;
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => climax.DoingClimax && climax.ClimaxReelIndex == 2), "no climax on reel 3");
+                Assert.True(room.App.WaitFor(() => !climax.DoingClimax && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle), "reels not stopped");
+                Assert.False(climax.IsClimaxReel(1));
+            }
+        }
+
+        [Fact]
+        public void LostServerShowsTheTimeOutAndGoesBackToTheLobby()
+        {
+            using (Room room = new Room(5000))
+            {
+                SlotScenes.StopServers();
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("ErrorPanel(Clone)/Confirm/ConfirmButton")), "no error panel");
+                Assert.Contains("-1", room.App.TextOf("ErrorPanel(Clone)/Description"));
+                room.App.Do("click ConfirmButton");
+                Assert.True(room.App.WaitFor(() => room.App.SceneName != SlotScenes.Room7300Scene), "room not left");
             }
         }
     }

@@ -52,6 +52,8 @@ namespace GameServer.Slot
         {
             public string User;
             public long Balance;
+            /// <summary>The account's state in each room (last reels, free spins): kept across game logins.</summary>
+            public readonly Dictionary<string, RoomState> Rooms = new Dictionary<string, RoomState>();
         }
 
         public class RoomState
@@ -81,7 +83,7 @@ namespace GameServer.Slot
         {
             public string Id;
             public Account Account;
-            public readonly Dictionary<string, RoomState> Rooms = new Dictionary<string, RoomState>();
+            public Dictionary<string, RoomState> Rooms { get { return Account.Rooms; } }
         }
 
         /// <summary>The G3 (UnityUI) rooms: protocol 25.0.0, lines counted from one, 407xx statuses.</summary>

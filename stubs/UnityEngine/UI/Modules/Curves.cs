@@ -16,6 +16,7 @@ namespace UnityEngine
 
     public enum WeightedMode { None = 0, In = 1, Out = 2, Both = 3 }
 
+    [Serializable]
     public struct Keyframe
     {
         private float m_Time;
@@ -199,6 +200,7 @@ namespace UnityEngine
 
     public enum GradientMode { Blend = 0, Fixed = 1 }
 
+    [Serializable]
     public struct GradientColorKey
     {
         public Color color;
@@ -206,6 +208,7 @@ namespace UnityEngine
         public GradientColorKey(Color col, float time) { color = col; this.time = time; }
     }
 
+    [Serializable]
     public struct GradientAlphaKey
     {
         public float alpha;
