@@ -565,6 +565,7 @@ namespace Player
         const string TopJackpotPath = "SlotMachine/TopJackpotCanvas";
         const string SettingPath = "SlotMachine/SettingCanvas";
         const string JackpotWinnerPath = "SlotMachine/JackpotWinnerCanvas";
+        const string TournamentLeaderboardPath = "SlotMachine/TournamentLeaderboardCanvas";
         static readonly string[] Tiers = { "Grand", "Major", "Minor", "Mini" };
 
         static void SetupRequiredCanvases(object handler)
@@ -575,7 +576,7 @@ namespace Player
             {
                 new[] { "TopBarCanvas", TopBarPath }, new[] { "ErrorMessageCanvas", ErrorMessagePath },
                 new[] { "TopJackpotCanvas", TopJackpotPath }, new[] { "JackpotWinnerCanvas", JackpotWinnerPath },
-                new[] { "SettingCanvas", SettingPath },
+                new[] { "SettingCanvas", SettingPath }, new[] { "TournamentLeaderboard", TournamentLeaderboardPath },
             };
             Array props = Array.CreateInstance(propsType, canvases.Length);
             for (int i = 0; i < canvases.Length; i++)
@@ -589,6 +590,119 @@ namespace Player
             TopJackpotPrefab();
             JackpotWinnerPrefab();
             SettingPrefab();
+            TournamentLeaderboardPrefab();
+        }
+
+        /// <summary>
+        /// The in-game tournament leaderboard (a room opened from a tournament shows it): the ranked rows (first, second,
+        /// third place and the rest) in a scrolled container, the player's rank, viewers, players and time left, and the
+        /// action bar where the other players' big wins and free spins pass.
+        /// </summary>
+        static void TournamentLeaderboardPrefab()
+        {
+            GameObject prefab = Resources.Load<GameObject>(TournamentLeaderboardPath);
+            if (prefab.GetComponent<Canvas>() != null)
+            {
+                return;
+            }
+            prefab.AddComponent<Canvas>();
+            string t = UI + "Tournament.";
+            GameObject go = Child(prefab, "TournamentLeaderboard");
+            Component board = go.AddComponent(T(t + "TournamentLeaderboardController"));
+            GameObject container = Child(go, "Container");
+            GameObject items = Child(container, "Items");
+            Component containerHelper = items.AddComponent(T(UI + "Utils.RectTransformContainerHelper"));
+            Set(containerHelper, "containerRT", container.GetComponent<RectTransform>());
+            Set(containerHelper, "holderTransform", items.transform);
+            // The list moves by tweening its rows' holder (its other references sit beside it, not among the rows).
+            Component mover = items.AddComponent(T(UI + "Utils.LeanTweenMotionHelper"));
+            Set(mover, "targetTransform", items.transform);
+            object moves = New(UI + "Utils.LeanTweenMotionHelper+TransformReferenceTween");
+            Set(moves, "from", Child(container, "From").transform);
+            Set(moves, "to", Child(container, "To").transform);
+            Set(mover, "transformReferenceTween", moves);
+            Set(board, "itemHolder", items.transform);
+            Set(board, "viwerCountText", new[] { Label(go, "ViewerCount", "") });
+            Set(board, "playerCountText", Label(go, "PlayerCount", ""));
+            Set(board, "localRankText", Label(go, "Rank", ""));
+            Set(board, "localRankSuffix", Label(go, "RankSuffix", ""));
+            Component timer = Child(go, "TimeLeft").AddComponent(T(UI + "Utils.TextComponentTimerCountdown"));
+            Set(timer, "text", timer.gameObject.AddComponent<UnityEngine.UI.Text>());
+            Set(board, "timerComponent", timer);
+
+            // One row prefab per place; the rows show name, score, rank and picture.
+            string lb = t + "TournamentLeaderboardController+";
+            object keys = Get(board, "keyProperties");
+            Set(keys, "nodeNameKey", "Name");
+            Set(keys, "nodeCoinsKey", "Coins");
+            Set(keys, "nodeRankNumberKey", "Rank");
+            Set(keys, "NodeProfilePicKey", "ProfilePic");
+            GameObject rowPrefabs = Child(go, "RowPrefabs");
+            rowPrefabs.SetActive(false);
+            List<object> references = new List<object>();
+            foreach (string variant in new[] { "Normal", "FirstPlacer", "SecondPlacer", "ThirdPlacer" })
+            {
+                object reference = New(lb + "ObjectPool+ObjectReference");
+                Set(reference, "variant", Enum.Parse(T(lb + "NodeVariant"), variant));
+                Set(reference, "reference", Row(rowPrefabs, variant, "Name", "Coins", "Rank", "ProfilePic"));
+                references.Add(reference);
+            }
+            object pool = Get(board, "objectPool");
+            Set(pool, "holder", Child(go, "RowPool").transform);
+            Set(pool, "objectReferences", ToArray(T(lb + "ObjectPool+ObjectReference"), references));
+
+            // The action bar: a row per action shown, with the action's picture.
+            GameObject bar = Child(go, "ActionBar");
+            Component actionBar = bar.AddComponent(T(t + "TournamentActionBarController"));
+            Set(actionBar, "itemPrefab", Row(rowPrefabs, "ActionRow", "PlayerName", "ProfileImage", "ActionImage"));
+            Set(actionBar, "holder", Child(bar, "Holder").GetComponent<RectTransform>());
+            Set(actionBar, "poolHolder", Child(bar, "Pool").GetComponent<RectTransform>());
+            List<object> actions = new List<object>();
+            foreach (string action in new[] { "BigWin", "MegaWin", "SuperWin", "UltraWin", "Bonus", "FreeSpin" })
+            {
+                object reference = New(t + "TournamentActionBarController+ActionSpriteReference");
+                Set(reference, "actionType", Enum.Parse(typeof(BriveMex.Tournament.TournamentPlayerActionType), action));
+                Set(reference, "targetSprite", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+                actions.Add(reference);
+            }
+            Set(actionBar, "actionSpriteReferences", ToArray(T(t + "TournamentActionBarController+ActionSpriteReference"), actions));
+            Set(board, "actionBarController", actionBar);
+        }
+
+        /// <summary>A list row: a text per key, but the keys ending in Pic/Image (a picture); its state reporter has no states.</summary>
+        static Component Row(GameObject parent, string name, params string[] keys)
+        {
+            GameObject row = Child(parent, name);
+            Component item = row.AddComponent(T("ValbeTia.Utils.UI.ContentSectionItem"));
+            Type propsType = T("ValbeTia.Utils.UI.ContentSectionItem+Properties");
+            Type kind = T("ValbeTia.Utils.UI.ContentSectionItem+PropertiesType");
+            List<object> props = new List<object>();
+            foreach (string key in keys)
+            {
+                object p = Activator.CreateInstance(propsType, true);
+                Set(p, "key", key);
+                GameObject field = Child(row, key);
+                if (key == "ActionImage")
+                {
+                    Set(p, "component", field.AddComponent<UnityEngine.UI.Image>());
+                    Set(p, "propertiesType", Enum.Parse(kind, "Image"));
+                }
+                else if (key.EndsWith("Pic") || key.EndsWith("Image"))
+                {
+                    Set(p, "component", field.AddComponent<UnityEngine.UI.RawImage>());
+                    Set(p, "propertiesType", Enum.Parse(kind, "RawImage"));
+                }
+                else
+                {
+                    Set(p, "component", field.AddComponent<UnityEngine.UI.Text>());
+                }
+                props.Add(p);
+            }
+            Set(item, "properties", ToArray(propsType, props));
+            Component reporter = row.AddComponent(T(UI + "GenericUnityEventTriggerHandler"));
+            Set(reporter, "eventPropertieses", Array.CreateInstance(T(UI + "GenericUnityEventTriggerHandler+EventProperties"), 0));
+            Set(item, "stateReporter", reporter);
+            return item;
         }
 
         /// <summary>The settings panel (the top bar's setting button): music, sound effects and quick spin toggles.</summary>

@@ -41,7 +41,7 @@ namespace ValbeTia.SlotMachine.UnityUI
         [SerializeField] private ReelSpinExecutor normalSpinExecutor;
         [SerializeField] private ReelSpinExecutor quickSpinExecutor;
         [SerializeField] private ReelResultPresentExecutor[] reelResultPresentExecutors = new ReelResultPresentExecutor[0];
-        [SerializeField] private TournamentHandler tournamentHandler;
+        [SerializeField] private TournamentHandler tournamentHandler = new TournamentHandler();
         [SerializeField] private PayTable.PaytableController paytableController;
         [SerializeField] private bool pollJackpotStatus = true;
         [SerializeField] private float jackpotStatusInterval = 10f;
@@ -53,6 +53,7 @@ namespace ValbeTia.SlotMachine.UnityUI
         private SkipPresentHandler skipPresentHandler;
         private ErrorMessageController errorMessageController;
         private TopBarController topBarController;
+        private TournamentLeaderboardController tournamentLeaderboardController;
         private SlotMachineState state = SlotMachineState.Idle;
         private ReelResultData pendingReelResult;
         private NetworkRequestHandler.RequestType lastRequestType;
@@ -280,6 +281,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             }
 
             SetupPanels();
+            SetupTournament();
             bool resumeFreeSpin = slotDataHandler.IsFreeSpinMode && slotDataHandler.remainingFreeSpinCount > 0;
             SwitchLayout(resumeFreeSpin ? MainLayoutHandler.Layout.FreeSpin : MainLayoutHandler.Layout.Normal);
             // The play bar lists total bets (line bet x lines), index for index with the available line bets.
@@ -362,6 +364,48 @@ namespace ValbeTia.SlotMachine.UnityUI
             }
         }
 
+        /// <summary>
+        /// A room opened from a tournament (its lobby manager is alive) shows the leaderboard canvas, fed by the
+        /// manager's leaderboard polls; the manager's time-out notices end play with the result panel.
+        /// </summary>
+        private void SetupTournament()
+        {
+            TournamentGameInterface tournament = tournamentHandler.TournamentDataInterface;
+            if (!tournament.HasTournament())
+            {
+                return;
+            }
+            tournamentLeaderboardController = GenerateComponent<TournamentLeaderboardController>(RequiredComponentHandler.ComponentIdentifier.TournamentLeaderboard);
+            tournament.RegisterEvent(WelroRio.TournamentEventType.receivedLeaderboard, OnTournamentLeaderboardReceived);
+            tournament.RegisterEvent(WelroRio.TournamentEventType.timeout, OnTournamentTimeOutNotified);
+            OnTournamentLeaderboardReceived();
+        }
+
+        private void OnTournamentLeaderboardReceived()
+        {
+            TournamentGameInterface tournament = tournamentHandler.TournamentDataInterface;
+            string leaderboard = tournament.GetCurrentLeaderboardInfoString();
+            if (string.IsNullOrEmpty(leaderboard))
+            {
+                return;
+            }
+            TournamentHandler.TournamentLeaderboardNetworkData data = (TournamentHandler.TournamentLeaderboardNetworkData)networkRequestHandler.GetResolver()
+                .ResolveResponse(NetworkRequestHandler.RespondResolver.ResolverType.TournamentLeaderboardData, JSON.Parse(leaderboard));
+            if (tournamentHandler.TournamentEnabled)
+            {
+                tournamentHandler.UpdateTournamentData(data);
+                return;
+            }
+            tournamentHandler.Setup(true, tournament.ClosingTs, tournament.TotalDuration, tournamentLeaderboardController, tournament.MaxPlayerAllowed, data,
+                tournament.AvatarBaseUrl, tournamentHandler.TriggerResultPanel, () => state, BackToLobby, this);
+        }
+
+        private void OnTournamentTimeOutNotified()
+        {
+            tournamentHandler.OnTournamentTimeOut();
+            tournamentHandler.LobbyTournamnetTimeoutNotification();
+        }
+
         private void OnTopBarButtonClicked(TopBarButtonType buttonType)
         {
             UpdateDispatcherEvent(SlotMachineEvent.Generic_TopBarButtonClicked, new object[] { buttonType });
@@ -429,7 +473,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 networkRequestHandler.SendRequest(requestType, parameter);
                 return;
             }
-            if (state != SlotMachineState.Idle && state != SlotMachineState.ResultMatured)
+            if (state != SlotMachineState.Idle && state != SlotMachineState.ResultMatured || tournamentHandler.IsTimeOutedChecking())
             {
                 return;
             }
@@ -1160,6 +1204,15 @@ namespace ValbeTia.SlotMachine.UnityUI
                 networkRequestHandler.StopAllCoroutines();
             }
             UpdateDispatcherEvent(SlotMachineEvent.Generic_CleanUpCalled, new object[0]);
+            if (tournamentHandler.TournamentDataInterface.HasTournament())
+            {
+                tournamentHandler.TournamentDataInterface.UnRegisterEvent(WelroRio.TournamentEventType.receivedLeaderboard, OnTournamentLeaderboardReceived);
+                tournamentHandler.TournamentDataInterface.UnRegisterEvent(WelroRio.TournamentEventType.timeout, OnTournamentTimeOutNotified);
+            }
+            if (tournamentHandler.TournamentEnabled)
+            {
+                tournamentHandler.CleanUp();
+            }
             requiredComponentHandler.CleanUp();
         }
         #endregion

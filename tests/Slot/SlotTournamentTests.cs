@@ -1,0 +1,62 @@
+// Issue 7 (G3 in-game tournament): a G3 room joined from the lobby's TTM tournament (its manager alive) shows the
+// tournament's leaderboard, fed by the manager's leaderboard polls: rows, own rank, players, time left; a win played in
+// the room reaches the player's row.
+using Player;
+using ValbeTia.SlotMachine.UnityUI;
+using Xunit;
+
+namespace Tests.Slot
+{
+    public class SlotTournamentTests
+    {
+        const string Board = "TournamentLeaderboard/";
+
+        [Fact]
+        public void RoomJoinedFromTheTournamentShowsItsLeaderboard()
+        {
+            try
+            {
+                using (AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); TournamentScenes.StartServers(lobby); }))
+                {
+                    app.LogInToLobby();
+                    app.Do("click BtnFilterTournament");
+                    Assert.True(app.WaitFor(() => app.ShownTiles().Contains("TTM Tournament"), 5f), string.Join(",", app.ShownTiles()));
+                    app.Do("click \"TTM Tournament\"");
+                    if (!app.WaitForScene(TournamentScenes.TTMTournamentScene, 5f))
+                        app.Do("click \"TTM Tournament\"");
+                    Assert.True(app.WaitForScene(TournamentScenes.TTMTournamentScene), "scene is " + app.SceneName);
+                    // The shown room (challenger) plays room 4400.
+                    Assert.True(app.WaitFor(() => UnityEngine.StandIn.Engine.Find("BtnJoinCHALLENGER").GetComponent<UnityEngine.UI.Button>().interactable), "join not offered");
+                    app.Do("click BtnJoinCHALLENGER");
+                    Assert.True(app.WaitForScene(SlotScenes.Room4400Scene), "scene is " + app.SceneName);
+                    SlotMachineController slot = UnityEngine.StandIn.Engine.Find(SlotScenes.Room4400Scene).GetComponent<SlotMachineController>();
+                    Assert.True(app.WaitFor(() => slot.CurrentState == SlotMachineController.SlotMachineState.Idle && !string.IsNullOrEmpty(app.TextOf(Board + "Rank"))), "no leaderboard");
+                    Assert.True(slot.GetTournamentHandler.TournamentEnabled);
+                    Assert.Matches(@"^\d+/30$", app.TextOf(Board + "PlayerCount"));
+                    Assert.Matches(@"^0\d:\d\d$", app.TextOf(Board + "TimeLeft"));
+
+                    // Three 4s on line 1 win; the next poll shows the win as the player's score.
+                    SlotScenes.SlotServer.ForceNext = new[] { new[] { 5, 4, 6 }, new[] { 6, 4, 7 }, new[] { 7, 4, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+                    app.Do("click startSpinButton");
+                    Assert.True(app.WaitFor(() => PlayerRowCoins(app) > 0), "score not shown: " + PlayerRowCoins(app));
+                }
+            }
+            finally
+            {
+                TournamentScenes.StopServers();
+                SlotScenes.StopServers();
+            }
+        }
+
+        // The score on the player's own row (the row named with the account's display name).
+        static long PlayerRowCoins(AppSession app)
+        {
+            foreach (ValbeTia.Utils.UI.ContentSectionItem row in UnityEngine.StandIn.Engine.Find(Board + "Container/Items").GetComponentsInChildren<ValbeTia.Utils.UI.ContentSectionItem>())
+            {
+                if (row.GetPropertiesComponent("Name").GetComponent<UnityEngine.UI.Text>().text == "Demo")
+                    return long.Parse(row.GetPropertiesComponent("Coins").GetComponent<UnityEngine.UI.Text>().text);
+            }
+            return -1;
+        }
+    }
+}
