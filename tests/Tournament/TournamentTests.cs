@@ -65,7 +65,7 @@ namespace Tests.Tournament
             Assert.True(app.WaitFor(() => JoinReady()), "no rooms listed");
         }
 
-        // A room's join button takes a click once its buttons' group has faded in (they fade in again after a leaderboard).
+        // A room's join button takes a click once its buttons' group has faded in.
         static bool JoinReady()
         {
             GameObject join = UnityEngine.StandIn.Engine.Find("btnJoinRoom");
@@ -100,7 +100,7 @@ namespace Tests.Tournament
         }
 
         [Fact]
-        public void OpenShowLeaderboardAndJoinRoom()
+        public void OpenAndShowARoomsLeaderboard()
         {
             try
             {
@@ -114,16 +114,6 @@ namespace Tests.Tournament
                     app.Do("click btnActiveLeaderboard");
                     Assert.True(app.WaitFor(() => app.TextOf("leaderboardRankFirst/txtName") != "-"), "leaderboard not shown");
                     Assert.Contains(Server.RequestLog, r => r == "POST /Game/GetLeaderboard");
-                    app.Do("click btnBack");
-
-                    // Joining pays a ticket and opens the room's game with the join's ticket.
-                    Assert.True(app.WaitFor(() => JoinReady()), "join not offered");
-                    app.Do("click btnJoinRoom");
-                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName + " " + string.Join(" ", Server.RequestLog.FindAll(r => !r.StartsWith("GET"))));
-                    GameServer.Tournament.TournamentState.Player player = Server.State.Players["P10001"];
-                    Assert.Equal(4, player.Tickets);
-                    Assert.True(Server.State.RankOf(player.JoinedRoom, "P10001") > 0);
-                    Assert.Equal(player.JoinedRoom.GameId, ValbeTiaGameManager.Instance.CurrentRunningGameData.gameId);
                 }
             }
             finally { Stop(); }
@@ -141,15 +131,20 @@ namespace Tests.Tournament
         }
 
         [Fact]
-        public void SpinsInTheJoinedRoomRaiseTheScore()
+        public void JoinARoomAndItsSpinsRaiseTheScore()
         {
             try
             {
                 using (AppSession app = InLobby(true))
                 {
+                    // Joining pays a ticket and opens the room's game with the join's ticket.
                     OpenTournament(app);
                     app.Do("click btnJoinRoom");
-                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName);
+                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName + " " + string.Join(" ", Server.RequestLog.FindAll(r => !r.StartsWith("GET"))));
+                    GameServer.Tournament.TournamentState.Player player = Server.State.Players["P10001"];
+                    Assert.Equal(4, player.Tickets);
+                    Assert.True(Server.State.RankOf(player.JoinedRoom, "P10001") > 0);
+                    Assert.Equal(player.JoinedRoom.GameId, ValbeTiaGameManager.Instance.CurrentRunningGameData.gameId);
                     ValbeTia.SlotMachine.UnityUI.SlotMachineController slot = UnityEngine.StandIn.Engine.Find(Player.SlotScenes.Room7300Scene).GetComponent<ValbeTia.SlotMachine.UnityUI.SlotMachineController>();
                     Assert.True(app.WaitFor(() => slot.CurrentState == ValbeTia.SlotMachine.UnityUI.SlotMachineController.SlotMachineState.Idle), "room not entered");
                     app.WaitFor(() => false, 2.5f);
