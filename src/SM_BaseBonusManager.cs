@@ -68,6 +68,24 @@ public class SM_BaseBonusManager : MonoBehaviour, IRequester
     }
 
     /// <summary>
+    /// The slot server's service address, ending in "/": the connectors' one, else the game manager's.
+    /// </summary>
+    public static string SlotServiceUrl()
+    {
+        string url = BaseConnector.GameServiceUrl;
+        if (string.IsNullOrEmpty(url) && Singleton<ValbeTiaGameManager>.IsAlive)
+        {
+            url = ValbeTiaGameManager.Instance.GetGameServiceUrl();
+        }
+
+        if (!string.IsNullOrEmpty(url) && !url.EndsWith("/"))
+        {
+            url += "/";
+        }
+        return url;
+    }
+
+    /// <summary>
     /// Asks the slot server what the bonus pays (after delay seconds).
     /// </summary>
     protected IEnumerator GetBonusGameRespondServer(float delay = 0f)
@@ -82,16 +100,7 @@ public class SM_BaseBonusManager : MonoBehaviour, IRequester
             yield break;
         }
 
-        string url = BaseConnector.GameServiceUrl;
-        if (string.IsNullOrEmpty(url) && Singleton<ValbeTiaGameManager>.IsAlive)
-        {
-            url = ValbeTiaGameManager.Instance.GetGameServiceUrl();
-        }
-
-        if (!string.IsNullOrEmpty(url) && !url.EndsWith("/"))
-        {
-            url += "/";
-        }
+        string url = SlotServiceUrl();
 
         SlotMachineCore slotMachine = FindObjectOfType<SlotMachineCore>();
         SlotBonusConnector.BonusRequest request = new SlotBonusConnector.BonusRequest();

@@ -43,16 +43,7 @@ public class SM_JackpotManager : MonoBehaviour, IRequester
             yield break;
         }
 
-        string url = BaseConnector.GameServiceUrl;
-        if (string.IsNullOrEmpty(url) && Singleton<ValbeTiaGameManager>.IsAlive)
-        {
-            url = ValbeTiaGameManager.Instance.GetGameServiceUrl();
-        }
-
-        if (!string.IsNullOrEmpty(url) && !url.EndsWith("/"))
-        {
-            url += "/";
-        }
+        string url = SM_BaseBonusManager.SlotServiceUrl();
 
         SlotJackpotConnector.JackpotRequest request = new SlotJackpotConnector.JackpotRequest();
         request.ProtocolVersion = slotMachine.protocolVersion;
