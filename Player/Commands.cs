@@ -33,6 +33,7 @@ namespace Player
                     case "click": return Click(rest);
                     case "type": return TypeText(rest);
                     case "key": return Key(rest);
+                    case "tap": return Tap(rest);
                     case "wait": return Wait(rest);
                     case "show": return Show(rest);
                     case "quit":
@@ -41,7 +42,7 @@ namespace Player
                         Application.Quit();
                         return "bye";
                     default:
-                        return "unknown command: " + verb + " (click <object or shown text>, type <object> <text>, key <KeyCode>, wait <seconds>, show [text], quit)";
+                        return "unknown command: " + verb + " (click <object or shown text>, type <object> <text>, key <KeyCode>, tap <x> <y> | tap <object>, wait <seconds>, show [text], quit)";
                 }
             }
             catch (Exception e)
@@ -252,6 +253,36 @@ namespace Player
                 Engine.Step();
             }
             return "pressed " + key;
+        }
+
+        // ---- tap: the pointer moves to a screen point (pixels from the bottom left) or over an object on screen (the first
+        // of that name the main camera sees), then Mouse0 is pressed there ----
+        static string Tap(string rest)
+        {
+            string[] xy = rest.Trim().Split(' ');
+            float x, y;
+            Vector3 point = Vector3.zero;
+            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                point = new Vector3(x, y, 0f);
+            }
+            else
+            {
+                GameObject target = null;
+                foreach (GameObject go in Camera.main == null ? new List<GameObject>() : Engine.FindAll(Unquote(rest)))
+                {
+                    point = Camera.main.WorldToScreenPoint(go.transform.position);
+                    if (point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height)
+                    {
+                        target = go;
+                        break;
+                    }
+                }
+                if (target == null) return "usage: tap <x> <y> | tap <object on screen>: no such object on screen: " + rest;
+            }
+            Input.mousePosition = new Vector3(point.x, point.y, 0f);
+            Key("Mouse0");
+            return "tapped " + point.x.ToString("0", CultureInfo.InvariantCulture) + "," + point.y.ToString("0", CultureInfo.InvariantCulture);
         }
 
         static string Wait(string rest)

@@ -52,6 +52,9 @@ namespace Player
         /// <summary>The game ticket a directly loaded room plays with (the server's account DirectPlayer).</summary>
         public const string DirectTicket = "direct-fish-ticket";
         public const string DirectPlayer = "guest";
+        /// <summary>Micro Fish's direct ticket: its server sends the fish list's header one level deeper.</summary>
+        public const string MicroFishDirectTicket = "direct-microfish-ticket";
+        const string MicroFishNamespace = "MinoDex.MicroFish";
 
         static GameServer.Fish.FishServer fishServer;
 
@@ -79,6 +82,7 @@ namespace Player
             fishServer = new GameServer.Fish.FishServer();
             fishServer.Start();
             fishServer.AcceptTicket(DirectTicket, DirectPlayer, GameServer.Fish.FishServer.START_CREDIT);
+            fishServer.AcceptTicket(MicroFishDirectTicket, DirectPlayer, GameServer.Fish.FishServer.START_CREDIT, true);
             Environment.SetEnvironmentVariable("FISH_SERVER", "127.0.0.1:" + fishServer.TcpPort);
             Console.WriteLine("[server] fish server stand-in at 127.0.0.1:" + fishServer.TcpPort);
 
@@ -94,7 +98,7 @@ namespace Player
                         Scene = r[1],
                         Category = 1,
                         Url = server.LoginUrl,
-                        OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, balance),
+                        OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, balance, r[2] == MicroFishNamespace),
                         BalanceOf = playerId => server.HasAccount(playerId) ? server.GetCredit(playerId) : (double?)null,
                     });
                 }
@@ -134,7 +138,7 @@ namespace Player
             {
                 return;
             }
-            PointAtFishServer();
+            PointAtFishServer(ns == MicroFishNamespace ? MicroFishDirectTicket : DirectTicket);
             templates = null;
 
             GameObject cameraGo = new GameObject("Main Camera");
@@ -208,11 +212,29 @@ namespace Player
             Put(pool, "group1Pref", singles.ToArray());
             Put(pool, "groupPref", new GameObject[] { FishPrefab(scene, p, "School", 1, 5) });
             Put(pool, "coin", Prefab(scene + "/Coin", go => go.AddComponent<SpriteRenderer>()));
+            if (scene == "SM_AC_Dino2")
+            {
+                // Dino Hunter's catch: the coin burst that flies the win to the seat (as Dino Classic's Coins prefab).
+                Put(pool, "coinDropPrefab", Prefab(scene + "/Coins", go =>
+                {
+                    Component coins = Add(go, p + "Dino_CoinDroping");
+                    Put(coins, "silverCoinPrefab", Prefab(scene + "/Coin", null));
+                    Put(coins, "goldCoinPrefab", Prefab(scene + "/Coin", null));
+                }));
+            }
             Put(pool, "bloodPrefab", new GameObject[] { Prefab(scene + "/Blood", go => go.AddComponent<SpriteRenderer>()) });
             GameObject payout = Prefab(scene + "/Payout", go => Label(go, "Amount", string.Empty).gameObject.AddComponent<Animator>());
             Put(pool, "payoutTextPrefab", new GameObject[] { payout, payout, payout, payout });
             SetupPayouts(poolGo, pool, scene, p);
 
+            if (T(p + "Fish_SlashBehavior") != null)
+            {
+                // Fish9's slash blade: it follows the pointer and reports the fish its collider touches.
+                GameObject slash = Child(poolGo, "Slash");
+                slash.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                slash.AddComponent<CircleCollider2D>().isTrigger = true;
+                Put(pool, "sb", Add(slash, p + "Fish_SlashBehavior"));
+            }
             GameObject seatHolder = Child(poolGo, "SeatHolder");
             Put(pool, "seatHolder", seatHolder);
             Array guns = Array.CreateInstance(T(p + "GunView"), Seats);
@@ -251,6 +273,7 @@ namespace Player
             Put(pool, "sfxController", sound[0]);
             Put(pool, "musicController", sound[1]);
             Component features = SetupBottomBar(game, p, pool);
+            SetupLightningPicker(game, p, features, pool);
             Put(impl, "sideBarController", SetupSideBar(game, p));
 
             // References between the scene's objects (what the room's components point at by type).
@@ -322,6 +345,19 @@ namespace Player
             Put(gun, "lightingPos", Child(gunGo, "LightingPos"));
             Put(gun, "votexPos", Child(gunGo, "VotexPos"));
             Put(gun, "winText", Label(gunGo, "Win", string.Empty));
+            if (T(p + "Fish_LightningEffect") != null)
+            {
+                // The lock's lightning, on the seat's canvas, from the launcher to the locked fish.
+                GameObject lightningCanvas = Child(gunGo, "LightningCanvas");
+                lightningCanvas.AddComponent<Canvas>();
+                GameObject lightning = Child(lightningCanvas, "Lightning");
+                GameObject bolt = new GameObject("Bolt", typeof(RectTransform));
+                bolt.transform.SetParent(lightning.transform, false);
+                Component effect = Add(lightning, p + "Fish_LightningEffect");
+                Put(effect, "launcherTransform", launcher.transform);
+                Put(effect, "lightningTransform", bolt.GetComponent<RectTransform>());
+                Put(gun, "lightningEffect", effect);
+            }
             return gun;
         }
 
@@ -356,6 +392,8 @@ namespace Player
                 maps[i] = Child(bgGo, "Map" + (i + 1));
                 maps[i].AddComponent<SpriteRenderer>();
                 maps[i].AddComponent<Animator>();
+                maps[i].AddComponent<Image>();
+                maps[i].SetActive(false);
                 titles[i] = Child(bgGo, "Title" + (i + 1));
                 titles[i].AddComponent<Animator>();
             }
@@ -365,6 +403,9 @@ namespace Player
             water.AddComponent<SpriteRenderer>();
             water.AddComponent<RawImage>();
             Put(bg, "waterBg", water);
+            GameObject defaultMap = Child(bgGo, "DefaultMap");
+            defaultMap.AddComponent<Image>();
+            Put(bg, "defaultBg", defaultMap);
             GameObject logo = Child(bgGo, "Logo");
             logo.AddComponent<SpriteRenderer>();
             logo.AddComponent<Image>();
@@ -375,6 +416,13 @@ namespace Player
             GameObject crocodile = Child(bgGo, "CrocodileMap");
             crocodile.AddComponent<Animator>();
             Put(bg, "crocodileBg", crocodile);
+            // The round change's cover (Fish5, Fish9, Fish10: an animator; LiKui: the incoming map's image).
+            GameObject switchBackground = Child(bgGo, "SwitchBackground");
+            switchBackground.AddComponent<Animator>();
+            Put(bg, "switchBackground", switchBackground);
+            GameObject animMap = Child(bgGo, "AnimMap");
+            animMap.AddComponent<Image>();
+            Put(bg, "animMap", animMap);
             return bg;
         }
 
@@ -394,6 +442,13 @@ namespace Player
             PutButton(features, "bgmOffObj", options, "MusicOff", false);
             PutButton(features, "infoObj", options, "InfoButton", true);
             PutButton(features, "autoObj", bar, "AutoButton", true);
+            if (features != null && features.GetType().GetField("menuContent", Any) != null)
+            {
+                // Fish5, Fish9: the menu button plays the menu content's animator.
+                GameObject menuContent = Child(bar, "MenuContent");
+                menuContent.AddComponent<Animator>();
+                Put(features, "menuContent", menuContent);
+            }
             Buttons(features, bar);
 
             // The family's panels the bar opens (hidden until shown), with their buttons.
@@ -410,6 +465,20 @@ namespace Player
                 panelGo.SetActive(false);
                 Put(features, char.ToLowerInvariant(panel[5]) + panel.Substring(6), view);
             }
+            GameObject volumePanel = game.transform.Find("VolumeView") != null ? game.transform.Find("VolumeView").gameObject : null;
+            if (volumePanel != null && features != null && features.GetType().GetField("volumeView", Any) != null)
+            {
+                // Fish5, Fish9: the volume button opens the volume view as the bar's setting panel; its on/off buttons
+                // are the speaker icons (music, sound) and its sliders the bar's.
+                Put(features, "settingPanel", volumePanel);
+                Put(features, "speakerObj", new Image[] { volumePanel.transform.Find("musicOnOffButton").GetComponent<Image>(), volumePanel.transform.Find("sfxOnOffButton").GetComponent<Image>() });
+                Slider music = Child(volumePanel, "MusicSlider").AddComponent<Slider>();
+                Slider sound = Child(volumePanel, "SoundSlider").AddComponent<Slider>();
+                Put(features, "musicSlider", music);
+                Put(features, "soundSlider", sound);
+                Put(Get(features, "volumeView"), "musicSlider", music);
+                Put(Get(features, "volumeView"), "sfxSlider", sound);
+            }
 
             // The families whose bar has no weapon button: the scene wires one to PoolView.PlayerChangeWeapon.
             MethodInfo change = pool.GetType().GetMethod("PlayerChangeWeapon", Type.EmptyTypes);
@@ -418,6 +487,53 @@ namespace Player
                 TextButton(bar, "WeaponButton", "Weapon").onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), pool, change));
             }
             return features;
+        }
+
+        /// <summary>
+        /// The gun-3 (lightning lock) picker of Fish, Fish9, LiKui and Dino Hunter, hidden until its button opens it
+        /// (`click LightningButton`; Fish9: its bar's `lockButton`, and `unlockButton` drops the lock): one button per type
+        /// it locks on (`click LockType3`; 100 the bosses, 200 the weapon fish, 300/301 the chain fish) and `LockClose`.
+        /// </summary>
+        static void SetupLightningPicker(GameObject game, string p, Component features, Component pool)
+        {
+            Type viewType = T(p + "Fish_LightningClickView");
+            if (viewType == null)
+            {
+                return;
+            }
+            GameObject panel = Child(game, "LightningClickView");
+            panel.SetActive(false);
+            Component view = panel.AddComponent(viewType);
+            Put(view, "closeBtn", TextButton(panel, "LockClose", "Close").gameObject);
+            // The code takes entry 18 for the weapon fish's button.
+            int[] types = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 100, 300, 301, 200 };
+            Type entryType = viewType.GetNestedType("FishType");
+            Array entries = Array.CreateInstance(entryType, types.Length);
+            for (int i = 0; i < types.Length; i++)
+            {
+                object entry = Activator.CreateInstance(entryType);
+                Put(entry, "type", types[i]);
+                Put(entry, "btn", TextButton(panel, "LockType" + types[i], types[i].ToString()));
+                entries.SetValue(entry, i);
+            }
+            Put(view, "fishBtn", entries);
+            Sprite[] weaponSprites = new Sprite[10];
+            for (int i = 0; i < weaponSprites.Length; i++)
+            {
+                weaponSprites[i] = Resources.Load<Sprite>("Fish/Weapon" + (201 + i));
+            }
+            Put(view, "swSprite", weaponSprites);
+
+            UnityAction show = (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), view, viewType.GetMethod("Show"));
+            GameObject lockButton = features.GetType().GetField("lockButton", Any) != null ? Get(features, "lockButton") as GameObject : null;
+            if (lockButton != null)
+            {
+                lockButton.GetComponent<Button>().onClick.AddListener(show);
+                MethodInfo unlock = pool.GetType().GetMethod("UpdateLightningLock");
+                ((GameObject)Get(features, "unlockButton")).GetComponent<Button>().onClick.AddListener(() => unlock.Invoke(pool, new object[] { -1 }));
+                return;
+            }
+            TextButton(game.transform.Find("BottomBar").gameObject, "LightningButton", "Lock").onClick.AddListener(show);
         }
 
         /// <summary>
@@ -673,7 +789,7 @@ namespace Player
             {
                 return;
             }
-            PointAtFishServer();
+            PointAtFishServer(DirectTicket);
             DinoCommon(p);
 
             GameObject lobby = new GameObject("Lobby", typeof(RectTransform));
@@ -721,6 +837,7 @@ namespace Player
             Put(buttons, "paytableButton", TextButton(lobby, "PaytableButton", "Paytable"));
             Put(buttons, "settingButton", TextButton(lobby, "SettingButton", "Setting"));
             Put(buttons, "exitButton", TextButton(lobby, "HomeButton", "Home"));
+            Put(buttons, "paytable", DinoPaytable(lobby, p));
 
             Put(controller, "mainView", content);
             Put(controller, "errorView", DinoError(lobby, p, true));
@@ -904,7 +1021,10 @@ namespace Player
             Put(bet, "pv", pool);
             Put(bet, "betButton", betButtons);
             Put(bet, "selectionHighlight", highlights);
-            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            GameObject eventSystem = new GameObject("EventSystem");
+            eventSystem.AddComponent<UnityEngine.EventSystems.EventSystem>();
+            // A press off the clicked button deselects it (the gun fires only while nothing is selected).
+            eventSystem.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
 
             GameObject menuGo = Child(game, "Menu");
             Component menu = Add(menuGo, p + "Dino_MenuBehavior");
@@ -919,6 +1039,7 @@ namespace Player
             GameObject menuLoading = Child(menuGo, "Loading");
             menuLoading.SetActive(false);
             Put(menu, "loadingObject", menuLoading);
+            Put(menu, "paytable", DinoPaytable(game, p));
         }
 
         /// <summary>What both Dino scenes hold: the camera, the sound and music players, and (once) the game's manager object.</summary>
@@ -954,6 +1075,29 @@ namespace Player
             Put(ev, "gameLobby", gameLobby);
             errorGo.SetActive(false);
             return ev;
+        }
+
+        /// <summary>The Dino paytable (hidden until opened): its pages (`click PaytableRight`/`PaytableLeft`) and close button.</summary>
+        static Component DinoPaytable(GameObject parent, string p)
+        {
+            GameObject go = Child(parent, "Paytable");
+            Component paytable = Add(go, p + "Dino_Paytable");
+            GameObject holder = Child(go, "Holder");
+            Put(paytable, "holder", holder);
+            Put(paytable, "leftButton", TextButton(holder, "PaytableLeft", "<"));
+            Put(paytable, "rightButton", TextButton(holder, "PaytableRight", ">"));
+            Put(paytable, "exitButton", TextButton(holder, "PaytableClose", "Close"));
+            GameObject[] pages = new GameObject[3];
+            for (int i = 0; i < pages.Length; i++)
+            {
+                pages[i] = Child(holder, "Page" + (i + 1));
+                Label(pages[i], "Title", "Paytable page " + (i + 1));
+            }
+            Put(paytable, "page", pages);
+            Put(paytable, "paytableClick", DinoSounds(p, 1).GetValue(0));
+            Put(paytable, "paytableNextClick", DinoSounds(p, 1).GetValue(0));
+            go.SetActive(false);
+            return paytable;
         }
 
         /// <summary>A list of Dino sounds (a clip with its volume and pitch).</summary>
@@ -1129,10 +1273,10 @@ namespace Player
         }
 
         /// <summary>
-        /// A room loaded without the lobby gets DirectTicket through the game manager, as the lobby's game login would
-        /// have set it.
+        /// A room loaded without the lobby gets the direct ticket (DirectTicket; Micro Fish's MicroFishDirectTicket)
+        /// through the game manager, as the lobby's game login would have set it.
         /// </summary>
-        internal static void PointAtFishServer()
+        internal static void PointAtFishServer(string directTicket)
         {
             Type gmType = T("BriveMex.ValbeTiaGameManager");
             object gm = gmType.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
@@ -1145,7 +1289,7 @@ namespace Player
             {
                 Set(gm, "lobbyServiceToken", "direct");
             }
-            Set(gm, "loginGameToken", DirectTicket);
+            Set(gm, "loginGameToken", directTicket);
         }
     }
 }

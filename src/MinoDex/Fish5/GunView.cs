@@ -262,7 +262,8 @@ namespace MinoDex.Fish5
 
         void RequestFire()
         {
-            if (curShootInterval < bulletShootInterval || pv == null)
+            // No shot over the credit: the own seat's balance must cover the bet.
+            if (curShootInterval < bulletShootInterval || pv == null || System.Array.Exists(pv.userList, u => u.playerId == thisSeatInfo.playerId && u.balance < BetValue))
             {
                 return;
             }

@@ -188,7 +188,14 @@ namespace MinoDex.MicroFish
             implC.BackToOneS();
         }
 
-        void AutoShoot() { }
+        void AutoShoot()
+        {
+            // Does nothing when this player has no gun yet; sprite 0 is the active auto-fire look, sprite 1 the idle one.
+            if (pv.GetGunView(pv.ThisPlayerId) != null)
+            {
+                autoObj.GetComponent<Image>().sprite = autoSprite[pv.GetGunView(pv.ThisPlayerId).ToggleAutoShot() ? 0 : 1];
+            }
+        }
         public Sprite[] autoSprite;
         void ChangeWeapon()
         {

@@ -28,7 +28,7 @@ namespace GameServer.Fish
     /// a second connection of the same account sends the clear "netty::0" to the first and closes it.
     /// Then the client gets the connected message (0,1) and the table list (1,1) in one frame, and
     /// plays with requests {"actionId":A,"id":G,"eventData":[strings]}: ping 0,2; join 1,1; table
-    /// list 1,2; sit 2,1; leave 2,3; fire 2,4; hit 2,5; next weapon 2,6 (see FishTable). A
+    /// list 1,2; sit 2,1; leave 2,3 (answered with the credit (0,3)); fire 2,4; hit 2,5; next weapon 2,6 (see FishTable). A
     /// connection silent for IdleTimeout gets "netty::-4" (time-out) and is closed.
     /// </summary>
     public class FishServer : IDisposable
@@ -43,6 +43,7 @@ namespace GameServer.Fish
         private readonly bool withBot;
         private readonly Dictionary<string, FishAccount> accounts = new Dictionary<string, FishAccount>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, FishAccount> tickets = new Dictionary<string, FishAccount>();
+        private readonly HashSet<string> nestedFishListTickets = new HashSet<string>();
         private readonly List<FishTable> tables = new List<FishTable>();
         private readonly List<FishSession> sessions = new List<FishSession>();
         private int nextAccountId = 10001;
@@ -158,9 +159,10 @@ namespace GameServer.Fish
 
         /// <summary>
         /// Accepts a ticket made elsewhere (the lobby's game ticket) for the account, whose credit
-        /// becomes the given balance.
+        /// becomes the given balance. nestedFishList: the game reads the fish list's header one
+        /// level deeper (Micro Fish: [[header], groups]), as its own server sends it.
         /// </summary>
-        public void AcceptTicket(string ticket, string username, double credit)
+        public void AcceptTicket(string ticket, string username, double credit, bool nestedFishList = false)
         {
             lock (sync)
             {
@@ -169,6 +171,10 @@ namespace GameServer.Fish
                     account = CreateAccount(username, null);
                 account.credit = credit;
                 tickets[ticket] = account;
+                if (nestedFishList)
+                    nestedFishListTickets.Add(ticket);
+                else
+                    nestedFishListTickets.Remove(ticket);
             }
         }
 
@@ -398,6 +404,7 @@ namespace GameServer.Fish
                 }
 
                 session.token = ticket;
+                session.nestedFishList = nestedFishListTickets.Contains(ticket);
                 if (!string.IsNullOrEmpty(GameLock))
                 {
                     session.Send("netty::-5::" + GameLock);
@@ -494,6 +501,8 @@ namespace GameServer.Fish
                         break;
                     case "2,3":
                         LeaveTable(player);
+                        // The credit after play, for a game that stays connected in its own lobby (Dino Classic).
+                        Send(player, 0, 3, new Dictionary<string, object> { { "credit", player.credit } });
                         break;
                     case "2,4":
                         if (player.table != null && data.Count >= 4)

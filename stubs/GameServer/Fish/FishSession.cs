@@ -12,6 +12,8 @@ namespace GameServer.Fish
         private readonly AesLineConnection connection;
 
         internal FishAccount account;
+        /// <summary>The game reads the fish list's header one level deeper (see FishServer.AcceptTicket).</summary>
+        internal bool nestedFishList;
 
         internal FishSession(FishServer server, TcpClient client)
         {

@@ -265,7 +265,7 @@ namespace GameServer.Fish
             if (dealtUntil < server.RoundSeconds && elapsed + WINDOW_SECONDS > dealtUntil)
             {
                 List<Group> dealt = Deal(Math.Min(server.RoundSeconds, dealtUntil + WINDOW_SECONDS));
-                Broadcast(2, 7, new object[] { FishListHeader(1, elapsed), dealt.Select(GroupData).ToList() });
+                BroadcastFishList(FishListHeader(1, elapsed), dealt);
             }
 
             foreach (Group gone in groups.Where(g => g.spawnTime + g.sustainTime + 10 < elapsed).ToList())
@@ -292,7 +292,7 @@ namespace GameServer.Fish
 
             Broadcast(2, 3, new object[] { 2 });
             List<Group> dealt = Deal(Math.Min(server.RoundSeconds, WINDOW_SECONDS * 2));
-            Broadcast(2, 7, new object[] { FishListHeader(0, 0), dealt.Select(GroupData).ToList() });
+            BroadcastFishList(FishListHeader(0, 0), dealt);
         }
 
         /// <summary>
@@ -390,6 +390,14 @@ namespace GameServer.Fish
         {
             foreach (FishAccount member in members)
                 server.Send(member, id, actionId, eventData);
+        }
+
+        /// <summary>Fish list (2,7) [header, groups]; a game that reads it one level deeper gets [[header], groups].</summary>
+        private void BroadcastFishList(object[] header, List<Group> dealt)
+        {
+            List<object> groupData = dealt.Select(GroupData).ToList();
+            foreach (FishAccount member in members)
+                server.Send(member, 2, 7, new object[] { member.session != null && member.session.nestedFishList ? new object[] { header } : header, groupData });
         }
 
         private static double ParseDouble(string text, double fallback)

@@ -1,0 +1,220 @@
+// Issue 19: the fish games' jobs that were stopped: the round change, Micro Fish's fish lists and auto fire, the gun-3
+// picker, the tap that locks a fish, Dino Hunter's catch, Dino Classic's paytable, firing and lobby credit, the Fish 5
+// volume and menu, and no shot over the credit.
+using System;
+using GameServer.Fish;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Fish
+{
+    public class JobTests
+    {
+        const string Own = "SeatHolder/Seat1";
+
+        /// <summary>The fish room loaded directly with its direct ticket (credit: the account's credit first), the own seat taken.</summary>
+        static AppSession InRoom(string scene, double credit = FishServer.START_CREDIT, string ticket = FishScenes.DirectTicket)
+        {
+            AppSession app = new AppSession(lobby => FishScenes.StartServers(lobby));
+            Assert.True(app.WaitForScene("_newAppLoginMobile"), "app not started");
+            FishScenes.FishServer.AcceptTicket(ticket, FishScenes.DirectPlayer, credit, ticket == FishScenes.MicroFishDirectTicket);
+            SceneManager.LoadScene(scene);
+            if (scene != FishScenes.DinoLobbyScene)
+            {
+                Assert.True(app.WaitFor(() => app.TextOf(Own + "/User/Holder/Name") == FishScenes.DirectPlayer || app.TextOf(Own + "/User/Name") == FishScenes.DirectPlayer), "own seat not taken");
+            }
+            return app;
+        }
+
+        static double ServerCredit()
+        {
+            return FishScenes.FishServer.GetCredit(FishScenes.DirectPlayer);
+        }
+
+        static double Credit(AppSession app, string path)
+        {
+            return double.Parse(app.TextOf(path).Replace(",", ""));
+        }
+
+        /// <summary>Mouse0 pressed now and then until the server has taken a shot.</summary>
+        static bool FireUntilShot(AppSession app, double before, float seconds = 20f)
+        {
+            return app.WaitFor(() =>
+            {
+                if (Time.frameCount % 20 == 0) Engine.PressKey(KeyCode.Mouse0);
+                return ServerCredit() < before;
+            }, seconds);
+        }
+
+        static string ShownMap(AppSession app)
+        {
+            for (int i = 1; i <= 5; i++)
+            {
+                if (app.IsShown("Background/Map" + i)) return "Map" + i;
+            }
+            return null;
+        }
+
+        static void Close(AppSession app)
+        {
+            FishScenes.StopServers();
+            app.Dispose();
+        }
+
+        [Theory]
+        [InlineData("SM_AC_Fish5", FishScenes.DirectTicket)]
+        [InlineData("SM_AC_Fish9", FishScenes.DirectTicket)]
+        [InlineData("SM_AC_Fish10", FishScenes.DirectTicket)]
+        [InlineData("SM_AC_LiKuiFish", FishScenes.DirectTicket)]
+        [InlineData("SM_AC_MicroFish", FishScenes.MicroFishDirectTicket)]
+        public void RoundChangeShowsTheNextMapAndShotsGoOn(string scene, string ticket)
+        {
+            AppSession app = InRoom(scene, ticket: ticket);
+            try
+            {
+                Assert.True(app.WaitFor(() => ShownMap(app) != null), "no map shown");
+                string first = ShownMap(app);
+                FishScenes.FishServer.RoundSeconds = 30;
+                Assert.True(app.WaitFor(() => ShownMap(app) != null && ShownMap(app) != first, 45f), "no next round's map");
+                Assert.True(FireUntilShot(app, ServerCredit(), 10f), "no shot in the next round");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void MicroFishAutoFireShoots()
+        {
+            AppSession app = InRoom("SM_AC_MicroFish", ticket: FishScenes.MicroFishDirectTicket);
+            try
+            {
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/AutoOn") && ServerCredit() < FishServer.START_CREDIT), "auto fire not on");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void Gun3FiresAtTheChosenType()
+        {
+            AppSession app = InRoom(FishScenes.FishScene);
+            try
+            {
+                app.Do("click WeaponButton");
+                app.Do("click WeaponButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                app.Do("click LightningButton");
+                Assert.True(app.IsShown("LightningClickView/LockType1"), "picker not open");
+                MinoDex.Fish.FishBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = Array.Find(UnityEngine.Object.FindObjectsOfType<MinoDex.Fish.FishBehavior>(), f => f.fish != null && !f.isDeath && Mathf.Abs(f.transform.position.x) < 8f && Mathf.Abs(f.transform.position.y) < 4.5f)) != null), "no fish on screen");
+                app.Do("click LockType" + target.FishType);
+                Assert.False(app.IsShown("LightningClickView/LockType1"), "picker not closed");
+                Assert.True(app.WaitFor(() => ServerCredit() < FishServer.START_CREDIT, 20f), "gun 3 did not fire");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void Fish10TapLocksAFish()
+        {
+            AppSession app = InRoom("SM_AC_Fish10");
+            try
+            {
+                app.Do("click LockButton");
+                Assert.True(app.WaitFor(() => app.IsShown("LockTarget/LockTargetOn")), "lock mode not on");
+                MinoDex.Fish10.FishBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = Array.Find(UnityEngine.Object.FindObjectsOfType<MinoDex.Fish10.FishBehavior>(), f => f.fish != null && !f.isDeath && Mathf.Abs(f.transform.position.x) < 7f && Mathf.Abs(f.transform.position.y) < 4f)) != null), "no fish on screen");
+                Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+                app.Do("tap " + screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Assert.True(app.WaitFor(() => ServerCredit() < FishServer.START_CREDIT, 10f), "the tapped fish is not fired at");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void DinoHunterCatchRaisesTheSeat()
+        {
+            AppSession app = InRoom("SM_AC_Dino2");
+            try
+            {
+                double low = double.MaxValue;
+                bool paid = app.WaitFor(() =>
+                {
+                    if (Time.frameCount % 20 == 0) Engine.PressKey(KeyCode.Mouse0);
+                    double now = ServerCredit();
+                    if (now > low) return true;
+                    low = Math.Min(low, now);
+                    return false;
+                }, 60f);
+                Assert.True(paid, "no catch paid");
+                Assert.True(app.WaitFor(() => Credit(app, Own + "/User/Holder/Credit") > low, 5f), "seat not raised");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void DinoClassicPaytableFiringAfterAButtonAndLobbyCredit()
+        {
+            AppSession app = InRoom(FishScenes.DinoLobbyScene);
+            try
+            {
+                Assert.True(app.WaitFor(() => app.TextOf("Lobby/Info/Username") == FishScenes.DirectPlayer), "not connected");
+                app.Do("click PaytableButton");
+                Assert.True(app.WaitFor(() => app.IsShown("Paytable/Holder/Page1")), "paytable page 1 not shown");
+                Assert.True(app.WaitFor(() => Engine.Find("Paytable/Holder").transform.localScale == Vector3.one), "paytable not open");
+                app.Do("click PaytableRight");
+                Assert.True(app.WaitFor(() => app.IsShown("Paytable/Holder/Page2") && !app.IsShown("Paytable/Holder/Page1"), 3f), "page 2 not shown");
+                app.Do("click PaytableClose");
+
+                app.Do("click SelectMap1");
+                app.Do("click EnterMap1");
+                Assert.True(app.WaitForScene(FishScenes.DinoMapScene), "map not loaded");
+                Assert.True(app.WaitFor(() => app.TextOf(Own + "/User/Name") == FishScenes.DirectPlayer), "own seat not taken");
+                app.Do("click Bet3");
+                Assert.True(FireUntilShot(app, FishServer.START_CREDIT), "no shot after a button click");
+                app.Do("click MenuToggle");
+                app.Do("click HomeButton");
+                Assert.True(app.WaitForScene(FishScenes.DinoLobbyScene), "Dino lobby not reached");
+                Assert.True(app.WaitFor(() => app.TextOf("Lobby/Info/Credit") != null && Credit(app, "Lobby/Info/Credit") == ServerCredit()), "lobby credit not the credit after play");
+                Assert.True(ServerCredit() < FishServer.START_CREDIT);
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void Fish5VolumeAndMenu()
+        {
+            AppSession app = InRoom("SM_AC_Fish5");
+            try
+            {
+                app.Do("click menuButton");
+                Assert.True(Engine.Find("BottomBar/MenuContent").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("On"), "menu not opened");
+                app.Do("click volumeButton");
+                Assert.True(app.IsShown("VolumeView/musicOnOffButton"), "volume view not shown");
+                app.Do("click closeButton");
+                Assert.False(app.IsShown("VolumeView/musicOnOffButton"), "volume view not closed");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void NoShotOverTheCredit()
+        {
+            AppSession app = InRoom(FishScenes.FishScene, credit: 5);
+            try
+            {
+                app.Do("click AutoButton");
+                app.Do("key Mouse0");
+                app.WaitFor(() => false, 2f);
+                Assert.Equal(5, ServerCredit());
+                // No bullet of the own gun was drawn (the server's seat beside fires its own).
+                MinoDex.Fish.GunView own = Engine.Find(Own + "/Gun").GetComponent<MinoDex.Fish.GunView>();
+                System.Reflection.FieldInfo gun = typeof(MinoDex.Fish.Fish_BulletBehavior).GetField("gv", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MinoDex.Fish.Fish_BulletBehavior>(), b => gun.GetValue(b) == own);
+            }
+            finally { Close(app); }
+        }
+    }
+}
