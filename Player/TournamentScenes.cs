@@ -30,6 +30,12 @@ namespace Player
         public const string TTMTournamentScene = "TournamentTTM2020Mobile";
         public const string TTMTournamentGameId = "9003";
         public const string FishTournamentGameId = "9004";
+        // The MINI tournament: its event-page lobby (the scene its game-list entry names) and its tournament scene.
+        public const int MINILobbyIndex = 403;
+        public const string MINILobbyScene = "_eventPAGELobbyMobile";
+        public const int MINITournamentIndex = 404;
+        public const string MINITournamentScene = "_eventPAGETournamentMobile";
+        public const string MINITournamentGameId = "9005";
         /// <summary>The star-ranking schedule the lobby's star-ranking panel shows.</summary>
         public const int StarRankScheduleId = 1;
 
@@ -39,6 +45,8 @@ namespace Player
         static Action<string, string, long, long> spinListener;
         // Game tokens the lobby handed out for a tournament, by token: the player they name.
         static readonly Dictionary<string, TournamentState.PlayerInfo> gameTokens = new Dictionary<string, TournamentState.PlayerInfo>();
+        // The games the MINI tournament can play (its manager's game list): the tournament itself and the lobby's slot games.
+        static readonly List<string[]> miniGames = new List<string[]>();
 
         /// <summary>The tournament server stand-in this process started, or null when TOURNAMENT_SERVER_URL named another server.</summary>
         public static TournamentServer Server { get { return server; } }
@@ -50,6 +58,8 @@ namespace Player
             Engine.RegisterScene(TournamentIndex, TournamentScene, SetupTournament);
             Engine.RegisterScene(GrandTournamentIndex, GrandTournamentScene, SetupGrandTournament);
             Engine.RegisterScene(TTMTournamentIndex, TTMTournamentScene, SetupTTMTournament);
+            Engine.RegisterScene(MINILobbyIndex, MINILobbyScene, SetupMINILobby);
+            Engine.RegisterScene(MINITournamentIndex, MINITournamentScene, SetupMINITournament);
             // The star-ranking panel is part of the lobby scene.
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
             {
@@ -82,6 +92,14 @@ namespace Player
             Add(GrandTournamentGameId, "GrandTournamentTile", "Grand Tournament", GrandTournamentScene);
             // The fish tile polls /Lobby/CurrentSessionInfoLite; the tree has no fish tournament scene, so it opens the TTM tournament.
             Add(FishTournamentGameId, "FishTournamentTile", "Fish Tournament", TTMTournamentScene);
+            // The MINI tournament opens its event-page lobby; its services are on the tournament server too.
+            lobby.AddGame(new GameServer.LobbyGame { Id = MINITournamentGameId, Title = "MINI Tournament", Scene = MINILobbyScene, Category = 8, Url = url });
+            lock (miniGames)
+            {
+                miniGames.Clear();
+                miniGames.Add(new[] { MINITournamentGameId, "MINI Tournament", MINITournamentScene });
+                foreach (GameServer.LobbyGame g in lobby.Games.FindAll(g => g.Category == 0 && !g.IsWeb && g.Special == null)) miniGames.Add(new[] { g.Id, g.Title, g.Scene });
+            }
             // The grand tournament tile's countdown titles: to the registration, to the start, to the end.
             foreach (string[] t in new[] { new[] { "en-us", "Registration in", "Starts in", "Ends in" }, new[] { "zh-cn", "距报名", "距开始", "距结束" } })
             {
@@ -90,6 +108,30 @@ namespace Player
                 table["tournament_thumbnailProStart"] = t[1];
                 table["tournament_thumbnailProRegister"] = t[2];
                 table["tournament_thumbnailProEnd"] = t[3];
+            }
+            // The result popups' lines (the rank is {0}), the ticket expiry and the room types' names.
+            foreach (string[] t in new[]
+            {
+                new[] { "tournament_won", "Congratulations! You are number {0}", "恭喜！您获得第{0}名" },
+                new[] { "tournament_won_des1", "Congratulations! You are number {0}", "恭喜！您获得第{0}名" },
+                new[] { "tournament_won_des2", "Your reward", "您的奖励" },
+                new[] { "tournament_lose", "You finished number {0}. Better luck next time!", "您获得第{0}名，下次好运！" },
+                new[] { "tournament_lose01", "So close!", "差一点！" },
+                new[] { "tournament_lose02", "You finished number {0}", "您获得第{0}名" },
+                new[] { "tournament_lose03", "Better luck next time!", "下次好运！" },
+                new[] { "tournament_expired", "Tickets expire on {0}", "门票于{0}过期" },
+                new[] { "tournament_sessionEnd", "The session has ended", "本场已结束" },
+                new[] { "tournament_continue", "Continue", "继续" },
+                new[] { "tournament_ordinary", "Ordinary", "普通" },
+                new[] { "tournament_premier", "Premier", "高级" },
+                new[] { "tournament_mythical", "Mythical", "神话" },
+                new[] { "tournament_vip", "VIP", "贵宾" },
+                new[] { "tournament_pro", "Pro", "专业" },
+            })
+            {
+                Dictionary<string, string> table;
+                if (lobby.Texts.TryGetValue("en-us", out table)) table[t[0]] = t[1];
+                if (lobby.Texts.TryGetValue("zh-cn", out table)) table[t[0]] = t[2];
             }
         }
 
@@ -155,6 +197,8 @@ namespace Player
                 lock (gameTokens) if (gameTokens.TryGetValue(token, out info)) return info;
                 // A lobby tile's poll (CurrentSessionInfoLite) sends the lobby token.
                 GameServer.LobbyService.Account account = lobby.AccountOfToken(token);
+                // The MINI client names its player by the player id.
+                if (account == null) account = lobby.Accounts.Find(a => a.PlayerId == token);
                 if (account != null) return new TournamentState.PlayerInfo { PlayerId = account.PlayerId, DisplayName = account.DisplayName, Currency = account.Currency };
                 return fallback(token);
             };
@@ -173,12 +217,15 @@ namespace Player
             if (starRankGame != null) (starRankGame.Extra = starRankGame.Extra ?? new JsonObject())["mode"] = "9|0";
 
             // The slot server reports each settled spin of a lobby player (its account is the player id): the win counts in
-            // the tournament room the player joined with that game, and in the game's star-rank room.
+            // the tournament room the player joined with that game, and in the game's star-rank room; the bet to the turnover
+            // that earns tickets.
             spinSource = SlotScenes.SlotServer;
             spinListener = (playerId, gameId, bet, win) =>
             {
                 GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
-                if (account != null) tournament.AddSpin(playerId, account.DisplayName, gameId, bet, win);
+                if (account == null) return;
+                tournament.AddSpin(playerId, account.DisplayName, gameId, bet, win);
+                tournament.AddTurnover(new TournamentState.PlayerInfo { PlayerId = playerId, DisplayName = account.DisplayName, Currency = account.Currency }, bet);
             };
             if (spinSource != null) spinSource.SpinSettled += spinListener;
 
@@ -407,6 +454,77 @@ namespace Player
             InfoPages((Component)Get(controller, "tournamentInfoController"));
         }
 
+        // ---------------- scenes 403, 404: BriveMex.MINITournament ----------------
+        // The event-page lobby: the MINI tournament's button (its session countdown) in a row of game buttons.
+        static void SetupMINILobby()
+        {
+            MINIManagerPrefab();
+            GameObject canvas = new GameObject("MINILobby", typeof(RectTransform));
+            canvas.AddComponent<BriveMex.MINITournament.Lobby.MINITournamentLobbyController>();
+            ScrollRect list = List(canvas, "GameList");
+            list.content.gameObject.AddComponent<HorizontalLayoutGroup>();
+            Button button = TextButton(list.content.gameObject, "BtnMINITournament", "MINI Tournament");
+            button.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(256, 256), new Rect(0, 0, 256, 256), new Vector2(0.5f, 0.5f));
+            var room = button.gameObject.AddComponent<BriveMex.MINITournament.Lobby.ButtonGameRoom>();
+            Set(room, "thisGameType", BriveMex.MINITournament.Lobby.GameType.typeTournament);
+            Set(room, "thisGameId", MINITournamentGameId);
+            Set(room, "txtDesc", Child(button.gameObject, "txtDesc").AddComponent<Text>());
+            Dress(canvas);
+        }
+
+        // The tournament scene: the player's settings popup (player id and name, the service addresses), the landing
+        // with the session countdown, the display name and join, and the leaderboard.
+        static void SetupMINITournament()
+        {
+            MINIManagerPrefab();
+            GameObject canvas = new GameObject("MINITournament", typeof(RectTransform));
+            var controller = canvas.AddComponent<BriveMex.MINITournament.MINITournamentGameController>();
+            var landing = Child(canvas, "Landing").AddComponent<BriveMex.MINITournament.MINITournamentGameLanding>();
+            Set(controller, "tournamentLandingController", landing);
+            foreach (string unit in new[] { "Hours", "Minutes", "Seconds" })
+            {
+                Set(landing, "txt" + unit, new[] { Child(landing.gameObject, "txt" + unit + "0").AddComponent<Text>(), Child(landing.gameObject, "txt" + unit + "1").AddComponent<Text>() });
+            }
+            Set(landing, "btnJoin", TextButton(landing.gameObject, "btnJoin", "Join"));
+            Set(landing, "btnHome", TextButton(landing.gameObject, "btnHome", "Lobby"));
+            var leaderboard = Child(canvas, "Leaderboard").AddComponent<BriveMex.MINITournament.MINITournamentLeaderboardController>();
+            leaderboard.gameObject.AddComponent<CanvasGroup>();
+            Set(controller, "tournamentLeaderboardController", leaderboard);
+            var settings = Child(canvas, "DevInputPopup").AddComponent<BriveMex.MINITournament.MINITournamentDevInputPopup>();
+            Set(controller, "tournamentDevInputPopup", settings);
+            Set(settings, "btnOK", TextButton(settings.gameObject, "btnOK", "OK"));
+            Dress(canvas);
+        }
+
+        // The manager's prefab (Resources "Prefabs/MINITournamentManager") with its game list; the settings popup starts
+        // from the service addresses kept in PlayerPrefs, which the tournament server's setting points at this machine.
+        static void MINIManagerPrefab()
+        {
+            string url = Environment.GetEnvironmentVariable("TOURNAMENT_SERVER_URL");
+            if (!string.IsNullOrEmpty(url))
+            {
+                PlayerPrefs.SetString("pageTournamentServiceUrl", url.TrimEnd('/'));
+                PlayerPrefs.SetString("pageGameLoginUrl", url.TrimEnd('/'));
+            }
+            GameObject prefab = Resources.Load<GameObject>("Prefabs/MINITournamentManager");
+            if (prefab.GetComponent<BriveMex.MINITournament.MINITournamentManager>() != null) return;
+            var manager = prefab.AddComponent<BriveMex.MINITournament.MINITournamentManager>();
+            var games = new List<BriveMex.MINITournament.GameProperties>();
+            lock (miniGames)
+            {
+                foreach (string[] g in miniGames)
+                {
+                    var game = new BriveMex.MINITournament.GameProperties();
+                    Set(game, "gameId", g[0]);
+                    Set(game, "gameName", g[1]);
+                    Set(game, "gameSceneName", g[2]);
+                    Set(game, "gameThumbnail", new[] { new Texture2D(2, 2) });
+                    games.Add(game);
+                }
+            }
+            Set(manager, "PAGETournamentGameProperties", games);
+        }
+
         // ---------------- scene 401: BriveMex.GrandTournament ----------------
         static void SetupGrandTournament()
         {
@@ -516,6 +634,55 @@ namespace Player
                 roomViews.Add(new WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties { view = view, type = (int)room });
             }
             Set(matchDetail, "viewPropertiesList", roomViews);
+            // The header's room buttons, one per room type, switch the room shown; the landing's tab buttons its pages.
+            GameObject header = Child(views[1].view.gameObject, "RoomHeader");
+            var roomButtons = new List<WelroRio.BaseNavigatorElementPrototype>();
+            foreach (WelroRio.TournamentRoomType room in new[] { WelroRio.TournamentRoomType.BEGINNER, WelroRio.TournamentRoomType.CHALLENGER, WelroRio.TournamentRoomType.EXPERT, WelroRio.TournamentRoomType.VIP })
+            {
+                Button b = TextButton(header, "BtnRoom" + room, room.ToString());
+                b.transform.Find("Text").gameObject.AddComponent<Coffee.UIExtensions.UIShadow>();
+                WelroRio.TournamentModeHeaderButton element = b.gameObject.AddComponent<WelroRio.TournamentModeHeaderButton>();
+                Set(element, "roomType", room);
+                Set(element, "btnNavigator", b);
+                roomButtons.Add(element);
+            }
+            Set(matchDetail, "navigatorElementList", roomButtons);
+            var tabButtons = new List<WelroRio.BaseNavigatorElementPrototype>();
+            foreach (WelroRio.LandingTabType tab in new[] { WelroRio.LandingTabType.NEXT, WelroRio.LandingTabType.CURRENT })
+            {
+                Button b = TextButton(landing, "BtnTab" + tab, tab.ToString());
+                b.transform.Find("Text").gameObject.AddComponent<Coffee.UIExtensions.UIShadow>();
+                WelroRio.LandingTabButton element = b.gameObject.AddComponent<WelroRio.LandingTabButton>();
+                Set(element, "pageType", tab);
+                Set(element, "btnNavigator", b);
+                tabButtons.Add(element);
+            }
+            Set(tabs, "navigatorElementList", tabButtons);
+
+            // The top bar: tickets and ticket progress.
+            GameObject topBar = Child(canvas, "TopBar");
+            Set(topBar.AddComponent<WelroRio.TopBarTicket>(), "txtTicketAmount", Child(topBar, "txtTicketAmount").AddComponent<Text>());
+            Set(topBar.AddComponent<WelroRio.TopBarProgress>(), "txtProgressAmount", Child(topBar, "txtProgressAmount").AddComponent<Text>());
+
+            // The history popup (rows from the history prefab) and the last game's result popup (a row per prized rank).
+            WelroRio.PopupPanelHistory history = Child(canvas, "PopupHistory").AddComponent<WelroRio.PopupPanelHistory>();
+            Set(history, "btnShowPopup", TextButton(topBar, "btnHistory", "History"));
+            Set(history, "historyDataPrefabObject", HistoryRowPrefab());
+            WelroRio.PopupPanelResult result = Child(canvas, "PopupResult").AddComponent<WelroRio.PopupPanelResult>();
+            var ranks = new WelroRio.PopupPanelResult.RankDetails[5];
+            for (int i = 0; i < ranks.Length; i++)
+            {
+                GameObject rank = Child(result.gameObject, "Rank" + (i + 1));
+                ranks[i] = new WelroRio.PopupPanelResult.RankDetails { cgParent = rank.AddComponent<CanvasGroup>(), txtDisplayName = Child(rank, "txtDisplayName").AddComponent<Text>(),
+                    txtTurnover = Child(rank, "txtTurnover").AddComponent<Text>(), imgAvatar = Child(rank, "imgAvatar").AddComponent<RawImage>() };
+            }
+            Set(result, "rankDetails", ranks);
+            foreach (Component popup in new Component[] { history, result })
+            {
+                GameObject panel = Child(popup.gameObject, "Panel");
+                panel.AddComponent<CanvasGroup>().alpha = 0f;
+                Set(popup, "targetRectTransform", panel.GetComponent<RectTransform>());
+            }
 
             WelroRio.TournamentGameController controller = canvas.AddComponent<WelroRio.TournamentGameController>();
             Set(controller, "isIgnoreLoadAssetBundle", true);

@@ -400,6 +400,7 @@ namespace BriveMex.MINITournament
         public void DoRefreshGetSession()
         {
             StopRefreshData();
+            currentRefreshCoroutine = StartCoroutine(CoroutineRefreshData(DoConnectionTournamentGetSession));
         }
 
         //get leaderboards

@@ -92,7 +92,7 @@ namespace GameServer.Slot
         public long GuestBalance = 100000;
         public int[][] ForceNext;
         public readonly Dictionary<string, SlotRoomSpec> Rooms = new Dictionary<string, SlotRoomSpec>();
-        /// <summary>Raised after each settled G3 spin (a free spin or re-spin has bet 0), outside the server's lock:
+        /// <summary>Raised after each settled spin, G3 or G2 (a free spin or re-spin has bet 0), outside the server's lock:
         /// the account's user, the room (SlotId), the bet and the win.</summary>
         public event Action<string, string, long, long> SpinSettled;
 
@@ -424,11 +424,8 @@ namespace GameServer.Slot
                 state.LastJackpotAmount = jackpotAmount;
             }
             session.Account.Balance += win;
-            if (g3)
-            {
-                string user = session.Account.User;
-                settledSpin = () => SpinSettled?.Invoke(user, slotId, bet, win);
-            }
+            string user = session.Account.User;
+            settledSpin = () => SpinSettled?.Invoke(user, slotId, bet, win);
             if (free)
             {
                 state.FreeSpinWin += win;

@@ -133,10 +133,10 @@ namespace GameServer.Tournament
             }
         }
 
-        /// <summary>Adds bets of the player the token names to the turnover that earns tournament tickets.</summary>
-        public void AddTurnover(string token, long amount)
+        /// <summary>Adds a lobby player's bets, as a game server reports them, to the turnover that earns tournament tickets.</summary>
+        public void AddTurnover(TournamentState.PlayerInfo player, long amount)
         {
-            lock (gate) State.AddTurnover(PlayerOf(token), amount);
+            lock (gate) State.AddTurnover(State.GetOrAddPlayer(player), amount);
         }
 
         /// <summary>Adds a win to the player's star-rank score in a game's room of the running star-rank session.</summary>
