@@ -605,7 +605,24 @@ namespace Player
                 PageView<WelroRio.PageCurrentView>(landing, "PageCurrent", WelroRio.LandingPageType.CURRENT),
                 PageView<WelroRio.PagePreviousView>(landing, "PagePrevious", WelroRio.LandingPageType.PREVIOUS),
             };
-            Set(tabs, "viewPropertiesList", views);
+            // The current and previous tabs hold their pages, which their own navigators switch (each page with its
+            // leaderboard page).
+            var tabViews = new List<WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties> { views[0] };
+            GameObject tabCurrent = Child(landing, "TabCurrent");
+            GameObject tabPrevious = Child(landing, "TabPrevious");
+            foreach (WelroRio.BaseLandingTabViewPrototype tab in new WelroRio.BaseLandingTabViewPrototype[] { tabCurrent.AddComponent<WelroRio.TabCurrentView>(), tabPrevious.AddComponent<WelroRio.TabPreviousView>() })
+            {
+                tab.gameObject.AddComponent<CanvasGroup>();
+                WelroRio.LandingTabType type = tab is WelroRio.TabCurrentView ? WelroRio.LandingTabType.CURRENT : WelroRio.LandingTabType.PREVIOUS;
+                Set(tab, "trackableType", WelroRio.TrackableType.LANDING_TAB);
+                Set(tab, "tabType", type);
+                tabViews.Add(new WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties { view = tab, type = (int)type });
+            }
+            views[1].view.transform.SetParent(tabCurrent.transform, false);
+            views[2].view.transform.SetParent(tabPrevious.transform, false);
+            Set(tabs, "viewPropertiesList", tabViews);
+            Set(views[1].view, "trackableType", WelroRio.TrackableType.LANDING_CURRENT);
+            Set(views[2].view, "trackableType", WelroRio.TrackableType.LANDING_PREVIOUS);
             foreach (WelroRio.TrackableType type in new[] { WelroRio.TrackableType.LANDING_CURRENT,
                 WelroRio.TrackableType.LANDING_CURRENT_LEADERBOARD, WelroRio.TrackableType.LANDING_PREVIOUS, WelroRio.TrackableType.LANDING_PREVIOUS_LEADERBOARD })
             {
@@ -648,7 +665,7 @@ namespace Player
             }
             Set(matchDetail, "navigatorElementList", roomButtons);
             var tabButtons = new List<WelroRio.BaseNavigatorElementPrototype>();
-            foreach (WelroRio.LandingTabType tab in new[] { WelroRio.LandingTabType.NEXT, WelroRio.LandingTabType.CURRENT })
+            foreach (WelroRio.LandingTabType tab in new[] { WelroRio.LandingTabType.NEXT, WelroRio.LandingTabType.CURRENT, WelroRio.LandingTabType.PREVIOUS })
             {
                 Button b = TextButton(landing, "BtnTab" + tab, tab.ToString());
                 b.transform.Find("Text").gameObject.AddComponent<Coffee.UIExtensions.UIShadow>();
@@ -659,10 +676,68 @@ namespace Player
             }
             Set(tabs, "navigatorElementList", tabButtons);
 
-            // The top bar: tickets and ticket progress.
+            // A room's leaderboard page (a room's "Leaderboard" button) over the current page, and the previous session's
+            // over the previous page: one view per room type each.
+            WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties currentBoard = PageView<WelroRio.PageCurrentLeaderboardView>(tabCurrent, "PageCurrentLeaderboard", WelroRio.LandingPageType.CURRENT_LEADERBOARD);
+            Set(currentBoard.view, "trackableType", WelroRio.TrackableType.LANDING_CURRENT);
+            WelroRio.DefaultTournamentNavigator currentPages = canvas.transform.Find("Navigator" + WelroRio.TrackableType.LANDING_CURRENT).GetComponent<WelroRio.DefaultTournamentNavigator>();
+            Set(currentPages, "viewPropertiesList", new List<WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties> { views[1], currentBoard });
+            Set(currentPages, "initialViewId", (int)WelroRio.LandingPageType.CURRENT);
+            WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties previousBoard = PageView<WelroRio.PagePreviousLeaderboardView>(tabPrevious, "PagePreviousLeaderboard", WelroRio.LandingPageType.PREVIOUS_LEADERBOARD);
+            Set(previousBoard.view, "trackableType", WelroRio.TrackableType.LANDING_PREVIOUS);
+            WelroRio.DefaultTournamentNavigator previousPages = canvas.transform.Find("Navigator" + WelroRio.TrackableType.LANDING_PREVIOUS).GetComponent<WelroRio.DefaultTournamentNavigator>();
+            Set(previousPages, "viewPropertiesList", new List<WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties> { views[2], previousBoard });
+            Set(previousPages, "initialViewId", (int)WelroRio.LandingPageType.PREVIOUS);
+            var currentBoards = new List<WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties>();
+            var previousBoards = new List<WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties>();
+            foreach (WelroRio.TournamentRoomType room in new[] { WelroRio.TournamentRoomType.BEGINNER, WelroRio.TournamentRoomType.CHALLENGER, WelroRio.TournamentRoomType.EXPERT, WelroRio.TournamentRoomType.VIP })
+            {
+                GameObject go = Child(currentBoard.view.gameObject, "Board" + room);
+                go.AddComponent<CanvasGroup>();
+                GameObject content = Child(go, "content");
+                Child(Child(content, "parentParticipant"), "txtParticipants").AddComponent<Text>();
+                Child(Child(content, "parentTimer"), "txtTimer").AddComponent<Text>();
+                Button join = TextButton(content, "btnJoin", "Join");
+                Child(join.gameObject, "imgBlocker").AddComponent<Image>();
+                Child(join.gameObject, "txtTicket").AddComponent<Text>();
+                go.AddComponent<ScrollRect>();
+                WelroRio.CurrentLeaderboardView board = go.AddComponent<WelroRio.CurrentLeaderboardView>();
+                Set(board, "trackableType", WelroRio.TrackableType.LANDING_CURRENT_LEADERBOARD);
+                Set(board, "pageType", room);
+                Set(board, "scrollSnap", go.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>());
+                Set(board, "currentLeaderboardViewPlayerRankRef", LiveRankRowPrefab());
+                currentBoards.Add(new WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties { view = board, type = (int)room });
+
+                go = Child(previousBoard.view.gameObject, "PreviousBoard" + room);
+                go.AddComponent<CanvasGroup>();
+                GameObject detail = Child(Child(go, "content"), "parentMatchDetail");
+                detail.AddComponent<CanvasGroup>();
+                foreach (string t in new[] { "txtParticipants", "txtDate", "txtTimer" }) Child(detail, t).AddComponent<Text>();
+                go.AddComponent<ScrollRect>();
+                WelroRio.PreviousLeaderboardView previous = go.AddComponent<WelroRio.PreviousLeaderboardView>();
+                Set(previous, "trackableType", WelroRio.TrackableType.LANDING_PREVIOUS_LEADERBOARD);
+                Set(previous, "pageType", room);
+                Set(previous, "scrollSnap", go.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>());
+                Set(previous, "previousLeaderboardViewPlayerRankRef", RankRowPrefab<WelroRio.PreviousLeaderboardViewPlayerRank>("PreviousLeaderboardViewPlayerRank"));
+                GameObject self = UnityEngine.Object.Instantiate(RankRowPrefab<WelroRio.PreviousLeaderboardViewPlayerRank>("PreviousLeaderboardViewPlayerRank").gameObject, go.transform);
+                self.name = "playerSelf";
+                Set(previous, "playerSelfRef", self.GetComponent<WelroRio.PreviousLeaderboardViewPlayerRank>());
+                previousBoards.Add(new WelroRio.BaseTournamentNavigatorPrototype.ViewNavigationProperties { view = previous, type = (int)room });
+            }
+            Set(canvas.transform.Find("Navigator" + WelroRio.TrackableType.LANDING_CURRENT_LEADERBOARD).GetComponent<WelroRio.DefaultTournamentNavigator>(), "viewPropertiesList", currentBoards);
+            Set(canvas.transform.Find("Navigator" + WelroRio.TrackableType.LANDING_PREVIOUS_LEADERBOARD).GetComponent<WelroRio.DefaultTournamentNavigator>(), "viewPropertiesList", previousBoards);
+
+            // The top bar: tickets, ticket progress, and home (to the lobby) or back (from a leaderboard).
             GameObject topBar = Child(canvas, "TopBar");
             Set(topBar.AddComponent<WelroRio.TopBarTicket>(), "txtTicketAmount", Child(topBar, "txtTicketAmount").AddComponent<Text>());
             Set(topBar.AddComponent<WelroRio.TopBarProgress>(), "txtProgressAmount", Child(topBar, "txtProgressAmount").AddComponent<Text>());
+            WelroRio.TopBarBackButton back = topBar.AddComponent<WelroRio.TopBarBackButton>();
+            foreach (string name in new[] { "btnHome", "btnBack" })
+            {
+                Button b = TextButton(topBar, name, name == "btnHome" ? "Lobby" : "Back");
+                b.gameObject.AddComponent<CanvasGroup>().alpha = name == "btnHome" ? 1f : 0f;
+                Set(back, name, b);
+            }
 
             // The history popup (rows from the history prefab) and the last game's result popup (a row per prized rank).
             WelroRio.PopupPanelHistory history = Child(canvas, "PopupHistory").AddComponent<WelroRio.PopupPanelHistory>();
@@ -679,9 +754,8 @@ namespace Player
             Set(result, "rankDetails", ranks);
             foreach (Component popup in new Component[] { history, result })
             {
-                GameObject panel = Child(popup.gameObject, "Panel");
-                panel.AddComponent<CanvasGroup>().alpha = 0f;
-                Set(popup, "targetRectTransform", panel.GetComponent<RectTransform>());
+                popup.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+                Set(popup, "targetRectTransform", popup.GetComponent<RectTransform>());
             }
 
             WelroRio.TournamentGameController controller = canvas.AddComponent<WelroRio.TournamentGameController>();
@@ -728,6 +802,30 @@ namespace Player
             Child(Child(row, "parent-rank"), "txtRank").AddComponent<Text>();
             Child(row, "imgDivider").AddComponent<Image>();
             return row.AddComponent<TRow>();
+        }
+
+        // A row of a running room's leaderboard: a rank row with the spins left, the cheer button, the glow and the
+        // rank and bet badges.
+        static WelroRio.CurrentLeaderboardViewPlayerRank LiveRankRowPrefab()
+        {
+            WelroRio.CurrentLeaderboardViewPlayerRank row = Resources.Load<WelroRio.CurrentLeaderboardViewPlayerRank>("Tournament/CurrentLeaderboardViewPlayerRank");
+            if (row.transform.Find("parent-details") != null) return row;
+            GameObject go = row.gameObject;
+            go.AddComponent<RectTransform>();
+            go.AddComponent<CanvasGroup>();
+            GameObject avatar = Child(go, "parent-avatar");
+            Child(Child(avatar, "maskAvatar"), "imgAvatar").AddComponent<RawImage>();
+            foreach (string badge in new[] { "rank-up", "rank-down" }) Child(avatar, badge).AddComponent<Image>();
+            GameObject details = Child(go, "parent-details");
+            foreach (string t in new[] { "txtName", "txtAmount", "txtSpinLeft" }) Child(details, t).AddComponent<Text>();
+            Button cheer = TextButton(details, "btnCheer", "Cheer");
+            Child(cheer.gameObject, "cheer_effect").AddComponent<Animator>();
+            GameObject actions = Child(details, "parent-actions");
+            foreach (string badge in new[] { "bet-down", "bet-up" }) Child(actions, badge).AddComponent<Image>();
+            Child(Child(go, "parent-glow"), "imgGlow").AddComponent<Image>();
+            Child(Child(go, "parent-rank"), "txtRank").AddComponent<Text>();
+            Child(go, "imgDivider").AddComponent<Image>();
+            return row;
         }
 
         // A WelroRio resolver by class name, whatever namespace its file gives it.

@@ -1,6 +1,7 @@
 // Issue 24 (tournaments): the MINI tournament from its lobby entry (event-page lobby, tournament scene, player
 // settings, join) plays its room's game and the spins raise the score; a player's bets raise the fish tile's ticket
-// progress; a TTM room other than the first is reached from the room header, and its G2 game's spins count in it.
+// progress; a TTM room other than the first is reached from the room header, and its G2 game's spins count in it;
+// a TTM room's leaderboard page and the top bar's back button; the result popup's texts.
 using System.Linq;
 using BriveMex;
 using UnityEngine;
@@ -159,6 +160,11 @@ namespace Tests.Tournament
                     OpenTile(app, "BtnFilterTournament", "TTM Tournament", Player.TournamentScenes.TTMTournamentGameId, Player.TournamentScenes.TTMTournamentScene);
                     // The landing opens on the challenger room.
                     Assert.True(app.WaitFor(() => Clickable("BtnJoinCHALLENGER") && !WelroRio.BaseTournamentViewPrototype.HasActiveTransition(WelroRio.TrackableType.LANDING_CURRENT_MATCHDETAIL)), "rooms not shown");
+                    // A room's leaderboard page swaps the top bar's home button for back; back returns to the rooms.
+                    app.Do("click BtnSpecCHALLENGER");
+                    Assert.True(app.WaitFor(() => Clickable("btnBack") && app.TextOf("BoardCHALLENGER/playerListScrollRect/Content/CurrentLeaderboardViewPlayerRank(Clone)/parent-rank/txtRank") == "1st"), "no leaderboard page");
+                    app.Do("click btnBack");
+                    Assert.True(app.WaitFor(() => Clickable("btnHome") && !WelroRio.BaseTournamentViewPrototype.HasActiveTransition(WelroRio.TrackableType.LANDING_CURRENT)), "not back");
                     app.Do("click BtnRoomEXPERT");
                     Assert.True(app.WaitFor(() => Clickable("BtnJoinEXPERT")), "room not shown");
                     app.Do("click BtnJoinEXPERT");
