@@ -76,6 +76,20 @@ namespace Tests.Tournament
             Assert.True(app.WaitFor(() => app.TextOf("NormalPlayBar/BetInfo/WinAmount") == "9"), "spin not played");
         }
 
+        // The MINI tournament from its lobby entry, its settings given, the running session shown.
+        static void OpenMiniTournament(AppSession app)
+        {
+            OpenTile(app, "BtnFilterTournament", "MINI Tournament", Player.TournamentScenes.MINITournamentGameId, Player.TournamentScenes.MINILobbyScene);
+            app.Do("click BtnMINITournament");
+            Assert.True(app.WaitForScene(Player.TournamentScenes.MINITournamentScene), "scene is " + app.SceneName);
+            // The settings popup starts from the stand-in's address; the player gives the id and name.
+            Assert.Equal(Server.BaseUrl, app.InputText("DevInputPopup/ifTournamentServiceUrl"));
+            app.Do("type DevInputPopup/ifPlayerID P10001");
+            app.Do("type DevInputPopup/ifPlayerName Demo");
+            app.Do("click btnOK");
+            Assert.True(app.WaitFor(() => Clickable("Landing/btnJoin")), "session not shown");
+        }
+
         [Fact]
         public void MiniTournamentFromTheLobbyJoinsAndPlays()
         {
@@ -83,21 +97,31 @@ namespace Tests.Tournament
             {
                 using (AppSession app = InLobby())
                 {
-                    OpenTile(app, "BtnFilterTournament", "MINI Tournament", Player.TournamentScenes.MINITournamentGameId, Player.TournamentScenes.MINILobbyScene);
-                    app.Do("click BtnMINITournament");
-                    Assert.True(app.WaitForScene(Player.TournamentScenes.MINITournamentScene), "scene is " + app.SceneName);
-                    // The settings popup starts from the stand-in's address; the player gives the id and name.
-                    Assert.Equal(Server.BaseUrl, app.InputText("DevInputPopup/ifTournamentServiceUrl"));
-                    app.Do("type DevInputPopup/ifPlayerID P10001");
-                    app.Do("type DevInputPopup/ifPlayerName Demo");
-                    app.Do("click btnOK");
-                    Assert.True(app.WaitFor(() => Clickable("Landing/btnJoin")), "session not shown");
+                    OpenMiniTournament(app);
                     app.Do("type Landing/ifPlayerName demo");
                     app.Do("click btnJoin");
                     Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName);
                     Assert.Contains("POST /GSMService.svc/JoinRoom", Server.RequestLog);
                     SpinAWinOf9(app);
                     Assert.True(app.WaitFor(() => EntryOf("P10001") != null && EntryOf("P10001").BaseScore == 9), "score not raised");
+                }
+            }
+            finally { Stop(); }
+        }
+
+        [Fact]
+        public void MiniTournamentTakesOnlyALettersNameToJoin()
+        {
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    OpenMiniTournament(app);
+                    app.Do("type Landing/ifPlayerName demo7");
+                    app.Do("click btnJoin");
+                    Assert.True(app.WaitFor(() => app.TextOf("PopupDefault/parent/message") == "Please enter alphabet only"), "no notice: " + app.TextOf("PopupDefault/parent/message"));
+                    Assert.DoesNotContain("POST /GSMService.svc/JoinRoom", Server.RequestLog);
+                    Assert.Equal(Player.TournamentScenes.MINITournamentScene, app.SceneName);
                 }
             }
             finally { Stop(); }
