@@ -1,4 +1,4 @@
-// The Player's lobby features: what the lobby scene holds for them (statement, announcements, gifts, profile, settings,
+// The Player's lobby features: what the lobby scene holds for them (statement, announcements, promotions, gifts, profile, settings,
 // web pages, PelveRix panels, mini game), added to the lobby scene's canvas.
 using System;
 using System.Collections.Generic;
@@ -49,6 +49,7 @@ namespace Player
             Feature("profile", () => SetupProfile(canvas, side, sideTexts));
             Feature("nickname", () => SetupNickname(canvas, sideTexts));
             Feature("announcement", () => SetupAnnouncement(canvas, side, sideTexts, templates));
+            Feature("promotion", () => SetupPromotion(canvas, sideTexts, templates));
             HookBundleAssets();
             Feature("gifts", () => SetupGifts(canvas, side, sideTexts, templates));
             Feature("wallet", () => SetupWallet(canvas, side, sideTexts));
@@ -403,13 +404,30 @@ namespace Player
             GameObject popup = Child(canvas, "Announcement");
             AnnouncementDataController announcement = popup.AddComponent<AnnouncementDataController>();
             GameObject panel = Panel(popup, "AnnouncementPanel");
-            GameObject pages = Child(panel, "AnnouncementPages");
+            Pages(announcement, panel, templates, "Announcement", "PageBullet");
+            Button btnEvents = TextButton(side, "BtnEventMessages", "Events", sideTexts, "lobby_events");
+            // The scene's onClick: the events button opens the announcements again.
+            PersistentCalls.Add(btnEvents.onClick, announcement, "ShowPopup");
+            Set(announcement, "eventMsgPopup", btnEvents.gameObject);
+            announcement.btnClose = TextButton(panel, "BtnAnnouncementClose", "X", null, null);
+            announcement.btnReadMore = TextButton(panel, "BtnAnnouncementReadMore", "Read more", sideTexts, "announcement_readMore");
+            GameObject toggleGo = Child(panel, "ToggleDontShowAgain");
+            announcement.toggleDisplay = toggleGo.AddComponent<Toggle>();
+            Label(toggleGo, "Label", "Don't show again", sideTexts, "announcement_dontShow");
+            Set(announcement, "targetRectTransform", panel.GetComponent<RectTransform>());
+        }
+
+        /// <summary>A carousel of pages (title, description, image and its loading mark, keyed as the controllers set them), its arrows and bullets.</summary>
+        static void Pages(PopupPanelBehaviour controller, GameObject panel, GameObject templates, string name, string bulletName)
+        {
+            GameObject pages = Child(panel, name + "Pages");
             UnityEngine.UI.Extensions.HorizontalScrollSnap snap = pages.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
             GameObject content = Child(pages, "Content");
             pages.GetComponent<ScrollRect>().content = content.GetComponent<RectTransform>();
+            snap.NextButton = TextButton(pages, "NextButton", ">", null, null).gameObject;
+            snap.PrevButton = TextButton(pages, "PrevButton", "<", null, null).gameObject;
 
-            // One page: title, description, image and its loading mark, keyed as the controller sets them.
-            GameObject page = Child(templates, "AnnouncementPage");
+            GameObject page = Child(templates, name + "Page");
             ContentSectionItem item = page.AddComponent<ContentSectionItem>();
             Text title = Label(page, "Title", string.Empty, null, null);
             Text desc = Label(page, "Desc", string.Empty, null, null);
@@ -426,9 +444,9 @@ namespace Player
             Set(generator, "holder", content);
             Set(generator, "prefab", page);
 
-            GameObject paginationGo = Child(panel, "AnnouncementPagination");
+            GameObject paginationGo = Child(panel, name + "Pagination");
             ScrollSnapPagination pagination = paginationGo.AddComponent<ScrollSnapPagination>();
-            GameObject bullet = Child(templates, "PageBullet");
+            GameObject bullet = Child(templates, bulletName);
             bullet.AddComponent<Toggle>();
             Set(pagination, "paginationBullet", bullet);
             GameObject bullets = Child(paginationGo, "Bullets");
@@ -436,16 +454,24 @@ namespace Player
             bullets.AddComponent<CanvasGroup>();
             Set(pagination, "paginationParent", bullets.GetComponent<RectTransform>());
 
-            Set(announcement, "uiContentGenerator", generator);
-            Set(announcement, "mHorizontalScrollSnap", snap);
-            Set(announcement, "mScrollSnapPagination", pagination);
-            Set(announcement, "eventMsgPopup", TextButton(side, "BtnEventMessages", "Events", sideTexts, "lobby_events").gameObject);
-            announcement.btnClose = TextButton(panel, "BtnAnnouncementClose", "X", null, null);
-            announcement.btnReadMore = TextButton(panel, "BtnAnnouncementReadMore", "Read more", sideTexts, "announcement_readMore");
-            GameObject toggleGo = Child(panel, "ToggleDontShowAgain");
-            announcement.toggleDisplay = toggleGo.AddComponent<Toggle>();
+            Set(controller, "uiContentGenerator", generator);
+            Set(controller, "mHorizontalScrollSnap", snap);
+            Set(controller, "mScrollSnapPagination", pagination);
+        }
+
+        // ---------------- promotions popup with "don't show again" (PromotionDataController) ----------------
+        static void SetupPromotion(GameObject canvas, LocaleDependentUITextBehaviour sideTexts, GameObject templates)
+        {
+            GameObject popup = Child(canvas, "Promotion");
+            PromotionDataController promotion = popup.AddComponent<PromotionDataController>();
+            GameObject panel = Panel(popup, "PromotionPanel");
+            Pages(promotion, panel, templates, "Promotion", "PromotionBullet");
+            promotion.btnClose = TextButton(panel, "BtnPromotionClose", "X", null, null);
+            promotion.btnReadMore = TextButton(panel, "BtnPromotionReadMore", "Read more", sideTexts, "announcement_readMore");
+            GameObject toggleGo = Child(panel, "TogglePromotionDontShowAgain");
+            promotion.toggleDisplay = toggleGo.AddComponent<Toggle>();
             Label(toggleGo, "Label", "Don't show again", sideTexts, "announcement_dontShow");
-            Set(announcement, "targetRectTransform", panel.GetComponent<RectTransform>());
+            Set(promotion, "targetRectTransform", panel.GetComponent<RectTransform>());
         }
 
         static ContentSectionItem.Properties Property(string key, MaskableGraphic component, ContentSectionItem.PropertiesType type)
@@ -460,12 +486,13 @@ namespace Player
         // ---------------- gifts: the list of gift cards and the gift games (BriveMex.Lobby.Gift.LobbyGiftController) ----------------
         static void SetupGifts(GameObject canvas, GameObject side, LocaleDependentUITextBehaviour sideTexts, GameObject templates)
         {
-            Button btnShow = TextButton(side, "BtnGift", "Gifts", sideTexts, "lobby_gift");
+            // The gift button is the controller's: it goes with the Gift object, which the brands without gifts turn off.
+            GameObject popup = Child(canvas, "Gift");
+            Button btnShow = TextButton(popup, "BtnGift", "Gifts", sideTexts, "lobby_gift");
             GameObject badge = Child(btnShow.gameObject, "GiftBadge");
             badge.AddComponent<CanvasGroup>();
             Label(badge, "Count", "0", null, null);
 
-            GameObject popup = Child(canvas, "Gift");
             popup.AddComponent<AudioSource>();
             BriveMex.Lobby.Gift.LobbyGiftController gift = popup.AddComponent<BriveMex.Lobby.Gift.LobbyGiftController>();
             GameObject panel = Panel(popup, "GiftPanel");
@@ -537,8 +564,18 @@ namespace Player
                     case "GachaponGiftGame": BuildGachapon(root); break;
                     case "ScratchCardGiftGame": BuildScratchCard(root, false); break;
                     case "ChickyScratchGiftGame": BuildScratchCard(root, true); break;
+                    case GameServer.LobbyService.LoadingPrefab: BuildEventLoading(root); break;
                 }
             };
+        }
+
+        /// <summary>The event's loading screen: its themed picture and banner, shown in the loading panel.</summary>
+        static void BuildEventLoading(GameObject root)
+        {
+            if (root.GetComponent<Image>() != null) return;
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Image>();
+            Label(root, "TxtEventLoading", "Festival of Luck", null, null);
         }
 
         /// <summary>Red envelope: tap the envelope (drawing, then it opens), then Collect (the coin flies to the balance).</summary>
@@ -921,6 +958,8 @@ namespace Player
         /// <summary>Starts the mini-game hub stand-in and what else the lobby features talk to (lobby is null when LOBBY_SERVER_URL named another server).</summary>
         public static void StartServers(GameServer.LobbyService lobby)
         {
+            // The event loading screen's bundle comes at the app's start, before the lobby scene.
+            HookBundleAssets();
             if (lobby != null) lobby.AddFeatureTexts();
             // The cash market and news pages are the lobby stand-in's own: the settings the lobby service data reads.
             if (lobby != null && lobby.BaseUrl != null)

@@ -482,7 +482,7 @@ namespace Player
             GameObject normal = Child(loading.transform, "Normal");
             normal.AddComponent<CanvasGroup>();
             Image logo = Child(normal.transform, "Logo").AddComponent<Image>();
-            GameObject customLoading = Child(normal.transform, "CustomLoading");
+            GameObject customLoading = Child(loading.transform, "CustomLoading");
             GameObject progress = Child(loading.transform, "ProgressBar");
             progress.AddComponent<CanvasGroup>();
             Text tip = Label(progress.transform, "TipText", string.Empty);

@@ -111,6 +111,8 @@ namespace Player
             }
             GameObject root = asset as GameObject;
             if (root == null || root.GetComponent<BriveMex.Game.BasePrefabGameRoomHandler>() != null) return;
+            // A uGUI prefab's root is a RectTransform (the handler reads it as its parent).
+            root.AddComponent<RectTransform>();
             Component tile = root.AddComponent(handler);
             GameObject frame = Child(root, "TileFrame");
             GameObject thumbnail = Child(root, "TileThumbnail");

@@ -75,5 +75,37 @@ namespace Tests
                 Assert.Equal(1, app.RequestCount("/mobileservice/language/"));
             }
         }
-    }
+    
+        [Fact]
+        public void UpdateSavesTheServedPackage()
+        {
+            using (AppSession app = new AppSession(server => server.LatestBuildNumber = 2000))
+            {
+                Assert.True(app.WaitFor(() => app.TextOf("BtnOne") == "Update"), "update popup not shown");
+                app.Do("click BtnOne");
+                string apk = System.IO.Path.Combine(Application.persistentDataPath, "live22a.apk");
+                Assert.True(app.WaitFor(() => System.IO.File.Exists(apk)), "no package saved");
+                Assert.Equal(GameServer.LobbyService.AppPackage("live22a.apk"), System.IO.File.ReadAllBytes(apk));
+            }
+        }
+
+        [Fact]
+        public void EventNamedByTheVersionReplyThemesTheLoadingScreen()
+        {
+            using (AppSession app = new AppSession(server =>
+            {
+                Player.LobbyFeatures.StartServers(server);
+                server.LoadingEvent = new[] { "cny2027", "3" };
+            }))
+            {
+                Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                Assert.True(app.WaitFor(() => app.RequestCount("/download/loading/android_cny2027.unity3d") == 1), "no loading bundle asked for");
+                app.WaitFor(() => false, 0.5f);
+                app.Do("type InputPlayerId demo");
+                app.Do("type InputPassword demo123");
+                app.Do("click BtnLogin");
+                Assert.True(app.WaitFor(() => app.TextOf("LoadingPanel/CustomLoading/EventLoadingScreen(Clone)/TxtEventLoading") == "Festival of Luck"), "themed loading screen not shown");
+            }
+        }
+}
 }

@@ -116,6 +116,7 @@ namespace BriveMex
 			int _maxShowStatementCount = 0;
 			string _description = string.Empty;
 
+			statementList.Clear();
 			if (_node != null)
 			{
 				switch (currentGameCenter)
@@ -131,8 +132,6 @@ namespace BriveMex
 							// 7 shown.
 							_maxShowStatementCount = Mathf.Min(_requestStatementCount, 7);
 
-							// statementList is not cleared before adding, so rows accumulate
-							// across repeated shows until the object is destroyed.
 							for (int i = 0; i < _maxShowStatementCount; i++)
 							{
 								StatementData _data = new StatementData ();

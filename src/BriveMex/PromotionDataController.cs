@@ -193,6 +193,7 @@ namespace BriveMex
 
 		private void CreatePromotionRequest ()
 		{
+			Singleton<LobbyServiceManager>.Instance.DoConnection(LobbyServiceAPI.promotion, BestHTTP.HTTPMethods.Get, this, false, null);
 		}
 
 		/// <summary>

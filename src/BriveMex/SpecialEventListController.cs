@@ -80,6 +80,13 @@ namespace BriveMex {
 
         private void ShowSpecialEventList () {
             if(isShow) { return; }
+            isShow = true;
+            // The list slides in from below, with a bullet per page.
+            mPagination.Init (mHorizontalScrollSnap, totalPage);
+            mTargetParent.localPosition = new Vector3 (mTargetParent.localPosition.x, -mTargetParent.rect.height - transitionOffset, 0f);
+            LeanTween.moveLocalY (mTargetParent.gameObject, 0f, .25f).setEaseOutBack ().setOnComplete (() => {
+                isShow = false;
+            });
         }
     }
 }

@@ -242,7 +242,7 @@ namespace GameServer
             {
                 string file = path.Substring("/download/announcements/".Length);
                 int id;
-                if (int.TryParse(file.Split('_')[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out id) && AnnouncementList.Exists(n => n.Id == id)) body = Thumbnail;
+                if (int.TryParse(file.Split('_')[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out id) && (AnnouncementList.Exists(n => n.Id == id) || PromotionList.Exists(n => n.Id == id))) body = Thumbnail;
             }
             else if (path.StartsWith("/download/survey/", StringComparison.Ordinal) || path.StartsWith("/download/events/", StringComparison.Ordinal))
             {
@@ -507,6 +507,7 @@ namespace GameServer
             public int Id;
             public string[] Title;
             public string[] Description;
+            /// <summary>The read-more page: a path of this server, or empty.</summary>
             public string Link = string.Empty;
             public int BtnFunc;
             public string BtnFuncParam = string.Empty;
@@ -515,11 +516,15 @@ namespace GameServer
         /// <summary>The announcements (locale order en, zh, th); a new first Id shows the popup again to those who hid it.</summary>
         public readonly List<Notice> AnnouncementList = new List<Notice>
         {
-            new Notice { Id = 301, Title = new[] { "Welcome", "欢迎", "ยินดีต้อนรับ" }, Description = new[] { "New games every week.", "每周都有新游戏。", "เกมใหม่ทุกสัปดาห์" } },
-            new Notice { Id = 302, Title = new[] { "Daily gifts", "每日礼物", "ของขวัญรายวัน" }, Description = new[] { "Open the gift box for free coins.", "打开礼物盒领取免费金币。", "เปิดกล่องของขวัญรับเหรียญฟรี" } },
+            new Notice { Id = 301, Title = new[] { "Welcome", "欢迎", "ยินดีต้อนรับ" }, Description = new[] { "New games every week.", "每周都有新游戏。", "เกมใหม่ทุกสัปดาห์" }, Link = "/pages/announcement301" },
+            new Notice { Id = 302, Title = new[] { "Daily gifts", "每日礼物", "ของขวัญรายวัน" }, Description = new[] { "Open the gift box for free coins.", "打开礼物盒领取免费金币。", "เปิดกล่องของขวัญรับเหรียญฟรี" }, Link = "/pages/announcement302" },
         };
 
-        public readonly List<Notice> PromotionList = new List<Notice>();
+        public readonly List<Notice> PromotionList = new List<Notice>
+        {
+            new Notice { Id = 401, Title = new[] { "Weekend bonus", "周末奖金", "โบนัสวันหยุด" }, Description = new[] { "10% more on every top-up.", "每次充值多送10%。", "เติมเงินรับเพิ่ม 10%" }, Link = "/pages/promotion401" },
+            new Notice { Id = 402, Title = new[] { "Lucky spins", "幸运旋转", "หมุนนำโชค" }, Description = new[] { "Free spins on Dragon Tiger.", "龙虎免费旋转。", "หมุนฟรีที่ Dragon Tiger" }, BtnFunc = 1, BtnFuncParam = "h5-101" },
+        };
 
         string Announcements(string key)
         {
@@ -539,7 +544,7 @@ namespace GameServer
                 {
                     ["Id"] = n.Id.ToString(CultureInfo.InvariantCulture),
                     ["ImageUrl"] = images,
-                    ["UrlLink"] = n.Link,
+                    ["UrlLink"] = n.Link.Length > 0 ? BaseUrl + n.Link : n.Link,
                     ["Description"] = descriptions,
                     ["Title"] = titles,
                     ["BtnFunc"] = n.BtnFunc,
@@ -554,6 +559,8 @@ namespace GameServer
             long start = DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeSeconds();
             var list = new JsonArray
             {
+                // An event that opens a game (the stand-in's HTML5 Dragon Tiger), then one that opens a website; the banners keep this order.
+                new JsonObject { ["Id"] = 2, ["AssetType"] = 1, ["AssetUrl"] = "/events/banner2.png", ["AssetPath"] = "/events/banner2.png", ["ExecuteType"] = 1, ["ExecuteParam"] = "h5-101", ["VersionHash"] = "0000000000000000000000000000000b", ["StartDate"] = start },
                 new JsonObject { ["Id"] = 1, ["AssetType"] = 1, ["AssetUrl"] = "/events/banner1.png", ["AssetPath"] = "/events/banner1.png", ["ExecuteType"] = 2, ["ExecuteParam"] = BaseUrl + "/pages/event1", ["VersionHash"] = "0000000000000000000000000000000a", ["StartDate"] = start },
             };
             return new JsonObject { ["SpecialEvent"] = list }.ToJsonString(JsonOptions);

@@ -19,6 +19,8 @@
 //   NeedUpdate         STANDIN_NEED_UPDATE=1      version reply's needUpdate
 //   Offline            STANDIN_OFFLINE=1          version reply's isOffline
 //   LocaleVersion      STANDIN_LOCALE_VERSION=n   version reply's versionLocale (default 1)
+//   LoadingEvent       STANDIN_LOADING_EVENT=id,version  version reply's meta.event: the event whose loading screen bundle
+//                      ({downloadUrl}/loading/android_{id}.unity3d) the app shows while loading
 //
 // Status convention (as the app reads it): details.status 200 = OK; login failure = 2 (ResponseDetail's
 // "2 -> login failure"); an unknown or expired lobby token = 401; a bad request = 400.
@@ -68,6 +70,10 @@ namespace GameServer
         public bool NeedUpdate { get; set; }
         public bool Offline { get; set; }
         public int LocaleVersion { get; set; } = 1;
+        /// <summary>The event id and asset version of the themed loading screen, or null.</summary>
+        public string[] LoadingEvent { get; set; }
+        /// <summary>The prefab that the loading screen bundle holds.</summary>
+        public const string LoadingPrefab = "EventLoadingScreen";
 
         public string BaseUrl { get; private set; }
         public int Port { get; private set; }
@@ -181,6 +187,8 @@ namespace GameServer
             int n;
             if (int.TryParse(Environment.GetEnvironmentVariable("STANDIN_LATEST_BUILD"), out n)) LatestBuildNumber = n;
             if (int.TryParse(Environment.GetEnvironmentVariable("STANDIN_LOCALE_VERSION"), out n)) LocaleVersion = n;
+            string[] loadingEvent = (Environment.GetEnvironmentVariable("STANDIN_LOADING_EVENT") ?? string.Empty).Split(',');
+            if (loadingEvent.Length == 2) LoadingEvent = loadingEvent;
         }
 
         /// <summary>Starts listening on 127.0.0.1 and returns the base URL, e.g. "http://127.0.0.1:40123".</summary>
@@ -304,15 +312,15 @@ namespace GameServer
                     [appKey] = new JsonObject
                     {
                         ["liveSupportUrl"] = BaseUrl + "/pages/livesupport",
-                        ["liveShowUrl"] = BaseUrl + "/pages/liveshow",
+                        ["liveShowUrl"] = BaseUrl + "/pages/liveshow?t=",
                         ["tourReplayUrl"] = BaseUrl + "/pages/tourreplay",
-                        ["freeGiftUrl"] = BaseUrl + "/pages/freegift",
+                        ["freeGiftUrl"] = BaseUrl + "/pages/freegift?t=",
                     },
                 },
                 ["meta"] = new JsonObject
                 {
                     ["theme"] = "0",
-                    ["event"] = new JsonArray(),
+                    ["event"] = LoadingEvent == null ? new JsonArray() : new JsonArray(LoadingEvent[0], LoadingEvent[1]),
                     ["appIdentifier"] = string.Empty,
                     ["gifts"] = new JsonArray(),
                     ["patchNote"] = new JsonObject { ["details"] = new JsonObject(), ["detailsByBrand"] = new JsonObject() },
@@ -532,11 +540,14 @@ namespace GameServer
             LobbyGame game;
             if (!openedGames.TryGetValue(account, out game) || game.BalanceOf == null) return;
             double? balance = game.BalanceOf(account.PlayerId);
-            if (balance.HasValue) account.FundBalance = balance.Value;
+            // The game's wins and losses since the last take-back go in the ledger (the statement reads them).
+            if (balance.HasValue && balance.Value != account.FundBalance)
+                Record(account, new LedgerEntry { Bet = Math.Max(0, account.FundBalance - balance.Value), Win = Math.Max(0, balance.Value - account.FundBalance) });
         }
 
         // Files and pages: GET /download/thumbnails/{id}[_CN][_L].png, /download/thumbnails/at_{id}.unity3d,
-        // /download/gifts/android_{code}.unity3d, /download/rooms/android_{scene}.unity3d,
+        // /download/gifts/android_{code}.unity3d, /download/rooms/android_{scene}.unity3d, /download/loading/android_{event}.unity3d,
+        // /download/app/{key}.apk,
         // /html5/{id}?t=gameToken, /live/{provider}?t=gameToken and the web pages /pages/{name}.
         bool AnswerFile(string method, string path, System.Collections.Specialized.NameValueCollection query, out byte[] body, out string contentType, out int httpStatus)
         {
@@ -566,6 +577,22 @@ namespace GameServer
                     contentType = "application/octet-stream";
                     if (prefab != null) body = System.Text.Encoding.UTF8.GetBytes(new JsonObject { ["assets"] = new JsonArray(prefab) }.ToJsonString());
                     else { httpStatus = 404; body = new byte[0]; }
+                    return true;
+                }
+                if (path.StartsWith("/download/loading/", StringComparison.Ordinal))
+                {
+                    // The event's loading screen bundle, android_{id}.unity3d: {"assets":[its prefab]}.
+                    contentType = "application/octet-stream";
+                    if (LoadingEvent != null && path == "/download/loading/android_" + LoadingEvent[0] + ".unity3d")
+                        body = System.Text.Encoding.UTF8.GetBytes(new JsonObject { ["assets"] = new JsonArray(LoadingPrefab) }.ToJsonString());
+                    else { httpStatus = 404; body = new byte[0]; }
+                    return true;
+                }
+                if (path.StartsWith("/download/app/", StringComparison.Ordinal) && path.EndsWith(".apk", StringComparison.Ordinal))
+                {
+                    // The app's update package (the version reply's downloadAppUrl + appUrl).
+                    contentType = "application/vnd.android.package-archive";
+                    body = AppPackage(path.Substring("/download/app/".Length));
                     return true;
                 }
                 if (path.StartsWith("/download/thumbnails/", StringComparison.Ordinal))
@@ -615,6 +642,12 @@ namespace GameServer
                 }
             }
             return false;
+        }
+
+        /// <summary>The bytes of the update package with this file name (a stand-in: no app is built here).</summary>
+        public static byte[] AppPackage(string file)
+        {
+            return System.Text.Encoding.UTF8.GetBytes("stand-in app package " + file);
         }
 
         // A 1x1 PNG: every game's thumbnail.

@@ -62,5 +62,47 @@ namespace Tests.AppFlow
                 Assert.Equal("_newAppLobbyMobile", app.SceneName);
             }
         }
-    }
+    
+        [Fact]
+        public void EachFilterListsItsTilesAfterTheTournamentTiles()
+        {
+            // Issue 17, item 1: the tournament tiles (prefab tiles) are given back to the pool on the next filter change.
+            System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+            UnityEngine.Application.LogCallback log = (message, stack, type) => { if (type == UnityEngine.LogType.Exception) errors.Add(message); };
+            UnityEngine.Application.logMessageReceived += log;
+            try
+            {
+                using (AppSession app = new AppSession(lobby => Player.TournamentScenes.StartServers(lobby)))
+                {
+                    app.LogInToLobby();
+                    string[][] filters =
+                    {
+                        new[] { "BtnFilterTournament", "Fish Tournament,Grand Tournament,Slot Tournament,TTM Tournament" },
+                        new[] { "BtnFilterArcade", "Lucky Wheel" },
+                        new[] { "BtnFilterTable", "Dragon Tiger" },
+                        new[] { "BtnFilterLiveCasino", "Live Baccarat" },
+                        new[] { "BtnFilterHot", "Dragon Tiger" },
+                        new[] { "BtnFilterTournament", "Fish Tournament,Grand Tournament,Slot Tournament,TTM Tournament" },
+                    };
+                    foreach (string[] filter in filters)
+                    {
+                        app.Do("click " + filter[0]);
+                        Assert.True(app.WaitFor(() => Sorted(app.ShownTiles()) == filter[1], 5f), filter[0] + ": " + Sorted(app.ShownTiles()));
+                    }
+                    Assert.Empty(errors);
+                }
+            }
+            finally
+            {
+                UnityEngine.Application.logMessageReceived -= log;
+                Player.TournamentScenes.StopServers();
+            }
+        }
+
+        static string Sorted(System.Collections.Generic.List<string> titles)
+        {
+            titles.Sort(string.CompareOrdinal);
+            return string.Join(",", titles);
+        }
+}
 }

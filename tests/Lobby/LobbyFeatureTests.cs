@@ -54,7 +54,7 @@ namespace Tests.Lobby
                 Assert.Equal(1, app.RequestCount("/lobby/statement"));
                 Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), app.TextOf("RowData(Clone)/Date/txt"));
                 Assert.Equal("1,000.00", app.TextOf("RowData(Clone)/Balance/txt"));
-                Assert.Equal(1f, Alpha("StatementPanel"));
+                Assert.True(app.WaitFor(() => Alpha("StatementPanel") == 1f), "statement panel not faded in");
             }
         }
 
@@ -216,5 +216,125 @@ namespace Tests.Lobby
                 Assert.Equal("4", app.TextOf("GiftBadge/Count"));
             }
         }
-    }
+    
+        [Fact]
+        public void SpinShowsInTodaysStatementRow()
+        {
+            AppSession app = new AppSession(lobby =>
+            {
+                Player.SlotScenes.StartServers(lobby);
+                Player.LobbyFeatures.StartServers(lobby);
+            });
+            try
+            {
+                app.LogInToLobby();
+                app.Do("click BtnFilterSlot");
+                app.Do("click \"Slot 7300\"");
+                // A first visit downloads the room's bundle; the next click opens it.
+                if (!app.WaitForScene(Player.SlotScenes.Room7300Scene, 5f)) app.Do("click \"Slot 7300\"");
+                Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "room not opened, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => app.TextOf("CoinsBalance") == "1,000"), "balance shows " + app.TextOf("CoinsBalance"));
+                app.WaitFor(() => false, 2.5f);
+                app.Do("click startSpinButton");
+                Assert.True(app.WaitFor(() => Array.FindAll(Player.SlotScenes.SlotServer.Requests(), r => r.EndsWith("/Spin")).Length == 1), "no spin");
+                double winLose = Player.SlotScenes.SlotServer.BalanceOf("P10001") - 1000;
+                Assert.NotEqual(0.0, winLose);
+                app.WaitFor(() => false, 3f);
+                app.Do("key Escape");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "not back in the lobby, scene is " + app.SceneName);
+
+                app.Do("click BtnStatement");
+                Assert.True(app.WaitFor(() => Engine.FindAll("Content/Data/RowData(Clone)").Count == 7), "no statement rows");
+                Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), app.TextOf("RowData(Clone)/Date/txt"));
+                Assert.Equal(winLose.ToString("###,###,###,##0.00"), app.TextOf("RowData(Clone)/WinLose/txt"));
+                Assert.Equal(Math.Max(0, -winLose).ToString("###,###,###,##0.00"), app.TextOf("RowData(Clone)/Turnover/txt"));
+            }
+            finally
+            {
+                app.Dispose();
+                Player.SlotScenes.StopServers();
+            }
+        }
+
+        [Fact]
+        public void StatementOpenedAgainShowsTheNewReply()
+        {
+            using (AppSession app = InLobby())
+            {
+                app.Do("click BtnStatement");
+                Assert.True(app.WaitFor(() => app.TextOf("RowData(Clone)/Balance/txt") == "1,000.00"), "no statement rows");
+                app.Do("click BtnStatementClose");
+                GameServer.LobbyService.Account demo = app.Server.Accounts.Find(a => a.LoginId == "demo");
+                app.Server.Record(demo, new GameServer.LobbyService.LedgerEntry { Bet = 25 });
+                // The statement is asked for afresh 30 s after the last time (until then the last reply is replayed).
+                app.WaitFor(() => false, 30.5f);
+                app.Do("click BtnStatement");
+                Assert.True(app.WaitFor(() => app.RequestCount("/lobby/statement") == 2), "statement not asked again");
+                Assert.True(app.WaitFor(() => app.TextOf("RowData(Clone)/Balance/txt") == "975.00"), "balance shows " + app.TextOf("RowData(Clone)/Balance/txt"));
+                Assert.Equal("25.00", app.TextOf("RowData(Clone)/Turnover/txt"));
+                Assert.Equal(7, Engine.FindAll("Content/Data/RowData(Clone)").Count);
+            }
+        }
+
+        [Fact]
+        public void AnnouncementPagesReadMoreAndTheEventsButtonReopensThem()
+        {
+            using (AppSession app = InLobby())
+            {
+                ClosePatchNotes(app);
+                Assert.True(app.WaitFor(() => Alpha("AnnouncementPanel") == 1f), "announcement popup not shown");
+                app.Do("click AnnouncementPages/NextButton");
+                Assert.Equal(1, Engine.Find("AnnouncementPages").GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>().CurrentPage);
+                app.Do("click BtnAnnouncementReadMore");
+                Assert.Contains(app.Server.BaseUrl + "/pages/announcement302", Engine.OpenedUrls);
+                app.Do("click BtnAnnouncementClose");
+                Assert.True(app.WaitFor(() => Alpha("AnnouncementPanel") == 0f));
+                app.Do("click BtnEventMessages");
+                Assert.True(app.WaitFor(() => Alpha("AnnouncementPanel") == 1f), "announcements not shown again");
+            }
+        }
+
+        [Fact]
+        public void PromotionPopupShowsItsTwoPages()
+        {
+            using (AppSession app = InLobby())
+            {
+                ClosePatchNotes(app);
+                Assert.True(app.WaitFor(() => Alpha("AnnouncementPanel") == 1f), "announcement popup not shown");
+                app.Do("click BtnAnnouncementClose");
+                Assert.True(app.WaitFor(() => Alpha("PromotionPanel") == 1f), "promotion popup not shown");
+                Assert.Equal(1, app.RequestCount("/mobileservice/promotion/live22a"));
+                Assert.Equal(2, Engine.FindAll("PromotionPages/Content/PromotionPage(Clone)").Count);
+                Assert.Equal("Weekend bonus", app.TextOf("PromotionPage(Clone)/Title"));
+                app.Do("click PromotionPages/NextButton");
+                app.Do("click BtnPromotionReadMore");
+                // The second promotion's button opens its game.
+                Assert.True(app.WaitForScene("_newAppHtmlMobile"), "game not opened, scene is " + app.SceneName);
+                Assert.Equal(1, app.RequestCount("/lobby/gamelogin"));
+            }
+        }
+
+        [Fact]
+        public void BrandWithoutGiftsShowsNoGiftButton()
+        {
+            // The klive22 build has no gifts; the Player's live22a build has them.
+            System.Reflection.FieldInfo configField = typeof(Configuration).GetField("currentAppLabelConfig", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object config = configField.GetValue(null);
+            System.Reflection.FieldInfo gift = config.GetType().GetField("enableGift");
+            gift.SetValue(config, false);
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    Assert.True(app.IsShown("BtnStatement"));
+                    Assert.False(app.IsShown("BtnGift"));
+                    Assert.False(app.IsShown("GiftBadge"));
+                }
+            }
+            finally
+            {
+                gift.SetValue(config, true);
+            }
+        }
+}
 }

@@ -30,9 +30,10 @@ namespace Tests.Lobby
         {
             using (AppSession app = LobbyFeatureTests.InLobby())
             {
-                Assert.True(app.WaitFor(() => app.IsShown("EventBanner(Clone)")), "no banner");
+                // The second banner (the first opens a game).
+                Assert.True(app.WaitFor(() => Engine.FindAll("EventBanner(Clone)").Count == 2), "no banners");
                 Assert.True(app.IsShown("BtnSpecialEvents"));
-                app.Do("click EventBanner(Clone)");
+                Engine.FindAll("EventBanner(Clone)")[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.Equal(1, PlayerPrefs.GetInt("SpecialEvent/1", 0));
             }
         }
@@ -57,10 +58,12 @@ namespace Tests.Lobby
         {
             using (AppSession app = LobbyFeatureTests.InLobby())
             {
-                // The survey pops up after the patch notes and the announcement are closed.
+                // The survey pops up after the patch notes, the announcement and the promotion are closed.
                 LobbyFeatureTests.ClosePatchNotes(app);
                 Assert.True(app.WaitFor(() => Engine.Find("AnnouncementPanel").GetComponent<CanvasGroup>().alpha == 1f));
                 app.Do("click BtnAnnouncementClose");
+                Assert.True(app.WaitFor(() => Engine.Find("PromotionPanel").GetComponent<CanvasGroup>().alpha == 1f));
+                app.Do("click BtnPromotionClose");
                 Assert.True(app.WaitFor(() => Engine.Find("SurveyPanel").GetComponent<CanvasGroup>().alpha == 1f), "survey not shown");
                 app.Do("click BtnSurveySubmit");
                 Assert.True(app.IsShown("SurveyAlert"));
@@ -141,5 +144,31 @@ namespace Tests.Lobby
                 cashOut.SetValue(config, false);
             }
         }
-    }
+    
+        [Fact]
+        public void SpecialEventBannerOpensItsGame()
+        {
+            using (AppSession app = LobbyFeatureTests.InLobby())
+            {
+                Assert.True(app.WaitFor(() => Engine.FindAll("EventBanner(Clone)").Count == 2), "no banners");
+                app.Do("click BtnSpecialEvents");
+                app.Do("click EventBanner(Clone)");
+                Assert.True(app.WaitForScene("_newAppHtmlMobile"), "game not opened, scene is " + app.SceneName);
+                Assert.Equal(1, app.RequestCount("/lobby/gamelogin"));
+                Assert.Equal(1, PlayerPrefs.GetInt("SpecialEvent/2", 0));
+            }
+        }
+
+        [Fact]
+        public void LiveShowAndGiveawayPagesGetTheToken()
+        {
+            using (AppSession app = LobbyFeatureTests.InLobby())
+            {
+                app.Do("click BtnLiveShow");
+                Assert.Contains(app.Server.BaseUrl + "/pages/liveshow?t=" + ValbeTiaGameManager.Instance.lobbyServiceToken, Engine.OpenedUrls);
+                app.Do("click BtnFreeGift");
+                Assert.Contains(app.Server.BaseUrl + "/pages/freegift?t=" + ValbeTiaGameManager.Instance.lobbyServiceToken, Engine.OpenedUrls);
+            }
+        }
+}
 }

@@ -106,7 +106,8 @@ namespace GameServer.MiniGame
         public MiniGameHub(Func<string, bool> _isLobbyToken)
         {
             isLobbyToken = _isLobbyToken;
-            // STANDIN_TAIXIU_ROUND="betting,gap" in seconds (e.g. "10,16") shortens the rounds.
+            // STANDIN_TAIXIU_ROUND="betting,gap" in seconds (e.g. "30,16") shortens the rounds: the client shows the result when
+            // its gap countdown reaches 15, so the gap must be 15 or more.
             string[] times = (Environment.GetEnvironmentVariable("STANDIN_TAIXIU_ROUND") ?? string.Empty).Split(',');
             int betting, gap;
             if (times.Length == 2 && int.TryParse(times[0], out betting) && int.TryParse(times[1], out gap) && betting > 0 && gap > 0)
