@@ -251,7 +251,7 @@ public class SM_Room05BonusManager : SM_BaseBonusManager, ILanguageManager
             ShowLoading(true);
         }
         // inPressing locks out other tiles until the reveal sequence releases it.
-        if (!inPressing && !grassPressDisable && currentMode == SlotMachineConstants.Mode.NORMAL && !jackpot)
+        if (!inPressing && !grassPressDisable && currentMode == ValbeTia.SlotMachine.SlotMachineCore.GameMode.NORMAL && !jackpot)
         {
             ShowLoading(false);
             inPressing = true;
@@ -259,7 +259,7 @@ public class SM_Room05BonusManager : SM_BaseBonusManager, ILanguageManager
             SoundManager.PlaySFX(bonusSpraySfx);
             StartCoroutine(ShowbonusAmount(characterNumber));
         }
-        else if (currentMode == SlotMachineConstants.Mode.JACKPOT && !jackpot)
+        else if (currentMode == ValbeTia.SlotMachine.SlotMachineCore.GameMode.JACKPOT && !jackpot)
         {
             inPressing = false;
             tempPress = characterNumber;

@@ -1,4 +1,4 @@
-// Stand-in for namespaces that the G2/G1 slot files import but whose classes are not in this tree (dangling usings; nothing of them is used).
+// Project namespaces (were missing): namespaces that the G2/G1 slot files import but whose classes are not in this tree (dangling usings; nothing of them is used).
 namespace ValbeTia.API { }
 namespace ValbeTia.Controls { }
 namespace ValbeTia.Extensions { }

@@ -4,6 +4,7 @@ using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.InGame;
 using ValbeTia.Localization;
 using ValbeTia.SlotMachine;
+using ValbeTia.SlotMachine.CustomBigWin;
 
 namespace ValbeTia.SlotMachine
 {

@@ -58,7 +58,7 @@ namespace ValbeTia.SlotMachine
             inJackpotMode = true;
 			playController.ShowPanel (false);
 
-            ((Room4000AudioManager)audioManager).PlayBGMFadeOut();
+            audioManager.PlayBGMFadeOut();
 
             // The bonus object is activated before InitializeJackpot runs, so its own setup works
             // on a live object.

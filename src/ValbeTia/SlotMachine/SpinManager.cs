@@ -112,7 +112,7 @@ namespace ValbeTia.SlotMachine
         protected int reSpin;
         protected int remainingFreeSpin;
         protected int addFreeSpins;
-        protected int totalBonusCount;
+        public int totalBonusCount;
         protected int totalFreeSpinIconCount;
         protected int totalWildIcon;
         protected int totalWinOfAKind;

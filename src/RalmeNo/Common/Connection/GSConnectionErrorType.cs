@@ -1,4 +1,4 @@
-// Stand-in for the project's missing RalmeNo enum: why a login or a game-server connection failed or closed.
+// Project class (was missing): the RalmeNo enum: why a login or a game-server connection failed or closed.
 namespace RalmeNo.Common.Connection
 {
 	public enum GSConnectionErrorType

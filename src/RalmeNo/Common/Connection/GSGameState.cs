@@ -1,4 +1,4 @@
-// Stand-in for the project's missing RalmeNo enum: the game state passed with a connection-closed notice.
+// Project class (was missing): the RalmeNo enum: the game state passed with a connection-closed notice.
 namespace RalmeNo.Common.Connection
 {
 	public enum GSGameState

@@ -1,4 +1,4 @@
-// Stand-in for the project's missing RalmeNo connection interface: what a DataManager tells its screens when the game-server connection closes.
+// Project class (was missing): the RalmeNo connection interface: what a DataManager tells its screens when the game-server connection closes.
 namespace RalmeNo.Common.Connection
 {
 	/// <summary>

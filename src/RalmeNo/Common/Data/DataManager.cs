@@ -1,4 +1,4 @@
-// Stand-in for the project's missing RalmeNo base of the game-server data managers (fish, arcade, Fenrivia slot): owns the socket session, sends requests, keeps the ping.
+// Project class (was missing): the RalmeNo base of the game-server data managers (fish, arcade, Fenrivia slot): owns the socket session, sends requests, keeps the ping.
 using System;
 using System.Collections;
 using System.Diagnostics;

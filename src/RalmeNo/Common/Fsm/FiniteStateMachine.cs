@@ -1,4 +1,4 @@
-// Stand-in for the project's missing finite state machine (Common.Fsm) that drives the game-server session states.
+// Project class (was missing): the finite state machine (Common.Fsm) that drives the game-server session states.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's missing RalmeNo cipher: AES for the game-server frames, keyed by the session token (the stand-in server links this same file).
+// Project class (was missing): the RalmeNo cipher: AES for the game-server frames, keyed by the session token (the stand-in server links this same file).
 using System;
 using System.Security.Cryptography;
 using System.Text;

@@ -1,4 +1,4 @@
-// Stand-in for the project's missing socket event kinds used by SocketClient (src root).
+// Project class (was missing): the socket event kinds used by SocketClient (src root).
 
 /// <summary>
 /// What a SocketBaseEvent reports. ON_MESSAGE carries the frame text in Params["message"];

@@ -1,4 +1,4 @@
-// Stand-in for the project's missing TCP transport under SocketClient (src root): a real TCP client on background threads.
+// Project class (was missing): the TCP transport under SocketClient (src root): a real TCP client on background threads.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

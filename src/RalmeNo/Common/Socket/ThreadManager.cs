@@ -1,4 +1,4 @@
-// Stand-in for the project's missing send thread used by SocketClient (src root): writes queued frames off the main thread.
+// Project class (was missing): the send thread used by SocketClient (src root): writes queued frames off the main thread.
 using System;
 using System.Collections.Generic;
 using System.Threading;

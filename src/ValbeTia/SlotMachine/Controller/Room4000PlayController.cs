@@ -21,16 +21,16 @@ namespace ValbeTia.SlotMachine.Controller
         public tk2dUIItem minusBetUiButton;
 
         //this script to attach directly to the room 4 0 0 0 slot machine button
-        Room4000AudioManager audioManager4000;
+        GameAudioManager audioManager4000;
 
         /// <summary>
         /// Runs base.Start first, then looks up the room audio manager once. PlayCoinCollectedSfx
-        /// depends on it and fails if no Room4000AudioManager exists in the scene.
+        /// depends on it and fails if no GameAudioManager exists in the scene.
         /// </summary>
         protected override void Start()
         {
 			base.Start();
-			audioManager4000 = FindObjectOfType<Room4000AudioManager>();
+			audioManager4000 = FindObjectOfType<GameAudioManager>();
         }
 
         /// <summary>

@@ -118,7 +118,7 @@ namespace ValbeTia.SlotMachine.Controller
 
         protected override void PlayCoinCollectedSfx()
         {
-            ((Room4100AudioManager)audioManager).PlayBGMFadeOut();
+            audioManager.PlayBGMFadeOut();
             base.PlayCoinCollectedSfx();
         }
 

@@ -29,7 +29,7 @@ namespace ValbeTia.SlotMachine.Game
             base.PrepareJackpotGame(jackpotType, size, clickNeeded);
 
             // Shows help page 1 each time a jackpot game is prepared.
-            Room5401_HelpManager.GetInstance().Show(1, true);
+            HelpManagerV3.GetInstance().Show(1, true);
         }
 
         /// <summary>

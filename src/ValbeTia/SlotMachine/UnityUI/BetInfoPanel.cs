@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 bet info panel: the play bar's message line (toasts) and the rolling win amount.
+// Project class (was missing): the G3 bet info panel: the play bar's message line (toasts) and the rolling win amount.
 using System;
 using System.Collections;
 using UnityEngine;

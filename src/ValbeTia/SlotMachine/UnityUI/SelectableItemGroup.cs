@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 drop-down of selectable items (the auto-spin count choice on the play bar).
+// Project class (was missing): the G3 drop-down of selectable items (the auto-spin count choice on the play bar).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

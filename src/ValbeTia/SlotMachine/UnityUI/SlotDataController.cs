@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 slot data store: balance, bet, and the data of the last server reply (fields as NetworkRequestHandler.RespondResolver fills them).
+// Project class (was missing): the G3 slot data store: balance, bet, and the data of the last server reply (fields as NetworkRequestHandler.RespondResolver fills them).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -72,7 +72,6 @@ namespace ValbeTia.SlotMachine.UnityUI
         public RespinData GetRespinDataClone { get { return respinData.Clone(); } }
         public PreFreeSpinData GetPreFreeSpinDataClone { get { return preFreeSpinData.Clone(); } }
         public MData GetMDataClone { get { return mData.Clone(); } }
-        public MultiplierData GetMultiplierDataClone { get { return multiplierData.Clone(); } }
         public WinData GetWinDataClone { get { return winData.Clone(); } }
         #endregion
 
@@ -105,12 +104,6 @@ namespace ValbeTia.SlotMachine.UnityUI
         {
             if (!Authorized(caller)) return;
             coinBalance += amount;
-        }
-
-        public void SetTicketBalance(long balance, MonoBehaviour caller)
-        {
-            if (!Authorized(caller)) return;
-            ticketBalance = balance;
         }
 
         public void SetLineBet(long amount, MonoBehaviour caller)

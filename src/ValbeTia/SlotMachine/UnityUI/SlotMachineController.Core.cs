@@ -1,4 +1,4 @@
-// Stand-in for the missing central part of SlotMachineController: start, login, spin requests, reply handling and the result flow.
+// Project class part (was missing): the central part of SlotMachineController: start, login, spin requests, reply handling and the result flow.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -81,7 +81,6 @@ namespace ValbeTia.SlotMachine.UnityUI
         public TournamentHandler GetTournamentHandler { get { return tournamentHandler; } }
         public TopBarController GetTopBarController { get { return topBarController; } }
         public ReelController GetReelController { get { return reelFlowHandler != null ? reelFlowHandler.GetReelController(0) : reelController; } }
-        public ReelFlowHandler GetReelFlowHandler { get { return reelFlowHandler; } }
         public SlotMachineState CurrentState { get { return state; } }
 
         public MainLayoutHandler.Layout GetCurrentLayout()

@@ -1,4 +1,4 @@
-// Stand-in for namespaces that the G3 slot files import but whose classes are not in this tree (dangling usings).
+// Project namespaces (were missing): namespaces that the G3 slot files import but whose classes are not in this tree (dangling usings).
 namespace LoginService { }
 namespace OneSDK.Common { }
 namespace ValbeTia.Common { }

@@ -364,7 +364,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
             }
 
             public void PlayWinLineSymbol(Line.LinePresentVariant variant, Line.WinPresentController.WinShowPropertiesSet.Properties[] lineProps, Line.WinPresentController.WinSymbolProperties[][] symbolProps) {
-                // ShowOne stops once the remaining count set by SetWinLineSymbolPlayCount reaches
+                // Normal stops once the remaining count set by SetWinLineSymbolPlayCount reaches
                 // zero; ShowAll plays only when PlayAudioWhenShowAll is set.
                 if (symbolProps.Length == 0 || (variant == Line.LinePresentVariant.Normal && winSymbolHandler.OutOfRemainingCount())
                     || (!winSymbolHandler.PlayAudioWhenShowAll && variant == Line.LinePresentVariant.ShowAll)) {
@@ -579,7 +579,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
                     for (int i = 0; i < results.Count; i++) {
                         resolveResults[i] = results[i].audioKey;
                     }
-                    // Counts one play per call even when no key resolves, so a ShowOne cycle with
+                    // Counts one play per call even when no key resolves, so a Normal cycle with
                     // unmatched symbols still uses up the count.
                     remainingCount--;
                     return resolveResults;

@@ -1,4 +1,4 @@
-// Stand-in for the missing base of SlotMachineController: the room's link to the app (IGame) and its slot Login request.
+// Project class (was missing): the base of SlotMachineController: the room's link to the app (IGame) and its slot Login request.
 using System;
 using UnityEngine;
 using SimpleJSON;

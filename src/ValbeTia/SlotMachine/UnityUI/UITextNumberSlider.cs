@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 number slider: rolls a Text from one amount to another over a duration (balances, wins, jackpots).
+// Project class (was missing): the G3 number slider: rolls a Text from one amount to another over a duration (balances, wins, jackpots).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -22,7 +22,6 @@ namespace ValbeTia.SlotMachine.UnityUI
         private Coroutine slideCoroutine;
 
         public float SlideDuration { get { return slideDuration; } set { slideDuration = value; } }
-        public long CurrentValue { get { return currentValue; } }
 
         private Text TextComponent
         {

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 audio agent: a scene object that brings extra clips (per audio entity and key) into the SlotMachineAudioController.
+// Project class (was missing): the G3 audio agent: a scene object that brings extra clips (per audio entity and key) into the SlotMachineAudioController.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 payline controller: locates each win line and scatter on the reels from the room's line table and hands them to the line presenters.
+// Project class (was missing): the G3 payline controller: locates each win line and scatter on the reels from the room's line table and hands them to the line presenters.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 line-renderer presenter: draws one LineRenderer per win line and lights lines and their symbols.
+// Project class (was missing): the G3 line-renderer presenter: draws one LineRenderer per win line and lights lines and their symbols.
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.Reel;

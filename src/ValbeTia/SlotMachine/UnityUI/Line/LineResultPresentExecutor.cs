@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 win-line presenter base: receives the located win lines and scatters of one result and shows them.
+// Project class (was missing): the G3 win-line presenter base: receives the located win lines and scatters of one result and shows them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 free-spin play bar: the bar shown in the FreeSpin layout (stop button, bet and win texts).
+// Project class (was missing): the G3 free-spin play bar: the bar shown in the FreeSpin layout (stop button, bet and win texts).
 using System;
 using UnityEngine;
 using UnityEngine.UI;

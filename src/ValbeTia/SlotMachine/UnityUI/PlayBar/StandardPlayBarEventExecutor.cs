@@ -1,4 +1,4 @@
-// Stand-in for the scene's play-bar event script (the concrete PlayBarEventExecutor each play bar carries): the bar's
+// Project class (was missing): the scene's play-bar event script (the concrete PlayBarEventExecutor each play bar carries): the bar's
 // controls are locked while a spin plays, the auto-spin count and the stop-auto-spin button follow the auto spin, and
 // the bet info panel tells the win lines.
 

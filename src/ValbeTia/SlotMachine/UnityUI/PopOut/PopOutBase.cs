@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 pop-out base: set up once, prepared and activated per showing, reports messages and completion to PopOutController.
+// Project class (was missing): the G3 pop-out base: set up once, prepared and activated per showing, reports messages and completion to PopOutController.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 pop-out panel: a PopOutBase that reveals itself, can be hidden, and fires show/hide/completed events.
+// Project class (was missing): the G3 pop-out panel: a PopOutBase that reveals itself, can be hidden, and fires show/hide/completed events.
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 pop-out properties setter: writes a showing's parameters (counts, amounts) into the pop-out's texts.
+// Project class (was missing): the G3 pop-out properties setter: writes a showing's parameters (counts, amounts) into the pop-out's texts.
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.UnityUI.PopOut

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 big-symbol presenter: joins the cells of a big (several rows tall) symbol on a reel into one shown symbol, and restores them after other presenters replaced cells.
+// Project class (was missing): the G3 big-symbol presenter: joins the cells of a big (several rows tall) symbol on a reel into one shown symbol, and restores them after other presenters replaced cells.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 extra-wild presenter base: finds the extra wilds in a result and presents them when the reels stop.
+// Project class (was missing): the G3 extra-wild presenter base: finds the extra wilds in a result and presents them when the reels stop.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

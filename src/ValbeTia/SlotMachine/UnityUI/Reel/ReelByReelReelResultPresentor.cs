@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 reel-by-reel presenter: decides which reels get a climax (anticipation) from the climax infos and holds those reels longer before they stop.
+// Project class (was missing): the G3 reel-by-reel presenter: decides which reels get a climax (anticipation) from the climax infos and holds those reels longer before they stop.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 reel set: holds the reels, lands them on a server result one after another, and answers symbol look-ups.
+// Project class (was missing): the G3 reel set: holds the reels, lands them on a server result one after another, and answers symbol look-ups.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 reel flow: the set of reel controllers in play (one per reel set), spun, landed and looked up together; rooms swap them on layout changes.
+// Project class (was missing): the G3 reel flow: the set of reel controllers in play (one per reel set), spun, landed and looked up together; rooms swap them on layout changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

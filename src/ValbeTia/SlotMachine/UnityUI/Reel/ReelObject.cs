@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 reel: one column of symbols that spins (background strip) and lands on its result (foreground rows).
+// Project class (was missing): the G3 reel: one column of symbols that spins (background strip) and lands on its result (foreground rows).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -372,21 +372,6 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
         public int GetSymbolBackgroundPosIndex(ReelObjectSymbol symbol)
         {
             return backgroundSymbols.IndexOf(symbol);
-        }
-
-        public List<ReelObjectSymbol> GetInFrameSymbols()
-        {
-            return ExecuteGetInFrameSymbols();
-        }
-
-        public bool IsSymbolWithinForegroundReelArea(ReelObjectSymbol symbol)
-        {
-            return ExecuteCheckIsSymbolWithinForegroundReelArea(symbol);
-        }
-
-        public int GetTopClosestSpawnableSymbolIndex(List<int> restrictReplaceLocationIndexes)
-        {
-            return ExecuteGetTopClosestSpawnableSymbolIndex(restrictReplaceLocationIndexes);
         }
         #endregion
 

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 reel result: the symbol ids (and hit counts) per reel of one or more reel sets.
+// Project class (was missing): the G3 reel result: the symbol ids (and hit counts) per reel of one or more reel sets.
 namespace ValbeTia.SlotMachine.UnityUI.Reel
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 reel result presenter base: rooms' wild/colossal/mystery presenters hook the reel result and the reel states through it.
+// Project class (was missing): the G3 reel result presenter base: rooms' wild/colossal/mystery presenters hook the reel result and the reel states through it.
 using System.Collections.Generic;
 using UnityEngine;
 

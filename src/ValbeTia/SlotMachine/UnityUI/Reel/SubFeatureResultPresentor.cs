@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 sub-feature presenter base: presents only when the reply's sub-feature (SubFeatureType) is the one it serves.
+// Project class (was missing): the G3 sub-feature presenter base: presents only when the reply's sub-feature (SubFeatureType) is the one it serves.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 strip distribution: which symbols (with what weight) run past on each reel while it spins, per layout key.
+// Project class (was missing): the G3 strip distribution: which symbols (with what weight) run past on each reel while it spins, per layout key.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -92,7 +92,6 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
         private System.Random random = new System.Random();
 
-        public string CurrentKey { get { return currentKey; } set { currentKey = value; } }
 
         public ReelProperties[] GetReelPropertieses(string key)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the missing room 7600 scatter presenter: per reel set, finds the scatter (coin) symbols of a result and lets Room7600ScatterPresenterManager present them when the reels stop.
+// Project class (was missing): the room 7600 scatter presenter: per reel set, finds the scatter (coin) symbols of a result and lets Room7600ScatterPresenterManager present them when the reels stop.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

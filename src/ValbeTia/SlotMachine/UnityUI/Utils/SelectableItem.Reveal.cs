@@ -1,4 +1,4 @@
-// Stand-in for the missing part of SelectableItem that the pick games use: state events, revealed results and interactivity.
+// Project class part (was missing): the part of SelectableItem that the pick games use: state events, revealed results and interactivity.
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils

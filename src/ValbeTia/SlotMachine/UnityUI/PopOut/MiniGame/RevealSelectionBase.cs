@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 pick game base: the player picks items until the evaluated result is revealed, then the rest are shown and the pop-out completes.
+// Project class (was missing): the G3 pick game base: the player picks items until the evaluated result is revealed, then the rest are shown and the pop-out completes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +27,6 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame
 
         protected SelectableItem[] SelectableItemReferences { get { return selectableItemReferences; } }
         protected ResultProperties Result { get { return result; } }
-        protected string ResultKey { get { return resultKey; } }
 
         protected override void ExecuteSetup(object[] parameters)
         {

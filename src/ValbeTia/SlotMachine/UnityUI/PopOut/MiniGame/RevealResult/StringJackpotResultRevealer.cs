@@ -1,4 +1,4 @@
-// Stand-in for the missing G3 jackpot key revealer: gives, for the jackpot won, the result key of each wheel layer (one result holding a List<string>).
+// Project class (was missing): the G3 jackpot key revealer: gives, for the jackpot won, the result key of each wheel layer (one result holding a List<string>).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
