@@ -50,6 +50,8 @@ namespace Player
             Engine.RegisterScene(302, MonkeyKingScene, SetupMonkeyKing);
             Engine.RegisterScene(303, HorseRacingScene, SetupHorseRacing);
             Engine.RegisterScene(304, FenriviaSlotScene, SetupFenriviaSlot);
+            // MonkeyKing's error exit loads "_newAppLobby": the app's lobby scene.
+            Engine.RegisterScene(305, "_newAppLobby", () => UnityEngine.SceneManagement.SceneManager.LoadScene("_newAppLobbyMobile"));
         }
 
         /// <summary>Starts the stand-in servers and adds their games to the lobby's game list (lobby is null when LOBBY_SERVER_URL named another server).</summary>
@@ -74,6 +76,8 @@ namespace Player
             monkeyKingServer.Start();
             GameServer.MonkeyKing.MonkeyKingServer mk = monkeyKingServer;
             AddGame(lobby, MonkeyKingGameId, "Monkey King", MonkeyKingScene, 1, mk.ServiceUrl, mk.AcceptTicket, mk.GetBalance);
+            // Its help pages and messages come with the lobby's language reply.
+            if (lobby != null) GameServer.MonkeyKing.MonkeyKingTexts.AddTo(lobby);
         }
 
         /// <summary>Lists a game in the lobby: its gamelogin hands url and a ticket that onGameLogin (token, playerId, balance) makes the server accept.</summary>
@@ -132,11 +136,16 @@ namespace Player
             Set(data, "standaloneTicket", DirectTicket);
             AddBaccaratCommon(w, root);
             w.Add(Child(root, "LobbyMain"), "CybeTra.Lobby.Baccarat_LobbyMainView");
-            w.Add(Child(root, "TopInfoView"), CyGame + "Baccarat_LobbyTopInfoView");
-            w.Add(Child(root, "SettingView"), CyGame + "Baccarat_LobbySettingView");
-            w.Add(Child(root, "LeaveView"), CyGame + "Baccarat_LobbyLeaveView");
-            w.Add(Child(root, "HowToPlayView"), "CybeTra.Lobby.Baccarat_LobbyHowToPlayView");
+            Component topInfo = w.Add(Child(root, "TopInfoView"), CyGame + "Baccarat_LobbyTopInfoView");
+            Component setting = w.Add(Child(root, "SettingView"), CyGame + "Baccarat_LobbySettingView");
+            Component leave = w.Add(Child(root, "LeaveView"), CyGame + "Baccarat_LobbyLeaveView");
+            Component howToPlay = w.Add(Child(root, "HowToPlayView"), "CybeTra.Lobby.Baccarat_LobbyHowToPlayView");
             w.WireAll();
+            // The lobby's top bar buttons open them.
+            Opener(root, "infoBtn", topInfo);
+            Opener(root, "settingBtn", setting);
+            Opener(root, "leaveBtn", leave);
+            Opener(root, "howToPlayBtn", howToPlay);
         }
 
         static void SetupBaccaratTable()
@@ -159,7 +168,28 @@ namespace Player
             {
                 w.Add(Child(root, "Proximity"), proximity.FullName, "Landscape");
             }
+            // The road tabs (big road, pearl road) of each orientation; the portrait ones are on its score board panel, which its button pulls up.
+            w.Add(Child(landscape.gameObject, "landscapeMiniScoreBoardView"), CyGame + "Landscape_MiniScoreBoardView", "Landscape");
+            Component portraitMini = w.Add(Child(portrait.gameObject, "portraitMiniScoreBoardView"), CyGame + "Portrait_MiniScoreBoardView", "Portrait");
+            GameObject scoreBoard = Child(portraitMini.gameObject, "scoreBoardContent");
+            Set(portraitMini, "scoreBoardContent", scoreBoard);
+            Set(portraitMini, "scoreBoardView", w.Add(Child(scoreBoard, "scoreBoardView"), CyGame + "Landscape_MiniScoreBoardView", "Portrait"));
+            scoreBoard.SetActive(false);
+            Component portraitSetting = w.Add(Child(portrait.gameObject, "portraitSettingView"), CyGame + "Portrait_SettingView", "Portrait");
             w.WireAll();
+            Opener(((Component)Get(portrait, "portraitTopView")).gameObject, "settingBtn", portraitSetting);
+            // The menu's rotate button turns the screen to portrait (Portrait_TopView.SwitchResolution turns it back).
+            Component menu = landscape.GetComponentInChildren(T(CyGame + "Landscape_MenuView"), true);
+            ((GameObject)Get(menu, "rotateBtn")).GetComponent<Button>().onClick.AddListener(() => Screen.orientation = ScreenOrientation.Portrait);
+        }
+
+        /// <summary>A button whose onClick calls the view's Show, as the scene wires it.</summary>
+        static void Opener(GameObject parent, string name, Component view)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<Image>();
+            MethodInfo show = view.GetType().GetMethod("Show", Type.EmptyTypes);
+            go.AddComponent<Button>().onClick.AddListener(() => show.Invoke(view, null));
         }
 
         /// <summary>What both baccarat scenes hold: the sound controllers and the loading view.</summary>
@@ -225,8 +255,23 @@ namespace Player
                 Set(battle, "bc" + fighter, character);
             }
             w.Add(Child(root, "Timer"), Mk + "MonkeyKingTimerManager");
-            w.Add(Child(root, "Setting"), Mk + "MonkeyKingSettingManager");
+            Component setting = w.Add(Child(root, "Setting"), Mk + "MonkeyKingSettingManager");
             w.WireAll();
+            // The notice holds its title, message and buttons (each button on the object the code shows); it starts hidden.
+            GameObject notice = (GameObject)Get(view, "notificationPanel");
+            foreach (string part in new[] { "notificationTitle", "notificationContent", "continueBtnObject", "continueClearBetBtnObject", "exitBtnObject" })
+                ((GameObject)Get(view, part)).transform.SetParent(notice.transform, false);
+            foreach (string button in new[] { "continueBtn", "continueClearBetBtn", "exitBtn" })
+                ((Component)Get(view, button)).transform.SetParent(((GameObject)Get(view, button + "Object")).transform, false);
+            notice.SetActive(false);
+            // The help pages, in the help panel, hold their paragraphs (page 1: 0 to 2, page 2: 3 and 4, page 3: 5 to 9).
+            GameObject[] pages = (GameObject[])Get(setting, "helpPages");
+            Text[] paragraphs = (Text[])Get(setting, "helpContents");
+            for (int i = 0; i < paragraphs.Length; i++) paragraphs[i].transform.SetParent(pages[i < 3 ? 0 : i < 5 ? 1 : 2].transform, false);
+            foreach (GameObject page in pages) page.transform.SetParent(((GameObject)Get(setting, "helpPanel")).transform, false);
+            // The fight's, help and statement panels start faded out.
+            foreach (GameObject panel in new[] { Get(battle, "battlePanel"), Get(battle, "versusPanel"), Get(setting, "helpPanel"), Get(setting, "statementPanel") })
+                panel.GetComponent<CanvasGroup>().alpha = 0;
         }
 
         // ---------------- scene 303: horse racing ----------------
@@ -388,6 +433,7 @@ namespace Player
                 "battleBG", "continueBtn", "continueBtnObject", "continueClearBetBtnObject", "soundIcon", "statementBar", "timerBG", "versusOpponent" });
             add(typeof(CanvasGroup), new[] { "jackpotWinnerPanel", "topBar", "refTicketPlus1", "battlePanel", "betPanel", "bonusController", "helpPanel", "historyPanel", "resultPanel", "spinPanel",
                 "statementPanel", "timerPanel", "versusPanel", "waitingPanel" });
+            add(typeof(ScrollRect), new[] { "infoScrollView" });
             add(typeof(Animator), new[] { "menuButton", "dragonKing", "erLangShen", "monkeyKing", "princess", "resultPanel", "settingPanel", "spider",
                 "spinPanel", "wuKong" });
             return map;
@@ -408,6 +454,11 @@ namespace Player
             {
                 Child(go, "Toggle").AddComponent<Toggle>();
             }
+            else if (field == "lobbyBtn" || field == "helpBtn" || field == "soundBtn" || field == "statementBtn")
+            {
+                // The MonkeyKing menu buttons' captions (art per language).
+                Child(go, "iconTxt").AddComponent<Image>();
+            }
             else if (field == "musicSlider" || field == "sfxSlider")
             {
                 // The menu's volume sliders run 0 to 100.
@@ -415,7 +466,7 @@ namespace Player
             }
         }
 
-        /// <summary>Entries of the arrays the code indexes (by field name).</summary>
+        /// <summary>Entries of the arrays the code indexes (by "Owner.field" or field name).</summary>
         static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
         {
             { "mainSeatView", 8 }, { "seatBubbles", 8 },
@@ -426,6 +477,7 @@ namespace Player
             { "reelTexts", 5 }, { "gambleColourButtons", 2 }, { "bonusPickButtons", 3 },
             { "englishObj", 2 }, { "chineseObj", 2 },
             // MonkeyKing
+            { "MonkeyKingBetPanelManager.chipButtons", 4 },
             { "rouletteIcons", 24 }, { "timerBGs", 3 }, { "helpPages", 3 }, { "continueSprites", 2 }, { "waitingTitle", 2 },
             { "statementTitle", 2 }, { "soundSprites", 2 }, { "sideBetItem", 3 }, { "vsOpponentSprites", 4 }, { "statementBarSprites", 2 },
             { "spriteEN", 4 }, { "spriteCN", 4 }, { "sideBetSfx", 3 }, { "iconAnimationSfx", 4 }, { "helpContents", 10 }, { "defaultBgm", 3 },
@@ -545,7 +597,7 @@ namespace Player
                         if (ft.IsArray && (value == null || ((Array)value).Length == 0))
                         {
                             int size;
-                            if (!ArraySizes.TryGetValue(f.Name, out size)) continue;
+                            if (!ArraySizes.TryGetValue(t.Name + "." + f.Name, out size) && !ArraySizes.TryGetValue(f.Name, out size)) continue;
                             Type et = ft.GetElementType();
                             Array a = Array.CreateInstance(et, size);
                             for (int i = 0; i < size; i++) a.SetValue(Entry(c, et, f.Name + i, f.Name, template, scope), i);

@@ -193,6 +193,15 @@ namespace Player
         {
             foreach (GameObject go in Engine.FindAll(name))
             {
+                // A slider takes the typed number as its value, as a drag to it would.
+                UnityEngine.UI.Slider slider = go.GetComponent<UnityEngine.UI.Slider>();
+                float number;
+                if (slider != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                {
+                    slider.value = number;
+                    Engine.RunFor(0.05f);
+                    return "set " + Engine.PathOf(go) + " to " + slider.value.ToString(CultureInfo.InvariantCulture);
+                }
                 Component field = TextComponent(go);
                 if (field == null) continue;
                 PropertyInfo p = field.GetType().GetProperty("text", BindingFlags.Instance | BindingFlags.Public);

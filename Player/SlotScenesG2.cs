@@ -420,6 +420,8 @@ namespace Player
                 Child(pieces[i], "cover").AddComponent<Image>();
                 Child(pieces[i], "effect").AddComponent<Image>();
                 Child(pieces[i], "prize").AddComponent<Image>();
+                // The pieces show their art from the start (a language change swaps a prize's tier art by its name).
+                foreach (Image image in pieces[i].GetComponentsInChildren<Image>()) image.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
             }
             Set(game, "selectionHolder", pieces);
             // The tier art of each sprite set the game has (one per language, the pick effect's), a sprite per tier.
@@ -685,6 +687,7 @@ namespace Player
             if (T(G2 + "Controller.FreeSpinControllerV4").IsInstanceOfType(bar))
             {
                 Give(bar, "SpinBtnText", typeof(tk2dSprite));
+                Give(bar, "SpinBtnText1", typeof(tk2dSprite));
                 Give(bar, "StopBtnText", typeof(tk2dSprite));
             }
             return bar;

@@ -79,6 +79,24 @@ namespace Tests.Arcade
         }
 
         [Fact]
+        public void B3_ATieReturnsTheBankerBet_TheRoadCountsIt()
+        {
+            using (ArcadeRun run = SitAtTable())
+            {
+                run.Do("click " + Bet + "chipButtons2");
+                run.Do("click " + Bet + "betAreaButtons0");
+                Assert.True(run.WaitFor(() => run.TextOf(Bet + "balanceText") == "99,900.00", 5));
+                // Player 2 and 4, banker A and 5: a 6-6 tie, no pairs.
+                foreach (string card in new[] { "2s", "Ac", "4h", "5d" }) ArcadeScenes.BaccaratServer.Tables[0].Shoe.Stacked.Enqueue(card);
+                int ties = int.Parse(run.TextOf("landscapeScoreBoardView/tieCountText"));
+                // The bet comes back with the result, which counts the tie on the road, and no win banner shows.
+                Assert.True(run.WaitFor(() => run.TextOf(Bet + "balanceText") == "100,000.00", 20));
+                Assert.Equal((ties + 1).ToString(), run.TextOf("landscapeScoreBoardView/tieCountText"));
+                Assert.False(run.IsShown("landscapeYouWinView"));
+            }
+        }
+
+        [Fact]
         public void B4_EmojiAndDialogShowInTheSeatBubble()
         {
             using (ArcadeRun run = SitAtTable())
@@ -119,6 +137,76 @@ namespace Tests.Arcade
                 int road = RoadCount(run);
                 Assert.True(run.WaitFor(() => RoadCount(run) > road, 20));
                 Assert.True(run.IsShown("landscapeScoreBoardView/beadContent/Bead" + (road + 1)));
+            }
+        }
+
+        [Fact]
+        public void B5_RoadTabs_BigRoadAndPearlRoad()
+        {
+            using (ArcadeRun run = SitAtTable())
+            {
+                const string Tabs = "landscapeMiniScoreBoardView/";
+                Assert.True(run.IsShown(Tabs + "bigRoadContent"));
+                run.Do("click " + Tabs + "pearlRoadButton");
+                Assert.True(run.IsShown(Tabs + "pearlRoadContent"));
+                Assert.False(run.IsShown(Tabs + "bigRoadContent"));
+                run.Do("click " + Tabs + "bigRoadButton");
+                Assert.True(run.IsShown(Tabs + "bigRoadContent"));
+
+                // The portrait score board is pulled up and put away.
+                run.Do("click portraitMiniScoreBoardView/scoreBoardBtn");
+                Assert.True(run.IsShown("scoreBoardContent/scoreBoardView/bigRoadContent"));
+                run.Do("click portraitMiniScoreBoardView/scoreBoardBackgroundBtn");
+                Assert.False(run.IsShown("scoreBoardContent"));
+            }
+        }
+
+        [Fact]
+        public void B6_TheVolumeSliderSetsTheMusicVolume_KeptWhenTheMenuOpensAgain()
+        {
+            using (ArcadeRun run = SitAtTable())
+            {
+                run.Do("click landscapeTopView/menuButton");
+                run.Do("type menuView/musicSlider 35");
+                Assert.Equal("35", run.TextOf("menuView/musicText"));
+                run.Do("click menuView/bgObj");
+                run.Do("click landscapeTopView/menuButton");
+                Assert.Equal("35", run.TextOf("menuView/musicText"));
+                Assert.Equal(0.35f, UnityEngine.Object.FindObjectOfType<CybeTra.Sound.Baccarat_MusicController>().GetMusicVolume(), 3);
+            }
+        }
+
+        [Fact]
+        public void B6_TheLobbysAndThePortraitTablesPanelsOpenAndClose()
+        {
+            using (ArcadeRun run = new ArcadeRun(ArcadeScenes.BaccaratLobbyScene))
+            {
+                Assert.True(run.WaitFor(() => run.IsShown("Table1/joinButton"), 10));
+                string[][] panels =
+                {
+                    new[] { "settingBtn", "SettingView", "SettingView/bg" }, new[] { "leaveBtn", "LeaveView", "LeaveView/cancelButton" },
+                    new[] { "howToPlayBtn", "HowToPlayView", "HowToPlayView/closeBtn" }, new[] { "infoBtn", "TopInfoView", "TopInfoView/closeButton" },
+                };
+                foreach (string[] panel in panels)
+                {
+                    run.Do("click BaccaratLobby/" + panel[0]);
+                    Assert.True(run.IsShown("BaccaratLobby/" + panel[1]), panel[1]);
+                    run.Do("click " + panel[2]);
+                    Assert.False(run.IsShown("BaccaratLobby/" + panel[1]), panel[1]);
+                }
+
+                run.Do("click Table1/joinButton");
+                Assert.True(run.WaitFor(() => run.Scene == ArcadeScenes.BaccaratTableScene, 10));
+                run.Do("click portraitTopView/settingBtn");
+                Assert.True(run.IsShown("portraitSettingView"));
+                run.Do("click portraitSettingView/bg");
+                Assert.False(run.IsShown("portraitSettingView"));
+
+                // The table menu's rotate button turns the screen to portrait (set back for the next tests).
+                run.Do("click menuView/rotateBtn");
+                UnityEngine.ScreenOrientation turned = UnityEngine.Screen.orientation;
+                UnityEngine.Screen.orientation = UnityEngine.ScreenOrientation.LandscapeLeft;
+                Assert.Equal(UnityEngine.ScreenOrientation.Portrait, turned);
             }
         }
 

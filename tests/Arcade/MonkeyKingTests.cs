@@ -87,6 +87,78 @@ namespace Tests.Arcade
             }
         }
 
+        /// <summary>Logs in, opens Monkey King from the lobby's arcade tiles (second page) and waits for betting.</summary>
+        static AppSession OpenFromTheLobby(string id, string password)
+        {
+            AppSession app = new AppSession(lobby => { ArcadeScenes.StartServers(lobby); ArcadeScenes.MonkeyKingServer.BetSeconds = 3; });
+            app.LogInToLobby(id, password);
+            app.Do("click BtnFilterArcade");
+            Assert.True(app.WaitFor(() => app.ShownTiles().Count > 0));
+            app.Do("click Canvas/GameList/mHorizontalScrollSnap(Clone)/NextButton");
+            Assert.True(app.WaitFor(() => app.TilePath("Monkey King") != null), string.Join(",", app.ShownTiles()));
+            // The first click downloads the game's bundle, the next one opens it.
+            for (int i = 0; i < 5 && app.SceneName != ArcadeScenes.MonkeyKingScene; i++)
+            {
+                app.Do("click " + app.TilePath("Monkey King"));
+                app.WaitForScene(ArcadeScenes.MonkeyKingScene, 4f);
+            }
+            Assert.True(app.WaitFor(() => Controller() != null && Controller().IsBetOpen, 20));
+            return app;
+        }
+
+        [Fact]
+        public void M2_TheErrorMessageAndTheHelpPagesShowTheLobbysTexts()
+        {
+            AppSession app = OpenFromTheLobby("player1", "pass111");
+            try
+            {
+                // 500 on an icon with 250.50 in hand.
+                app.Do("click " + Panel + "chipButtons3");
+                app.Do("click Icon11");
+                Assert.True(app.WaitFor(() => app.IsShown("notificationPanel"), 5));
+                Assert.Equal("Not enough balance for this bet.", app.TextOf("notificationPanel/notificationContent"));
+                app.Do("click continueClearBetBtn");
+                Assert.False(app.IsShown("notificationPanel"));
+
+                app.Do("click Setting/helpBtn");
+                Assert.Equal(1, Engine.Find("Setting/helpPanel").GetComponent<CanvasGroup>().alpha);
+                Assert.Equal("Bet Options", app.TextOf("helpPages0/helpContents0"));
+                app.Do("click Setting/nextBtn");
+                Assert.False(app.IsShown("helpPages0"));
+                Assert.Equal("The Wheel", app.TextOf("helpPages1/helpContents3"));
+            }
+            finally
+            {
+                app.Dispose();
+                ArcadeScenes.StopServers();
+            }
+        }
+
+        [Fact]
+        public void M3_FourChips_AndTheErrorExitGoesBackToTheLobby()
+        {
+            AppSession app = OpenFromTheLobby("demo", "demo123");
+            try
+            {
+                Assert.False(app.IsShown(Panel + "chipButtons4"));
+                app.Do("click " + Panel + "chipButtons3");
+                app.Do("click Icon11");
+                Assert.True(app.WaitFor(() => app.TextOf(Panel + "balanceText") == "500.00", 5));
+
+                // The game service goes away: the next request fails and the notice offers the way out.
+                ArcadeScenes.MonkeyKingServer.Stop();
+                Assert.True(app.WaitFor(() => app.IsShown("notificationPanel/exitBtnObject/exitBtn"), 20));
+                app.Do("click exitBtn");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not reached, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => app.ShownTiles().Count > 0), "no tiles shown");
+            }
+            finally
+            {
+                app.Dispose();
+                ArcadeScenes.StopServers();
+            }
+        }
+
         [Fact]
         public void BetAboveTheBalance_ShowsTheServersErrorAndKeepsTheBalance()
         {

@@ -352,17 +352,11 @@ namespace CybeTra.Game
                             sfxController.YouWin();
                             played = true;
                         }
-                        // These early returns leave the method, so the scoreboard, winner display
-                        // and result reset are skipped for the local player in these cases.
-                        if(win[2] && playerResultData.tieWinLose <= 0)
+                        // A tie without a tie win (bets returned) shows no win banner.
+                        if(!(win[2] && playerResultData.tieWinLose <= 0))
                         {
-                            return;
+                            landscapeYouWinView.ShowWin(playerResultData.totalPayout);
                         }
-                        if(playerResultData.totalPayout == 0)
-                        {
-                            return;
-                        }
-                        landscapeYouWinView.ShowWin(playerResultData.totalPayout);
                     }
                 }
 

@@ -90,6 +90,9 @@ namespace ValbeTia.Utils
             if (_listener != null && !listeners.Contains(_listener))
             {
                 listeners.Add(_listener);
+                // The current language is handed on at once, so a screen that registers after it has
+                // loaded shows it.
+                _listener.ChangeLanguage(CurrentLocaleData());
             }
         }
 

@@ -59,9 +59,13 @@ namespace GameServer.Baccarat
             next += Burnt;
         }
 
+        /// <summary>Cards dealt before the shoe's own, in order (a test stacks a hand).</summary>
+        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Stacked = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
         public string Draw()
         {
-            return cards[next++];
+            string card;
+            return Stacked.TryDequeue(out card) ? card : cards[next++];
         }
 
         public static int CardValue(string card)

@@ -39,6 +39,7 @@ namespace GameServer.Baccarat
         public double ResultSeconds { get; set; }
         public int Phase { get { return phase; } }
         public int PlayerCount { get { return players.Count; } }
+        public BaccaratShoe Shoe { get { return shoe; } }
 
         public BaccaratTable(BaccaratServer server, int tableNumber, int tableType, int minBet, int maxBet, int seed)
         {
