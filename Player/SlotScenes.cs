@@ -38,28 +38,29 @@ namespace Player
             Engine.RegisterScene(Room4400Index, Room4400Scene, SetupRoom4400);
         }
 
-        /// <summary>Starts the slot server stand-in unless SLOT_SERVER_URL already names one.</summary>
+        /// <summary>Starts the slot server stand-in unless SLOT_SERVER_URL already names one; the rooms are listed either way.</summary>
         public static void StartServers(GameServer.LobbyService lobby)
         {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SLOT_SERVER_URL")))
+            string url = Environment.GetEnvironmentVariable("SLOT_SERVER_URL");
+            GameServer.Slot.SlotServer server = null;
+            if (string.IsNullOrEmpty(url))
             {
-                return;
+                server = new GameServer.Slot.SlotServer();
+                slotServer = server;
+                url = server.Start();
+                Environment.SetEnvironmentVariable("SLOT_SERVER_URL", url);
+                Console.WriteLine("[server] slot server stand-in at " + url);
             }
-            GameServer.Slot.SlotServer server = new GameServer.Slot.SlotServer();
-            slotServer = server;
-            string url = server.Start();
-            Environment.SetEnvironmentVariable("SLOT_SERVER_URL", url);
-            Console.WriteLine("[server] slot server stand-in at " + url);
-            // The lobby lists the room; its game login hands this server's URL and a ticket the server accepts.
+            // The lobby lists the room; its game login hands the server's URL and a ticket the stand-in accepts.
             lobby?.AddGame(new GameServer.LobbyGame
             {
                 Id = "7300",
                 Title = "Slot 7300",
                 Scene = Room7300Scene,
                 Category = 0,
-                Url = server.GameServiceUrl,
-                OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, (long)balance),
-                BalanceOf = playerId => { long b = server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
+                Url = url,
+                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, (long)balance),
+                BalanceOf = playerId => { long b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
             lobby?.AddGame(new GameServer.LobbyGame
             {
@@ -67,9 +68,9 @@ namespace Player
                 Title = "Slot 4400",
                 Scene = Room4400Scene,
                 Category = 0,
-                Url = server.GameServiceUrl,
-                OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, (long)balance),
-                BalanceOf = playerId => { long b = server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
+                Url = url,
+                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, (long)balance),
+                BalanceOf = playerId => { long b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
         }
 
@@ -1416,14 +1417,14 @@ namespace Player
             return cond;
         }
 
-        // "Crucial": pop-outs of the triggered events, then the lines; "Normal": the lines.
+        // "Crucial": pop-outs of the triggered events, then the lines, then the free spins' summary or start; "Normal": the lines.
         static void SetupResultPresent(RoomDef room, object handler)
         {
             string r = Controller + "+ResultPresentHandler+";
             Type setType = T(r + "ActionPropertiesSet");
             Type propType = T(r + "ActionPropertiesSet+Properties");
             Type id = T(r + "ActionIdentifier");
-            string[] crucial = { "FreeSpinFinish", "Jackpot", "BonusGame", "BigWin", "FiveOfKind", "PresentLineNormal", "FreeSpinRetrigger", "PreFreeSpin", "FreeSpin" };
+            string[] crucial = { "Jackpot", "BonusGame", "BigWin", "FiveOfKind", "PresentLineNormal", "FreeSpinFinish", "FreeSpinRetrigger", "PreFreeSpin", "FreeSpin" };
             string[] normal = { "PresentLineNormal" };
             List<object> sets = new List<object>();
             foreach (KeyValuePair<string, string[]> kv in new[] { new KeyValuePair<string, string[]>("Crucial", crucial), new KeyValuePair<string, string[]>("Normal", normal) })

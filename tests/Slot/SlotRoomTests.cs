@@ -270,6 +270,28 @@ namespace Tests.Slot
         }
 
         [Fact]
+        public void Room4400TriggerSpinsWildsStickAndPay()
+        {
+            using (Room room = new Room(5000, SlotScenes.Room4400Scene))
+            {
+                System.Collections.Generic.List<long> freeWins = new System.Collections.Generic.List<long>();
+                room.Server.SpinSettled += (user, slot, bet, win) => { if (bet == 0) lock (freeWins) freeWins.Add(win); };
+                room.Server.Room("4400").FreeSpinCount = 4;
+                // Three scatters and a wild (reel 2, top row): the room holds the wild from the free spins' start.
+                room.Server.ForceNext = new[] { new[] { 2, 5, 6 }, new[] { 1, 7, 8 }, new[] { 7, 2, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 2 } };
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("PreFreeSpinFight/FightButton")), "no pre-free-spin game");
+                // The first free spin lands 4s beside the held wild on the top row (line 2): three 4s pay 9 x line bet x 2.
+                room.Server.ForceNext = new[] { new[] { 4, 5, 6 }, new[] { 9, 7, 8 }, new[] { 4, 6, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+                room.App.Do("click FightButton");
+                Assert.True(room.App.WaitFor(() => room.Count("FreeSpin") == 1 && room.App.IsShown("StickyWildLayer/StickyWild(Clone)")
+                    && room.Controller.GetReelController.GetSymbolIds()[0][0] == 4, 30f), "first free spin not shown");
+                Assert.Equal(1, room.Controller.GetReelController.GetSymbolIds()[1][0]);
+                lock (freeWins) Assert.Equal(18, freeWins[0]);
+            }
+        }
+
+        [Fact]
         public void Room4400JackpotFightRevealsTheTierAndPays()
         {
             using (Room room = new Room(5000, SlotScenes.Room4400Scene))
@@ -420,6 +442,121 @@ namespace Tests.Slot
                 // The room is not left waiting on the refused spin: the next one goes out.
                 room.App.Do("click startSpinButton");
                 Assert.True(room.App.WaitFor(() => room.Count("Spin") == 2), "second spin not sent");
+            }
+        }
+
+        [Fact]
+        public void ConfirmingInsufficientCoinsLetsItShowAgain()
+        {
+            using (Room room = new Room(10))
+            {
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("ErrorPanel(Clone)/Confirm/ConfirmButton")), "no error panel");
+                room.App.Do("click ConfirmButton");
+                Assert.True(room.App.WaitFor(() => !room.App.IsShown("ErrorPanel(Clone)") && room.Controller.CurrentState == SlotMachineController.SlotMachineState.Idle), "panel not closed");
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.App.TextOf("ErrorPanel(Clone)/Title") == "Insufficient coins"), "no error panel the second time");
+                Assert.Equal(2, room.Count("Spin"));
+            }
+        }
+
+        [Fact]
+        public void SetServerThatIsGoneShowsTheTimeOutFromTheTile()
+        {
+            // SLOT_SERVER_URL names a closed port on this machine: the rooms are listed with it.
+            System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            Environment.SetEnvironmentVariable("SLOT_SERVER_URL", "http://127.0.0.1:" + port + "/");
+            AppSession app = null;
+            try
+            {
+                app = new AppSession(lobby => SlotScenes.StartServers(lobby));
+                app.LogInToLobby();
+                app.Do("click BtnFilterSlot");
+                app.Do("click \"Slot 7300\"");
+                Assert.True(app.WaitForScene(SlotScenes.Room7300Scene), "room not opened, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => app.IsShown("ErrorPanel(Clone)/Confirm/ConfirmButton")), "no error panel");
+                Assert.Contains("-1", app.TextOf("ErrorPanel(Clone)/Description"));
+                app.Do("click ConfirmButton");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not back, scene is " + app.SceneName);
+            }
+            finally
+            {
+                if (app != null) app.Dispose();
+                Environment.SetEnvironmentVariable("SLOT_SERVER_URL", null);
+            }
+        }
+
+        // grid[reel][row], row 0 = top: scatters (2) on reels 1, 3 and 5.
+        static int[][] ThreeScatters()
+        {
+            return new[] { new[] { 2, 5, 6 }, new[] { 6, 7, 8 }, new[] { 7, 2, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 2 } };
+        }
+
+        [Fact]
+        public void ResumedFreeSpinsSummaryTellsTheWholeTotal()
+        {
+            using (Room room = new Room(5000))
+            {
+                long freeWins = 0;
+                room.Server.SpinSettled += (user, slot, bet, win) => { if (bet == 0) System.Threading.Interlocked.Add(ref freeWins, win); };
+                room.Server.Room("7300").FreeSpinCount = 3;
+                room.Server.ForceNext = ThreeScatters();
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.Count("Spin") == 1), "no spin");
+                // The first free spin pays line 1 (three 4s: 9 x line bet x 2); the player leaves after it.
+                room.Server.ForceNext = ThreeFoursOnLineOne();
+                Assert.True(room.App.WaitFor(() => room.Count("FreeSpin") == 1), "no free spin");
+                room.Server.AcceptTicket("next-ticket", "tester", room.Server.BalanceOf("tester"));
+                BriveMex.ValbeTiaGameManager.Instance.loginGameToken = "next-ticket";
+                SceneManager.LoadScene(SlotScenes.Room7300Scene);
+                Assert.True(room.App.WaitFor(() => room.Count("Login") == 2 && room.Count("FreeSpin") == 3 && room.App.IsShown("FreeSpinSummary/CollectButton"), 60f),
+                    "no summary after " + room.Count("FreeSpin") + " free spins");
+                Assert.InRange(System.Threading.Interlocked.Read(ref freeWins), 18, long.MaxValue);
+                Assert.Equal(Coins(System.Threading.Interlocked.Read(ref freeWins)), room.App.TextOf("FreeSpinSummary/TotalWin"));
+            }
+        }
+
+        [Fact]
+        public void LastFreeSpinsPopOutsShowBeforeTheSummary()
+        {
+            using (Room room = new Room(5000))
+            {
+                room.Server.Room("7300").FreeSpinCount = 1;
+                room.Server.ForceNext = ThreeScatters();
+                room.App.Do("click startSpinButton");
+                Assert.True(room.App.WaitFor(() => room.Count("Spin") == 1), "no spin");
+                // The only free spin: wilds across the middle row, a big win and five of a kind.
+                room.Server.ForceNext = new[] { new[] { 5, 1, 10 }, new[] { 6, 1, 9 }, new[] { 7, 1, 8 }, new[] { 8, 1, 7 }, new[] { 9, 1, 6 } };
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("BigWin"), 60f), "no big win");
+                Assert.False(room.App.IsShown("FreeSpinSummary"));
+                Assert.Equal(SlotMachineController.MainLayoutHandler.Layout.FreeSpin, room.Controller.GetCurrentLayout());
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("FiveOfAKind/FiveOfAKindCollectButton")), "no five-of-a-kind banner");
+                Assert.False(room.App.IsShown("FreeSpinSummary"));
+                room.App.Do("click FiveOfAKindCollectButton");
+                Assert.True(room.App.WaitFor(() => room.App.IsShown("FreeSpinSummary/CollectButton")), "no summary");
+                Assert.Equal(Coins(room.Controller.SlotDataHandler.TotalWin), room.App.TextOf("FreeSpinSummary/TotalWin"));
+            }
+        }
+
+        [Fact]
+        public void AutoSpinLandsAReelOfWildsForAReSpin()
+        {
+            using (Room room = new Room(100000))
+            {
+                room.App.Do("click AutoSpinButton");
+                room.App.Do("click Item3");
+                // The seeded reels: pop-outs on the way are collected as a player would.
+                Assert.True(room.App.WaitFor(() =>
+                {
+                    foreach (string collect in new[] { "FiveOfAKindCollectButton", "CollectButton", "SpinWheelButton", "JackpotCollectButton" })
+                    {
+                        if (room.App.IsShown(collect)) room.App.Do("click " + collect);
+                    }
+                    return room.App.IsShown("WildPresenter/WildReel(Clone)");
+                }, 50f), "no reel of wilds in " + room.Count("Spin") + " spins");
             }
         }
 

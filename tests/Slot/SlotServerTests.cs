@@ -87,11 +87,14 @@ namespace Tests.Slot
             server.AcceptTicket("T-2", "tester", 100000);
             Login("7300", "T-2");
             long balance = 100000;
+            bool respin = false;
             for (int i = 0; i < 20; i++)
             {
                 JsonObject r = Spin("7300", "T-2", 5);
                 Assert.Equal(200, (int)r["Status"]);
-                balance = balance - 5 * 20 + WinOf(r);
+                // a re-spin after a reel of wilds takes no bet
+                balance = balance - (respin ? 0 : 5 * 20) + WinOf(r);
+                respin = (int)r["NextRespin"] == 1;
                 Assert.Equal(balance, (long)r["TotalCoins"]);
                 // free spins won on the way are played out (no bet taken)
                 while ((int)r["CurrentMode"] == 1)

@@ -45,11 +45,13 @@ namespace GameServer.Slot
         /// <summary>With PreFreeSpinChoice: the trigger already awards FreeSpinCount spins, pending (CurrentMode 2) until the
         /// PreFreeSpin request, whose FreeType then sets only the multiplier.</summary>
         public bool PreFreeSpinCountFirst = false;
-        /// <summary>When true, a wild landed in a free spin stays on its place for the rest of the free spins.</summary>
+        /// <summary>When true, a wild of the trigger spin or landed in a free spin stays on its place for the rest of the free spins.</summary>
         public bool StickyWildsInFreeSpins = false;
         public int BonusMultiplier = 5;
         /// <summary>When true, a reel landing all wilds is held and the next Spin is a re-spin with it (no bet; NextRespin 1).</summary>
         public bool WildReelRespin = false;
+        /// <summary>Wilds in a row added to each strip at a random place (Rows of them can land a reel of wilds); 0 = none.</summary>
+        public int WildStack = 0;
         /// <summary>Pays per line bet for 3, 4, 5 of a kind, indexed by symbol id.</summary>
         public int[][] Paytable;
         /// <summary>Scatter pays per total bet for 3, 4, 5 scatters.</summary>
@@ -84,6 +86,8 @@ namespace GameServer.Slot
                         int j = random.Next(i + 1);
                         int t = strip[i]; strip[i] = strip[j]; strip[j] = t;
                     }
+                    int stackAt = WildStack > 0 ? random.Next(strip.Count + 1) : 0;
+                    for (int w = 0; w < WildStack; w++) strip.Insert(stackAt, WildId);
                     Strips[r] = strip.ToArray();
                 }
             }

@@ -31,7 +31,7 @@
 //
 // Accounts: a lobby ticket is accepted through AcceptTicket(ticket, user, balance); an unknown ticket opens a guest
 // account with GuestBalance coins. Balance falls by LineBet x TotalLines on Spin and rises by each win.
-// Features: 3+ scatters → free spins (rooms with StickyWildsInFreeSpins keep each wild landed in them) (or a pending choice when the room's PreFreeSpinChoice is set); 3+ bonus symbols
+// Features: 3+ scatters → free spins (rooms with StickyWildsInFreeSpins keep the trigger spin's wilds and each wild landed in them) (or a pending choice when the room's PreFreeSpinChoice is set); 3+ bonus symbols
 // → BonusAmount (paid by Bonus); 3+ jackpot symbols → a jackpot tier (3 Mini, 4 Minor, 5 Major) paid at once; a reel of
 // wilds (rooms with WildReelRespin) → NextRespin 1, and the next Spin is a re-spin without bet that holds that reel.
 //
@@ -178,8 +178,10 @@ namespace GameServer.Slot
                         spec.SymbolCount = 11;
                         spec.JackpotId = 11;
                         spec.Paytable = SlotRoomSpec.RankedPaytable(10);
-                        // Its wild presenter holds a reel of wilds for a re-spin (Room7300WildPresenter).
+                        // Its wild presenter holds a reel of wilds for a re-spin (Room7300WildPresenter): each strip has
+                        // a stack of three wilds, so a reel of wilds lands now and then.
                         spec.WildReelRespin = true;
+                        spec.WildStack = 3;
                     }
                     else if (slotId == "4400")
                     {
@@ -192,7 +194,7 @@ namespace GameServer.Slot
                         spec.Paytable = SlotRoomSpec.RankedPaytable(10);
                         spec.PreFreeSpinChoice = true;
                         spec.PreFreeSpinCountFirst = true;
-                        // Its wilds stick through the free spins (Room4400_StickyWildPresenter shows them).
+                        // Its wilds stick through the free spins, from the trigger spin's on (Room4400_StickyWildPresenter shows them).
                         spec.StickyWildsInFreeSpins = true;
                     }
                     Rooms[slotId] = spec;
@@ -370,6 +372,7 @@ namespace GameServer.Slot
             int addFreeSpins = 0;
             if (e.ScatterCount >= 3)
             {
+                if (!free && spec.StickyWildsInFreeSpins) state.StickyWilds = Array.ConvertAll(grid, reel => Array.ConvertAll(reel, symbol => symbol == spec.WildId));
                 if (!free && spec.PreFreeSpinChoice)
                 {
                     state.PendingChoice = true;

@@ -112,8 +112,9 @@ namespace ValbeTia.SlotMachine.UnityUI
             }
             if (errorMessageController != null)
             {
-                // Any error ends auto spin; the ones that leave the game take the player back to the lobby when closed.
-                errorMessageController.Setup(OnErrorTriggered, null);
+                // Any error ends auto spin; the ones that leave the game take the player back to the lobby when closed,
+                // the others only close.
+                errorMessageController.Setup(OnErrorTriggered, () => { });
                 errorMessageController.RegisterErrorHandler(ErrorMessageType.UnAuthorize, OnErrorTriggered, new Action[] { BackToLobby });
                 errorMessageController.RegisterErrorHandler(ErrorMessageType.UnsupportedProtocol, OnErrorTriggered, new Action[] { BackToLobby });
                 errorMessageController.RegisterErrorHandler(ErrorMessageType.ConnectionTimeOut, OnErrorTriggered, new Action[] { BackToLobby });
@@ -259,7 +260,8 @@ namespace ValbeTia.SlotMachine.UnityUI
             {
                 slotDataHandler.SetLineBet(slotDataHandler.AvailableBetAmounts[0], this);
             }
-            accumulatedFreeSpinWin = 0;
+            // Free spins resumed at login go on from the total the server kept for them.
+            accumulatedFreeSpinWin = slotDataHandler.IsFreeSpinMode ? long.Parse(slotDataHandler.GetFreeSpinDataClone.freeSpinStateData["TotalWin"]) : 0;
 
             SetupNetworkRequests();
 
