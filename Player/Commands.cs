@@ -296,7 +296,7 @@ namespace Player
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (c == null) continue;
-                PropertyInfo p = c.GetType().GetProperty("text", BindingFlags.Instance | BindingFlags.Public);
+                PropertyInfo p = c.GetType().GetProperty("text", BindingFlags.Instance | BindingFlags.Public) ?? c.GetType().GetProperty("Text", BindingFlags.Instance | BindingFlags.Public);
                 if (p == null || p.PropertyType != typeof(string) || !p.CanRead || p.GetIndexParameters().Length > 0) continue;
                 try
                 {

@@ -139,10 +139,17 @@ namespace Player
             GameObject root = smc.gameObject;
             SetupStickyWilds(root, smc);
             AddClimaxPresenter(root, smc);
+            // The room's audio controller: the fights and the sticky wilds play through it (no controller of their own).
+            Component audio = Child(root, "audioController").AddComponent(T(UI + "Audio.SlotMachineAudioController"));
+            Set(Get(smc, "audioHandler"), "audioController", audio);
+            GameObject fight = FindChild(root, "PreFreeSpinFight");
+            Set(fight.GetComponent(T(UI + "PopOut.Room4400_PreFreeSpinPopOut")), "AudioController", audio);
+            Set(fight.GetComponent(T(UI + "PopOut.Room4400_PreFreeSpinManager")), "AudioController", audio);
+            Set(FindChild(FindChild(root, "JackpotFight"), "Enemies").GetComponent(T(UI + "Room4400_JackpotSelectionManager")), "AudioController", audio);
+            Set(FindChild(root, "StickyWilds").GetComponent(T(UI + "Reel.Room4400_StickyWildManager")), "AudioController", audio);
             FillAll(root);
             SetupTransitions(root);
-            // The room's audio requests read "Entity/Key"; the fight plays its music and hits through the room's controller.
-            Component audio = (Component)Get(Get(smc, "audioHandler"), "audioController");
+            // The room's audio requests read "Entity/Key".
             Set(audio, "formatSplitSeperator", '/');
             // Each audio entity's settings (the room's clips are assets the stand-in has none of).
             string ae = UI + "Audio.SlotMachineAudioController+AudioEntityHandler";
@@ -156,11 +163,6 @@ namespace Player
             }
             object entityHandler = Get(audio, "entityHandler");
             Set(entityHandler, "entityPropertieses", ToArray(T(ae + "+EntityProperties"), entities));
-            GameObject fight = FindChild(root, "PreFreeSpinFight");
-            Set(fight.GetComponent(T(UI + "PopOut.Room4400_PreFreeSpinPopOut")), "AudioController", audio);
-            Set(fight.GetComponent(T(UI + "PopOut.Room4400_PreFreeSpinManager")), "AudioController", audio);
-            Set(FindChild(FindChild(root, "JackpotFight"), "Enemies").GetComponent(T(UI + "Room4400_JackpotSelectionManager")), "AudioController", audio);
-            Set(FindChild(root, "StickyWilds").GetComponent(T(UI + "Reel.Room4400_StickyWildManager")), "AudioController", audio);
         }
 
         /// <summary>

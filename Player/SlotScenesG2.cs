@@ -171,9 +171,12 @@ namespace Player
             Lines(root.AddComponent(T(G2 + "Room5000LineManager")), 50, 6, 4);
             Child(root, "Shake").AddComponent(T(G2 + "ShakeEffect"));
             Set(room, "audioManager", Audio(Child(root, "Audio").AddComponent(T(G2 + "Sound.Room5000AudioManager")), 6));
-            Set(room, "playController", PlayBar(Child(root, "PlayController"), T(G2 + "Controller.Room5000PlayControllerManager")));
+            Component playBar = PlayBar(Child(root, "PlayController"), T(G2 + "Controller.Room5000PlayControllerManager"));
+            Set(room, "playController", playBar);
+            BetButtons(Child(playBar.gameObject, "Bet"));
             Set(room, "freeSpinPlayController", FreeSpinBar(Child(root, "FreeSpinController"), T(G2 + "Controller.FreeSpinControllerV4")));
             PayTable(TopBar(root), "5000", 6);
+            ErrorDialog();
             PopUps(Child(root, "PopUp").AddComponent(T(G2 + "PopUpManagerV2")));
             GameObject bigWin = Child(root, "BigWin");
             Component bigWinView = bigWin.AddComponent(T(G2 + "CustomBigWin.CustomBigWinV2"));
@@ -210,9 +213,12 @@ namespace Player
             Set(spinManager, "slotReelsObject", Reels(root, 6, 4, T(G2 + "Room3000ReelManager"), T(G2 + "Slot3000SymbolManager"), "frame"));
             Lines(root.AddComponent(T(G2 + "Room3000LineManager")), 50, 6, 4);
             Set(room, "audioManager", Audio(Child(root, "Audio").AddComponent(T(G2 + "Sound.Room3000AudioManager")), 6));
-            Set(room, "playController", PlayBar(Child(root, "PlayController"), T(G2 + "Controller.Room3000PlayController")));
+            Component playBar = PlayBar(Child(root, "PlayController"), T(G2 + "Controller.Room3000PlayController"));
+            Set(room, "playController", playBar);
+            BetButtons(Child(playBar.gameObject, "Bet"));
             Set(room, "freeSpinPlayController", FreeSpinBar(Child(root, "FreeSpinController"), T(G2 + "SM_FreeSpinControllerManagerV3")));
             Help(root, TopBar(root), T(G2 + "Game.Room3000HelpManager"), 8);
+            ErrorDialog();
             PopUps3000(Child(root, "PopUp"));
             GameObject bigWin = Child(root, "BigWin");
             Component bigWinView = bigWin.AddComponent(T(G2 + "CustomBigWin.CustomBigWinV2"));
@@ -289,6 +295,51 @@ namespace Player
             holder.SetActive(true);
         }
 
+        /// <summary>
+        /// The line bet buttons (SM_BetManager): add and remove (tk2d buttons) and the line bet text; the machine's line
+        /// bets come to it once the machine is ready.
+        /// </summary>
+        static void BetButtons(GameObject holder)
+        {
+            holder.SetActive(false);
+            Component bet = holder.AddComponent(T("SM_BetManager"));
+            Set(bet, "slotMachineAddBetButton", Tk2dButton(holder, "AddBetButton"));
+            Set(bet, "slotMachineRemoveBetButton", Tk2dButton(holder, "RemoveBetButton"));
+            Give(bet, "textBet", typeof(EasyFontTextMesh));
+            holder.SetActive(true);
+        }
+
+        /// <summary>
+        /// The error dialog (ErrorMessageManager, kept across scenes) that the machine looks up on a server error: its
+        /// message, a confirm and cancel pair and a single confirm button (each with its label), over a background; the
+        /// dialog waits hidden. Showing it hides the loading indicator (its prefab set up as room 06 has it).
+        /// </summary>
+        static void ErrorDialog()
+        {
+            LoadingIndicatorPrefab();
+            GameObject holder = new GameObject("ErrorMessage");
+            holder.SetActive(false);
+            Component manager = holder.AddComponent(T("ErrorMessageManager"));
+            GameObject dialog = Child(holder, "errorObject");
+            dialog.SetActive(false);
+            GameObject background = Child(dialog, "transparentBackground");
+            background.AddComponent<SpriteRenderer>();
+            GameObject content = Child(dialog, "content");
+            Set(manager, "errorObject", dialog);
+            Set(manager, "transparentBackground", background);
+            Set(manager, "content", content);
+            GameObject text = Child(content, "text");
+            text.AddComponent<EasyFontTextMesh>();
+            Set(manager, "text", text);
+            foreach (string button in new[] { "button1", "button2", "button3" })
+            {
+                GameObject go = Tk2dButton(content, button);
+                Child(go, "Label").AddComponent<EasyFontTextMesh>();
+                Set(manager, button, go);
+            }
+            holder.SetActive(true);
+        }
+
         static GameObject Tk2dButton(GameObject parent, string name)
         {
             GameObject button = Child(parent, name);
@@ -305,7 +356,8 @@ namespace Player
 
         /// <summary>
         /// A G1 fruit room (scenes 102, 150, 151, 153: rooms 01 Banana, 100 Coconut, 201 Dragon, 300 Egghead): 5 reels of 3 rows, a pay
-        /// line per row, the reel spin manager, the play bar and the top bar.
+        /// line per row, the reel spin manager, the audio manager, the free-spin panel, the play bar with its bet buttons, the
+        /// top bar with its help pages and the error dialog.
         /// </summary>
         static Component SetupG1Room(string scene, string roomClass, string gameId, string spinManagerClass = G2 + "ReelSpinManager")
         {
@@ -334,8 +386,14 @@ namespace Player
             }
             Set(payout, "textPayout", payoutTexts);
             Set(lines, "payout", payout);
-            Set(room, "playController", PlayBar(Child(root, "PlayController"), T("SM_PlayControllerManager")));
-            TopBar(root);
+            // The room's audio manager and free-spin panel, as the machine reads them (the fruit rooms' reels pay lines only).
+            Set(room, "audioManager", Audio(Child(root, "GameAudio").AddComponent(T(G2 + "Sound.GameAudioManager")), 5));
+            Set(room, "freeSpinPlayController", FreeSpinBar(Child(root, "FreeSpinController"), T(G2 + "SM_FreeSpinControllerManager")));
+            Component playBar = PlayBar(Child(root, "PlayController"), T("SM_PlayControllerManager"));
+            Set(room, "playController", playBar);
+            BetButtons(Child(playBar.gameObject, "Bet"));
+            Help(root, TopBar(root), T(G2 + "HelpManagerV1"), 3);
+            ErrorDialog();
             return spinManager;
         }
 
@@ -410,7 +468,10 @@ namespace Player
         {
             holder.AddComponent<CanvasGroup>();
             Component game = holder.AddComponent(gameType);
+            // The board is the game's jackpotGame: shown while the game plays, hidden when it ends.
             GameObject board = Child(holder, "Board");
+            board.SetActive(false);
+            Set(game, "jackpotGame", board);
             GameObject[] pieces = new GameObject[count];
             for (int i = 0; i < count; i++)
             {
@@ -444,7 +505,7 @@ namespace Player
                 GameObject[] marks = new GameObject[3];
                 for (int i = 0; i < 3; i++)
                 {
-                    marks[i] = Child(holder, tier + "Progress" + (i + 1));
+                    marks[i] = Child(board, tier + "Progress" + (i + 1));
                 }
                 Set(progression, tier + "ProgressObject", marks);
             }
@@ -677,6 +738,11 @@ namespace Player
                 Give(bar, text, typeof(EasyFontTextMesh));
             }
             Give(bar, "freeSpinPressButton", typeof(tk2dUIItem));
+            // The fruit rooms' panel (SM_FreeSpinControllerManager) has no stop or spin button of its own.
+            if (!T(G2 + "SM_FreeSpinControllerManagerV2").IsInstanceOfType(bar))
+            {
+                return bar;
+            }
             GameObject stop = Give(bar, "stopSpin");
             GameObject stopButton = Child(stop, "StopButton");
             stopButton.AddComponent<tk2dUIItem>();

@@ -124,6 +124,8 @@ namespace GameServer
                 { "ErrorCode_default", "Connection error. Please try again." },
                 { "ErrorCode_-1", "Please check your internet connection." },
                 { "ErrorCode_503", "The service is not available now." },
+                { "error703_InsufficientCoin", "Insufficient coins." },
+                { "titleConfirm", "Confirm" },
                 { "loading_tip001", "Tip: turn on Remember me to log in faster." },
             };
             Texts["zh-cn"] = new Dictionary<string, string>

@@ -228,6 +228,8 @@ namespace Tests.Slot
         {
             SlotRoomSpec room = server.Room("7300");
             room.BonusId = 3;
+            // As a room with a bonus game to take it (7300 has none: it gets no bonus).
+            room.BonusMultiplier = 5;
             room.JackpotId = 4;
             server.AcceptTicket("T-7", "lucky", 10000);
             Login("7300", "T-7");

@@ -19,6 +19,46 @@ namespace Tests.SlotG2
             return long.Parse(app.TextOf(path), NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
         }
 
+        [Fact]
+        public void FruitRoomHelpPagesAndBetWithoutErrors()
+        {
+            AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); SlotScenesG2.StartServers(lobby); });
+            int exceptions = 0;
+            UnityEngine.Application.LogCallback count = (message, stack, type) => { if (type == UnityEngine.LogType.Exception) exceptions++; };
+            UnityEngine.Application.logMessageReceived += count;
+            // The brand build keeps the code's logging off: exceptions are reported only with it on.
+            bool logging = UnityEngine.Debug.unityLogger.logEnabled;
+            UnityEngine.Debug.unityLogger.logEnabled = true;
+            try
+            {
+                Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                UnityEngine.SceneManagement.SceneManager.LoadScene(SlotScenesG2.Room100Scene);
+                Assert.True(app.WaitFor(() => app.TextOf("PlayController/TotalBet") == "3" && app.IsShown("PlayController/SpinButton"), 10f), "the room did not get ready");
+                // The help opens at its first page and turns.
+                app.Do("click TopBar/helpButton");
+                Assert.True(app.WaitFor(() => app.IsShown("Help/page1"), 5f));
+                app.Do("click Help/nextButton");
+                Assert.True(app.IsShown("Help/page2") && !app.IsShown("Help/page1"));
+                app.Do("click Help/closeButton");
+                // The line bet goes up; the next spin takes it on each line.
+                app.Do("click PlayController/Bet/AddBetButton");
+                Assert.Equal("2", UnityEngine.StandIn.Engine.Find("PlayController/Bet/textBet").GetComponent<EasyFontTextMesh>().Text);
+                SlotScenes.SlotServer.ForceNext = new[] { new[] { 7, 8, 9 }, new[] { 8, 9, 10 }, new[] { 9, 10, 7 }, new[] { 10, 7, 8 }, new[] { 7, 8, 9 } };
+                app.Do("click PlayController/SpinButton");
+                Assert.True(app.WaitFor(() => Number(app, "TopBar/balanceText") == 100000 - 6 && app.IsShown("PlayController/SpinButton"), 15f), "balance " + app.TextOf("TopBar/balanceText"));
+                UnityEngine.SceneManagement.SceneManager.LoadScene("_newAppLoginMobile");
+                Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                Assert.Equal(0, exceptions);
+            }
+            finally
+            {
+                UnityEngine.Debug.unityLogger.logEnabled = logging;
+                UnityEngine.Application.logMessageReceived -= count;
+                app.Dispose();
+                SlotScenes.StopServers();
+            }
+        }
+
         [Theory]
         [InlineData(SlotScenesG2.Room01Title, SlotScenesG2.Room01Scene, "01", "/p001/")]
         [InlineData(SlotScenesG2.Room100Title, SlotScenesG2.Room100Scene, "100", "/p002/")]

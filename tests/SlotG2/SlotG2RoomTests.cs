@@ -104,10 +104,13 @@ namespace Tests.SlotG2
                 app.Do("click PlayController/SpinButton");
                 Assert.True(app.WaitFor(() => app.IsShown("PopUp/freeSpinStartPopup"), 15f), "no free spin pop-up");
                 Assert.Equal("2", app.TextOf("PopUp/freeSpinValueText"));
+                long start = Number(app, "TopBar/balanceText");
                 app.Do("click PopUp/freeSpinStartPopup/NextButton");
                 Assert.True(app.WaitFor(() => app.IsShown("PopUp/freeSpinEndPopup"), 60f), "no free spin summary");
                 Assert.Equal(2, Count("FreeSpin"));
                 long balance = Number(app, "TopBar/balanceText");
+                // The summary shows what the free spins paid, without the trigger spin's win.
+                Assert.Equal(balance - start, Number(app, "PopUp/freeSpinValueText"));
                 app.Do("click PopUp/freeSpinEndPopup/NextButton");
                 Assert.True(app.WaitFor(() => app.IsShown("PlayController/SpinButton"), 15f), "the base game did not come back");
                 Spin(app, NoWin);
@@ -134,6 +137,8 @@ namespace Tests.SlotG2
                 // Three matching pieces end the game; the stand-in paid the Mini pool (500 and up) for 3 jackpot symbols.
                 Assert.True(app.WaitFor(() => Idle(app), 30f), "the jackpot game did not end");
                 Assert.True(app.WaitFor(() => Number(app, "TopBar/balanceText") >= 100000 - 50 + 500, 10f), "balance " + app.TextOf("TopBar/balanceText"));
+                // The board and its pieces went with the game.
+                Assert.False(app.IsShown("JackpotGame/Board"));
             }
             finally { Close(app); }
         }
@@ -174,9 +179,30 @@ namespace Tests.SlotG2
                 // The next spin is refused (the server answers 703, too few coins): the reels stop on what they showed.
                 SlotScenes.SlotServer.ForceNext = LineWin;
                 app.Do("click PlayController/SpinButton");
-                Assert.True(app.WaitFor(() => false, 3f) || Idle(app));
+                // The error dialog tells why.
+                Assert.True(app.WaitFor(() => app.IsShown("ErrorMessage/errorObject/content/text"), 5f), "no error dialog");
+                Assert.Equal("Insufficient coins.\nError code: 703", UnityEngine.StandIn.Engine.Find("ErrorMessage/errorObject/content/text").GetComponent<EasyFontTextMesh>().Text);
                 Assert.Equal(0, Number(app, "TopBar/balanceText"));
                 Assert.False(app.IsShown("PlayController/StopButton"));
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void BetGoesDownAfterMaxBet()
+        {
+            AppSession app = EnterRoom();
+            try
+            {
+                long[] bets = SlotScenes.SlotServer.Room("5000").LineBets;
+                app.Do("click PlayController/slotMachineMaxButton");
+                Assert.Equal((bets[bets.Length - 1] * 50).ToString("#,##0", CultureInfo.InvariantCulture), app.TextOf("PlayController/TotalBet"));
+                app.Do("click PlayController/Bet/RemoveBetButton");
+                Assert.Equal(bets[bets.Length - 2].ToString(), UnityEngine.StandIn.Engine.Find("PlayController/Bet/textBet").GetComponent<EasyFontTextMesh>().Text);
+                Assert.Equal((bets[bets.Length - 2] * 50).ToString("#,##0", CultureInfo.InvariantCulture), app.TextOf("PlayController/TotalBet"));
+                // The next spin takes the lower bet.
+                Spin(app, NoWin);
+                Assert.Equal(100000 - bets[bets.Length - 2] * 50, Number(app, "TopBar/balanceText"));
             }
             finally { Close(app); }
         }

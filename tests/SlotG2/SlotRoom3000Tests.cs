@@ -100,12 +100,17 @@ namespace Tests.SlotG2
                 ValbeTia.SlotMachine.SpinManager spinManager = Object.FindObjectOfType<ValbeTia.SlotMachine.SpinManager>();
                 Assert.True(app.WaitFor(() => spinManager.enterFreeSpinMode, 40f), "no free spin pop-up");
                 app.WaitFor(() => false, 2f);
+                // The start board counts the spins won.
+                Assert.Equal("2", UnityEngine.StandIn.Engine.Find("PopUp/freeSpinPopUp/Frame/popOutObject/titleFreeSpinNumber").GetComponent<tk2dTextMesh>().text);
+                long start = Number(app, "TopBar/balanceText");
                 app.Do("click " + FreeSpinContinue);
                 Assert.True(app.WaitFor(() => spinManager.exitFreeSpinMode, 60f), "the free spins did not end");
                 Assert.Equal(2, Count("FreeSpin"));
-                // The summary board shows the round's win.
+                // The summary board shows the round's win: what the free spins paid.
                 tk2dTextMesh summary = UnityEngine.StandIn.Engine.Find("PopUp/freeSpinPopUp/Frame/popOutObject/freeSpinWinAmount").GetComponent<tk2dTextMesh>();
                 Assert.True(app.WaitFor(() => !string.IsNullOrEmpty(summary.text), 10f), "no summary");
+                Assert.True(app.WaitFor(() => Number(app, "TopBar/balanceText") - start == long.Parse(summary.text, NumberStyles.AllowThousands, CultureInfo.InvariantCulture), 5f),
+                    "summary " + summary.text + ", paid " + (Number(app, "TopBar/balanceText") - start));
                 app.Do("click " + FreeSpinContinue);
                 Assert.True(app.WaitFor(() => Idle(app) && !spinManager.enterFreeSpinMode, 15f), "the base game did not come back");
                 // Back in the base game a spin takes its bet again.

@@ -159,7 +159,7 @@ namespace ValbeTia.SlotMachine
             textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = totalWin.ToString("###,###,###,##0");
 
             // Adds this spin's win to the running free-spin total and mirrors it into slotdata;
-            // the field is not reset here, so it keeps growing across calls.
+            // the field is reset only when free spins start (SpinManager.EnterFreeSpinMode).
             freeSpinsTotalCoinsWin += totalWin;
             spinManager.slotdata.freeSpinsTotalCoinsWin = freeSpinsTotalCoinsWin;
             textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = freeSpinsTotalCoinsWin.ToString("###,###,###,##0");

@@ -92,6 +92,7 @@ public class SM_PlayControllerManager : PanelController
         SlotMachineEvent.OnAutoSpinCountChanged += OnAutoSpinCountChanged;
         SlotMachineEvent.UpdateDisplay += UpdateDisplay;
         SlotMachineEvent.OnWinningEvent += OnWinning;
+        SlotMachineEvent.OnTotalBetChange += OnTotalBetChange;
     }
 
     protected virtual void OnDisable()
@@ -100,6 +101,15 @@ public class SM_PlayControllerManager : PanelController
         SlotMachineEvent.OnAutoSpinCountChanged -= OnAutoSpinCountChanged;
         SlotMachineEvent.UpdateDisplay -= UpdateDisplay;
         SlotMachineEvent.OnWinningEvent -= OnWinning;
+        SlotMachineEvent.OnTotalBetChange -= OnTotalBetChange;
+    }
+
+    /// <summary>
+    /// The bet changed (the bet buttons): the total bet is shown.
+    /// </summary>
+    private void OnTotalBetChange(double totalBet)
+    {
+        SlotUI.SetText(controlPanel.textTotalBet, totalBet.ToString("#,##0"));
     }
 
     /// <summary>

@@ -1111,6 +1111,8 @@ namespace ValbeTia.SlotMachine
         public virtual void EnterFreeSpinMode()
         {
             slotdata.freeSpinsTotalCoinsWin = 0;
+            // The trigger spin's win is not the free spins': the panel starts its total from nothing.
+            slotdata.totalWin = 0;
             enterFreeSpinMode = true;
             exitFreeSpinMode = false;
             inSpinning = false;
@@ -1118,6 +1120,7 @@ namespace ValbeTia.SlotMachine
             SM_PlayControllerManager.Show(false);
             if (currentSlotMachine.freeSpinPlayController != null)
             {
+                currentSlotMachine.freeSpinPlayController.freeSpinsTotalCoinsWin = 0;
                 currentSlotMachine.freeSpinPlayController.ShowPanel(true);
             }
 

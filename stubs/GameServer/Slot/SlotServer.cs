@@ -171,6 +171,9 @@ namespace GameServer.Slot
                     spec = new SlotRoomSpec(slotId);
                     spec.LineBase = IsG3(slotId) ? 1 : 0;
                     spec.RowsBottomFirst = IsG3(slotId);
+                    // The G3 rooms' scenes hold no bonus game (no BonusGame pop-out) that would send the Bonus request:
+                    // three bonus symbols award nothing there.
+                    if (IsG3(slotId)) spec.BonusMultiplier = 0;
                     if (slotId == "7300")
                     {
                         // Room 7300's scene (its DefaultSpec.Symbol.jackpotId) has a jackpot symbol of its own, id 11,
@@ -460,6 +463,9 @@ namespace GameServer.Slot
             }
             reply["WinningScatter"] = scatters;
             reply["AddFreeSpins"] = addFreeSpins;
+            // G2 rooms count the spin in progress from one: at the trigger the first free spin is current
+            // (SlotData.FreeSpinRemains = total - current + 1).
+            if (!g3 && !free && addFreeSpins > 0) reply["CurrentFreeSpins"] = 1;
             reply["Multiplier"] = multiplier;
             reply["Jackpot"] = new JsonObject { ["Type"] = jackpotType, ["Amount"] = jackpotAmount };
             reply["BonusAmount"] = bonus;

@@ -282,7 +282,9 @@ namespace ValbeTia.SlotMachine.UnityUI
 
             SetupPanels();
             SetupTournament();
-            bool resumeFreeSpin = slotDataHandler.IsFreeSpinMode && slotDataHandler.remainingFreeSpinCount > 0;
+            // A pre-free-spin game left pending (mode 2) is played again first: its end starts the free spins.
+            bool resumePreFreeSpin = slotDataHandler.GetFreeSpinDataClone.mode == 2;
+            bool resumeFreeSpin = !resumePreFreeSpin && slotDataHandler.IsFreeSpinMode && slotDataHandler.remainingFreeSpinCount > 0;
             SwitchLayout(resumeFreeSpin ? MainLayoutHandler.Layout.FreeSpin : MainLayoutHandler.Layout.Normal);
             // The play bar lists total bets (line bet x lines), index for index with the available line bets.
             List<long> totalBets = new List<long>();
@@ -310,6 +312,10 @@ namespace ValbeTia.SlotMachine.UnityUI
             if (resumeFreeSpin)
             {
                 StartCoroutine(DelayedRequest(NetworkRequestHandler.RequestType.FreeSpin, slotDataHandler.GetFreeSpinDataClone.freeType, 1f));
+            }
+            else if (resumePreFreeSpin)
+            {
+                TriggerCrucialEventHandler(CrucialEventConditionChecker.CrucialEventType.PreFreespin, 0);
             }
         }
 
@@ -896,9 +902,10 @@ namespace ValbeTia.SlotMachine.UnityUI
                     mainLayoutHandler.ExecuteEvent(EventType.SpecialSpinSpinSetup, slotDataHandler);
                     RefreshFreeSpinBetAmount();
                     UpdateDispatcherEvent(SlotMachineEvent.Generic_FreeSpinStarted, new object[] { slotDataHandler });
-                    if (presentationStopped)
+                    if (presentationStopped || state == SlotMachineState.Idle)
                     {
-                        // The stopped presentation never reports its end, so the free spins start from here.
+                        // The stopped presentation never reports its end (nor does a pre-free-spin game resumed at
+                        // login run one), so the free spins start from here.
                         state = SlotMachineState.Idle;
                         UpdateDispatcherEvent(SlotMachineEvent.Generic_ExitCrucialMode, new object[0]);
                         StartCoroutine(DelayedRequest(NetworkRequestHandler.RequestType.FreeSpin, slotDataHandler.GetFreeSpinDataClone.freeType, freeSpinNextSpinDelay));
