@@ -667,6 +667,21 @@ namespace Player
             }
             Set(actionBar, "actionSpriteReferences", ToArray(T(t + "TournamentActionBarController+ActionSpriteReference"), actions));
             Set(board, "actionBarController", actionBar);
+
+            // The result panel shown at the time-out: the won and lost lines (a line's text is the rank's format where no
+            // language key gives one), the player's name and prize, and the button that leaves the room.
+            GameObject result = Child(go, "ResultPanel");
+            result.SetActive(false);
+            Component resultPanel = result.AddComponent(T(t + "TournamentResultPanelController"));
+            object texts = New(t + "TournamentResultPanelController+TextHandler");
+            foreach (string line in new[] { "loadingText", "loadingButtonText", "wonTextSection2", "loseTextSection1", "loseTextSection3" }) Set(texts, line, Label(result, line, ""));
+            Set(texts, "wonTextSection1", Label(result, "wonTextSection1", "Rank {0}"));
+            Set(texts, "loseTextSection2", Label(result, "loseTextSection2", "Rank {0}"));
+            Set(texts, "nameText", new[] { Label(result, "PlayerName", "") });
+            Set(texts, "winAmountText", new[] { Label(result, "Prize", "") });
+            Set(resultPanel, "textHandler", texts);
+            Set(resultPanel, "confirmButtons", new[] { TextButton(result, "ResultConfirmButton", "OK") });
+            Set(board, "resultPanelController", resultPanel);
         }
 
         /// <summary>A list row: a text per key, but the keys ending in Pic/Image (a picture); its state reporter has no states.</summary>

@@ -377,7 +377,10 @@ namespace Player
             TournamentLandingController landing = Child(canvas, "Landing").AddComponent<TournamentLandingController>();
             Set(controller, "tournamentLandingController", landing);
             Set(landing, "prefabCurrentTournamentDetail", SessionDetailPrefab());
-            Set(landing, "prefabPreviousTournamentDetail", Dress(Prefab<TournamentDataViewDetail>("PreviousTournamentDetail").gameObject));
+            // A previous session's card is itself the button that opens its leaderboard.
+            TournamentDataViewDetail previousDetail = Prefab<TournamentDataViewDetail>("PreviousTournamentDetail");
+            if (previousDetail.GetComponent<Button>() == null) previousDetail.gameObject.AddComponent<Button>();
+            Set(landing, "prefabPreviousTournamentDetail", Dress(previousDetail.gameObject));
             Set(landing, "prefabTournamentSummaryPage", Prefab<RectTransform>("TournamentSummaryPage").gameObject);
             TournamentDataViewSummaryParent summaryParent = Prefab<TournamentDataViewSummaryParent>("TournamentSummaryParent");
             Set(summaryParent, "prefabTournamentSummaryItem", Dress(Prefab<TournamentDataViewSummary>("TournamentSummaryItem").gameObject));
@@ -412,7 +415,6 @@ namespace Player
         {
             GameObject canvas = new GameObject("GrandTournament", typeof(RectTransform));
             BriveMex.GrandTournament.GrandTournamentController controller = canvas.AddComponent<BriveMex.GrandTournament.GrandTournamentController>();
-            Set(controller, "isIgnoreLoadAssetBundle", true);
             Set(controller, "soundController", Sound(canvas, "join_succesful", "enter_leaderboard", "tournament_unlock", "btn_dropdown"));
             Set(controller, "btnBackLobby", TextButton(canvas, "BtnBackLobby", "Lobby"));
             Set(controller, "btnActiveInfo", TextButton(canvas, "BtnInfo", "Info"));
@@ -522,6 +524,17 @@ namespace Player
             Set(controller, "connectionHandler", handler);
             Set(controller, "soundController", Sound(canvas, "join_succesful"));
             Dress(canvas);
+            // A previous session's card shows its top three: each with rank, avatar, name and won amount.
+            Component previousCard = (Component)Get(views[2].view, "previousGameListReference");
+            string[] places = { "playerFirst", "playerSecond", "playerThird" };
+            for (int i = 0; i < places.Length; i++)
+            {
+                GameObject rank = ((Component)Get(previousCard, places[i])).gameObject;
+                Child(Child(rank, "parent-rank"), "txtRank").AddComponent<Text>().text = WelroRio.TournamentHelpers.GetRankString(i + 1);
+                Child(Child(Child(rank, "parent-avatar"), "maskAvatar"), "imgAvatar").AddComponent<RawImage>();
+                Child(rank, "txtPlayerName").AddComponent<Text>();
+                Child(rank, "txtAmountWon").AddComponent<Text>();
+            }
             // Its lists size themselves from their rows' rect transforms.
             foreach (Transform t in canvas.GetComponentsInChildren<Transform>(true))
             {

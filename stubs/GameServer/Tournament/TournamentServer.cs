@@ -25,7 +25,8 @@
 //                                                    Leaderboard["rank|name|won|action|avatar|spins"]}, Room{Code,
 //                                                    CurrentCapacity, MaxCapacity}
 //   /Game/PreviousRoomLeaderboard {Token, SessionId, RoomId}  Players["rank|name|won|avatar"], PlayerRanking
-//   /Game/LastGameResult {Token, SessionId, RoomId}  Ranking, GameWon, Payout, RewardAmount
+//   /Game/LastGameResult {Token, SessionId, RoomId}  Ranking, GameWon, Payout, RewardAmount, and the same in
+//                                                    LastGameResult{DisplayName, ...} (what the slot room reads)
 //   /Game/Statement {Token}                          Statements["startTs|type|score|players|max|rank"]
 //   /Game/InsertPlayerAction {SessionId, RoomId, Token, ActionCode}
 //   /Game/PreRegister {SessionId, RoomId, Token, DisplayName}
@@ -351,6 +352,7 @@ namespace GameServer.Tournament
             if (p.JoinedRoom == room) State.Settle(p);
             if (p.UnreportedResult == room) p.UnreportedResult = null;
             var reply = Result(p, room);
+            reply["LastGameResult"] = Result(p, room);
             reply["Status"] = 200;
             reply["Ts"] = State.Now;
             return reply;
@@ -479,6 +481,7 @@ namespace GameServer.Tournament
             {
                 ["SessionId"] = room.Session.Id,
                 ["RoomId"] = room.RoomId,
+                ["DisplayName"] = p.DisplayName,
                 ["Ranking"] = rank,
                 ["GameWon"] = prize > 0,
                 ["Payout"] = entry == null ? 0 : entry.BaseScore,

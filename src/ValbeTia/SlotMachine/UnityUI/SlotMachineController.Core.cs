@@ -366,7 +366,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 
         /// <summary>
         /// A room opened from a tournament (its lobby manager is alive) shows the leaderboard canvas, fed by the
-        /// manager's leaderboard polls; the manager's time-out notices end play with the result panel.
+        /// manager's leaderboard polls; the manager's time-out notices end play with the result panel, which its result fills.
         /// </summary>
         private void SetupTournament()
         {
@@ -378,6 +378,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             tournamentLeaderboardController = GenerateComponent<TournamentLeaderboardController>(RequiredComponentHandler.ComponentIdentifier.TournamentLeaderboard);
             tournament.RegisterEvent(WelroRio.TournamentEventType.receivedLeaderboard, OnTournamentLeaderboardReceived);
             tournament.RegisterEvent(WelroRio.TournamentEventType.timeout, OnTournamentTimeOutNotified);
+            tournament.RegisterEvent(WelroRio.TournamentEventType.tournamentEndResult, OnTournamentResultReceived);
             OnTournamentLeaderboardReceived();
         }
 
@@ -404,6 +405,17 @@ namespace ValbeTia.SlotMachine.UnityUI
         {
             tournamentHandler.OnTournamentTimeOut();
             tournamentHandler.LobbyTournamnetTimeoutNotification();
+        }
+
+        private void OnTournamentResultReceived()
+        {
+            string result = tournamentHandler.TournamentDataInterface.GetCurrentLeaderboardResultString();
+            if (string.IsNullOrEmpty(result))
+            {
+                return;
+            }
+            tournamentHandler.ApplyResultPanelData((TournamentHandler.TournamentResultNetworkData)networkRequestHandler.GetResolver()
+                .ResolveResponse(NetworkRequestHandler.RespondResolver.ResolverType.TournamentResultData, JSON.Parse(result)));
         }
 
         private void OnTopBarButtonClicked(TopBarButtonType buttonType)
@@ -1208,6 +1220,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             {
                 tournamentHandler.TournamentDataInterface.UnRegisterEvent(WelroRio.TournamentEventType.receivedLeaderboard, OnTournamentLeaderboardReceived);
                 tournamentHandler.TournamentDataInterface.UnRegisterEvent(WelroRio.TournamentEventType.timeout, OnTournamentTimeOutNotified);
+                tournamentHandler.TournamentDataInterface.UnRegisterEvent(WelroRio.TournamentEventType.tournamentEndResult, OnTournamentResultReceived);
             }
             if (tournamentHandler.TournamentEnabled)
             {

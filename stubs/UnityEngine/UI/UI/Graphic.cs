@@ -79,7 +79,7 @@ namespace UnityEngine.UI
     }
 
     [DisallowMultipleComponent]
-    [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour, ICanvasElement
     {
         protected static Material s_DefaultUI;

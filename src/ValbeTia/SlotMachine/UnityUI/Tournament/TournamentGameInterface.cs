@@ -95,9 +95,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 			}
 			else if (tournamentType == TournamentType.Grand)
 			{
-				// The event and action enums are cast by underlying value between the two
-				// tournament types, so their members must stay aligned.
-				BriveMex.GrandTournament.GrandTournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent((BriveMex.GrandTournament.TournamentEventType) eventType, callback);
+				// The event enums of the two tournament types differ in order, so an event is matched
+				// by name; the action enums are cast by underlying value and must stay aligned.
+				BriveMex.GrandTournament.GrandTournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent((BriveMex.GrandTournament.TournamentEventType) System.Enum.Parse(typeof(BriveMex.GrandTournament.TournamentEventType), eventType.ToString()), callback);
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 			}
 			else if (tournamentType == TournamentType.Grand)
 			{
-				BriveMex.GrandTournament.GrandTournamentGameManager.mTournamentEventDispatcherHandler.RemoveEventListener((BriveMex.GrandTournament.TournamentEventType) eventType, callback);
+				BriveMex.GrandTournament.GrandTournamentGameManager.mTournamentEventDispatcherHandler.RemoveEventListener((BriveMex.GrandTournament.TournamentEventType) System.Enum.Parse(typeof(BriveMex.GrandTournament.TournamentEventType), eventType.ToString()), callback);
 			}
 		}
 
