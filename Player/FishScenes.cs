@@ -56,6 +56,19 @@ namespace Player
         public const string MicroFishDirectTicket = "direct-microfish-ticket";
         const string MicroFishNamespace = "MinoDex.MicroFish";
 
+        /// <summary>The special fish a family's room holds (SetupSpecials): the types its code knows a boss and a weapon fish by.</summary>
+        static GameServer.Fish.FishSpecials SpecialsOf(string ns)
+        {
+            return ns == "MinoDex.Fish" ? new GameServer.Fish.FishSpecials { bossType = 101, weaponType = 201, chain = true }
+                : ns == "MinoDex.Fish10" ? new GameServer.Fish.FishSpecials { bossType = 22, weaponType = 201, chain = true } : null;
+        }
+
+        /// <summary>The direct ticket of a family with special fish (the server deals them to it).</summary>
+        static string DirectTicketOf(string ns)
+        {
+            return ns == MicroFishNamespace ? MicroFishDirectTicket : SpecialsOf(ns) != null ? DirectTicket + "-" + ns : DirectTicket;
+        }
+
         static GameServer.Fish.FishServer fishServer;
 
         /// <summary>The fish server stand-in this process started, or null when FISH_SERVER named another server.</summary>
@@ -83,6 +96,13 @@ namespace Player
             fishServer.Start();
             fishServer.AcceptTicket(DirectTicket, DirectPlayer, GameServer.Fish.FishServer.START_CREDIT);
             fishServer.AcceptTicket(MicroFishDirectTicket, DirectPlayer, GameServer.Fish.FishServer.START_CREDIT, true);
+            foreach (string[] r in Rooms)
+            {
+                if (SpecialsOf(r[2]) != null)
+                {
+                    fishServer.AcceptTicket(DirectTicketOf(r[2]), DirectPlayer, GameServer.Fish.FishServer.START_CREDIT, false, SpecialsOf(r[2]));
+                }
+            }
             Environment.SetEnvironmentVariable("FISH_SERVER", "127.0.0.1:" + fishServer.TcpPort);
             Console.WriteLine("[server] fish server stand-in at 127.0.0.1:" + fishServer.TcpPort);
 
@@ -98,7 +118,7 @@ namespace Player
                         Scene = r[1],
                         Category = 1,
                         Url = server.LoginUrl,
-                        OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, balance, r[2] == MicroFishNamespace),
+                        OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, balance, r[2] == MicroFishNamespace, SpecialsOf(r[2])),
                         BalanceOf = playerId => server.HasAccount(playerId) ? server.GetCredit(playerId) : (double?)null,
                     });
                 }
@@ -138,7 +158,7 @@ namespace Player
             {
                 return;
             }
-            PointAtFishServer(ns == MicroFishNamespace ? MicroFishDirectTicket : DirectTicket);
+            PointAtFishServer(DirectTicketOf(ns));
             templates = null;
 
             GameObject cameraGo = new GameObject("Main Camera");
@@ -226,6 +246,10 @@ namespace Player
             GameObject payout = Prefab(scene + "/Payout", go => Label(go, "Amount", string.Empty).gameObject.AddComponent<Animator>());
             Put(pool, "payoutTextPrefab", new GameObject[] { payout, payout, payout, payout });
             SetupPayouts(poolGo, pool, scene, p);
+            if (SpecialsOf(ns) != null)
+            {
+                SetupSpecials(poolGo, pool, scene, p);
+            }
 
             if (T(p + "Fish_SlashBehavior") != null)
             {
@@ -278,6 +302,20 @@ namespace Player
 
             // References between the scene's objects (what the room's components point at by type).
             Link(new[] { implGo, dmGo, game }, new[] { impl, dm, controller, gameArea, background, pool, rc, fv, ev, sound[0], sound[1], features });
+            if (SpecialsOf(ns) != null && T(p + "SpecialFishBehavior") != null)
+            {
+                // No chain runs when the room opens: the fields a running chain sets stay empty.
+                Engine.FillSerializedFields(pool);
+                Put(pool, "_specialobj", null);
+                foreach (GameObject chain in (GameObject[])Get(pool, "specialEffectMain"))
+                {
+                    Component sfb = chain.GetComponent(T(p + "SpecialFishBehavior"));
+                    Put(sfb, "pv", pool);
+                    Put(sfb, "gv", guns.GetValue(0));
+                    Engine.FillSerializedFields(sfb);
+                    Put(sfb, "currentFish", null);
+                }
+            }
         }
 
         /// <summary>Each family component's empty reference to one of the room's single objects points at it.</summary>
@@ -635,11 +673,13 @@ namespace Player
             {
                 return;
             }
-            int[] fishTypes = new int[FishTypes];
-            for (int i = 0; i < fishTypes.Length; i++)
+            // The plain types and the big fish (22) the server deals Fish 10.
+            int[] fishTypes = new int[FishTypes + 1];
+            for (int i = 0; i < FishTypes; i++)
             {
                 fishTypes[i] = i + 1;
             }
+            fishTypes[FishTypes] = 22;
 
             GameObject coin = Prefab(scene + "/PayoutCoin", go =>
             {
@@ -1159,9 +1199,99 @@ namespace Player
                     BoxCollider2D box = fish.AddComponent<BoxCollider2D>();
                     box.isTrigger = true;
                     box.size = new Vector2(1f, 1.2f);
-                    Put(Add(fish, p + "FishBehavior"), "fishType", type);
+                    Component fb = Add(fish, p + "FishBehavior");
+                    Put(fb, "fishType", type);
+                    // The marks of a chain fish (special 7 and 8), shown while it swims.
+                    Put(fb, "specialEffectObj", new GameObject[] { Inactive(fish, "Chain7"), Inactive(fish, "Chain8") });
                 }
             });
+        }
+
+        static GameObject Inactive(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.SetActive(false);
+            return go;
+        }
+
+        /// <summary>
+        /// The special fish the server deals a family that holds them (SpecialsOf): the drill fish (weapon fish 201);
+        /// Fish 10's big fish (type 22, its first special fish); Fish Hunter's crab boss (its scene object, on the first
+        /// route, with its payout and win bases) and the chain's effect that flies the caught fish to the gun
+        /// (specialEffectMain, one unit for each plain type).
+        /// </summary>
+        static void SetupSpecials(GameObject poolGo, Component pool, string scene, string p)
+        {
+            Put(pool, "swPref", new GameObject[] { FishPrefab(scene, p, "DrillFish", 201, 1) });
+            Put(pool, "specialFishPref", new GameObject[] { FishPrefab(scene, p, "BigFish", 22, 1) });
+            if (T(p + "CrabGroupBehavior") == null)
+            {
+                return;
+            }
+
+            GameObject crab = Child(poolGo, "Crab1");
+            crab.AddComponent<Animator>();
+            Add(crab, p + "CrabGroupBehavior");
+            GameObject crabBody = Child(crab, "Crab");
+            Add(crabBody, p + "CrabBehavior");
+            // The shell is what bullets hit; the crab turns its collider on when it shows.
+            GameObject shell = Child(crabBody, "Shell");
+            shell.tag = "Fish";
+            shell.AddComponent<SpriteRenderer>();
+            BoxCollider2D shellBox = shell.AddComponent<BoxCollider2D>();
+            shellBox.isTrigger = true;
+            shellBox.size = new Vector2(3f, 2f);
+            shellBox.enabled = false;
+            Put(pool, "crab", new GameObject[] { crab });
+            Put(pool, "crabPayoutTextPrefab", Prefab(scene + "/CrabPayout", go =>
+            {
+                Label(go, "Amount", string.Empty);
+                Child(go, "CrabSymbol").AddComponent<SpriteRenderer>();
+            }));
+            GameObject[] winBases = new GameObject[Seats];
+            for (int i = 0; i < Seats; i++)
+            {
+                winBases[i] = Child(poolGo, "CrabWinBase" + (i + 1));
+                winBases[i].AddComponent<Image>();
+                Child(winBases[i], "CoinPosition");
+                winBases[i].SetActive(false);
+            }
+            Put(pool, "crabWinBase", winBases);
+
+            GameObject unit = Prefab(scene + "/ChainUnit", go =>
+            {
+                go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                go.AddComponent<CircleCollider2D>().isTrigger = true;
+                Component u = Add(go, p + "SpecialFishUnitBehavior");
+                Put(u, "effect", new GameObject[] { Inactive(go, "Effect1"), Inactive(go, "Effect2") });
+                GameObject laser = new GameObject("Laser", typeof(RectTransform));
+                laser.transform.SetParent(go.transform, false);
+                Put(u, "laserEffect", laser.GetComponent<RectTransform>());
+                Put(u, "numberTxt", Label(Child(go, "Number"), "Text", string.Empty));
+                Put(u, "payoutTxt", Label(go, "Payout", string.Empty));
+            });
+            Type unitType = T(p + "SpecialFishBehavior+FishType");
+            Array types = Array.CreateInstance(unitType, FishTypes);
+            for (int t = 0; t < FishTypes; t++)
+            {
+                object entry = Activator.CreateInstance(unitType);
+                Put(entry, "prefab", unit);
+                Put(entry, "fishType", t + 1);
+                types.SetValue(entry, t);
+            }
+            GameObject[] chains = new GameObject[2];
+            for (int c = 0; c < chains.Length; c++)
+            {
+                chains[c] = Prefab(scene + "/Chain" + (c + 7), go =>
+                {
+                    Component sfb = Add(go, p + "SpecialFishBehavior");
+                    Put(sfb, "fishType", types);
+                    Put(sfb, "specialEffectType", c + 1);
+                });
+            }
+            Put(pool, "specialEffectMain", chains);
+            // The unit's chain is the one that flies it (SetParent); the prefab points at the first.
+            Put(unit.GetComponent(T(p + "SpecialFishUnitBehavior")), "parent", chains[0].GetComponent(T(p + "SpecialFishBehavior")));
         }
 
         static GameObject BulletPrefab(string scene, string p, int type, GameObject net)

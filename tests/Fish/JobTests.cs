@@ -1,6 +1,6 @@
 // Issue 19: the fish games' jobs that were stopped: the round change, Micro Fish's fish lists and auto fire, the gun-3
 // picker, the tap that locks a fish, Dino Hunter's catch, Dino Classic's paytable, firing and lobby credit, the Fish 5
-// volume and menu, and no shot over the credit.
+// volume and menu, no shot over the credit, and the special fish caught and paid.
 using System;
 using GameServer.Fish;
 using Player;
@@ -213,6 +213,28 @@ namespace Tests.Fish
                 MinoDex.Fish.GunView own = Engine.Find(Own + "/Gun").GetComponent<MinoDex.Fish.GunView>();
                 System.Reflection.FieldInfo gun = typeof(MinoDex.Fish.Fish_BulletBehavior).GetField("gv", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                 Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MinoDex.Fish.Fish_BulletBehavior>(), b => gun.GetValue(b) == own);
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void SpecialFishIsCaughtAndPaid()
+        {
+            // Every single fish dealt is a special one (the setting is read as the server starts) and every hit catches.
+            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
+            AppSession app;
+            try { app = InRoom(FishScenes.FishScene); }
+            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            try
+            {
+                FishScenes.FishServer.CertainCatch = true;
+                string caught = null;
+                FishScenes.FishServer.Logger = line => { if (line.Contains(" caught by " + FishScenes.DirectPlayer + ", paid ")) caught = line; };
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => caught != null, 40f), "no special fish caught");
+                Assert.DoesNotContain(", paid 0", caught);
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => Credit(app, Own + "/User/Holder/Credit") == ServerCredit(), 10f), "seat credit not the server's after the catch");
             }
             finally { Close(app); }
         }

@@ -19,7 +19,7 @@ namespace MinoDex.Fish {
             exist = true;
             this.crabGroup = targetGroup;
             this.pv = poolView;
-            CrabBehavior cb = GetComponentInChildren<CrabBehavior>();
+            CrabBehavior cb = GetComponentInChildren<CrabBehavior>(true);
             cb.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
             pv.AddCrab(crabGroup.targetInfo[0].targetId, cb);
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();

@@ -198,7 +198,7 @@ namespace MinoDex.Fish
                     {
                         string pId = unspawnTarget[0].pathId;
                         int spawnIndex_crab = int.Parse(pId.Remove(0, 1));
-                        CrabGroupBehavior cgb = crab[spawnIndex_crab - 1].GetComponentInChildren<CrabGroupBehavior>();
+                        CrabGroupBehavior cgb = crab[spawnIndex_crab - 1].GetComponentInChildren<CrabGroupBehavior>(true);
                         cgb.SpawnCrab(this, unspawnTarget[0], currentTime);
                         crabGroupList.Add(cgb);
                     }

@@ -44,6 +44,7 @@ namespace GameServer.Fish
         private readonly Dictionary<string, FishAccount> accounts = new Dictionary<string, FishAccount>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, FishAccount> tickets = new Dictionary<string, FishAccount>();
         private readonly HashSet<string> nestedFishListTickets = new HashSet<string>();
+        private readonly Dictionary<string, FishSpecials> specialTickets = new Dictionary<string, FishSpecials>();
         private readonly List<FishTable> tables = new List<FishTable>();
         private readonly List<FishSession> sessions = new List<FishSession>();
         private int nextAccountId = 10001;
@@ -65,6 +66,13 @@ namespace GameServer.Fish
         /// <summary>Length of a round in seconds (180 by default); set before Start.</summary>
         public double RoundSeconds { get; set; }
 
+        /// <summary>Share of the single fish dealt as a special one (boss, weapon fish or chain fish; 0.1 by default, or
+        /// the setting STANDIN_FISH_SPECIALS); a player gets those its game's FishSpecials names.</summary>
+        public double SpecialShare { get; set; }
+
+        /// <summary>Every fish hit is caught (tests).</summary>
+        public bool CertainCatch { get; set; }
+
         /// <summary>Where log lines go (standard output by default).</summary>
         public Action<string> Logger { get; set; }
 
@@ -81,6 +89,8 @@ namespace GameServer.Fish
             TcpPort = tcpPort;
             IdleTimeout = TimeSpan.FromSeconds(60);
             RoundSeconds = 180;
+            double share;
+            SpecialShare = double.TryParse(Environment.GetEnvironmentVariable("STANDIN_FISH_SPECIALS"), NumberStyles.Float, CultureInfo.InvariantCulture, out share) ? share : 0.1;
             Logger = Console.WriteLine;
         }
 
@@ -160,9 +170,10 @@ namespace GameServer.Fish
         /// <summary>
         /// Accepts a ticket made elsewhere (the lobby's game ticket) for the account, whose credit
         /// becomes the given balance. nestedFishList: the game reads the fish list's header one
-        /// level deeper (Micro Fish: [[header], groups]), as its own server sends it.
+        /// level deeper (Micro Fish: [[header], groups]), as its own server sends it. specials: the
+        /// special fish the game holds (none when null).
         /// </summary>
-        public void AcceptTicket(string ticket, string username, double credit, bool nestedFishList = false)
+        public void AcceptTicket(string ticket, string username, double credit, bool nestedFishList = false, FishSpecials specials = null)
         {
             lock (sync)
             {
@@ -175,6 +186,7 @@ namespace GameServer.Fish
                     nestedFishListTickets.Add(ticket);
                 else
                     nestedFishListTickets.Remove(ticket);
+                specialTickets[ticket] = specials;
             }
         }
 
@@ -405,6 +417,7 @@ namespace GameServer.Fish
 
                 session.token = ticket;
                 session.nestedFishList = nestedFishListTickets.Contains(ticket);
+                specialTickets.TryGetValue(ticket, out session.specials);
                 if (!string.IsNullOrEmpty(GameLock))
                 {
                     session.Send("netty::-5::" + GameLock);

@@ -14,6 +14,8 @@ namespace GameServer.Fish
         internal FishAccount account;
         /// <summary>The game reads the fish list's header one level deeper (see FishServer.AcceptTicket).</summary>
         internal bool nestedFishList;
+        /// <summary>The special fish the game holds, or null (it gets none).</summary>
+        internal FishSpecials specials;
 
         internal FishSession(FishServer server, TcpClient client)
         {

@@ -10,7 +10,8 @@ namespace GameServer.Fish
     /// A table runs rounds of the server's RoundSeconds one after another, changing the map each round. The
     /// fish of a round are dealt in windows of WINDOW_SECONDS ahead of the round clock from the
     /// table's seeded random generator: a fish list (2,7) with phase 0 opens a round, phase 1
-    /// adds the next window. Each shot costs its bet; each hit fish is caught with probability
+    /// adds the next window (some single fish are special ones, sent to the games that hold them:
+    /// FishSpecials). Each shot costs its bet; each hit fish is caught with probability
     /// RETURN_RATE / (pay rate x fish hit by the bullet), paying bet x pay rate.
     /// All methods run under the server's lock.
     /// </summary>
@@ -27,6 +28,12 @@ namespace GameServer.Fish
 
         /// <summary>Pay rate (multiple of the bet) of fish types 1 to 10.</summary>
         public static readonly int[] PAY_RATE = { 0, 2, 3, 4, 5, 6, 7, 8, 9, 10, 12 };
+        /// <summary>Special fish (Unit.kind): a boss, a weapon fish, a chain fish (a plain type with special 7).</summary>
+        public const int BOSS = 1, WEAPON = 2, CHAIN = 3;
+        /// <summary>Pay rate of a boss and of a weapon fish.</summary>
+        public const int BOSS_RATE = 40, WEAPON_RATE = 20;
+        /// <summary>Special parameter of a chain catch, and how many more fish on screen the chain takes.</summary>
+        public const int CHAIN_SPECIAL = 7, CHAIN_MORE = 3;
 
         private class Seat
         {
@@ -59,6 +66,7 @@ namespace GameServer.Fish
         {
             public int targetId;
             public int type;
+            public int kind;
             public Group group;
             public bool alive = true;
         }
@@ -75,6 +83,7 @@ namespace GameServer.Fish
         private int mapId = 1;
         private double roundStart;
         private double dealtUntil;
+        private double bossUntil;
         private int nextTargetId = 1;
         private double nextBotShot;
         private long botShotId;
@@ -117,7 +126,8 @@ namespace GameServer.Fish
             List<object> seated = seats.Where(s => s.player != null && s.player != player).Select(SeatData).ToList<object>();
             object seatList = seated.Count > 0 ? (object)seated : -1;
             double elapsed = Elapsed();
-            object game = new object[] { Header(elapsed), groups.Where(g => g.spawnTime + g.sustainTime > elapsed).Select(GroupData).ToList() };
+            FishSpecials specials = SpecialsOf(player);
+            object game = new object[] { Header(elapsed), groups.Where(g => g.spawnTime + g.sustainTime > elapsed && Sees(specials, g.units[0])).Select(g => GroupData(g, specials)).ToList() };
             server.Send(player, 2, 1, new object[] { new object[] { 1, tableId }, SEATS, seatList, game });
         }
 
@@ -207,7 +217,9 @@ namespace GameServer.Fish
         /// Hit (2,5) [bulletId, "[targetId,...]"]: each fish the bullet touched is caught or not,
         /// the payouts are added to the credit, and everyone gets (2,5) [playerId, bulletId,
         /// credit, [[targetId, type, lifePoint, alive 1|0, payout, [special]]...], gunType]. A bullet
-        /// counts once; an unknown bullet is ignored.
+        /// counts once; an unknown bullet is ignored. A chain fish caught (special 7) leads the list and
+        /// takes CHAIN_MORE more plain fish on screen with it, every entry with special 7; each game
+        /// gets the entries of the fish it was sent (FishSpecials), special 0 where it plays no chain.
         /// </summary>
         public void Hit(FishAccount player, string bulletId, IList<int> targetIds)
         {
@@ -224,20 +236,44 @@ namespace GameServer.Fish
                 .Where(u => u.alive && elapsed >= u.group.spawnTime - 2 && elapsed <= u.group.spawnTime + u.group.sustainTime + 5)
                 .ToList();
 
-            List<object> results = new List<object>();
+            List<KeyValuePair<Unit, double>> results = new List<KeyValuePair<Unit, double>>();
+            bool chain = false;
             foreach (Unit unit in hit)
             {
-                int rate = PAY_RATE[unit.type];
+                int rate = RateOf(unit);
                 double payout = 0;
-                if (rng.NextDouble() < RETURN_RATE / (rate * hit.Count))
+                if (server.CertainCatch || rng.NextDouble() < RETURN_RATE / (rate * hit.Count))
                 {
                     unit.alive = false;
                     payout = bullet.bet * rate;
                     player.credit += payout;
                 }
-                results.Add(new object[] { unit.targetId, unit.type, rate, unit.alive ? 1 : 0, payout, new object[] { 0 } });
+                if (!unit.alive && unit.kind == CHAIN)
+                {
+                    // A chain fish caught leads the results; the chain takes more plain fish on screen, each paid.
+                    chain = true;
+                    results.Insert(0, new KeyValuePair<Unit, double>(unit, payout));
+                    // (Fish well inside their time on screen: the game still holds them.)
+                    foreach (Unit more in units.Values.Where(u => u.alive && u.kind == 0 && !hit.Contains(u) && elapsed >= u.group.spawnTime + 2 && elapsed <= u.group.spawnTime + u.group.sustainTime - 4).Take(CHAIN_MORE).ToList())
+                    {
+                        more.alive = false;
+                        player.credit += bullet.bet * RateOf(more);
+                        results.Add(new KeyValuePair<Unit, double>(more, bullet.bet * RateOf(more)));
+                    }
+                    continue;
+                }
+                results.Add(new KeyValuePair<Unit, double>(unit, payout));
             }
-            Broadcast(2, 5, new object[] { player.id, NumberOrText(bulletId), player.credit, results, bullet.gunType });
+            foreach (KeyValuePair<Unit, double> r in results.Where(r => !r.Key.alive && r.Key.kind != 0))
+                server.Log("fish: " + (r.Key.kind == BOSS ? "boss" : r.Key.kind == WEAPON ? "weapon fish" : "chain fish") + " " + r.Key.targetId + " caught by " + player.nickname + ", paid " + r.Value.ToString(CultureInfo.InvariantCulture));
+            foreach (FishAccount member in members)
+            {
+                FishSpecials specials = SpecialsOf(member);
+                List<object> seen = results.Where(r => Sees(specials, r.Key))
+                    .Select(r => (object)new object[] { r.Key.targetId, TypeFor(specials, r.Key), RateOf(r.Key), r.Key.alive ? 1 : 0, r.Value, new object[] { chain && specials.chain ? CHAIN_SPECIAL : 0 } })
+                    .ToList();
+                server.Send(member, 2, 5, new object[] { player.id, NumberOrText(bulletId), player.credit, seen, bullet.gunType });
+            }
         }
 
         /// <summary>Next weapon (2,6): the gun goes 1, 2, 3, 1...; everyone gets (2,9) [playerId, gunType].</summary>
@@ -287,6 +323,7 @@ namespace GameServer.Fish
             groups.Clear();
             units.Clear();
             dealtUntil = 0;
+            bossUntil = 0;
             foreach (Seat seat in seats)
                 seat.bullets.Clear();
 
@@ -298,6 +335,7 @@ namespace GameServer.Fish
         /// <summary>
         /// Deals groups spawning from dealtUntil up to the given round time: one every 0.8 to 2
         /// seconds; a single fish (group 1) of type 1-10, or a school of five (group 2) of type 1-4.
+        /// A share of the single fish (SpecialShare) are special: a boss, a weapon fish or a chain fish.
         /// </summary>
         private List<Group> Deal(double until)
         {
@@ -320,9 +358,19 @@ namespace GameServer.Fish
                     sustainTime = 15 + rng.Next(11)
                 };
                 int type = school ? 1 + rng.Next(4) : 1 + rng.Next(10);
+                // Now and then a single fish is a special one; a boss comes in on the first route (the room's boss one).
+                int kind = !school && server.SpecialShare > 0 && rng.NextDouble() < server.SpecialShare ? 1 + rng.Next(3) : 0;
+                if (kind == BOSS && t < bossUntil)
+                    kind = 0;
+                if (kind == BOSS)
+                {
+                    // One boss at a time: the room has one scene object for it.
+                    group.pathId = "L1";
+                    bossUntil = t + group.sustainTime + 3;
+                }
                 for (int i = 0; i < (school ? 5 : 1); i++)
                 {
-                    Unit unit = new Unit { targetId = nextTargetId++, type = type, group = group };
+                    Unit unit = new Unit { targetId = nextTargetId++, type = type, kind = kind, group = group };
                     group.units.Add(unit);
                     units.Add(unit.targetId, unit);
                 }
@@ -366,13 +414,36 @@ namespace GameServer.Fish
         }
 
         /// <summary>[groupId, pathId, [offX, offY], spawnTime, sustainTime, [[targetId, type, lifePoint, 0, [special]]...]]</summary>
-        private static object GroupData(Group group)
+        private static object GroupData(Group group, FishSpecials specials)
         {
             return new object[]
             {
                 group.groupId, group.pathId, new[] { group.offX, group.offY }, group.spawnTime, group.sustainTime,
-                group.units.Select(u => new object[] { u.targetId, u.type, PAY_RATE[u.type], 0, new object[] { 0 } }).ToList()
+                group.units.Select(u => new object[] { u.targetId, TypeFor(specials, u), RateOf(u), 0, new object[] { u.kind == CHAIN ? CHAIN_SPECIAL : 0 } }).ToList()
             };
+        }
+
+        private static readonly FishSpecials NoSpecials = new FishSpecials();
+
+        private static FishSpecials SpecialsOf(FishAccount member)
+        {
+            return member.session != null && member.session.specials != null ? member.session.specials : NoSpecials;
+        }
+
+        /// <summary>A game is sent only the special fish its scene holds.</summary>
+        private static bool Sees(FishSpecials specials, Unit unit)
+        {
+            return unit.kind == 0 || unit.kind == BOSS && specials.bossType > 0 || unit.kind == WEAPON && specials.weaponType > 0 || unit.kind == CHAIN && specials.chain;
+        }
+
+        private static int TypeFor(FishSpecials specials, Unit unit)
+        {
+            return unit.kind == BOSS ? specials.bossType : unit.kind == WEAPON ? specials.weaponType : unit.type;
+        }
+
+        private static int RateOf(Unit unit)
+        {
+            return unit.kind == BOSS ? BOSS_RATE : unit.kind == WEAPON ? WEAPON_RATE : PAY_RATE[unit.type];
         }
 
         /// <summary>[playerId, name, gunType, seatId, balance, gunAngle, previousBet, startBulletId]</summary>
@@ -395,9 +466,12 @@ namespace GameServer.Fish
         /// <summary>Fish list (2,7) [header, groups]; a game that reads it one level deeper gets [[header], groups].</summary>
         private void BroadcastFishList(object[] header, List<Group> dealt)
         {
-            List<object> groupData = dealt.Select(GroupData).ToList();
             foreach (FishAccount member in members)
+            {
+                FishSpecials specials = SpecialsOf(member);
+                List<object> groupData = dealt.Where(g => Sees(specials, g.units[0])).Select(g => GroupData(g, specials)).ToList();
                 server.Send(member, 2, 7, new object[] { member.session != null && member.session.nestedFishList ? new object[] { header } : header, groupData });
+            }
         }
 
         private static double ParseDouble(string text, double fallback)
