@@ -23,11 +23,10 @@ namespace Tests.Tournament
 
         // The lobby with the tournaments and the slot rooms their rooms play; the lobby fetches its first game (room
         // 7300, the game of each tournament's first room) by itself.
-        static AppSession InLobby(Action<GameServer.LobbyService> configure = null)
+        static AppSession InLobby()
         {
             AppSession app = new AppSession(lobby =>
             {
-                if (configure != null) configure(lobby);
                 SlotScenes.StartServers(lobby);
                 TournamentScenes.StartServers(lobby);
                 LobbyFeatures.StartServers(lobby);
@@ -116,11 +115,7 @@ namespace Tests.Tournament
             try
             {
                 // The lobby's language table gives the popup's lines.
-                using (AppSession app = InLobby(lobby =>
-                {
-                    lobby.Texts["en-us"]["tournament_lose02"] = "You finished rank {0}";
-                    lobby.Texts["en-us"]["tournament_won"] = "You won rank {0}";
-                }))
+                using (AppSession app = InLobby())
                 {
                     OpenFromTile(app, "Slot Tournament", TournamentScenes.TournamentScene);
                     Assert.True(app.WaitFor(() => Interactable("btnJoinRoom")), "no rooms listed");
@@ -139,7 +134,7 @@ namespace Tests.Tournament
                     Server.CloseCurrentSession();
                     OpenFromTile(app, "Slot Tournament", TournamentScenes.TournamentScene);
                     int rank = Server.State.RankOf(Server.State.Sessions[0].Rooms.Find(r => r.GameId == "7300"), "P10001");
-                    Assert.True(app.WaitFor(() => app.TextOf("txtRankLose02") == "You finished rank " + rank || app.TextOf("txtRankWin") == "You won rank " + rank),
+                    Assert.True(app.WaitFor(() => app.TextOf("txtRankLose02") == "You finished number " + rank || app.TextOf("txtRankWin") == "Congratulations! You are number " + rank),
                         app.TextOf("txtRankLose02") + " / " + app.TextOf("txtRankWin"));
 
                     // The history lists the session played, with the player's score, on the first row's stripe.
@@ -173,7 +168,7 @@ namespace Tests.Tournament
                     Server.AddSpin("P10001", "Demo", room.GameId, 1, 1000000);
                     long prize = Server.State.Prize(room.Type, 1, room.Entries.Count);
                     Server.CloseCurrentSession();
-                    Assert.True(app.WaitFor(() => app.TextOf("ResultPanel/wonTextSection1") == "Rank 1"), "result not shown: " + app.TextOf("ResultPanel/wonTextSection1"));
+                    Assert.True(app.WaitFor(() => app.TextOf("ResultPanel/wonTextSection1") == "Congratulations! You are number 1"), "result not shown: " + app.TextOf("ResultPanel/wonTextSection1"));
                     Assert.Equal(prize.ToString(), app.TextOf("ResultPanel/Prize"));
                     Assert.Equal("Demo", app.TextOf("ResultPanel/PlayerName"));
                     app.Do("click ResultConfirmButton");
