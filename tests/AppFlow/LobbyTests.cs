@@ -77,12 +77,12 @@ namespace Tests.AppFlow
                     app.LogInToLobby();
                     string[][] filters =
                     {
-                        new[] { "BtnFilterTournament", "Fish Tournament,Grand Tournament,Slot Tournament,TTM Tournament" },
+                        new[] { "BtnFilterTournament", "Fish Tournament,Grand Tournament,MINI Tournament,Slot Tournament,TTM Tournament" },
                         new[] { "BtnFilterArcade", "Lucky Wheel" },
                         new[] { "BtnFilterTable", "Dragon Tiger" },
                         new[] { "BtnFilterLiveCasino", "Live Baccarat" },
                         new[] { "BtnFilterHot", "Dragon Tiger" },
-                        new[] { "BtnFilterTournament", "Fish Tournament,Grand Tournament,Slot Tournament,TTM Tournament" },
+                        new[] { "BtnFilterTournament", "Fish Tournament,Grand Tournament,MINI Tournament,Slot Tournament,TTM Tournament" },
                     };
                     foreach (string[] filter in filters)
                     {
