@@ -227,6 +227,7 @@ namespace Tests.Fish
             finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
             try
             {
+                FishScenes.FishServer.SpecialShare = 1;
                 FishScenes.FishServer.CertainCatch = true;
                 string caught = null;
                 FishScenes.FishServer.Logger = line => { if (line.Contains(" caught by " + FishScenes.DirectPlayer + ", paid ")) caught = line; };
