@@ -2,6 +2,7 @@
 // against a lobby service stand-in of its own, with a temp data directory (PlayerPrefs, persistent data).
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -36,6 +37,9 @@ namespace Tests
             Engine.Reset();
             // A new start of the program: the lobby's remembered filter tab (static) starts over.
             BriveMex.Game.BaseGameListController.ResetCacheGameFilter();
+            // So does the older language manager's locale (static, set by a language change): unset, it follows the
+            // language saved in this data folder.
+            typeof(ValbeTia.Utils.LanguageManager).GetField("hasLocale", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Engine.SetDataDirectory(DataDir);
             Player.Scenes.Register();
             if (registerScenes != null) registerScenes();

@@ -79,7 +79,9 @@ namespace Tests.MiniGame
         [Fact]
         public void StackOverTheBalanceIsNotBet()
         {
-            Environment.SetEnvironmentVariable("STANDIN_TAIXIU_ROUND", "30,16");
+            // The first round opens with the hub, before the login: its betting lasts long enough that both bets fall in it
+            // however slowly the lobby and the game open (no result is awaited here).
+            Environment.SetEnvironmentVariable("STANDIN_TAIXIU_ROUND", "300,16");
             try
             {
                 using (AppSession app = Start(lobby => Player.LobbyMiniGame.StartServers(lobby)))
