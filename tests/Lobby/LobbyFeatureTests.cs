@@ -105,6 +105,24 @@ namespace Tests.Lobby
         }
 
         [Fact]
+        public void TheChosenLanguageHoldsOnANewStart()
+        {
+            using (AppSession app = InLobby())
+            {
+                app.Do("click BtnSetting");
+                app.Do("click BtnLanguage");
+                app.Do("click Locale(Clone)");
+                Assert.True(app.WaitFor(() => app.TextOf("BtnStatement") == "账单"), app.TextOf("BtnStatement"));
+
+                // A new start over the same data: both language managers answer the saved choice.
+                app.Start();
+                LogIn(app, "demo", "demo123");
+                Assert.True(app.WaitFor(() => app.TextOf("BtnStatement") == "账单"), app.TextOf("BtnStatement"));
+                Assert.Equal(ValbeTia.Utils.LocaleCode.CN, ValbeTia.Utils.LanguageManager.Locale);
+            }
+        }
+
+        [Fact]
         public void AnnouncementDontShowAgainHoldsOnReentry()
         {
             using (AppSession app = InLobby())
