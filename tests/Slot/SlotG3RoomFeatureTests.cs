@@ -85,7 +85,12 @@ namespace Tests.Slot
                 Assert.Equal(0, Count("FreeSpin"));
                 app.Do("click FightButton");
                 Assert.True(app.WaitFor(() => Count("PreFreeSpin") == 1, 30f), "no PreFreeSpin request");
-                Assert.True(app.WaitFor(() => Count("FreeSpin") >= 4 && app.IsShown("FreeSpinSummary/CollectButton"), 60f), "free spins not played: " + Count("FreeSpin"));
+                // A five of a kind in the free spins (the trigger's wilds stay) waits for its collect click.
+                Assert.True(app.WaitFor(() =>
+                {
+                    if (app.IsShown("FiveOfAKind/FiveOfAKindCollectButton")) app.Do("click FiveOfAKindCollectButton");
+                    return Count("FreeSpin") >= 4 && app.IsShown("FreeSpinSummary/CollectButton");
+                }, 60f), "free spins not played: " + Count("FreeSpin"));
                 Assert.Equal(0, exceptions);
             }
             finally
