@@ -48,9 +48,11 @@ namespace Tests.Tournament
             return go != null && go.GetComponent<Button>().IsInteractable();
         }
 
-        // Opens a tournament from its lobby tile (the first click fetches the scene bundle when it is not here).
+        // Opens a tournament from its lobby tile (the first click fetches the scene bundle when it is not here), once the
+        // lobby's loading screen is gone (it covers the lobby until the game list is in).
         static void OpenFromTile(AppSession app, string title, string scene)
         {
+            Assert.True(app.WaitFor(() => !app.IsShown("PopupParent(Clone)/LoadingPanel")), "lobby still loading");
             app.Do("click BtnFilterTournament");
             Assert.True(app.WaitFor(() => app.ShownTiles().Contains(title)), string.Join(",", app.ShownTiles()));
             app.Do("click \"" + title + "\"");

@@ -34,9 +34,11 @@ namespace Tests.Tournament
             Player.SlotScenes.StopServers();
         }
 
-        // Opens a lobby tile: the first click fetches its bundle when it is not here yet, the next opens it.
+        // Opens a lobby tile once the lobby's loading screen is gone: the first click fetches its bundle when it is not here
+        // yet, the next opens it.
         static void OpenTile(AppSession app, string filter, string title, string gameId, string scene)
         {
+            Assert.True(app.WaitFor(() => !app.IsShown("PopupParent(Clone)/LoadingPanel")), "lobby still loading");
             app.Do("click " + filter);
             Assert.True(app.WaitFor(() => app.ShownTiles().Contains(title), 5f), string.Join(",", app.ShownTiles()));
             if (ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, gameId))
@@ -139,6 +141,7 @@ namespace Tests.Tournament
                     SpinAWinOf9(app);
                     app.Do("click HomeButton");
                     Assert.True(app.WaitForScene("_newAppLobbyMobile"), "scene is " + app.SceneName);
+                    Assert.True(app.WaitFor(() => !app.IsShown("PopupParent(Clone)/LoadingPanel")), "lobby still loading");
                     app.Do("click BtnFilterTournament");
                     Assert.True(app.WaitFor(() => app.TilePath("Fish Tournament") != null, 5f), string.Join(",", app.ShownTiles()));
                     string tile = app.TilePath("Fish Tournament");

@@ -155,8 +155,10 @@ namespace Tests.Tournament
                     app.Do("click HomeButton");
                     Assert.True(app.WaitForScene("_newAppLobbyMobile"), "scene is " + app.SceneName);
 
-                    // The session ends: entering the tournament shows the closed room's leaderboard with the player's score.
+                    // The session ends: entering the tournament shows the closed room's leaderboard with the player's score
+                    // (the filter once the lobby's loading screen is gone).
                     Server.CloseCurrentSession();
+                    Assert.True(app.WaitFor(() => !app.IsShown("PopupParent(Clone)/LoadingPanel")), "lobby still loading");
                     app.Do("click BtnFilterTournament");
                     Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Slot Tournament"), 5f));
                     app.Do("click \"Slot Tournament\"");
