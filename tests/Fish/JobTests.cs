@@ -1,6 +1,6 @@
 // Issue 19: the fish games' jobs that were stopped: the round change, Micro Fish's fish lists and auto fire, the gun-3
 // picker, the tap that locks a fish, Dino Hunter's catch, Dino Classic's paytable, firing and lobby credit, the Fish 5
-// volume and menu, no shot over the credit, and the special fish caught and paid.
+// volume and menu, no shot over the credit, the special fish caught and paid, and gun 3 locked on the chain fish.
 using System;
 using GameServer.Fish;
 using Player;
@@ -236,6 +236,32 @@ namespace Tests.Fish
                 Assert.DoesNotContain(", paid 0", caught);
                 app.Do("click AutoButton");
                 Assert.True(app.WaitFor(() => Credit(app, Own + "/User/Holder/Credit") == ServerCredit(), 10f), "seat credit not the server's after the catch");
+            }
+            finally { Close(app); }
+        }
+    
+
+        [Fact]
+        public void Gun3LocksOnTheChainFishPicked()
+        {
+            // Every single fish dealt is a special one and every hit catches; the picker's 300 stands for the chain fish.
+            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
+            AppSession app;
+            try { app = InRoom(FishScenes.FishScene); }
+            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            try
+            {
+                FishScenes.FishServer.SpecialShare = 1;
+                FishScenes.FishServer.CertainCatch = true;
+                string caught = null;
+                FishScenes.FishServer.Logger = line => { if (caught == null && line.Contains(" caught by " + FishScenes.DirectPlayer)) caught = line; };
+                app.Do("click WeaponButton");
+                app.Do("click WeaponButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                app.Do("click LightningButton");
+                app.Do("click LockType300");
+                Assert.True(app.WaitFor(() => caught != null, 40f), "gun 3 caught nothing");
+                Assert.Contains("chain fish", caught);
             }
             finally { Close(app); }
         }

@@ -294,7 +294,8 @@ namespace MinoDex.Fish
             }
             foreach (FishBehavior fb in FindObjectsOfType<FishBehavior>())
             {
-                if (fb.fish != null && fb.FishType == selectedFishType && !fb.isDeath && (gameArea == null || gameArea.IsValidTarget(fb.fish.targetId)))
+                // The picker's 300 and 301 stand for the chain fish (special 7 and 8).
+                if (fb.fish != null && (selectedFishType == 300 ? fb.fish.specialType == 7 : selectedFishType == 301 ? fb.fish.specialType == 8 : fb.FishType == selectedFishType) && !fb.isDeath && (gameArea == null || gameArea.IsValidTarget(fb.fish.targetId)))
                 {
                     return fb;
                 }
