@@ -1,6 +1,6 @@
 // Issue 19: the fish games' jobs that were stopped: the round change, Micro Fish's fish lists and auto fire, the gun-3
 // picker, the tap that locks a fish, Dino Hunter's catch, Dino Classic's paytable, firing and lobby credit, the Fish 5
-// volume and menu, no shot over the credit, the special fish caught and paid, and gun 3 locked on the chain fish.
+// volume and menu, no shot over the credit, the special fish caught and paid, and gun 3 locked on the chain fish and bosses.
 using System;
 using GameServer.Fish;
 using Player;
@@ -242,9 +242,9 @@ namespace Tests.Fish
     
 
         [Fact]
-        public void Gun3LocksOnTheChainFishPicked()
+        public void Gun3LocksOnTheChainFishAndBossesPicked()
         {
-            // Every single fish dealt is a special one and every hit catches; the picker's 300 stands for the chain fish.
+            // Every single fish dealt is a special one and every hit catches; the picker's 300 stands for the chain fish (special 7).
             Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
             AppSession app;
             try { app = InRoom(FishScenes.FishScene); }
@@ -262,6 +262,13 @@ namespace Tests.Fish
                 app.Do("click LockType300");
                 Assert.True(app.WaitFor(() => caught != null, 40f), "gun 3 caught nothing");
                 Assert.Contains("chain fish", caught);
+
+                // 100 stands for the bosses (the crab, not a FishBehavior).
+                string boss = null;
+                FishScenes.FishServer.Logger = line => { if (line.Contains("fish: boss ") && line.Contains(" caught by " + FishScenes.DirectPlayer)) boss = line; };
+                app.Do("click LightningButton");
+                app.Do("click LockType100");
+                Assert.True(app.WaitFor(() => boss != null, 50f), "gun 3 caught no boss");
             }
             finally { Close(app); }
         }

@@ -50,7 +50,9 @@ namespace MinoDex.Fish
         int flipValue = 1;
         float curShootInterval;
         int selectedFishType = -1;
-        FishBehavior lockTarget;
+        // A fish, or one of the bosses when the picker chose them (100).
+        MonoBehaviour lockTarget;
+        int lockTargetId;
         long lastShootId;
         double freeWeaponWin;
         int specialType;
@@ -273,9 +275,9 @@ namespace MinoDex.Fish
 
         void FollowLockTarget()
         {
-            if (lockTarget == null || lockTarget.isDeath || !lockTarget.gameObject.activeInHierarchy || (gameArea != null && !gameArea.IsValidTarget(lockTarget.fish.targetId)))
+            if (lockTarget == null || IsDead(lockTarget) || !lockTarget.gameObject.activeInHierarchy || (gameArea != null && !gameArea.IsValidTarget(lockTargetId)))
             {
-                lockTarget = FindTarget();
+                lockTarget = FindTarget(out lockTargetId);
                 ShowLightning(lockTarget != null ? lockTarget.transform : null);
             }
             if (lockTarget == null)
@@ -286,10 +288,26 @@ namespace MinoDex.Fish
             RequestFire();
         }
 
-        FishBehavior FindTarget()
+        MonoBehaviour FindTarget(out int targetId)
         {
+            targetId = 0;
             if (selectedFishType < 0)
             {
+                return null;
+            }
+            if (selectedFishType == 100 && gameArea != null)
+            {
+                // The picker's 100 stands for the bosses (types 101 to 105), each kind kept apart by the game area.
+                foreach (int id in gameArea.GetFishType.Keys)
+                {
+                    MonoBehaviour boss = Find(gameArea.GetCrabBehavior, id) ?? Find(gameArea.GetDragonBehavior, id) ?? Find(gameArea.GetTacoBehavior, id)
+                        ?? Find(gameArea.GetBulbFishBehavior, id) ?? Find(gameArea.GetCrocodileBehavior, id);
+                    if (boss != null && !IsDead(boss) && boss.gameObject.activeInHierarchy)
+                    {
+                        targetId = id;
+                        return boss;
+                    }
+                }
                 return null;
             }
             foreach (FishBehavior fb in FindObjectsOfType<FishBehavior>())
@@ -297,10 +315,31 @@ namespace MinoDex.Fish
                 // The picker's 300 and 301 stand for the chain fish (special 7 and 8).
                 if (fb.fish != null && (selectedFishType == 300 ? fb.fish.specialType == 7 : selectedFishType == 301 ? fb.fish.specialType == 8 : fb.FishType == selectedFishType) && !fb.isDeath && (gameArea == null || gameArea.IsValidTarget(fb.fish.targetId)))
                 {
+                    targetId = fb.fish.targetId;
                     return fb;
                 }
             }
             return null;
+        }
+
+        static MonoBehaviour Find<T>(Dictionary<int, T> behaviours, int id) where T : MonoBehaviour
+        {
+            T behaviour;
+            return behaviours.TryGetValue(id, out behaviour) ? behaviour : null;
+        }
+
+        /// <summary>
+        /// Whether the locked fish or boss has died (the bosses share no base class with the fish).
+        /// </summary>
+        static bool IsDead(MonoBehaviour target)
+        {
+            FishBehavior fb = target as FishBehavior;
+            CrabBehavior cb = target as CrabBehavior;
+            DragonBehavior db = target as DragonBehavior;
+            TacoBehavior tb = target as TacoBehavior;
+            BulbFishBehavior bb = target as BulbFishBehavior;
+            CrocodileBehavior ob = target as CrocodileBehavior;
+            return fb != null ? fb.isDeath : cb != null ? cb.isDeath : db != null ? db.isDeath : tb != null ? tb.isDeath : bb != null ? bb.isDeath : ob == null || ob.isDeath;
         }
 
         /// <summary>
@@ -313,8 +352,8 @@ namespace MinoDex.Fish
             {
                 if (lockTarget != null)
                 {
-                    HitUnit(BetValue, 3, new int[] { lockTarget.fish.targetId }, gunShoot._shootId);
-                    lockTarget.HitFishEffect();
+                    HitUnit(BetValue, 3, new int[] { lockTargetId }, gunShoot._shootId);
+                    lockTarget.SendMessage("HitFishEffect");
                 }
             }
             else if (gunShoot.gunType == 4 && drillEffect != null)
