@@ -657,28 +657,10 @@ namespace Player
             Set(matchDetail, "viewPropertiesList", roomViews);
             // The header's room buttons, one per room type, switch the room shown; the landing's tab buttons its pages.
             GameObject header = Child(views[1].view.gameObject, "RoomHeader");
-            var roomButtons = new List<WelroRio.BaseNavigatorElementPrototype>();
-            foreach (WelroRio.TournamentRoomType room in new[] { WelroRio.TournamentRoomType.BEGINNER, WelroRio.TournamentRoomType.CHALLENGER, WelroRio.TournamentRoomType.EXPERT, WelroRio.TournamentRoomType.VIP })
-            {
-                Button b = TextButton(header, "BtnRoom" + room, room.ToString());
-                b.transform.Find("Text").gameObject.AddComponent<Coffee.UIExtensions.UIShadow>();
-                WelroRio.TournamentModeHeaderButton element = b.gameObject.AddComponent<WelroRio.TournamentModeHeaderButton>();
-                Set(element, "roomType", room);
-                Set(element, "btnNavigator", b);
-                roomButtons.Add(element);
-            }
-            Set(matchDetail, "navigatorElementList", roomButtons);
-            var tabButtons = new List<WelroRio.BaseNavigatorElementPrototype>();
-            foreach (WelroRio.LandingTabType tab in new[] { WelroRio.LandingTabType.NEXT, WelroRio.LandingTabType.CURRENT, WelroRio.LandingTabType.PREVIOUS })
-            {
-                Button b = TextButton(landing, "BtnTab" + tab, tab.ToString());
-                b.transform.Find("Text").gameObject.AddComponent<Coffee.UIExtensions.UIShadow>();
-                WelroRio.LandingTabButton element = b.gameObject.AddComponent<WelroRio.LandingTabButton>();
-                Set(element, "pageType", tab);
-                Set(element, "btnNavigator", b);
-                tabButtons.Add(element);
-            }
-            Set(tabs, "navigatorElementList", tabButtons);
+            Set(matchDetail, "navigatorElementList", NavigatorButtons<WelroRio.TournamentModeHeaderButton, WelroRio.TournamentRoomType>(header, "BtnRoom", "roomType",
+                new[] { WelroRio.TournamentRoomType.BEGINNER, WelroRio.TournamentRoomType.CHALLENGER, WelroRio.TournamentRoomType.EXPERT, WelroRio.TournamentRoomType.VIP }));
+            Set(tabs, "navigatorElementList", NavigatorButtons<WelroRio.LandingTabButton, WelroRio.LandingTabType>(landing, "BtnTab", "pageType",
+                new[] { WelroRio.LandingTabType.NEXT, WelroRio.LandingTabType.CURRENT, WelroRio.LandingTabType.PREVIOUS }));
 
             // A room's leaderboard page (a room's "Leaderboard" button) over the current page, and the previous session's
             // over the previous page: one view per room type each.
@@ -972,6 +954,22 @@ namespace Player
             }
             Set(sound, "audioClips", clips);
             return sound;
+        }
+
+        /// <summary>One navigator button per key (named prefix + key, with its label's shadow); its element keeps the key in keyField and the button.</summary>
+        static List<WelroRio.BaseNavigatorElementPrototype> NavigatorButtons<TElement, TKey>(GameObject parent, string prefix, string keyField, TKey[] keys) where TElement : WelroRio.BaseNavigatorElementPrototype
+        {
+            var elements = new List<WelroRio.BaseNavigatorElementPrototype>();
+            foreach (TKey key in keys)
+            {
+                Button b = TextButton(parent, prefix + key, key.ToString());
+                b.transform.Find("Text").gameObject.AddComponent<Coffee.UIExtensions.UIShadow>();
+                TElement element = b.gameObject.AddComponent<TElement>();
+                Set(element, keyField, key);
+                Set(element, "btnNavigator", b);
+                elements.Add(element);
+            }
+            return elements;
         }
 
         static Button TextButton(GameObject parent, string name, string label)
