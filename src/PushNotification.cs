@@ -28,7 +28,7 @@ public class PushNotification : MonoBehaviour {
 				}
 			}
 		}
-		else if (Configuration.CurrentAppKey == AppKey.appsmacom)
+		else if (Configuration.CurrentAppKeyString == "appsmacom")
 		{
 			switch (Configuration.CurrentEnvironment) 
 			{

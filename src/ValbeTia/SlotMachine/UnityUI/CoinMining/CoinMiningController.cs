@@ -5,7 +5,7 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.UnityUI.CoinMining;
 using System.Text;
 using UnityEngine.Networking;
-using Shell.Stucture;
+using BriveMex;
 
 using Integrate;
 

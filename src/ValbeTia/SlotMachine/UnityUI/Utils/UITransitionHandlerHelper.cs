@@ -46,17 +46,17 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             var properties = GetProperties(propertiesIndex);
             switch (properties.transitionType)
             {
-                case UITransitionHandler.TransitionType.ColorChange:
+                case UITransitionHandler.TransitionType.ColorFade:
                     break;
-                case UITransitionHandler.TransitionType.Fade:
+                case UITransitionHandler.TransitionType.GraphicFade:
                     break;
-                case UITransitionHandler.TransitionType.None:
+                // None: not a member of the tree's enum
                     break;
-                case UITransitionHandler.TransitionType.Rotate:
+                // Rotate: not a member of the tree's enum
                     break;
-                case UITransitionHandler.TransitionType.Scale:
+                case UITransitionHandler.TransitionType.TransformScale:
                     break;
-                case UITransitionHandler.TransitionType.Sprite:
+                case UITransitionHandler.TransitionType.SpriteColorTransition:
                     break;
                 case UITransitionHandler.TransitionType.TransformMove:
                     {
