@@ -169,14 +169,18 @@ namespace Player
                 w.Add(Child(root, "Proximity"), proximity.FullName, "Landscape");
             }
             // The road tabs (big road, pearl road) of each orientation; the portrait ones are on its score board panel, which its button pulls up.
-            w.Add(Child(landscape.gameObject, "landscapeMiniScoreBoardView"), CyGame + "Landscape_MiniScoreBoardView", "Landscape");
+            Component landscapeTabs = w.Add(Child(landscape.gameObject, "landscapeMiniScoreBoardView"), CyGame + "Landscape_MiniScoreBoardView", "Landscape");
             Component portraitMini = w.Add(Child(portrait.gameObject, "portraitMiniScoreBoardView"), CyGame + "Portrait_MiniScoreBoardView", "Portrait");
             GameObject scoreBoard = Child(portraitMini.gameObject, "scoreBoardContent");
             Set(portraitMini, "scoreBoardContent", scoreBoard);
-            Set(portraitMini, "scoreBoardView", w.Add(Child(scoreBoard, "scoreBoardView"), CyGame + "Landscape_MiniScoreBoardView", "Portrait"));
+            Component portraitTabs = w.Add(Child(scoreBoard, "scoreBoardView"), CyGame + "Landscape_MiniScoreBoardView", "Portrait");
+            Set(portraitMini, "scoreBoardView", portraitTabs);
             scoreBoard.SetActive(false);
             Component portraitSetting = w.Add(Child(portrait.gameObject, "portraitSettingView"), CyGame + "Portrait_SettingView", "Portrait");
             w.WireAll();
+            // The road the code draws (a bead a round) is the pearl road tab's; no code of the tree draws the big road, whose tab stays blank.
+            ((Component)Get(landscape, "landscapeScoreBoardView")).transform.SetParent(((GameObject)Get(landscapeTabs, "pearlRoadContent")).transform, false);
+            ((Component)Get(portrait, "portraitScoreBoardView")).transform.SetParent(((GameObject)Get(portraitTabs, "pearlRoadContent")).transform, false);
             Opener(((Component)Get(portrait, "portraitTopView")).gameObject, "settingBtn", portraitSetting);
             // The menu's rotate button turns the screen to portrait (Portrait_TopView.SwitchResolution turns it back).
             Component menu = landscape.GetComponentInChildren(T(CyGame + "Landscape_MenuView"), true);

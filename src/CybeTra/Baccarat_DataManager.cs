@@ -153,8 +153,18 @@ namespace CybeTra
             SceneManager.LoadScene(tableSceneName);
         }
 
+        /// <summary>
+        /// Leaves the table; with no table joined (the lobby's leave) the player leaves baccarat,
+        /// as Landscape_LeaveLobbyView does.
+        /// </summary>
         public void OnRequestLeaveTable()
         {
+            if (currentTableId == 0)
+            {
+                ForceDisconnect();
+                gameImpl.BackToOneS();
+                return;
+            }
             pendingTableMessages.Clear();
             gameController = null;
             currentTableId = 0;

@@ -25,6 +25,8 @@ namespace Tests.Arcade
             run.Do("click Table1/joinButton");
             Assert.True(run.WaitFor(() => run.Scene == ArcadeScenes.BaccaratTableScene, 10));
             Assert.True(run.WaitFor(() => run.Interactable(Bet + "betAreaButtons0"), 20));
+            // The road (its counts and beads) is the pearl road tab's.
+            run.Do("click landscapeMiniScoreBoardView/pearlRoadButton");
             return run;
         }
 
@@ -141,21 +143,26 @@ namespace Tests.Arcade
         }
 
         [Fact]
-        public void B5_RoadTabs_BigRoadAndPearlRoad()
+        public void B5_RoadTabs_ThePearlRoadShowsTheBeadsDrawnWhileTheBigRoadShowed()
         {
             using (ArcadeRun run = SitAtTable())
             {
                 const string Tabs = "landscapeMiniScoreBoardView/";
-                Assert.True(run.IsShown(Tabs + "bigRoadContent"));
-                run.Do("click " + Tabs + "pearlRoadButton");
-                Assert.True(run.IsShown(Tabs + "pearlRoadContent"));
-                Assert.False(run.IsShown(Tabs + "bigRoadContent"));
+                System.Collections.Generic.IList<CybeTra.Baccarat_HistoryData> road = UnityEngine.Object.FindObjectOfType<CybeTra.Game.Landscape_ScoreBoardView>().History;
+                int beads = road.Count;
                 run.Do("click " + Tabs + "bigRoadButton");
                 Assert.True(run.IsShown(Tabs + "bigRoadContent"));
+                Assert.False(run.IsShown(Tabs + "pearlRoadContent"));
+                Assert.True(run.WaitFor(() => road.Count > beads, 20));
+                run.Do("click " + Tabs + "pearlRoadButton");
+                Assert.False(run.IsShown(Tabs + "bigRoadContent"));
+                Assert.Contains(run.TextOf(Tabs + "pearlRoadContent/landscapeScoreBoardView/beadContent/Bead" + (beads + 1)), new[] { "B", "P", "T" });
 
-                // The portrait score board is pulled up and put away.
+                // The portrait score board is pulled up, its pearl road tab holds the portrait road.
                 run.Do("click portraitMiniScoreBoardView/scoreBoardBtn");
                 Assert.True(run.IsShown("scoreBoardContent/scoreBoardView/bigRoadContent"));
+                run.Do("click scoreBoardContent/scoreBoardView/pearlRoadButton");
+                Assert.Contains(run.TextOf("scoreBoardView/pearlRoadContent/portraitScoreBoardView/beadContent/Bead" + (beads + 1)), new[] { "B", "P", "T" });
                 run.Do("click portraitMiniScoreBoardView/scoreBoardBackgroundBtn");
                 Assert.False(run.IsShown("scoreBoardContent"));
             }
@@ -228,6 +235,38 @@ namespace Tests.Arcade
                 run.Do("click landscapeTopView/leaveView/confirmButton");
                 Assert.True(run.WaitFor(() => run.Scene == ArcadeScenes.BaccaratLobbyScene, 5));
                 Assert.True(run.WaitFor(() => run.IsShown("Table1/playerSizeText") && run.TextOf("Table1/playerSizeText") == "0", 5));
+            }
+        }
+
+        [Fact]
+        public void B6_TheLobbysLeaveEndsBaccarat_TheAppLobbyTakesTheBalanceBack()
+        {
+            AppSession app = new AppSession(ArcadeScenes.StartServers);
+            try
+            {
+                app.LogInToLobby();
+                app.Do("click BtnFilterTable");
+                Assert.True(app.WaitFor(() => app.TilePath("Baccarat") != null), string.Join(",", app.ShownTiles()));
+                // The first click downloads the game's bundle, the next one opens it.
+                for (int i = 0; i < 5 && app.SceneName != ArcadeScenes.BaccaratLobbyScene; i++)
+                {
+                    app.Do("click " + app.TilePath("Baccarat"));
+                    app.WaitForScene(ArcadeScenes.BaccaratLobbyScene, 4f);
+                }
+                Assert.True(app.WaitFor(() => app.IsShown("Table1/joinButton"), 10));
+                // The account's credit at the baccarat server moves (as a round elsewhere would).
+                ArcadeScenes.BaccaratServer.AcceptTicket("another-ticket", "P10001", 777.5);
+
+                app.Do("click BaccaratLobby/leaveBtn");
+                app.Do("click BaccaratLobby/LeaveView/confirmButton");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not reached, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => app.TextOf("txtPlayerWallets") == "MYR 777.50"), app.TextOf("txtPlayerWallets"));
+                Assert.Null(UnityEngine.Object.FindObjectOfType<CybeTra.Baccarat_DataManager>());
+            }
+            finally
+            {
+                app.Dispose();
+                ArcadeScenes.StopServers();
             }
         }
 

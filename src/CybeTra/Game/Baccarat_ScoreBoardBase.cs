@@ -8,7 +8,7 @@ namespace CybeTra.Game
     /// <summary>
     /// Keeps the shoe's rounds in order and the counts of banker, player and tie wins and of the
     /// pairs. Each round is a bead (a copy of beadTemplate under beadContent) whose Text shows
-    /// B, P or T.
+    /// B, P or T; the road is drawn while its tab is hidden too.
     /// </summary>
     public abstract class Baccarat_ScoreBoardBase : MonoBehaviour
     {
@@ -92,7 +92,7 @@ namespace CybeTra.Game
             GameObject bead = Instantiate(beadTemplate, beadContent.transform);
             bead.name = "Bead" + history.Count;
             bead.SetActive(true);
-            Text label = bead.GetComponentInChildren<Text>();
+            Text label = bead.GetComponentInChildren<Text>(true);
             if (label != null)
             {
                 label.text = data.winType;
