@@ -135,7 +135,7 @@ namespace Tests.Arcade
         }
 
         [Fact]
-        public void M3_FourChips_AndTheErrorExitGoesBackToTheLobby()
+        public void M3_FourChips_AndTheLostServersNoticeSaysSoAndExitsToTheLobby()
         {
             AppSession app = OpenFromTheLobby("demo", "demo123");
             try
@@ -148,6 +148,7 @@ namespace Tests.Arcade
                 // The game service goes away: the next request fails and the notice offers the way out.
                 ArcadeScenes.MonkeyKingServer.Stop();
                 Assert.True(app.WaitFor(() => app.IsShown("notificationPanel/exitBtnObject/exitBtn"), 20));
+                Assert.Equal("The connection to the server was lost. Please enter the game again.", app.TextOf("notificationPanel/notificationContent"));
                 app.Do("click exitBtn");
                 Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not reached, scene is " + app.SceneName);
                 Assert.True(app.WaitFor(() => app.ShownTiles().Count > 0), "no tiles shown");
