@@ -20,12 +20,11 @@ namespace Tests.AppFlow
                 app.WaitFor(() => false, 2f);
                 Assert.NotEqual(jackpot, app.TextOf("txtJackpotValue"));
 
+                // Each filter's own list is waited for: the list before it may have as many tiles.
                 app.Do("click BtnFilterHot");
-                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1));
-                Assert.Equal(new[] { "Dragon Tiger" }, app.ShownTiles());
+                Assert.True(app.WaitFor(() => Sorted(app.ShownTiles()) == "Dragon Tiger"), Sorted(app.ShownTiles()));
                 app.Do("click BtnFilterArcade");
-                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1));
-                Assert.Equal(new[] { "Lucky Wheel" }, app.ShownTiles());
+                Assert.True(app.WaitFor(() => Sorted(app.ShownTiles()) == "Lucky Wheel"), Sorted(app.ShownTiles()));
             }
         }
 
@@ -38,14 +37,12 @@ namespace Tests.AppFlow
                 Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Lucky Wheel")));
                 app.Do("click " + app.TilePath("Lucky Wheel") + "/Container/Info/Favourite/ToggleFavourite");
                 app.Do("click BtnFilterFavourite");
-                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1), string.Join(",", app.ShownTiles()));
-                Assert.Equal(new[] { "Lucky Wheel" }, app.ShownTiles());
+                Assert.True(app.WaitFor(() => Sorted(app.ShownTiles()) == "Lucky Wheel"), Sorted(app.ShownTiles()));
 
                 app.Start();
                 app.LogInToLobby();
                 app.Do("click BtnFilterFavourite");
-                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1));
-                Assert.Equal(new[] { "Lucky Wheel" }, app.ShownTiles());
+                Assert.True(app.WaitFor(() => Sorted(app.ShownTiles()) == "Lucky Wheel"), Sorted(app.ShownTiles()));
             }
         }
 

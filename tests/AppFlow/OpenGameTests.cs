@@ -26,7 +26,7 @@ namespace Tests.AppFlow
                 app.LogInToLobby();
                 Assert.True(ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, "t-900"));
                 app.Do("click BtnFilterSlot");
-                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 2), string.Join(",", app.ShownTiles()));
+                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 2 && app.TilePath("Test Room") != null), string.Join(",", app.ShownTiles()));
 
                 app.Do("click " + app.TilePath("Test Room"));
                 Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, "t-900")), "not downloaded");
@@ -50,8 +50,7 @@ namespace Tests.AppFlow
                 Assert.True(room.CleanedUp);
                 Assert.True(app.WaitFor(() => app.TextOf("txtPlayerWallets") == "MYR 777.50"), app.TextOf("txtPlayerWallets"));
                 app.Do("click BtnFilterRecentPlayed");
-                Assert.True(app.WaitFor(() => app.ShownTiles().Count == 1));
-                Assert.Equal(new[] { "Test Room" }, app.ShownTiles());
+                Assert.True(app.WaitFor(() => string.Join(",", app.ShownTiles()) == "Test Room"), string.Join(",", app.ShownTiles()));
             }
         }
 

@@ -93,7 +93,7 @@ namespace Tests.Arcade
             AppSession app = new AppSession(lobby => { ArcadeScenes.StartServers(lobby); ArcadeScenes.MonkeyKingServer.BetSeconds = 3; });
             app.LogInToLobby(id, password);
             app.Do("click BtnFilterArcade");
-            Assert.True(app.WaitFor(() => app.ShownTiles().Count > 0));
+            Assert.True(app.WaitFor(() => app.ShownTiles().Contains("Monkey King")), string.Join(",", app.ShownTiles()));
             app.Do("click Canvas/GameList/mHorizontalScrollSnap(Clone)/NextButton");
             Assert.True(app.WaitFor(() => app.TilePath("Monkey King") != null), string.Join(",", app.ShownTiles()));
             // The first click downloads the game's bundle, the next one opens it.

@@ -15,7 +15,7 @@ namespace Tests.MiniGame
         [Fact]
         public void BetOnBigSeesTheRoundResultAndChatsAtTheTable()
         {
-            // Rounds of 30 s betting and 16 s between them: the first round is still open when the player sits down.
+            // Rounds of 30 s betting and 16 s between them.
             Environment.SetEnvironmentVariable("STANDIN_TAIXIU_ROUND", "30,16");
             try
             {
@@ -24,6 +24,10 @@ namespace Tests.MiniGame
                     app.LogInToLobby();
                     OpenTaiXiu(app);
                     Assert.Equal("100", app.TextOf(Panel + "BetPanel/BtnChip2"));
+                    // The bet waits for a round with 20 s left on the game's clock: the first round may be closing when
+                    // the player sits down, and from the next one on the client counts 45 s where the stand-in's close after 30.
+                    int left = 0;
+                    Assert.True(app.WaitFor(() => int.TryParse(app.TextOf(Panel + "EndCountdownText"), out left) && left >= 20, 60f), "no round to bet in");
 
                     app.Do("click BtnBig");
                     app.Do("click BtnChip2");
