@@ -271,6 +271,10 @@ namespace Player
                 seat.transform.localEulerAngles = new Vector3(0f, 0f, top ? 180f : 0f);
                 guns.SetValue(Gun(seat, p, bullets), i);
                 users.SetValue(User(seat, p), i);
+                if (SpecialsOf(ns) != null)
+                {
+                    SetupDrill((Component)guns.GetValue(i), scene, p);
+                }
             }
             Put(pool, "gunList", guns);
             Put(pool, "userList", users);
@@ -296,6 +300,15 @@ namespace Player
             Component[] sound = Sound(game, p);
             Put(pool, "sfxController", sound[0]);
             Put(pool, "musicController", sound[1]);
+            FieldInfo audio = pool.GetType().GetField("audioHandler", Any);
+            if (audio != null)
+            {
+                // Fish10's pool plays through its audio handler: the scene's one pair of controllers (with the clips).
+                object handler = Activator.CreateInstance(audio.FieldType, true);
+                Put(handler, "sfxController", sound[0]);
+                Put(handler, "musicController", sound[1]);
+                audio.SetValue(pool, handler);
+            }
             Component features = SetupBottomBar(game, p, pool);
             SetupLightningPicker(game, p, features, pool);
             Put(impl, "sideBarController", SetupSideBar(game, p));
@@ -383,7 +396,9 @@ namespace Player
             Put(gun, "lightingPos", Child(gunGo, "LightingPos"));
             Put(gun, "votexPos", Child(gunGo, "VotexPos"));
             Put(gun, "winText", Label(gunGo, "Win", string.Empty));
-            if (T(p + "Fish_LightningEffect") != null)
+            // Dino Classic's class is Dino_LightningEffect (p ends in "Dino_").
+            string effectName = T(p + "Fish_LightningEffect") != null ? p + "Fish_LightningEffect" : p + "LightningEffect";
+            if (T(effectName) != null)
             {
                 // The lock's lightning, on the seat's canvas, from the launcher to the locked fish.
                 GameObject lightningCanvas = Child(gunGo, "LightningCanvas");
@@ -391,12 +406,51 @@ namespace Player
                 GameObject lightning = Child(lightningCanvas, "Lightning");
                 GameObject bolt = new GameObject("Bolt", typeof(RectTransform));
                 bolt.transform.SetParent(lightning.transform, false);
-                Component effect = Add(lightning, p + "Fish_LightningEffect");
+                Component effect = Add(lightning, effectName);
                 Put(effect, "launcherTransform", launcher.transform);
                 Put(effect, "lightningTransform", bolt.GetComponent<RectTransform>());
                 Put(gun, "lightningEffect", effect);
             }
             return gun;
+        }
+
+        /// <summary>
+        /// The drill a weapon fish gives the gun (blank placeholders), shown from its catch until it is fired: Fish10's
+        /// effect object; elsewhere the family's drill effect, which fires the drill bullet from the launcher (it bounces
+        /// off the walls, reports the fish it passes and leaves a net where it stops).
+        /// </summary>
+        static void SetupDrill(Component gun, string scene, string p)
+        {
+            GameObject drill = Child(gun.gameObject, "Drill");
+            drill.transform.localPosition = gun.transform.Find("Launcher").localPosition;
+            drill.SetActive(false);
+            Put(gun, "drillEffect", drill);
+            Component effect = Add(drill, p + "Fish_DrillEffect");
+            if (effect == null)
+            {
+                return;
+            }
+            Put(effect, "drillObject", drill);
+            Put(effect, "launcher", gun.transform.Find("Launcher").gameObject);
+            Put(effect, "gv", gun);
+            Put(effect, "BulletPrefab", Prefab(scene + "/DrillBullet", go =>
+            {
+                go.AddComponent<SpriteRenderer>();
+                go.AddComponent<Animator>();
+                go.AddComponent<BoxCollider2D>().isTrigger = true;
+                go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                Component bullet = Add(go, p + "Fish_DrillBulletBehavior");
+                Put(bullet, "bounceSfx", new AudioClip[] { AudioClip.Create("DrillBounce", 1, 1, 44100, false) });
+                Put(bullet, "netPrefab", Prefab(scene + "/DrillNet", net =>
+                {
+                    CircleCollider2D circle = net.AddComponent<CircleCollider2D>();
+                    circle.isTrigger = true;
+                    circle.radius = 0.8f;
+                    net.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                    Add(net, p + "Fish_DrillNetBehavior");
+                }));
+            }));
+            Put(gun, "drillEffect", effect);
         }
 
         static Component User(GameObject seat, string p)
@@ -528,19 +582,49 @@ namespace Player
         }
 
         /// <summary>
-        /// The gun-3 (lightning lock) picker of Fish, Fish9, LiKui and Dino Hunter, hidden until its button opens it
-        /// (`click LightningButton`; Fish9: its bar's `lockButton`, and `unlockButton` drops the lock): one button per type
+        /// The gun-3 (lightning lock) picker of every family but Fish10, hidden until its button opens it
+        /// (`click LightningButton`; Fish5, Fish9: its bar's `lockButton`, and `unlockButton` drops the lock): one button per type
         /// it locks on (`click LockType3`; 100 the bosses, 200 the weapon fish, 300/301 the chain fish) and `LockClose`.
         /// </summary>
         static void SetupLightningPicker(GameObject game, string p, Component features, Component pool)
         {
             Type viewType = T(p + "Fish_LightningClickView");
-            if (viewType == null)
+            MethodInfo lockOn = pool.GetType().GetMethod("UpdateLightningLock");
+            if (viewType == null && lockOn == null)
             {
                 return;
             }
             GameObject panel = Child(game, "LightningClickView");
             panel.SetActive(false);
+            UnityAction show = () => panel.SetActive(true);
+            if (viewType == null)
+            {
+                // Fish4, Fish5, Micro Fish have no picker class: each type's button calls PoolView.UpdateLightningLock with
+                // its type (a scene button's onClick) and closes the panel.
+                for (int type = 1; type <= FishTypes; type++)
+                {
+                    int t = type;
+                    TextButton(panel, "LockType" + t, t.ToString()).onClick.AddListener(() => { lockOn.Invoke(pool, new object[] { t }); panel.SetActive(false); });
+                }
+                TextButton(panel, "LockClose", "Close").onClick.AddListener(() => panel.SetActive(false));
+            }
+            else
+            {
+                show = PickerView(panel, viewType);
+            }
+            GameObject lockButton = features.GetType().GetField("lockButton", Any) != null ? Get(features, "lockButton") as GameObject : null;
+            if (lockButton != null)
+            {
+                lockButton.GetComponent<Button>().onClick.AddListener(show);
+                ((GameObject)Get(features, "unlockButton")).GetComponent<Button>().onClick.AddListener(() => lockOn.Invoke(pool, new object[] { -1 }));
+                return;
+            }
+            TextButton(game.transform.Find("BottomBar").gameObject, "LightningButton", "Lock").onClick.AddListener(show);
+        }
+
+        /// <summary>The family's picker class on the panel, with its type buttons; its Show opens it.</summary>
+        static UnityAction PickerView(GameObject panel, Type viewType)
+        {
             Component view = panel.AddComponent(viewType);
             Put(view, "closeBtn", TextButton(panel, "LockClose", "Close").gameObject);
             // The code takes entry 18 for the weapon fish's button.
@@ -561,17 +645,7 @@ namespace Player
                 weaponSprites[i] = Resources.Load<Sprite>("Fish/Weapon" + (201 + i));
             }
             Put(view, "swSprite", weaponSprites);
-
-            UnityAction show = (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), view, viewType.GetMethod("Show"));
-            GameObject lockButton = features.GetType().GetField("lockButton", Any) != null ? Get(features, "lockButton") as GameObject : null;
-            if (lockButton != null)
-            {
-                lockButton.GetComponent<Button>().onClick.AddListener(show);
-                MethodInfo unlock = pool.GetType().GetMethod("UpdateLightningLock");
-                ((GameObject)Get(features, "unlockButton")).GetComponent<Button>().onClick.AddListener(() => unlock.Invoke(pool, new object[] { -1 }));
-                return;
-            }
-            TextButton(game.transform.Find("BottomBar").gameObject, "LightningButton", "Lock").onClick.AddListener(show);
+            return (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), view, viewType.GetMethod("Show"));
         }
 
         /// <summary>

@@ -272,5 +272,162 @@ namespace Tests.Fish
             }
             finally { Close(app); }
         }
+
+        /// <summary>A fish of the family on screen (well inside the edges), or null.</summary>
+        static T OnScreen<T>(Func<T, bool> alive) where T : MonoBehaviour
+        {
+            return Array.Find(UnityEngine.Object.FindObjectsOfType<T>(), f => alive(f) && Mathf.Abs(f.transform.position.x) < 7f && Mathf.Abs(f.transform.position.y) < 4f);
+        }
+
+        [Fact]
+        public void Fish5Gun3LocksOnTheTypePickedAndUnlockStopsIt()
+        {
+            AppSession app = InRoom("SM_AC_Fish5");
+            try
+            {
+                app.Do("click WeaponButton");
+                app.Do("click WeaponButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                app.Do("click lockButton");
+                MinoDex.Fish5.FishBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = OnScreen<MinoDex.Fish5.FishBehavior>(f => f.fish != null && !f.isDeath)) != null), "no fish on screen");
+                app.Do("click LockType" + target.FishType);
+                Assert.False(app.IsShown("LightningClickView/LockType1"), "picker not closed");
+                Assert.True(app.WaitFor(() => ServerCredit() != FishServer.START_CREDIT, 20f), "gun 3 did not fire");
+                app.Do("click unlockButton");
+                app.WaitFor(() => false, 1f);
+                double unlocked = ServerCredit();
+                app.WaitFor(() => false, 3f);
+                Assert.Equal(unlocked, ServerCredit());
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void Fish10Gun3FiresAtTheTappedFish()
+        {
+            AppSession app = InRoom("SM_AC_Fish10");
+            try
+            {
+                app.Do("click WeaponButton");
+                app.Do("click WeaponButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                MinoDex.Fish10.FishBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = OnScreen<MinoDex.Fish10.FishBehavior>(f => f.fish != null && !f.isDeath)) != null), "no fish on screen");
+                Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+                app.Do("tap " + screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Assert.True(app.WaitFor(() => ServerCredit() != FishServer.START_CREDIT, 10f), "gun 3 did not fire at the tapped fish");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void WeaponFishGivesTheDrillThatFiresAndEnds()
+        {
+            // Every single fish dealt is a special one and every hit catches.
+            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
+            AppSession app;
+            try { app = InRoom(FishScenes.FishScene); }
+            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            try
+            {
+                FishScenes.FishServer.SpecialShare = 1;
+                FishScenes.FishServer.CertainCatch = true;
+                bool caught = false;
+                FishScenes.FishServer.Logger = line => { if (line.Contains("weapon fish") && line.Contains(" caught by " + FishScenes.DirectPlayer)) caught = true; };
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => caught, 60f), "no weapon fish caught");
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun4") && app.IsShown(Own + "/Gun/Drill"), 5f), "no drill");
+                Assert.True(app.WaitFor(() =>
+                {
+                    if (Time.frameCount % 20 == 0) Engine.PressKey(KeyCode.Mouse0);
+                    return UnityEngine.Object.FindObjectsOfType<MinoDex.Fish.Fish_DrillBulletBehavior>().Length > 0;
+                }, 10f), "the drill did not fire");
+                // The gun held before comes back (the drill's catches may bring the next drill later).
+                Assert.True(app.WaitFor(() => !app.IsShown(Own + "/Gun/Gun4"), 5f), "the drill did not end");
+                string bet = app.TextOf(Own + "/Gun/Bet");
+                app.Do("click BetPlus");
+                Assert.NotEqual(bet, app.TextOf(Own + "/Gun/Bet"));
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void DinoClassicGun3OnATappedDinosaurWithoutException()
+        {
+            int exceptions = 0;
+            Application.LogCallback count = (message, stack, type) => { if (type == LogType.Exception) exceptions++; };
+            Application.logMessageReceived += count;
+            bool logging = Debug.unityLogger.logEnabled;
+            Debug.unityLogger.logEnabled = true;
+            AppSession app = InRoom(FishScenes.DinoLobbyScene);
+            try
+            {
+                Assert.True(app.WaitFor(() => app.TextOf("Lobby/Info/Username") == FishScenes.DirectPlayer), "not connected");
+                app.Do("click SelectMap1");
+                app.Do("click EnterMap1");
+                Assert.True(app.WaitForScene(FishScenes.DinoMapScene), "map not loaded");
+                Assert.True(app.WaitFor(() => app.TextOf(Own + "/User/Name") == FishScenes.DirectPlayer), "own seat not taken");
+                app.Do("click GunBase");
+                app.Do("click GunBase");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                MinoDex.Dino.Dino_UnitBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = OnScreen<MinoDex.Dino.Dino_UnitBehavior>(d => !d.isDeath)) != null), "no dinosaur on screen");
+                Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+                app.Do("tap " + screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Assert.True(app.WaitFor(() => ServerCredit() != FishServer.START_CREDIT, 10f), "gun 3 did not fire at the tapped dinosaur");
+                Assert.Equal(0, exceptions);
+            }
+            finally
+            {
+                Debug.unityLogger.logEnabled = logging;
+                Application.logMessageReceived -= count;
+                Close(app);
+            }
+        }
+
+        [Fact]
+        public void DinoHunterTakesNoShotOverTheCredit()
+        {
+            AppSession app = InRoom("SM_AC_Dino2", credit: 5);
+            try
+            {
+                app.Do("click AutoButton");
+                app.Do("key Mouse0");
+                app.WaitFor(() => false, 2f);
+                Assert.Equal(5, ServerCredit());
+                MinoDex.Dino2.GunView own = Engine.Find(Own + "/Gun").GetComponent<MinoDex.Dino2.GunView>();
+                System.Reflection.FieldInfo gun = typeof(MinoDex.Dino2.Fish_BulletBehavior).GetField("gv", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MinoDex.Dino2.Fish_BulletBehavior>(), b => gun.GetValue(b) == own);
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void Fish10RoundChangeWithoutErrorLine()
+        {
+            string error = null;
+            Application.LogCallback watch = (message, stack, type) => { if (type == LogType.Error && message.Contains("index out of range")) error = message; };
+            Application.logMessageReceived += watch;
+            bool logging = Debug.unityLogger.logEnabled;
+            Debug.unityLogger.logEnabled = true;
+            AppSession app = InRoom("SM_AC_Fish10");
+            try
+            {
+                Assert.True(app.WaitFor(() => ShownMap(app) != null), "no map shown");
+                string first = ShownMap(app);
+                FishScenes.FishServer.RoundSeconds = 30;
+                Assert.True(app.WaitFor(() => ShownMap(app) != null && ShownMap(app) != first, 45f), "no next round's map");
+                app.WaitFor(() => false, 3f);
+                Assert.Null(error);
+            }
+            finally
+            {
+                Debug.unityLogger.logEnabled = logging;
+                Application.logMessageReceived -= watch;
+                Close(app);
+            }
+        }
     }
 }

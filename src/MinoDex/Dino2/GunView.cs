@@ -255,7 +255,8 @@ namespace MinoDex.Dino2
 
         void RequestFire()
         {
-            if (curShootInterval < bulletShootInterval || pv == null)
+            // No shot over the credit: the own seat's balance must cover the bet.
+            if (curShootInterval < bulletShootInterval || pv == null || System.Array.Exists(pv.userList, u => u.playerId == thisSeatInfo.playerId && u.balance < BetValue))
             {
                 return;
             }

@@ -9,7 +9,7 @@ namespace MinoDex.Fish10
     /// One seat's gun. The own gun turns to the touch and asks PoolView to fire (tap, hold or auto);
     /// the bullet flies when the shot comes back from the server (PressFireButton). Other players'
     /// guns fire what the server reports (ThisGunFireBullet). Gun types: 1-2 bullets, 3 lock on a
-    /// chosen fish type, 4 drill, 5 laser; bombs and chain specials come from caught fish.
+    /// tapped fish, 4 drill, 5 laser; bombs and chain specials come from caught fish.
     /// </summary>
     public class GunView : MonoBehaviour
     {
@@ -113,15 +113,10 @@ namespace MinoDex.Fish10
                 return;
             }
 
-            if (lockedFishMode)
+            // Gun 3 fires at the fish the player taps (the tap lock), as the lock mode does.
+            if (lockedFishMode || thisGunType == 3)
             {
                 FollowTappedFish();
-                return;
-            }
-
-            if (thisGunType == 3)
-            {
-                FollowLockTarget();
                 return;
             }
 
@@ -309,21 +304,6 @@ namespace MinoDex.Fish10
             pv.UpdateOwnGunShoot(new GunShoot(thisSeatInfo.playerId, thisGunType, transform.localEulerAngles.z, BetValue));
         }
 
-        void FollowLockTarget()
-        {
-            if (lockTarget == null || lockTarget.isDeath || !lockTarget.gameObject.activeInHierarchy || (gameArea != null && !gameArea.IsValidTarget(lockTarget.fish.targetId)))
-            {
-                lockTarget = FindTarget();
-                ShowLightning(lockTarget != null ? lockTarget.transform : null);
-            }
-            if (lockTarget == null)
-            {
-                return;
-            }
-            AimAt(lockTarget.transform.position);
-            RequestFire();
-        }
-
         void FollowTappedFish()
         {
             if (Input.GetMouseButtonDown(0) && Camera.main != null)
@@ -352,22 +332,6 @@ namespace MinoDex.Fish10
                 AimAt(lockTarget.transform.position);
                 RequestFire();
             }
-        }
-
-        FishBehavior FindTarget()
-        {
-            if (selectedFishType < 0)
-            {
-                return null;
-            }
-            foreach (FishBehavior fb in FindObjectsOfType<FishBehavior>())
-            {
-                if (fb.fish != null && fb.FishType == selectedFishType && !fb.isDeath && (gameArea == null || gameArea.IsValidTarget(fb.fish.targetId)))
-                {
-                    return fb;
-                }
-            }
-            return null;
         }
 
         /// <summary>

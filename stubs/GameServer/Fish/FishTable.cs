@@ -34,12 +34,16 @@ namespace GameServer.Fish
         public const int BOSS_RATE = 40, WEAPON_RATE = 20;
         /// <summary>Special parameter of a chain catch, and how many more fish on screen the chain takes.</summary>
         public const int CHAIN_SPECIAL = 7, CHAIN_MORE = 3;
+        /// <summary>The gun a weapon fish gives its catcher: the drill.</summary>
+        public const int DRILL = 4;
 
         private class Seat
         {
             public int seatId;
             public FishAccount player;
             public int gunType = 1;
+            /// <summary>The gun held before the drill came (it comes back once the drill is fired).</summary>
+            public int gunBeforeDrill;
             public double angle;
             public double previousBet = FIRST_BET;
             public readonly Dictionary<string, Bullet> bullets = new Dictionary<string, Bullet>();
@@ -49,6 +53,8 @@ namespace GameServer.Fish
         {
             public double bet;
             public int gunType;
+            /// <summary>The fish the bullet has touched (the drill's reports count each fish once).</summary>
+            public readonly HashSet<int> touched = new HashSet<int>();
         }
 
         private class Group
@@ -200,6 +206,17 @@ namespace GameServer.Fish
             double angle = ParseDouble(angleText, seat.angle);
             int gunType = (int)ParseDouble(gunText, seat.gunType);
             double bet = ParseDouble(betText, 0);
+            if (gunType == DRILL && seat.gunType == DRILL && bet > 0 && !string.IsNullOrEmpty(bulletId))
+            {
+                // The drill a weapon fish gave fires once, for free (its catches are paid at the bet); then the
+                // seat's gun before it comes back (2,9), which ends the drill.
+                seat.angle = angle;
+                seat.bullets[bulletId] = new Bullet { bet = bet, gunType = DRILL };
+                Broadcast(2, 4, new object[] { player.id, angle, DRILL, bet, NumberOrText(bulletId), player.credit });
+                seat.gunType = seat.gunBeforeDrill;
+                Broadcast(2, 9, new object[] { player.id, seat.gunType });
+                return;
+            }
             if (bet <= 0 || bet > player.credit || string.IsNullOrEmpty(bulletId))
             {
                 server.Send(player, 0, 3, new Dictionary<string, object> { { "credit", player.credit } });
@@ -217,7 +234,8 @@ namespace GameServer.Fish
         /// Hit (2,5) [bulletId, "[targetId,...]"]: each fish the bullet touched is caught or not,
         /// the payouts are added to the credit, and everyone gets (2,5) [playerId, bulletId,
         /// credit, [[targetId, type, lifePoint, alive 1|0, payout, [special]]...], gunType]. A bullet
-        /// counts once; an unknown bullet is ignored. A chain fish caught (special 7) leads the list and
+        /// counts once (the drill's at each report); an unknown bullet is ignored. A weapon fish caught gives
+        /// the catcher the drill (2,9) [playerId, DRILL]. A chain fish caught (special 7) leads the list and
         /// takes CHAIN_MORE more plain fish on screen with it, every entry with special 7; each game
         /// gets the entries of the fish it was sent (FishSpecials), special 0 where it plays no chain.
         /// </summary>
@@ -227,11 +245,13 @@ namespace GameServer.Fish
             Bullet bullet;
             if (seat == null || bulletId == null || !seat.bullets.TryGetValue(bulletId, out bullet))
                 return;
-            seat.bullets.Remove(bulletId);
+            // The drill reports what it passes through as it goes: its bullet counts for each report.
+            if (bullet.gunType != DRILL)
+                seat.bullets.Remove(bulletId);
 
             double elapsed = Elapsed();
             List<Unit> hit = targetIds.Distinct()
-                .Where(id => units.ContainsKey(id))
+                .Where(id => units.ContainsKey(id) && bullet.touched.Add(id))
                 .Select(id => units[id])
                 .Where(u => u.alive && elapsed >= u.group.spawnTime - 2 && elapsed <= u.group.spawnTime + u.group.sustainTime + 5)
                 .ToList();
@@ -273,6 +293,13 @@ namespace GameServer.Fish
                     .Select(r => (object)new object[] { r.Key.targetId, TypeFor(specials, r.Key), RateOf(r.Key), r.Key.alive ? 1 : 0, r.Value, new object[] { chain && specials.chain ? CHAIN_SPECIAL : 0 } })
                     .ToList();
                 server.Send(member, 2, 5, new object[] { player.id, NumberOrText(bulletId), player.credit, seen, bullet.gunType });
+            }
+            if (seat.gunType != DRILL && results.Any(r => !r.Key.alive && r.Key.kind == WEAPON))
+            {
+                // A weapon fish caught gives its catcher the drill (2,9).
+                seat.gunBeforeDrill = seat.gunType;
+                seat.gunType = DRILL;
+                Broadcast(2, 9, new object[] { player.id, DRILL });
             }
         }
 
