@@ -1,6 +1,8 @@
 // Issue 19: the fish games' jobs that were stopped: the round change, Micro Fish's fish lists and auto fire, the gun-3
 // picker, the tap that locks a fish, Dino Hunter's catch, Dino Classic's paytable, firing and lobby credit, the Fish 5
 // volume and menu, no shot over the credit, the special fish caught and paid, and gun 3 locked on the chain fish and bosses.
+// Issue 28: gun 3 in Fish 5 (its lock buttons) and Fish 10 (the tapped fish), the weapon fish's drill, Dino Classic's gun 3,
+// Dino Hunter's credit check and Fish 10's round change.
 using System;
 using GameServer.Fish;
 using Player;
@@ -339,13 +341,13 @@ namespace Tests.Fish
                 Assert.True(app.WaitFor(() => caught, 60f), "no weapon fish caught");
                 app.Do("click AutoButton");
                 Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun4") && app.IsShown(Own + "/Gun/Drill"), 5f), "no drill");
+                // Fired, the drill goes off and the gun held before comes back.
                 Assert.True(app.WaitFor(() =>
                 {
                     if (Time.frameCount % 20 == 0) Engine.PressKey(KeyCode.Mouse0);
-                    return UnityEngine.Object.FindObjectsOfType<MinoDex.Fish.Fish_DrillBulletBehavior>().Length > 0;
-                }, 10f), "the drill did not fire");
-                // The gun held before comes back (the drill's catches may bring the next drill later).
-                Assert.True(app.WaitFor(() => !app.IsShown(Own + "/Gun/Gun4"), 5f), "the drill did not end");
+                    return !app.IsShown(Own + "/Gun/Gun4");
+                }, 10f), "the drill did not end");
+                Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<MinoDex.Fish.Fish_DrillBulletBehavior>());
                 string bet = app.TextOf(Own + "/Gun/Bet");
                 app.Do("click BetPlus");
                 Assert.NotEqual(bet, app.TextOf(Own + "/Gun/Bet"));
@@ -360,10 +362,11 @@ namespace Tests.Fish
             Application.LogCallback count = (message, stack, type) => { if (type == LogType.Exception) exceptions++; };
             Application.logMessageReceived += count;
             bool logging = Debug.unityLogger.logEnabled;
-            Debug.unityLogger.logEnabled = true;
             AppSession app = InRoom(FishScenes.DinoLobbyScene);
             try
             {
+                // The brand build keeps the code's logging off: exceptions are reported only with it on.
+                Debug.unityLogger.logEnabled = true;
                 Assert.True(app.WaitFor(() => app.TextOf("Lobby/Info/Username") == FishScenes.DirectPlayer), "not connected");
                 app.Do("click SelectMap1");
                 app.Do("click EnterMap1");
@@ -397,9 +400,9 @@ namespace Tests.Fish
                 app.Do("key Mouse0");
                 app.WaitFor(() => false, 2f);
                 Assert.Equal(5, ServerCredit());
-                MinoDex.Dino2.GunView own = Engine.Find(Own + "/Gun").GetComponent<MinoDex.Dino2.GunView>();
-                System.Reflection.FieldInfo gun = typeof(MinoDex.Dino2.Fish_BulletBehavior).GetField("gv", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MinoDex.Dino2.Fish_BulletBehavior>(), b => gun.GetValue(b) == own);
+                // No shot was sent (the data manager numbers each shot it sends from the sit-in's 0).
+                System.Reflection.FieldInfo sent = typeof(MinoDex.Dino2.FishDataManager).GetField("bulletId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                Assert.Equal(0L, sent.GetValue(UnityEngine.Object.FindObjectOfType<MinoDex.Dino2.FishDataManager>()));
             }
             finally { Close(app); }
         }
@@ -408,18 +411,30 @@ namespace Tests.Fish
         public void Fish10RoundChangeWithoutErrorLine()
         {
             string error = null;
-            Application.LogCallback watch = (message, stack, type) => { if (type == LogType.Error && message.Contains("index out of range")) error = message; };
+            Application.LogCallback watch = (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) error = message; };
             Application.logMessageReceived += watch;
             bool logging = Debug.unityLogger.logEnabled;
-            Debug.unityLogger.logEnabled = true;
-            AppSession app = InRoom("SM_AC_Fish10");
+            // Opened from the lobby's tile (its scene comes from the downloaded bundle).
+            AppSession app = new AppSession(lobby => FishScenes.StartServers(lobby));
             try
             {
+                app.LogInToLobby();
+                app.Do("click BtnFilterArcade");
+                Assert.True(app.WaitFor(() => app.TilePath("Fish Hunter 10") != null), string.Join(",", app.ShownTiles()));
+                for (int i = 0; i < 5 && app.SceneName != "SM_AC_Fish10"; i++)
+                {
+                    app.Do("click " + app.TilePath("Fish Hunter 10"));
+                    app.WaitForScene("SM_AC_Fish10", 4f);
+                }
                 Assert.True(app.WaitFor(() => ShownMap(app) != null), "no map shown");
                 string first = ShownMap(app);
+                // The brand build keeps the code's logging off: errors are reported only with it on.
+                Debug.unityLogger.logEnabled = true;
                 FishScenes.FishServer.RoundSeconds = 30;
                 Assert.True(app.WaitFor(() => ShownMap(app) != null && ShownMap(app) != first, 45f), "no next round's map");
-                app.WaitFor(() => false, 3f);
+                // The scene's music plays the next map's background clip.
+                string clip = "bgm" + (int.Parse(ShownMap(app).Substring(3)) - 1);
+                Assert.True(app.WaitFor(() => Array.Exists(Engine.Find("Sound/Music").GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == clip), 5f), "no " + clip + " playing");
                 Assert.Null(error);
             }
             finally
