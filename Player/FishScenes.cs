@@ -584,7 +584,8 @@ namespace Player
         /// <summary>
         /// The gun-3 (lightning lock) picker of every family but Fish10, hidden until its button opens it
         /// (`click LightningButton`; Fish5, Fish9: its bar's `lockButton`, and `unlockButton` drops the lock): one button per type
-        /// it locks on (`click LockType3`; 100 the bosses, 200 the weapon fish, 300/301 the chain fish) and `LockClose`.
+        /// it locks on (`click LockType3`; 100 the bosses, 200 the weapon fish, 300/301 the chain fish; Fish4, Fish5 and
+        /// Micro Fish: the plain types) and `LockClose`.
         /// </summary>
         static void SetupLightningPicker(GameObject game, string p, Component features, Component pool)
         {
