@@ -1,6 +1,8 @@
 // Issue 19: the fish games' jobs that were stopped: the round change, Micro Fish's fish lists and auto fire, the gun-3
 // picker, the tap that locks a fish, Dino Hunter's catch, Dino Classic's paytable, firing and lobby credit, the Fish 5
 // volume and menu, no shot over the credit, the special fish caught and paid, and gun 3 locked on the chain fish and bosses.
+// Issue 28: gun 3 in Fish 5 (its lock buttons) and Fish 10 (the tapped fish), the weapon fish's drill, Dino Classic's gun 3,
+// Dino Hunter's credit check and Fish 10's round change.
 using System;
 using GameServer.Fish;
 using Player;
@@ -271,6 +273,176 @@ namespace Tests.Fish
                 Assert.True(app.WaitFor(() => boss != null, 50f), "gun 3 caught no boss");
             }
             finally { Close(app); }
+        }
+
+        /// <summary>A fish of the family on screen (well inside the edges), or null.</summary>
+        static T OnScreen<T>(Func<T, bool> alive) where T : MonoBehaviour
+        {
+            return Array.Find(UnityEngine.Object.FindObjectsOfType<T>(), f => alive(f) && Mathf.Abs(f.transform.position.x) < 7f && Mathf.Abs(f.transform.position.y) < 4f);
+        }
+
+        [Fact]
+        public void Fish5Gun3LocksOnTheTypePickedAndUnlockStopsIt()
+        {
+            AppSession app = InRoom("SM_AC_Fish5");
+            try
+            {
+                app.Do("click WeaponButton");
+                app.Do("click WeaponButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                app.Do("click lockButton");
+                MinoDex.Fish5.FishBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = OnScreen<MinoDex.Fish5.FishBehavior>(f => f.fish != null && !f.isDeath)) != null), "no fish on screen");
+                app.Do("click LockType" + target.FishType);
+                Assert.False(app.IsShown("LightningClickView/LockType1"), "picker not closed");
+                Assert.True(app.WaitFor(() => ServerCredit() != FishServer.START_CREDIT, 20f), "gun 3 did not fire");
+                app.Do("click unlockButton");
+                app.WaitFor(() => false, 1f);
+                double unlocked = ServerCredit();
+                app.WaitFor(() => false, 3f);
+                Assert.Equal(unlocked, ServerCredit());
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void Fish10Gun3FiresAtTheTappedFish()
+        {
+            AppSession app = InRoom("SM_AC_Fish10");
+            try
+            {
+                app.Do("click WeaponButton");
+                app.Do("click WeaponButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                MinoDex.Fish10.FishBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = OnScreen<MinoDex.Fish10.FishBehavior>(f => f.fish != null && !f.isDeath)) != null), "no fish on screen");
+                Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+                app.Do("tap " + screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Assert.True(app.WaitFor(() => ServerCredit() != FishServer.START_CREDIT, 10f), "gun 3 did not fire at the tapped fish");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void WeaponFishGivesTheDrillThatFiresAndEnds()
+        {
+            // Every single fish dealt is a special one and every hit catches.
+            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
+            AppSession app;
+            try { app = InRoom(FishScenes.FishScene); }
+            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            try
+            {
+                FishScenes.FishServer.SpecialShare = 1;
+                FishScenes.FishServer.CertainCatch = true;
+                bool caught = false;
+                FishScenes.FishServer.Logger = line => { if (line.Contains("weapon fish") && line.Contains(" caught by " + FishScenes.DirectPlayer)) caught = true; };
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => caught, 60f), "no weapon fish caught");
+                app.Do("click AutoButton");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun4") && app.IsShown(Own + "/Gun/Drill"), 5f), "no drill");
+                // Fired, the drill goes off and the gun held before comes back.
+                Assert.True(app.WaitFor(() =>
+                {
+                    if (Time.frameCount % 20 == 0) Engine.PressKey(KeyCode.Mouse0);
+                    return !app.IsShown(Own + "/Gun/Gun4");
+                }, 10f), "the drill did not end");
+                Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<MinoDex.Fish.Fish_DrillBulletBehavior>());
+                string bet = app.TextOf(Own + "/Gun/Bet");
+                app.Do("click BetPlus");
+                Assert.NotEqual(bet, app.TextOf(Own + "/Gun/Bet"));
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void DinoClassicGun3OnATappedDinosaurWithoutException()
+        {
+            int exceptions = 0;
+            Application.LogCallback count = (message, stack, type) => { if (type == LogType.Exception) exceptions++; };
+            Application.logMessageReceived += count;
+            bool logging = Debug.unityLogger.logEnabled;
+            AppSession app = InRoom(FishScenes.DinoLobbyScene);
+            try
+            {
+                // The brand build keeps the code's logging off: exceptions are reported only with it on.
+                Debug.unityLogger.logEnabled = true;
+                Assert.True(app.WaitFor(() => app.TextOf("Lobby/Info/Username") == FishScenes.DirectPlayer), "not connected");
+                app.Do("click SelectMap1");
+                app.Do("click EnterMap1");
+                Assert.True(app.WaitForScene(FishScenes.DinoMapScene), "map not loaded");
+                Assert.True(app.WaitFor(() => app.TextOf(Own + "/User/Name") == FishScenes.DirectPlayer), "own seat not taken");
+                app.Do("click GunBase");
+                app.Do("click GunBase");
+                Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun3")), "gun 3 not shown");
+                MinoDex.Dino.Dino_UnitBehavior target = null;
+                Assert.True(app.WaitFor(() => (target = OnScreen<MinoDex.Dino.Dino_UnitBehavior>(d => !d.isDeath)) != null), "no dinosaur on screen");
+                Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+                app.Do("tap " + screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Assert.True(app.WaitFor(() => ServerCredit() != FishServer.START_CREDIT, 10f), "gun 3 did not fire at the tapped dinosaur");
+                Assert.Equal(0, exceptions);
+            }
+            finally
+            {
+                Debug.unityLogger.logEnabled = logging;
+                Application.logMessageReceived -= count;
+                Close(app);
+            }
+        }
+
+        [Fact]
+        public void DinoHunterTakesNoShotOverTheCredit()
+        {
+            AppSession app = InRoom("SM_AC_Dino2", credit: 5);
+            try
+            {
+                app.Do("click AutoButton");
+                app.Do("key Mouse0");
+                app.WaitFor(() => false, 2f);
+                Assert.Equal(5, ServerCredit());
+                // No shot was sent (the data manager numbers each shot it sends from the sit-in's 0).
+                System.Reflection.FieldInfo sent = typeof(MinoDex.Dino2.FishDataManager).GetField("bulletId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                Assert.Equal(0L, sent.GetValue(UnityEngine.Object.FindObjectOfType<MinoDex.Dino2.FishDataManager>()));
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
+        public void Fish10RoundChangeWithoutErrorLine()
+        {
+            string error = null;
+            Application.LogCallback watch = (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) error = message; };
+            Application.logMessageReceived += watch;
+            bool logging = Debug.unityLogger.logEnabled;
+            // Opened from the lobby's tile (its scene comes from the downloaded bundle).
+            AppSession app = new AppSession(lobby => FishScenes.StartServers(lobby));
+            try
+            {
+                app.LogInToLobby();
+                app.Do("click BtnFilterArcade");
+                Assert.True(app.WaitFor(() => app.TilePath("Fish Hunter 10") != null), string.Join(",", app.ShownTiles()));
+                for (int i = 0; i < 5 && app.SceneName != "SM_AC_Fish10"; i++)
+                {
+                    app.Do("click " + app.TilePath("Fish Hunter 10"));
+                    app.WaitForScene("SM_AC_Fish10", 4f);
+                }
+                Assert.True(app.WaitFor(() => ShownMap(app) != null), "no map shown");
+                string first = ShownMap(app);
+                // The brand build keeps the code's logging off: errors are reported only with it on.
+                Debug.unityLogger.logEnabled = true;
+                FishScenes.FishServer.RoundSeconds = 30;
+                Assert.True(app.WaitFor(() => ShownMap(app) != null && ShownMap(app) != first, 45f), "no next round's map");
+                // The scene's music plays the next map's background clip.
+                string clip = "bgm" + (int.Parse(ShownMap(app).Substring(3)) - 1);
+                Assert.True(app.WaitFor(() => Array.Exists(Engine.Find("Sound/Music").GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == clip), 5f), "no " + clip + " playing");
+                Assert.Null(error);
+            }
+            finally
+            {
+                Debug.unityLogger.logEnabled = logging;
+                Application.logMessageReceived -= watch;
+                Close(app);
+            }
         }
     }
 }
