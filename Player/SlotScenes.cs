@@ -59,8 +59,8 @@ namespace Player
                 Scene = Room7300Scene,
                 Category = 0,
                 Url = url,
-                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, (long)balance),
-                BalanceOf = playerId => { long b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
+                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, balance),
+                BalanceOf = playerId => { double b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
             lobby?.AddGame(new GameServer.LobbyGame
             {
@@ -69,8 +69,8 @@ namespace Player
                 Scene = Room4400Scene,
                 Category = 0,
                 Url = url,
-                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, (long)balance),
-                BalanceOf = playerId => { long b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
+                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, balance),
+                BalanceOf = playerId => { double b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
         }
 

@@ -134,10 +134,10 @@ namespace Player
                 Scene = scene,
                 Category = 0,
                 Url = server.G2ServiceUrl(ServerVersion(type)),
-                OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, (long)balance),
+                OnGameLogin = (token, playerId, balance) => server.AcceptTicket(token, playerId, balance),
                 BalanceOf = playerId =>
                 {
-                    long b = server.BalanceOf(playerId);
+                    double b = server.BalanceOf(playerId);
                     return b < 0 ? (double?)null : b;
                 },
             });

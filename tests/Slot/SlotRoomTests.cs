@@ -58,7 +58,7 @@ namespace Tests.Slot
             }
         }
 
-        static string Coins(long amount)
+        static string Coins(double amount)
         {
             return amount.ToString("###,###,###,##0");
         }
@@ -92,6 +92,35 @@ namespace Tests.Slot
                 app.WaitFor(() => false, 2.5f);
                 app.Do("click HomeButton");
                 Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not back, scene is " + app.SceneName);
+            }
+            finally
+            {
+                app.Dispose();
+                SlotScenes.StopServers();
+            }
+        }
+
+        [Fact]
+        public void LeavingTheRoomUnplayedBringsTheBalanceBackWithItsCents()
+        {
+            AppSession app = new AppSession(lobby => SlotScenes.StartServers(lobby));
+            try
+            {
+                // player1 holds 250.50.
+                app.LogInToLobby("player1", "pass111");
+                app.Do("click BtnFilterSlot");
+                app.Do("click \"Slot 7300\"");
+                if (!app.WaitForScene(SlotScenes.Room7300Scene, 5f)) app.Do("click \"Slot 7300\"");
+                Assert.True(app.WaitForScene(SlotScenes.Room7300Scene), "room not opened, scene is " + app.SceneName);
+                Assert.True(app.WaitFor(() => app.TextOf("CoinsBalance") == Coins(250)), "balance shows " + app.TextOf("CoinsBalance"));
+                app.WaitFor(() => false, 2.5f);
+                int asked = app.RequestCount("/lobby/playerinfo");
+                app.Do("click HomeButton");
+                Assert.True(app.WaitForScene("_newAppLobbyMobile"), "lobby not back, scene is " + app.SceneName);
+                // The lobby takes the balance back from the game.
+                Assert.True(app.WaitFor(() => app.RequestCount("/lobby/playerinfo") > asked), "balance not asked for");
+                app.WaitFor(() => false, 1f);
+                Assert.Equal("MYR 250.50", app.TextOf("txtPlayerWallets"));
             }
             finally
             {

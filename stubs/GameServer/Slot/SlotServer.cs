@@ -51,7 +51,7 @@ namespace GameServer.Slot
         public class Account
         {
             public string User;
-            public long Balance;
+            public double Balance;
             /// <summary>The account's state in each room (last reels, free spins): kept across game logins.</summary>
             public readonly Dictionary<string, RoomState> Rooms = new Dictionary<string, RoomState>();
         }
@@ -132,7 +132,7 @@ namespace GameServer.Slot
         }
 
         /// <summary>A game ticket from the lobby: logging in with it opens this player's account.</summary>
-        public void AcceptTicket(string ticket, string user, long balance)
+        public void AcceptTicket(string ticket, string user, double balance)
         {
             lock (gate)
             {
@@ -147,7 +147,7 @@ namespace GameServer.Slot
             }
         }
 
-        public long BalanceOf(string user)
+        public double BalanceOf(string user)
         {
             lock (gate)
             {
