@@ -72,6 +72,8 @@ namespace Player
                 OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, balance),
                 BalanceOf = playerId => { double b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
+            // Each settled spin of a lobby player goes in the lobby's ledger: the statement's turnover is what was bet.
+            if (server != null && lobby != null) server.SpinSettled += (playerId, gameId, bet, win) => lobby.RecordRound(playerId, bet, win);
         }
 
         public static void StopServers()

@@ -542,9 +542,19 @@ namespace GameServer
             LobbyGame game;
             if (!openedGames.TryGetValue(account, out game) || game.BalanceOf == null) return;
             double? balance = game.BalanceOf(account.PlayerId);
-            // The game's wins and losses since the last take-back go in the ledger (the statement reads them).
+            // What the game moved since the last take-back and did not report as a settled round goes in the ledger (the statement reads it).
             if (balance.HasValue && balance.Value != account.FundBalance)
                 Record(account, new LedgerEntry { Bet = Math.Max(0, account.FundBalance - balance.Value), Win = Math.Max(0, balance.Value - account.FundBalance) });
+        }
+
+        /// <summary>A game server's settled round (a spin) of a player, by player id: its bet and win go in the ledger as one game.</summary>
+        public void RecordRound(string playerId, double bet, double win)
+        {
+            lock (gate)
+            {
+                Account account = Accounts.Find(a => a.PlayerId == playerId);
+                if (account != null) Record(account, new LedgerEntry { Bet = bet, Win = win, Games = 1 });
+            }
         }
 
         // Files and pages: GET /download/thumbnails/{id}[_CN][_L].png, /download/thumbnails/at_{id}.unity3d,

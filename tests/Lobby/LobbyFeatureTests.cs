@@ -253,10 +253,10 @@ namespace Tests.Lobby
                 Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "room not opened, scene is " + app.SceneName);
                 Assert.True(app.WaitFor(() => app.TextOf("CoinsBalance") == "1,000"), "balance shows " + app.TextOf("CoinsBalance"));
                 app.WaitFor(() => false, 2.5f);
+                // Three 4s on line 1: a win of 9 on the bet of 20.
+                Player.SlotScenes.SlotServer.ForceNext = new[] { new[] { 5, 4, 6 }, new[] { 6, 4, 7 }, new[] { 7, 4, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
                 app.Do("click startSpinButton");
                 Assert.True(app.WaitFor(() => Array.FindAll(Player.SlotScenes.SlotServer.Requests(), r => r.EndsWith("/Spin")).Length == 1), "no spin");
-                double winLose = Player.SlotScenes.SlotServer.BalanceOf("P10001") - 1000;
-                Assert.NotEqual(0.0, winLose);
                 app.WaitFor(() => false, 3f);
                 app.Do("key Escape");
                 Assert.True(app.WaitForScene("_newAppLobbyMobile"), "not back in the lobby, scene is " + app.SceneName);
@@ -264,8 +264,9 @@ namespace Tests.Lobby
                 app.Do("click BtnStatement");
                 Assert.True(app.WaitFor(() => Engine.FindAll("Content/Data/RowData(Clone)").Count == 7), "no statement rows");
                 Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), app.TextOf("RowData(Clone)/Date/txt"));
-                Assert.Equal(winLose.ToString("###,###,###,##0.00"), app.TextOf("RowData(Clone)/WinLose/txt"));
-                Assert.Equal(Math.Max(0, -winLose).ToString("###,###,###,##0.00"), app.TextOf("RowData(Clone)/Turnover/txt"));
+                Assert.Equal("-11.00", app.TextOf("RowData(Clone)/WinLose/txt"));
+                // The turnover is what was bet.
+                Assert.Equal("20.00", app.TextOf("RowData(Clone)/Turnover/txt"));
             }
             finally
             {
