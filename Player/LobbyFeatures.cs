@@ -405,7 +405,8 @@ namespace Player
             AnnouncementDataController announcement = popup.AddComponent<AnnouncementDataController>();
             GameObject panel = Panel(popup, "AnnouncementPanel");
             Pages(announcement, panel, templates, "Announcement", "PageBullet");
-            Button btnEvents = TextButton(side, "BtnEventMessages", "Events", sideTexts, "lobby_events");
+            // The events button goes with the announcement object, which turns itself off once shown and in the brands without announcements.
+            Button btnEvents = TextButton(popup, "BtnEventMessages", "Events", sideTexts, "lobby_events");
             // The scene's onClick: the events button opens the announcements again.
             PersistentCalls.Add(btnEvents.onClick, announcement, "ShowPopup");
             Set(announcement, "eventMsgPopup", btnEvents.gameObject);

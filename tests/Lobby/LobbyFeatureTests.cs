@@ -334,6 +334,28 @@ namespace Tests.Lobby
         }
 
         [Fact]
+        public void BrandWithoutAnnouncementsShowsNoEventsButton()
+        {
+            // The klive22 build has no announcements: the events button goes with their object.
+            System.Reflection.FieldInfo configField = typeof(Configuration).GetField("currentAppLabelConfig", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object config = configField.GetValue(null);
+            System.Reflection.FieldInfo announcement = config.GetType().GetField("enableAnnouncement");
+            announcement.SetValue(config, false);
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    Assert.True(app.IsShown("BtnStatement"));
+                    Assert.False(app.IsShown("BtnEventMessages"));
+                }
+            }
+            finally
+            {
+                announcement.SetValue(config, true);
+            }
+        }
+
+        [Fact]
         public void BrandWithoutGiftsShowsNoGiftButton()
         {
             // The klive22 build has no gifts; the Player's live22a build has them.
