@@ -59,8 +59,8 @@ namespace Player
                 Scene = Room7300Scene,
                 Category = 0,
                 Url = url,
-                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, (long)balance),
-                BalanceOf = playerId => { long b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
+                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, balance),
+                BalanceOf = playerId => { double b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
             lobby?.AddGame(new GameServer.LobbyGame
             {
@@ -69,9 +69,11 @@ namespace Player
                 Scene = Room4400Scene,
                 Category = 0,
                 Url = url,
-                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, (long)balance),
-                BalanceOf = playerId => { long b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
+                OnGameLogin = (token, playerId, balance) => server?.AcceptTicket(token, playerId, balance),
+                BalanceOf = playerId => { double b = server == null ? -1 : server.BalanceOf(playerId); return b < 0 ? (double?)null : b; },
             });
+            // Each settled spin of a lobby player goes in the lobby's ledger: the statement's turnover is what was bet.
+            if (server != null && lobby != null) server.SpinSettled += (playerId, gameId, bet, win) => lobby.RecordRound(playerId, bet, win);
         }
 
         public static void StopServers()
