@@ -164,13 +164,13 @@ public class ErrorMessageManager : Singleton<ErrorMessageManager>, ILanguageMana
     }
 
     /// <summary>
-    /// Leaves inErrorMessage set, so no further popups show after going back to the lobby from this
-    /// instance.
+    /// Clears inErrorMessage and goes back to the lobby.
     /// </summary>
     void PromptErrorBackToLobby()
     {
         Time.timeScale = 1.0f;
         ShowPopUp();
+        inErrorMessage = false;
         m_gameHelper.BackToLobby();
     }
 

@@ -189,6 +189,28 @@ namespace Tests.SlotG2
         }
 
         [Fact]
+        public void TooFewCoinsAgainAfterBackToLobbyShowsTheDialog()
+        {
+            AppSession app = EnterRoom();
+            try
+            {
+                app.Do("click PlayController/slotMachineMaxButton");
+                Spin(app, NoWin);
+                app.Do("click PlayController/SpinButton");
+                Assert.True(app.WaitFor(() => app.IsShown("ErrorMessage/errorObject/content/button3"), 5f), "no error dialog");
+                app.Do("click ErrorMessage/errorObject/content/button3");
+                Assert.True(app.WaitFor(() => app.SceneName != SlotScenesG2.Room5000Scene, 10f), "still in the room");
+                // The room entered again: a second refused spin shows the dialog again.
+                SceneManager.LoadScene(SlotScenesG2.Room5000Scene);
+                Assert.True(app.WaitFor(() => app.IsShown("PlayController/SpinButton"), 10f), "the room did not get ready");
+                app.Do("click PlayController/slotMachineMaxButton");
+                app.Do("click PlayController/SpinButton");
+                Assert.True(app.WaitFor(() => app.IsShown("ErrorMessage/errorObject/content/text"), 5f), "no second error dialog");
+            }
+            finally { Close(app); }
+        }
+
+        [Fact]
         public void BetGoesDownAfterMaxBet()
         {
             AppSession app = EnterRoom();
