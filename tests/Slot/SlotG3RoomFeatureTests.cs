@@ -82,7 +82,8 @@ namespace Tests.Slot
                 Assert.True(app.WaitForScene("_newAppLoginMobile"));
                 Enter(app);
                 Assert.True(app.WaitFor(() => app.IsShown("PreFreeSpinFight/FightButton"), 10f), "the pending fight did not come back");
-                Assert.Equal(0, Count("FreeSpin"));
+                // No free spin is asked for while the fight is pending, so no error panel opens over it.
+                Assert.False(app.WaitFor(() => Count("FreeSpin") > 0 || app.IsShown("ErrorMessage/ErrorPanel(Clone)"), 3f), "free spin asked for before the fight");
                 app.Do("click FightButton");
                 Assert.True(app.WaitFor(() => Count("PreFreeSpin") == 1, 30f), "no PreFreeSpin request");
                 // A five of a kind in the free spins (the trigger's wilds stay) waits for its collect click.

@@ -758,9 +758,10 @@ namespace ValbeTia.SlotMachine.UnityUI
                 SwitchLayout(MainLayoutHandler.Layout.Normal);
                 UpdateDispatcherEvent(SlotMachineEvent.Generic_FreeSpinEnded, new object[] { accumulatedFreeSpinWin });
             }
-            // Without a free-spin starter pop-out configured, a free-spin award still starts the free spins.
+            // Without a free-spin starter pop-out configured, a free-spin award still starts the free spins (not while a
+            // pre-free-spin choice is pending, mode 2: its end starts them).
             if (mainLayoutHandler.CurrentLayout == MainLayoutHandler.Layout.Normal && slotDataHandler.IsFreeSpinMode && slotDataHandler.remainingFreeSpinCount > 0
-                && slotDataHandler.GetFreeSpinDataClone.freeSpinExecutedCount == 0)
+                && slotDataHandler.GetFreeSpinDataClone.freeSpinExecutedCount == 0 && slotDataHandler.GetFreeSpinDataClone.mode != 2)
             {
                 accumulatedFreeSpinWin = 0;
                 SwitchLayout(MainLayoutHandler.Layout.FreeSpin);
