@@ -19,6 +19,35 @@ namespace Tests.SlotG2
         }
 
         [Fact]
+        public void ScattersSpinWithTheRoomsOwnRules()
+        {
+            AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); SlotScenesG2.StartServers(lobby); });
+            try
+            {
+                Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                UnityEngine.SceneManagement.SceneManager.LoadScene(SlotScenesG2.Room06Scene);
+                Assert.True(app.WaitFor(() => app.TextOf("PlayController/TotalBet") == "3" && app.IsShown("PlayController/SpinButton"), 10f), "the room did not get ready");
+                // Three of symbol 2, a scatter elsewhere: room 06 has none, so they award no free spins and the next spin is taken.
+                int[][] grid = { new[] { 2, 7, 8 }, new[] { 8, 2, 9 }, new[] { 9, 10, 2 }, new[] { 10, 9, 7 }, new[] { 7, 8, 9 } };
+                long win = SlotScenes.SlotServer.Room("06").Evaluate(grid, 1, 3, 1).LineWin;
+                for (int i = 0; i < 2; i++)
+                {
+                    SlotScenes.SlotServer.ForceNext = grid;
+                    app.Do("click PlayController/SpinButton");
+                    Assert.True(app.WaitFor(() => Number(app, "TopBar/balanceText") == 100000 - 3 * (i + 1) + win * (i + 1) && app.IsShown("PlayController/SpinButton"), 15f), "balance " + app.TextOf("TopBar/balanceText"));
+                }
+                Assert.Equal(0, SlotScenes.SlotServer.Requests().Count(r => r.EndsWith("/FreeSpin")));
+            }
+            finally
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene("_newAppLoginMobile");
+                app.WaitForScene("_newAppLoginMobile");
+                app.Dispose();
+                SlotScenes.StopServers();
+            }
+        }
+
+        [Fact]
         public void BonusPickFromTheLobbyPaysIntoTheBalance()
         {
             AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); SlotScenesG2.StartServers(lobby); });

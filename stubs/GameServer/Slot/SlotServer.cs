@@ -166,7 +166,13 @@ namespace GameServer.Slot
             lock (gate)
             {
                 SlotRoomSpec spec;
-                if (!Rooms.TryGetValue(slotId, out spec))
+                int number;
+                // The G2/G1 spin requests carry the room id as a number (SpinManager: int.Parse(GameId)): "06" comes as 6.
+                if (!Rooms.TryGetValue(slotId, out spec) && int.TryParse(slotId, out number))
+                {
+                    foreach (SlotRoomSpec room in Rooms.Values) if (int.TryParse(room.SlotId, out int id) && id == number) spec = room;
+                }
+                if (spec == null)
                 {
                     spec = new SlotRoomSpec(slotId);
                     spec.LineBase = IsG3(slotId) ? 1 : 0;
