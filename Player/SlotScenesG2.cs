@@ -217,7 +217,25 @@ namespace Player
             Set(room, "playController", playBar);
             BetButtons(Child(playBar.gameObject, "Bet"));
             Set(room, "freeSpinPlayController", FreeSpinBar(Child(root, "FreeSpinController"), T(G2 + "SM_FreeSpinControllerManagerV3")));
-            Help(root, TopBar(root), T(G2 + "Game.Room3000HelpManager"), 8);
+            // The help's titles take the room's language when it wakes: texts on EasyFont meshes, title images on tk2d sprites.
+            Help(root, TopBar(root), T(G2 + "Game.Room3000HelpManager"), 8, help =>
+            {
+                foreach (string text in new[] { "titleWild", "titleGamingTerm", "titlePaytableWild", "titlePaytableWildDescription", "titleExpandable",
+                    "descriptionExpandable", "titlePaytableFreeSpins", "retriggerDescription", "titleJackpot", "titleJackpotDescription", "titleJackpotGame",
+                    "titleJackpotGameDescription", "titleTermAndCondition", "titlePaytableJackpotTitle", "titlePaytableJackpotDescription",
+                    "titlePaytableTotalBet", "titlePaytableGrand", "titlePaytableMajor", "titlePaytableMinor", "titlePaytableMini" })
+                {
+                    Give(help, text, typeof(EasyFontTextMesh));
+                }
+                Set(help, "scatterDescription", new[] { Child(help.gameObject, "scatterDescription1"), Child(help.gameObject, "scatterDescription2") });
+                foreach (GameObject go in (GameObject[])Get(help, "scatterDescription")) go.AddComponent<EasyFontTextMesh>();
+                foreach (string image in new[] { "titleWildTextImg", "titleBonusImg", "titleFreeSpinTextImg", "titleScatterTextImg", "titleJackpotTextImg",
+                    "titleJackpotGameTextImg", "titleGamingTermsTextImg", "titleProgresiveTextImg", "bonusGame", "titleExpandingWildTextImg" })
+                {
+                    Give(help, image, typeof(tk2dSprite));
+                }
+                ((GameObject)Get(help, "closeButton")).AddComponent<tk2dSprite>();
+            });
             ErrorDialog();
             PopUps3000(Child(root, "PopUp"));
             GameObject bigWin = Child(root, "BigWin");
@@ -233,7 +251,7 @@ namespace Player
         /// (its click wired to Show(true) in the scene) is pressed; its next, previous and close buttons turn the pages,
         /// the first page showing. A feature opens it at its own page.
         /// </summary>
-        static void Help(GameObject root, Component topBar, Type helpType, int pages)
+        static void Help(GameObject root, Component topBar, Type helpType, int pages, Action<Component> content = null)
         {
             GameObject holder = Child(root, "Help");
             holder.transform.localPosition = new Vector3(0f, 3.5f, 0f);
@@ -250,6 +268,7 @@ namespace Player
             {
                 Give(help, button, typeof(Button));
             }
+            if (content != null) content(help);
             holder.SetActive(true);
             System.Reflection.MethodInfo show = helpType.GetMethod("Show", new[] { typeof(bool) });
             Give(topBar, "helpButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => show.Invoke(help, new object[] { true }));
@@ -470,7 +489,6 @@ namespace Player
             Component game = holder.AddComponent(gameType);
             // The board is the game's jackpotGame: shown while the game plays, hidden when it ends.
             GameObject board = Child(holder, "Board");
-            board.SetActive(false);
             Set(game, "jackpotGame", board);
             GameObject[] pieces = new GameObject[count];
             for (int i = 0; i < count; i++)
@@ -484,6 +502,7 @@ namespace Player
                 // The pieces show their art from the start (a language change swaps a prize's tier art by its name).
                 foreach (Image image in pieces[i].GetComponentsInChildren<Image>()) image.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
             }
+            board.SetActive(false);
             Set(game, "selectionHolder", pieces);
             // The tier art of each sprite set the game has (one per language, the pick effect's), a sprite per tier.
             Type setType = T(G2 + "Game.JackpotGameManagerV2+CollectableSprite");

@@ -151,6 +151,35 @@ namespace Tests.SlotG2
         }
 
         [Fact]
+        public void RoomsOpenWithoutExceptions()
+        {
+            AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); SlotScenesG2.StartServers(lobby); });
+            int exceptions = 0;
+            Application.LogCallback count = (message, stack, type) => { if (type == LogType.Exception) exceptions++; };
+            Application.logMessageReceived += count;
+            // The brand build keeps the code's logging off: exceptions are reported only with it on.
+            bool logging = Debug.unityLogger.logEnabled;
+            Debug.unityLogger.logEnabled = true;
+            try
+            {
+                Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                // Entering hands each room's language to its jackpot game and help pages.
+                foreach (string scene in new[] { SlotScenesG2.Room5000Scene, SlotScenesG2.Room3000Scene })
+                {
+                    SceneManager.LoadScene(scene);
+                    Assert.True(app.WaitFor(() => app.SceneName == scene && !string.IsNullOrEmpty(app.TextOf("PlayController/TotalBet")) && app.IsShown("PlayController/SpinButton"), 10f), scene + " did not get ready");
+                }
+                Assert.Equal(0, exceptions);
+            }
+            finally
+            {
+                Debug.unityLogger.logEnabled = logging;
+                Application.logMessageReceived -= count;
+                Close(app);
+            }
+        }
+
+        [Fact]
         public void HelpPagesOpenTurnAndClose()
         {
             AppSession app = EnterRoom();
