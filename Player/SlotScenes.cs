@@ -671,17 +671,37 @@ namespace Player
             Set(actionBar, "actionSpriteReferences", ToArray(T(t + "TournamentActionBarController+ActionSpriteReference"), actions));
             Set(board, "actionBarController", actionBar);
 
+            // The reward panel: its transition fades a graphic of its own.
+            GameObject reward = Child(go, "RewardPanel");
+            Component rewardPanel = reward.AddComponent(T(t + "TournamentRewardPanelController"));
+            ValbeTia.Utils.UI.UITransitionHandler rewardFade = reward.AddComponent<ValbeTia.Utils.UI.UITransitionHandler>();
+            rewardFade.graphicFadeTransitionExecutor = new ValbeTia.Utils.UI.UITransitionHandler.GraphicFadeTransitionExecutor { graphic = reward.AddComponent<UnityEngine.UI.Image>() };
+            Set(rewardPanel, "transitionHandler", rewardFade);
+            Set(board, "rewardPanelController", rewardPanel);
+
             // The result panel shown at the time-out: the won and lost lines (a line's text is the rank's format where no
-            // language key gives one), the player's name and prize, and the button that leaves the room.
+            // language key gives one), the player's name and prize, and the button that leaves the room. The won lines and
+            // prize are a group the panel turns on for a win, the lost lines one it turns on for a loss.
             GameObject result = Child(go, "ResultPanel");
             result.SetActive(false);
             Component resultPanel = result.AddComponent(T(t + "TournamentResultPanelController"));
+            GameObject won = Child(result, "Won");
+            GameObject lost = Child(result, "Lost");
+            won.SetActive(false);
+            lost.SetActive(false);
+            object triggers = New(t + "TournamentResultPanelController+TriggerEvent");
+            foreach (string e in new[] { "OnPlayerWin", "OnPlayerNotWin" }) Set(triggers, e, new UnityEngine.Events.UnityEvent());
+            PersistentCalls.Add((UnityEngine.Events.UnityEvent)Get(triggers, "OnPlayerWin"), won, "SetActive", true);
+            PersistentCalls.Add((UnityEngine.Events.UnityEvent)Get(triggers, "OnPlayerNotWin"), lost, "SetActive", true);
+            Set(resultPanel, "triggerEvent", triggers);
             object texts = New(t + "TournamentResultPanelController+TextHandler");
-            foreach (string line in new[] { "loadingText", "loadingButtonText", "wonTextSection2", "loseTextSection1", "loseTextSection3" }) Set(texts, line, Label(result, line, ""));
-            Set(texts, "wonTextSection1", Label(result, "wonTextSection1", "Rank {0}"));
-            Set(texts, "loseTextSection2", Label(result, "loseTextSection2", "Rank {0}"));
+            foreach (string line in new[] { "loadingText", "loadingButtonText" }) Set(texts, line, Label(result, line, ""));
+            Set(texts, "wonTextSection2", Label(won, "wonTextSection2", ""));
+            foreach (string line in new[] { "loseTextSection1", "loseTextSection3" }) Set(texts, line, Label(lost, line, ""));
+            Set(texts, "wonTextSection1", Label(won, "wonTextSection1", "Rank {0}"));
+            Set(texts, "loseTextSection2", Label(lost, "loseTextSection2", "Rank {0}"));
             Set(texts, "nameText", new[] { Label(result, "PlayerName", "") });
-            Set(texts, "winAmountText", new[] { Label(result, "Prize", "") });
+            Set(texts, "winAmountText", new[] { Label(won, "Prize", "") });
             Set(resultPanel, "textHandler", texts);
             Set(resultPanel, "confirmButtons", new[] { TextButton(result, "ResultConfirmButton", "OK") });
             Set(board, "resultPanelController", resultPanel);

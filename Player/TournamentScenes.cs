@@ -181,6 +181,7 @@ namespace Player
                 server = null;
                 if (spinSource != null) spinSource.SpinSettled -= spinListener;
                 spinSource = null;
+                if (FishScenes.FishServer != null) FishScenes.FishServer.ShotPaid = null;
                 Environment.SetEnvironmentVariable("TOURNAMENT_SERVER_URL", null);
                 Environment.SetEnvironmentVariable("STAR_RANK_SERVER_URL", null);
                 Environment.SetEnvironmentVariable("STAR_RANK_SERVICE_PATH", null);
@@ -230,6 +231,12 @@ namespace Player
                 tournament.AddTurnover(new TournamentState.PlayerInfo { PlayerId = playerId, DisplayName = account.DisplayName, Currency = account.Currency }, bet);
             };
             if (spinSource != null) spinSource.SpinSettled += spinListener;
+            // The fish server reports each paid shot's bet to the same turnover.
+            if (FishScenes.FishServer != null) FishScenes.FishServer.ShotPaid = (playerId, bet) =>
+            {
+                GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
+                if (account != null) tournament.AddTurnover(new TournamentState.PlayerInfo { PlayerId = playerId, DisplayName = account.DisplayName, Currency = account.Currency }, (long)bet);
+            };
 
             tournament.GameUrlFor = gameId =>
             {
@@ -855,7 +862,13 @@ namespace Player
             Set(detail, "prefabTournamentSessionGameDetail", SessionGameDetailPrefab());
             Set(detail, "prefabTournamentSessionPagination", Prefab<RectTransform>("TournamentSessionPagination").gameObject);
             ScrollRect scroll = (ScrollRect)Get(detail, "srContentScrollRect");
-            if (scroll.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>() == null) scroll.gameObject.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            if (scroll.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>() == null)
+            {
+                // Its pages turn with arrow buttons, as the game list's do.
+                UnityEngine.UI.Extensions.HorizontalScrollSnap snap = scroll.gameObject.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+                snap.NextButton = TextButton(scroll.gameObject, "NextButton", ">").gameObject;
+                snap.PrevButton = TextButton(scroll.gameObject, "PrevButton", "<").gameObject;
+            }
             return Dress(detail.gameObject);
         }
 

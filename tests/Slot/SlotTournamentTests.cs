@@ -1,6 +1,6 @@
 // Issue 7 (G3 in-game tournament): a G3 room joined from the lobby's TTM tournament (its manager alive) shows the
 // tournament's leaderboard, fed by the manager's leaderboard polls: rows, own rank, players, time left; a win played in
-// the room reaches the player's row.
+// the room reaches the player's row. Issue 30: the room opens with no exception line.
 using Player;
 using ValbeTia.SlotMachine.UnityUI;
 using Xunit;
@@ -39,6 +39,55 @@ namespace Tests.Slot
                     SlotScenes.SlotServer.ForceNext = new[] { new[] { 5, 4, 6 }, new[] { 6, 4, 7 }, new[] { 7, 4, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
                     app.Do("click startSpinButton");
                     Assert.True(app.WaitFor(() => PlayerRowCoins(app) > 0), "score not shown: " + PlayerRowCoins(app));
+                }
+            }
+            finally
+            {
+                TournamentScenes.StopServers();
+                SlotScenes.StopServers();
+            }
+        }
+
+        // The TTM tournament's challenger room (4400) joined from the lobby, idle with its leaderboard.
+        static SlotMachineController JoinChallengerRoom(AppSession app)
+        {
+            app.LogInToLobby();
+            app.Do("click BtnFilterTournament");
+            Assert.True(app.WaitFor(() => app.ShownTiles().Contains("TTM Tournament"), 5f), string.Join(",", app.ShownTiles()));
+            app.Do("click \"TTM Tournament\"");
+            if (!app.WaitForScene(TournamentScenes.TTMTournamentScene, 5f))
+                app.Do("click \"TTM Tournament\"");
+            Assert.True(app.WaitForScene(TournamentScenes.TTMTournamentScene), "scene is " + app.SceneName);
+            Assert.True(app.WaitFor(() => UnityEngine.StandIn.Engine.Find("BtnJoinCHALLENGER").GetComponent<UnityEngine.UI.Button>().interactable), "join not offered");
+            app.Do("click BtnJoinCHALLENGER");
+            Assert.True(app.WaitForScene(SlotScenes.Room4400Scene), "scene is " + app.SceneName);
+            SlotMachineController slot = UnityEngine.StandIn.Engine.Find(SlotScenes.Room4400Scene).GetComponent<SlotMachineController>();
+            Assert.True(app.WaitFor(() => slot.CurrentState == SlotMachineController.SlotMachineState.Idle && !string.IsNullOrEmpty(app.TextOf(Board + "Rank"))), "no leaderboard");
+            return slot;
+        }
+
+        // The log's lines while the action runs, with the code's logging on (the brand build turns it off at the start).
+        static System.Collections.Generic.List<string> Logged(System.Action action)
+        {
+            var lines = new System.Collections.Generic.List<string>();
+            UnityEngine.Application.LogCallback log = (message, stack, type) => lines.Add(type + " " + message);
+            UnityEngine.Application.logMessageReceived += log;
+            UnityEngine.Debug.unityLogger.logEnabled = true;
+            try { action(); }
+            finally { UnityEngine.Application.logMessageReceived -= log; }
+            return lines;
+        }
+
+        [Fact]
+        public void RoomOpensWithoutAnException()
+        {
+            try
+            {
+                using (AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); TournamentScenes.StartServers(lobby); }))
+                {
+                    Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                    var lines = Logged(() => { JoinChallengerRoom(app); app.WaitFor(() => false, 1f); });
+                    Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
                 }
             }
             finally

@@ -1,7 +1,7 @@
 // Issue 21 (tournaments after joining): the grand tournament's start opens its room, which plays with its in-room
 // leaderboard; after a session closes, the Slot Tournament shows the player's result popup, the history row of the
 // session played and the session's card; a TTM room shows the result panel at its time-out; a TTM visit after a
-// closed session lists that session and joins a room again.
+// closed session lists that session and joins a room again; a losing player's result panel shows only the lost lines.
 using System;
 using BriveMex;
 using BriveMex.Tournament;
@@ -170,11 +170,32 @@ namespace Tests.Tournament
                     Server.AddSpin("P10001", "Demo", room.GameId, 1, 1000000);
                     long prize = Server.State.Prize(room.Type, 1, room.Entries.Count);
                     Server.CloseCurrentSession();
-                    Assert.True(app.WaitFor(() => app.TextOf("ResultPanel/wonTextSection1") == "Congratulations! You are number 1"), "result not shown: " + app.TextOf("ResultPanel/wonTextSection1"));
-                    Assert.Equal(prize.ToString(), app.TextOf("ResultPanel/Prize"));
+                    Assert.True(app.WaitFor(() => app.TextOf("ResultPanel/Won/wonTextSection1") == "Congratulations! You are number 1"), "result not shown: " + app.TextOf("ResultPanel/Won/wonTextSection1"));
+                    Assert.Equal(prize.ToString(), app.TextOf("ResultPanel/Won/Prize"));
                     Assert.Equal("Demo", app.TextOf("ResultPanel/PlayerName"));
                     app.Do("click ResultConfirmButton");
                     Assert.True(app.WaitForScene("_newAppLobbyMobile"), "scene is " + app.SceneName);
+                }
+            }
+            finally { Stop(); }
+        }
+
+        [Fact]
+        public void TtmRoomShowsALoserOnlyTheLostLines()
+        {
+            try
+            {
+                using (AppSession app = InLobby())
+                {
+                    OpenFromTile(app, "TTM Tournament", TournamentScenes.TTMTournamentScene);
+                    Assert.True(app.WaitFor(() => Interactable("BtnJoinCHALLENGER")), "join not offered");
+                    app.Do("click BtnJoinCHALLENGER");
+                    EnteredRoom(app, SlotScenes.Room4400Scene);
+                    // The player, with no score, ends behind the prize ranks.
+                    Server.CloseCurrentSession();
+                    Assert.True(app.WaitFor(() => app.TextOf("ResultPanel/Lost/loseTextSection1") == "So close!"), "result not shown");
+                    Assert.Matches(@"^You finished number \d+$", app.TextOf("ResultPanel/Lost/loseTextSection2"));
+                    Assert.False(app.IsShown("ResultPanel/Won"));
                 }
             }
             finally { Stop(); }

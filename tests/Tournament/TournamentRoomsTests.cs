@@ -1,7 +1,8 @@
 // Issue 24 (tournaments): the MINI tournament from its lobby entry (event-page lobby, tournament scene, player
 // settings, join) plays its room's game and the spins raise the score; a player's bets raise the fish tile's ticket
 // progress; a TTM room other than the first is reached from the room header, and its G2 game's spins count in it;
-// a TTM room's leaderboard page and the top bar's back button; the result popup's texts.
+// a TTM room's leaderboard page and the top bar's back button; the result popup's texts. Issue 30: fish shots raise
+// the fish tile's ticket progress too.
 using System.Linq;
 using BriveMex;
 using UnityEngine;
@@ -149,6 +150,35 @@ namespace Tests.Tournament
                 }
             }
             finally { Stop(); }
+        }
+
+        [Fact]
+        public void FishShotsRaiseTheFishTilesTicketProgress()
+        {
+            try
+            {
+                using (AppSession app = new AppSession(lobby => { Player.FishScenes.StartServers(lobby); Player.TournamentScenes.StartServers(lobby); }))
+                {
+                    app.LogInToLobby();
+                    OpenTile(app, "BtnFilterArcade", "Fish Hunter", "8001", Player.FishScenes.FishScene);
+                    Assert.True(app.WaitFor(() => app.TextOf("SeatHolder/Seat1/User/Holder/Name") != null), "own seat not taken");
+                    double credit = Player.FishScenes.FishServer.GetCredit("P10001");
+                    // Shots of 10 of the goal of 1,000.
+                    Assert.True(app.WaitFor(() =>
+                    {
+                        if (Time.frameCount % 20 == 0) UnityEngine.StandIn.Engine.PressKey(KeyCode.Mouse0);
+                        return Player.FishScenes.FishServer.GetCredit("P10001") < credit;
+                    }), "no shot");
+                    app.Do("key Escape");
+                    Assert.True(app.WaitForScene("_newAppLobbyMobile"), "scene is " + app.SceneName);
+                    Assert.True(app.WaitFor(() => !app.IsShown("PopupParent(Clone)/LoadingPanel")), "lobby still loading");
+                    app.Do("click BtnFilterTournament");
+                    Assert.True(app.WaitFor(() => app.TilePath("Fish Tournament") != null, 5f), string.Join(",", app.ShownTiles()));
+                    string tile = app.TilePath("Fish Tournament");
+                    Assert.True(app.WaitFor(() => app.TextOf(tile + "/Container/Info/TileInfo/TxtTourProgress") is string p && p.EndsWith("%") && p != "0%"), "progress " + app.TextOf(tile + "/Container/Info/TileInfo/TxtTourProgress"));
+                }
+            }
+            finally { Stop(); Player.FishScenes.StopServers(); }
         }
 
         [Fact]

@@ -76,6 +76,9 @@ namespace GameServer.Fish
         /// <summary>Where log lines go (standard output by default).</summary>
         public Action<string> Logger { get; set; }
 
+        /// <summary>Told each shot's bet a player paid (username, bet), for a lobby that counts its players' bets.</summary>
+        public Action<string, double> ShotPaid { get; set; }
+
         /// <param name="seed">seed of the tables' random generators (fish and catches)</param>
         /// <param name="httpPort">0 picks a free port</param>
         /// <param name="tcpPort">0 picks a free port</param>

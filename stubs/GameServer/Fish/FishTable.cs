@@ -207,6 +207,7 @@ namespace GameServer.Fish
             }
 
             player.credit -= bet;
+            if (!player.isBot && server.ShotPaid != null) server.ShotPaid(player.username, bet);
             seat.angle = angle;
             seat.previousBet = bet;
             seat.bullets[bulletId] = new Bullet { bet = bet, gunType = gunType };

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent with runtime listeners and no-argument persistent calls really invoked).
+// Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent with runtime listeners and persistent calls (no argument or a bool) really invoked).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -45,6 +45,9 @@ namespace UnityEngine.Events
             [SerializeField] internal Object m_Target;
             [SerializeField] internal string m_MethodName;
             [SerializeField] internal UnityEventCallState m_CallState = UnityEventCallState.RuntimeOnly;
+            // A static bool argument (PersistentListenerMode.Bool), as the inspector gives GameObject.SetActive.
+            [SerializeField] internal PersistentListenerMode m_Mode = PersistentListenerMode.Void;
+            [SerializeField] internal bool m_BoolArgument;
         }
         [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
@@ -54,8 +57,9 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
                 if (call.m_CallState == UnityEventCallState.Off || call.m_Target == null) continue;
-                MethodInfo m = GetValidMethodInfo(call.m_Target, call.m_MethodName, Type.EmptyTypes);
-                if (m != null) m.Invoke(call.m_Target, null);
+                bool withBool = call.m_Mode == PersistentListenerMode.Bool;
+                MethodInfo m = GetValidMethodInfo(call.m_Target, call.m_MethodName, withBool ? new[] { typeof(bool) } : Type.EmptyTypes);
+                if (m != null) m.Invoke(call.m_Target, withBool ? new object[] { call.m_BoolArgument } : null);
             }
         }
 
@@ -146,6 +150,15 @@ namespace UnityEngine.StandIn
             call.m_Target = target;
             call.m_MethodName = methodName;
             unityEvent.m_PersistentCalls.Add(call);
+        }
+
+        /// <summary>The same with a static bool argument (GameObject.SetActive(true), say).</summary>
+        public static void Add(UnityEngine.Events.UnityEventBase unityEvent, Object target, string methodName, bool argument)
+        {
+            Add(unityEvent, target, methodName);
+            UnityEngine.Events.UnityEventBase.PersistentCall call = unityEvent.m_PersistentCalls[unityEvent.m_PersistentCalls.Count - 1];
+            call.m_Mode = UnityEngine.Events.PersistentListenerMode.Bool;
+            call.m_BoolArgument = argument;
         }
     }
 }
