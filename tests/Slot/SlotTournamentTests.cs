@@ -1,6 +1,7 @@
 // Issue 7 (G3 in-game tournament): a G3 room joined from the lobby's TTM tournament (its manager alive) shows the
 // tournament's leaderboard, fed by the manager's leaderboard polls: rows, own rank, players, time left; a win played in
-// the room reaches the player's row. Issue 30: the room opens with no exception line.
+// the room reaches the player's row. Issue 30: the room opens with no exception line; a jackpot fight left open over the
+// session's close ends in the result panel.
 using Player;
 using ValbeTia.SlotMachine.UnityUI;
 using Xunit;
@@ -88,6 +89,47 @@ namespace Tests.Slot
                     Assert.True(app.WaitForScene("_newAppLoginMobile"));
                     var lines = Logged(() => { JoinChallengerRoom(app); app.WaitFor(() => false, 1f); });
                     Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+                }
+            }
+            finally
+            {
+                TournamentScenes.StopServers();
+                SlotScenes.StopServers();
+            }
+        }
+
+        [Fact]
+        public void JackpotFightOpenAtTheCloseEndsInTheResultPanel()
+        {
+            try
+            {
+                using (AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); TournamentScenes.StartServers(lobby); }))
+                {
+                    Assert.True(app.WaitForScene("_newAppLoginMobile"));
+                    var lines = Logged(() =>
+                    {
+                        JoinChallengerRoom(app);
+                        app.WaitFor(() => false, 2.5f);
+                        // Jackpot symbols (11) on reels 1 to 3 open the jackpot fight; the session closes while it is open.
+                        SlotScenes.SlotServer.ForceNext = new[] { new[] { 11, 5, 6 }, new[] { 11, 6, 7 }, new[] { 11, 7, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 5 } };
+                        app.Do("click startSpinButton");
+                        Assert.True(app.WaitFor(() => app.IsShown("WomanButton")), "no jackpot fight");
+                        TournamentScenes.Server.CloseCurrentSession();
+                        app.WaitFor(() => false, 12f);
+                    });
+                    Assert.Contains(lines, l => l.Contains("OnTournamentTimeOut"));
+                    for (int hits = 0; hits < 4 && !app.IsShown("MiniReveals/MiniReveal3"); hits++)
+                    {
+                        string enemy = hits % 2 == 0 ? "WomanButton" : "ManButton";
+                        Assert.True(app.WaitFor(() => app.IsShown(enemy)), "no " + enemy);
+                        app.Do("click " + enemy);
+                        app.WaitFor(() => !app.IsShown(enemy), 5f);
+                    }
+                    Assert.True(app.WaitFor(() => app.IsShown("JackpotWin/JackpotCollectButton")), "no jackpot win");
+                    app.Do("click JackpotCollectButton");
+                    Assert.True(app.WaitFor(() => app.IsShown("ResultPanel/ResultConfirmButton")), "no result panel");
+                    app.Do("click ResultConfirmButton");
+                    Assert.True(app.WaitForScene("_newAppLobbyMobile"), "scene is " + app.SceneName);
                 }
             }
             finally

@@ -773,6 +773,11 @@ namespace ValbeTia.SlotMachine.UnityUI
                 StartCoroutine(DelayedRequest(NetworkRequestHandler.RequestType.FreeSpin, slotDataHandler.GetFreeSpinDataClone.freeType, freeSpinNextSpinDelay));
                 return;
             }
+            // A tournament time-out that came during the spin (or its jackpot fight) shows its panel now the room is at rest.
+            if (tournamentHandler.IsTimeOutedChecking())
+            {
+                return;
+            }
             if (autoSpinHandler.IsAutoSpining())
             {
                 DefaultSpec.Delay.AutoSpin delay = defaultSpec.GeneralDelay.AutoSpinDelay;
