@@ -31,6 +31,18 @@ namespace Tests.Fish
             return app;
         }
 
+        /// <summary>Fish Hunter with every single fish dealt a special one (the setting is read as the server starts) and every hit catching.</summary>
+        static AppSession InRoomWithSpecials()
+        {
+            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
+            AppSession app;
+            try { app = InRoom(FishScenes.FishScene); }
+            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            FishScenes.FishServer.SpecialShare = 1;
+            FishScenes.FishServer.CertainCatch = true;
+            return app;
+        }
+
         static double ServerCredit()
         {
             return FishScenes.FishServer.GetCredit(FishScenes.DirectPlayer);
@@ -222,15 +234,9 @@ namespace Tests.Fish
         [Fact]
         public void SpecialFishIsCaughtAndPaid()
         {
-            // Every single fish dealt is a special one (the setting is read as the server starts) and every hit catches.
-            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
-            AppSession app;
-            try { app = InRoom(FishScenes.FishScene); }
-            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            AppSession app = InRoomWithSpecials();
             try
             {
-                FishScenes.FishServer.SpecialShare = 1;
-                FishScenes.FishServer.CertainCatch = true;
                 string caught = null;
                 FishScenes.FishServer.Logger = line => { if (line.Contains(" caught by " + FishScenes.DirectPlayer + ", paid ")) caught = line; };
                 app.Do("click AutoButton");
@@ -246,15 +252,10 @@ namespace Tests.Fish
         [Fact]
         public void Gun3LocksOnTheChainFishAndBossesPicked()
         {
-            // Every single fish dealt is a special one and every hit catches; the picker's 300 stands for the chain fish (special 7).
-            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
-            AppSession app;
-            try { app = InRoom(FishScenes.FishScene); }
-            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            // The picker's 300 stands for the chain fish (special 7).
+            AppSession app = InRoomWithSpecials();
             try
             {
-                FishScenes.FishServer.SpecialShare = 1;
-                FishScenes.FishServer.CertainCatch = true;
                 string caught = null;
                 FishScenes.FishServer.Logger = line => { if (caught == null && line.Contains(" caught by " + FishScenes.DirectPlayer)) caught = line; };
                 app.Do("click WeaponButton");
@@ -326,15 +327,9 @@ namespace Tests.Fish
         [Fact]
         public void WeaponFishGivesTheDrillThatFiresAndEnds()
         {
-            // Every single fish dealt is a special one and every hit catches.
-            Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", "1");
-            AppSession app;
-            try { app = InRoom(FishScenes.FishScene); }
-            finally { Environment.SetEnvironmentVariable("STANDIN_FISH_SPECIALS", null); }
+            AppSession app = InRoomWithSpecials();
             try
             {
-                FishScenes.FishServer.SpecialShare = 1;
-                FishScenes.FishServer.CertainCatch = true;
                 bool caught = false;
                 FishScenes.FishServer.Logger = line => { if (line.Contains("weapon fish") && line.Contains(" caught by " + FishScenes.DirectPlayer)) caught = true; };
                 app.Do("click AutoButton");

@@ -19,19 +19,8 @@ namespace Tests.Slot
             {
                 using (AppSession app = new AppSession(lobby => { SlotScenes.StartServers(lobby); TournamentScenes.StartServers(lobby); }))
                 {
-                    app.LogInToLobby();
-                    app.Do("click BtnFilterTournament");
-                    Assert.True(app.WaitFor(() => app.ShownTiles().Contains("TTM Tournament"), 5f), string.Join(",", app.ShownTiles()));
-                    app.Do("click \"TTM Tournament\"");
-                    if (!app.WaitForScene(TournamentScenes.TTMTournamentScene, 5f))
-                        app.Do("click \"TTM Tournament\"");
-                    Assert.True(app.WaitForScene(TournamentScenes.TTMTournamentScene), "scene is " + app.SceneName);
                     // The shown room (challenger) plays room 4400.
-                    Assert.True(app.WaitFor(() => UnityEngine.StandIn.Engine.Find("BtnJoinCHALLENGER").GetComponent<UnityEngine.UI.Button>().interactable), "join not offered");
-                    app.Do("click BtnJoinCHALLENGER");
-                    Assert.True(app.WaitForScene(SlotScenes.Room4400Scene), "scene is " + app.SceneName);
-                    SlotMachineController slot = UnityEngine.StandIn.Engine.Find(SlotScenes.Room4400Scene).GetComponent<SlotMachineController>();
-                    Assert.True(app.WaitFor(() => slot.CurrentState == SlotMachineController.SlotMachineState.Idle && !string.IsNullOrEmpty(app.TextOf(Board + "Rank"))), "no leaderboard");
+                    SlotMachineController slot = JoinChallengerRoom(app);
                     Assert.True(slot.GetTournamentHandler.TournamentEnabled);
                     Assert.Matches(@"^\d+/30$", app.TextOf(Board + "PlayerCount"));
                     Assert.Matches(@"^0\d:\d\d$", app.TextOf(Board + "TimeLeft"));
