@@ -424,10 +424,10 @@ namespace Player
             GameObject drill = Child(gun.gameObject, "Drill");
             drill.transform.localPosition = gun.transform.Find("Launcher").localPosition;
             drill.SetActive(false);
-            Put(gun, "drillEffect", drill);
             Component effect = Add(drill, p + "Fish_DrillEffect");
             if (effect == null)
             {
+                Put(gun, "drillEffect", drill);
                 return;
             }
             Put(effect, "drillObject", drill);

@@ -65,7 +65,6 @@ namespace MinoDex.Fish10
         int thisGunType = 1;
         int flipValue = 1;
         float curShootInterval;
-        int selectedFishType = -1;
         FishBehavior lockTarget;
         long lastShootId;
         double freeWeaponWin;
@@ -173,7 +172,6 @@ namespace MinoDex.Fish10
             isAutoShoot = false;
             controlLocked = false;
             isBetLocked = false;
-            selectedFishType = -1;
             lockTarget = null;
             if (autoOnImage != null)
             {
@@ -199,7 +197,6 @@ namespace MinoDex.Fish10
             isAutoShoot = false;
             controlLocked = false;
             isBetLocked = false;
-            selectedFishType = -1;
             lockTarget = null;
             BetValue = 0;
             if (betText != null)
@@ -263,15 +260,8 @@ namespace MinoDex.Fish10
             return isAutoShoot;
         }
 
-        public void UpdateSelectedFishType(int fishType)
-        {
-            selectedFishType = fishType;
-            lockTarget = null;
-        }
-
         public void ResetAllSelected()
         {
-            selectedFishType = -1;
             lockTarget = null;
             ShowLightning(null);
         }
