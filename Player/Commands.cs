@@ -64,7 +64,15 @@ namespace Player
         {
             target = Unquote(target);
             if (target.Length == 0) return "usage: click <object>";
+            // "<object>#<n>": the n-th of several objects with that name or path, in the order show lists them.
             List<GameObject> found = Engine.FindAll(target);
+            int hash = target.LastIndexOf('#'), nth;
+            if (found.Count == 0 && hash > 0 && int.TryParse(target.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth) && nth > 0)
+            {
+                List<GameObject> all = Engine.FindAll(target.Substring(0, hash));
+                List<GameObject> listed = Engine.AllActiveObjects().FindAll(all.Contains);
+                if (listed.Count >= nth) return ClickObject(listed[nth - 1]) ? Clicked(listed[nth - 1]) : "not clickable: " + target;
+            }
             if (found.Count == 0)
             {
                 // What a person sees: the clickable object that shows this text (a tile by its title, a button by its label).
@@ -74,13 +82,15 @@ namespace Player
             }
             foreach (GameObject go in found)
             {
-                if (ClickObject(go))
-                {
-                    Engine.RunFor(0.1f);
-                    return "clicked " + Engine.PathOf(go);
-                }
+                if (ClickObject(go)) return Clicked(go);
             }
             return "not clickable: " + target;
+        }
+
+        static string Clicked(GameObject go)
+        {
+            Engine.RunFor(0.1f);
+            return "clicked " + Engine.PathOf(go);
         }
 
         // The nearest clickable object at or above an object whose text is the given one; objects on a faded-out

@@ -137,15 +137,18 @@ namespace Tests.Tournament
             {
                 using (AppSession app = InLobby(true))
                 {
-                    // Joining pays a ticket and opens the room's game with the join's ticket.
+                    // The card's second room plays Slot 4400, fetched from its tile first.
+                    app.Do("click \"Slot 4400\"");
+                    Assert.True(app.WaitFor(() => !ValbeTiaGameManager.mStreamedContentManager.GetIsRequiredDownload(RequestType.scene, "4400")), "slot not downloaded");
+                    // Joining pays the room's two tickets and opens its game with the join's ticket.
                     OpenTournament(app);
-                    app.Do("click btnJoinRoom");
-                    Assert.True(app.WaitForScene(Player.SlotScenes.Room7300Scene), "scene is " + app.SceneName + " " + string.Join(" ", Server.RequestLog.FindAll(r => !r.StartsWith("GET"))));
+                    app.Do("click btnJoinRoom#2");
+                    Assert.True(app.WaitForScene(Player.SlotScenes.Room4400Scene), "scene is " + app.SceneName + " " + string.Join(" ", Server.RequestLog.FindAll(r => !r.StartsWith("GET"))));
                     GameServer.Tournament.TournamentState.Player player = Server.State.Players["P10001"];
-                    Assert.Equal(4, player.Tickets);
+                    Assert.Equal(3, player.Tickets);
                     Assert.True(Server.State.RankOf(player.JoinedRoom, "P10001") > 0);
                     Assert.Equal(player.JoinedRoom.GameId, ValbeTiaGameManager.Instance.CurrentRunningGameData.gameId);
-                    ValbeTia.SlotMachine.UnityUI.SlotMachineController slot = UnityEngine.StandIn.Engine.Find(Player.SlotScenes.Room7300Scene).GetComponent<ValbeTia.SlotMachine.UnityUI.SlotMachineController>();
+                    ValbeTia.SlotMachine.UnityUI.SlotMachineController slot = UnityEngine.StandIn.Engine.Find(Player.SlotScenes.Room4400Scene).GetComponent<ValbeTia.SlotMachine.UnityUI.SlotMachineController>();
                     Assert.True(app.WaitFor(() => slot.CurrentState == ValbeTia.SlotMachine.UnityUI.SlotMachineController.SlotMachineState.Idle), "room not entered");
                     app.WaitFor(() => false, 2.5f);
                     // Three 4s on line 1 at the room's first bet (1 x 20 lines) win 9.
