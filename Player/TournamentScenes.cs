@@ -222,20 +222,25 @@ namespace Player
             // The slot server reports each settled spin of a lobby player (its account is the player id): the win counts in
             // the tournament room the player joined with that game, and in the game's star-rank room; the bet to the turnover
             // that earns tickets.
+            Func<string, TournamentState.PlayerInfo> lobbyPlayer = playerId =>
+            {
+                GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
+                return account == null ? null : new TournamentState.PlayerInfo { PlayerId = playerId, DisplayName = account.DisplayName, Currency = account.Currency };
+            };
             spinSource = SlotScenes.SlotServer;
             spinListener = (playerId, gameId, bet, win) =>
             {
-                GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
-                if (account == null) return;
-                tournament.AddSpin(playerId, account.DisplayName, gameId, bet, win);
-                tournament.AddTurnover(new TournamentState.PlayerInfo { PlayerId = playerId, DisplayName = account.DisplayName, Currency = account.Currency }, bet);
+                TournamentState.PlayerInfo player = lobbyPlayer(playerId);
+                if (player == null) return;
+                tournament.AddSpin(playerId, player.DisplayName, gameId, bet, win);
+                tournament.AddTurnover(player, bet);
             };
             if (spinSource != null) spinSource.SpinSettled += spinListener;
             // The fish server reports each paid shot's bet to the same turnover.
             if (FishScenes.FishServer != null) FishScenes.FishServer.ShotPaid = (playerId, bet) =>
             {
-                GameServer.LobbyService.Account account = lobby.Accounts.Find(a => a.PlayerId == playerId);
-                if (account != null) tournament.AddTurnover(new TournamentState.PlayerInfo { PlayerId = playerId, DisplayName = account.DisplayName, Currency = account.Currency }, (long)bet);
+                TournamentState.PlayerInfo player = lobbyPlayer(playerId);
+                if (player != null) tournament.AddTurnover(player, (long)bet);
             };
 
             tournament.GameUrlFor = gameId =>
