@@ -1,4 +1,4 @@
-// Stand-in for BestHTTP (Pro) core: HTTPRequest/HTTPResponse over HttpClient, with callbacks delivered on the engine's main thread.
+// Stand-in for BestHTTP (Pro) core: HTTPRequest/HTTPResponse over HttpClient (file addresses read from the file), with callbacks delivered on the engine's main thread.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -306,6 +306,10 @@ namespace BestHTTP
                     State = HTTPRequestStates.Processing;
                     started = DateTime.UtcNow;
                     if (Timeout > TimeSpan.Zero) timeout.CancelAfter(Timeout);
+                    // A file address is answered from that file, as the library does.
+                    if (Uri.IsFile)
+                        response = new HTTPResponse { StatusCode = 200, Message = "OK", Data = await System.IO.File.ReadAllBytesAsync(Uri.LocalPath, timeout.Token).ConfigureAwait(false), Headers = new Dictionary<string, List<string>>() };
+                    else
                     using (HttpRequestMessage msg = Build())
                     using (HttpResponseMessage res = await HTTPManager.Client(ConnectTimeout).SendAsync(msg, timeout.Token).ConfigureAwait(false))
                     {

@@ -662,8 +662,8 @@ namespace GameServer
             return System.Text.Encoding.UTF8.GetBytes("stand-in app package " + file);
         }
 
-        // A 1x1 PNG: every game's thumbnail.
-        static readonly byte[] Thumbnail = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+        // A 1x1 PNG: every game's thumbnail (and the tournament stand-in's avatars).
+        internal static readonly byte[] Thumbnail = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
         string PlayerReply(Account account, string token)
         {

@@ -238,7 +238,7 @@ namespace Tests.Fish
             try
             {
                 string caught = null;
-                FishScenes.FishServer.Logger = line => { if (line.Contains(" caught by " + FishScenes.DirectPlayer + ", paid ")) caught = line; };
+                FishScenes.FishServer.Logger = line => { if (!line.Contains("weapon fish") && line.Contains(" caught by " + FishScenes.DirectPlayer + ", paid ")) caught = line; };
                 app.Do("click AutoButton");
                 Assert.True(app.WaitFor(() => caught != null, 40f), "no special fish caught");
                 Assert.DoesNotContain(", paid 0", caught);
@@ -330,10 +330,12 @@ namespace Tests.Fish
             AppSession app = InRoomWithSpecials();
             try
             {
-                bool caught = false;
-                FishScenes.FishServer.Logger = line => { if (line.Contains("weapon fish") && line.Contains(" caught by " + FishScenes.DirectPlayer)) caught = true; };
+                string caught = null;
+                FishScenes.FishServer.Logger = line => { if (line.Contains("weapon fish") && line.Contains(" caught by " + FishScenes.DirectPlayer)) caught = line; };
                 app.Do("click AutoButton");
-                Assert.True(app.WaitFor(() => caught, 60f), "no weapon fish caught");
+                Assert.True(app.WaitFor(() => caught != null, 60f), "no weapon fish caught");
+                // The drill is its prize: a weapon fish pays nothing.
+                Assert.EndsWith(", paid 0", caught);
                 app.Do("click AutoButton");
                 Assert.True(app.WaitFor(() => app.IsShown(Own + "/Gun/Gun4") && app.IsShown(Own + "/Gun/Drill"), 5f), "no drill");
                 // Fired, the drill goes off and the gun held before comes back.

@@ -103,6 +103,11 @@ namespace Tests.Tournament
                     SlotMachineController slot = EnteredRoom(app, SlotScenes.Room7300Scene);
                     Assert.True(slot.GetTournamentHandler.TournamentEnabled);
                     Assert.Equal(ValbeTia.SlotMachine.UnityUI.Tournament.TournamentType.Grand, slot.GetTournamentHandler.TournamentDataInterface.CurrentTournamentType);
+                    // The rows' avatars that the tournament server names download (a failed one stays null in the cache).
+                    const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                    object pics = typeof(ValbeTia.SlotMachine.UnityUI.Tournament.TournamentLeaderboardController).GetField("profilePicDownloadHandler", Private).GetValue(UnityEngine.Object.FindObjectOfType<ValbeTia.SlotMachine.UnityUI.Tournament.TournamentLeaderboardController>());
+                    var avatars = (System.Collections.Generic.Dictionary<string, Texture>)pics.GetType().GetField("textureDictionary", Private).GetValue(pics);
+                    Assert.True(app.WaitFor(() => avatars.Count > 0 && System.Linq.Enumerable.All(avatars.Values, t => t != null)), "an avatar did not download");
                     SlotScenes.SlotServer.ForceNext = WinningReels;
                     app.Do("click startSpinButton");
                     Assert.True(app.WaitFor(() => RowCoins("AceOne") > 0), "score not shown: " + RowCoins("AceOne"));

@@ -200,6 +200,9 @@ namespace Tests.Tournament
                     OpenTile(app, "BtnFilterTournament", "Slot Tournament", Player.TournamentScenes.TournamentGameId, Player.TournamentScenes.TournamentScene);
                     Assert.True(app.WaitFor(() => app.TextOf("txtRankLose01") == "So close!"), "result shows " + app.TextOf("txtRankLose01"));
                     Assert.Matches(@"^You finished number \d+$", app.TextOf("txtRankLose02"));
+                    // The thumbnails saved on the first visit load from their files.
+                    Assert.True(app.WaitFor(() => UnityEngine.StandIn.Engine.FindAll("imgThumbnail").Where(i => UnityEngine.StandIn.Engine.PathOf(i).StartsWith("Tournament/Landing/")).ToList() is var t
+                        && t.Count > 0 && t.All(i => i.GetComponent<RawImage>().texture != null)), "a saved thumbnail did not load");
                 }
             }
             finally { Stop(); }

@@ -12,7 +12,7 @@ namespace GameServer.Fish
     /// table's seeded random generator: a fish list (2,7) with phase 0 opens a round, phase 1
     /// adds the next window (some single fish are special ones, sent to the games that hold them:
     /// FishSpecials). Each shot costs its bet; each hit fish is caught with probability
-    /// RETURN_RATE / (pay rate x fish hit by the bullet), paying bet x pay rate.
+    /// RETURN_RATE / (pay rate x fish hit by the bullet), paying bet x pay rate (a weapon fish pays nothing).
     /// All methods run under the server's lock.
     /// </summary>
     internal class FishTable
@@ -30,7 +30,7 @@ namespace GameServer.Fish
         public static readonly int[] PAY_RATE = { 0, 2, 3, 4, 5, 6, 7, 8, 9, 10, 12 };
         /// <summary>Special fish (Unit.kind): a boss, a weapon fish, a chain fish (a plain type with special 7).</summary>
         public const int BOSS = 1, WEAPON = 2, CHAIN = 3;
-        /// <summary>Pay rate of a boss and of a weapon fish.</summary>
+        /// <summary>Pay rate of a boss, and the rate that sets a weapon fish's odds (it pays nothing).</summary>
         public const int BOSS_RATE = 40, WEAPON_RATE = 20;
         /// <summary>Special parameter of a chain catch, and how many more fish on screen the chain takes.</summary>
         public const int CHAIN_SPECIAL = 7, CHAIN_MORE = 3;
@@ -266,7 +266,8 @@ namespace GameServer.Fish
                 if (server.CertainCatch || rng.NextDouble() < RETURN_RATE / (rate * hit.Count))
                 {
                     unit.alive = false;
-                    payout = bullet.bet * rate;
+                    // A weapon fish pays nothing: the drill is its prize.
+                    payout = unit.kind == WEAPON ? 0 : bullet.bet * rate;
                     player.credit += payout;
                 }
                 if (!unit.alive && unit.kind == CHAIN)

@@ -37,6 +37,7 @@
 //   star rank (StarRankPath, default /StarRank): /GetSession, /GetPrevSessionLite {ScheduleId, OperatorId, Token},
 //   /GetLeaderboard {SessionId, RoomId, Type, OperatorId, Token}, /GetPlayerHistory {Token, OperatorId};
 //   GET /Reward/RewardConfig.json
+//   GET /avatar/{code}                               the avatar that ThumbnailImage and the leaderboards name (blank)
 //   MINI tournament (TournamentServer.Mini.cs): /MOWS.svc/GameLogin, /GSMService.svc/{GetSession, JoinRoom,
 //   GetLeaderboard, LastGameResult, InsertPlayerAction, GetHisLeaderboard}
 //
@@ -83,6 +84,7 @@ namespace GameServer.Tournament
         {
             StarRank = new StarRankState(State);
             host = new JsonHttpHost("TournamentServer", Handle, e => Reply(500, e.Message).ToJsonString(JsonOptions));
+            host.OnRaw = Avatar;
             gameApi = new Dictionary<string, Func<JsonObject, TournamentState.Player, JsonObject>>
             {
                 { "/Game/CurrentSessionInfo", CurrentSessionInfo },
@@ -165,6 +167,15 @@ namespace GameServer.Tournament
                 RequestLog.Add(method + " " + path + (pairs.Count > 0 ? "?" + string.Join("&", pairs) : string.Empty));
                 return Route(path, query, ParseBody(body), out httpStatus).ToJsonString(JsonOptions);
             }
+        }
+
+        // GET /avatar/{code}: the avatar that the player info and the leaderboards name, a blank image.
+        bool Avatar(string method, string path, System.Collections.Specialized.NameValueCollection query, out byte[] body, out string contentType, out int httpStatus)
+        {
+            body = LobbyService.Thumbnail;
+            contentType = "image/png";
+            httpStatus = 200;
+            return path.StartsWith("/avatar/", StringComparison.Ordinal);
         }
 
         JsonObject Route(string path, System.Collections.Specialized.NameValueCollection query, JsonObject req, out int httpStatus)
