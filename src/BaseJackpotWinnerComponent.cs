@@ -255,9 +255,8 @@ public class BaseJackpotWinnerComponent : SlotGameBehaviour
         }
 
 
-        // Count - 1 leaves the last entry out, so a list of 11 fills exactly the 10 rows. Lists
-        // longer than 11 would run past the rows.
-        for (int i = 0; i < jackpotWinnerDataList.Count - 1; i++)
+        // Every entry is shown, up to the 10 rows. Entries beyond the 10th are not shown.
+        for (int i = 0; i < Math.Min(jackpotWinnerDataList.Count, 10); i++)
         {
             jackpotWinnerObjects[i].IsVisible = true;
             var jwObject = jackpotWinnerObjects[i];
