@@ -92,9 +92,6 @@ public class BaseTopPanelMainView : SlotGameBehaviour
         gameImpl = FindObjectOfType<GameImpl>();
         paytableObj = FindObjectOfType<BasePaytableController>();
 
-		settingBtn.GetComponent<Button>().onClick.AddListener(() => TogglePanel("setting"));
-		infoBtn.GetComponent<Button>().onClick.AddListener(() => TogglePanel("info"));
-		jackpotWinBtn.GetComponent<Button>().onClick.AddListener(() => TogglePanel("jackpot"));
 		musicToggle.onValueChanged.AddListener(MusicChanged);
 		sfxToggle.onValueChanged.AddListener(SfxChanged);
 
@@ -108,13 +105,15 @@ public class BaseTopPanelMainView : SlotGameBehaviour
 
 	void OnEnable()
 	{
+		settingBtn.GetComponent<Button>().onClick.AddListener(() => TogglePanel("setting"));
+		infoBtn.GetComponent<Button>().onClick.AddListener(() => TogglePanel("info"));
+		jackpotWinBtn.GetComponent<Button>().onClick.AddListener(() => TogglePanel("jackpot"));
 		SetTopBarInteraction(true);
 	}
 
 	void OnDisable()
 	{
-		// Only the three panel buttons lose their listeners here; Start runs once, so after a
-		// disable and re-enable these buttons stay without click handlers.
+		// Only the three panel buttons lose their listeners here; OnEnable adds them back.
 		settingBtn.GetComponent<Button>().onClick.RemoveAllListeners();
 		infoBtn.GetComponent<Button>().onClick.RemoveAllListeners();
 		jackpotWinBtn.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -201,6 +200,7 @@ public class BaseTopPanelMainView : SlotGameBehaviour
 		{
 			IsSettingPanelShown = false;
 			isInfoPanelShown = false;
+			EnablePaytable(false);
 			IsJackpotWinnerPanelShown = !IsJackpotWinnerPanelShown;
 			transparentBtn.SetActive(true);
 		}
@@ -224,7 +224,6 @@ public class BaseTopPanelMainView : SlotGameBehaviour
 
 	public bool IsInfoPanelShown()
 	{
-        isInfoPanelShown = false;
 		return isInfoPanelShown;
 	}
 
