@@ -160,6 +160,7 @@ namespace BriveMex
 				bool isSame = this.IsNewAnnouncement.Equals (announceDataInfo [0].GetAnnouncementID);
 				if (!isSame) {
 					this.IsHideAnnouncement = false;
+					this.toggleDisplay.isOn = false;
 					this.IsNewAnnouncement = announceDataInfo [0].GetAnnouncementID;
 				}
 				this.InitializeAnnouncement (this.announceDataInfo);
