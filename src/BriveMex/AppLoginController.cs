@@ -96,6 +96,12 @@ namespace BriveMex
             }
             else
             {
+                if (responseData == null)
+                {
+                    OnLoginFailed(0, string.Empty);
+                    return false;
+                }
+
                 int langIndex = ValbeTiaGameManager.mLocalizationManagerHandler.CurrentLocaleId;
                 string[] descriptions = { responseData.details.description, responseData.details.description_cn };
                 langIndex = langIndex < descriptions.Length ? langIndex : 0;
