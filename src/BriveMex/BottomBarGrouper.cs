@@ -23,9 +23,9 @@ namespace BriveMex
         {
             // Only children active at Start are regrouped; inactive ones stay where they are.
             List<RectTransform> activeRectChild = childTransforms.ToList().FindAll(x => x.gameObject.activeInHierarchy);
-            // Integer split: 6 children over 2 parents gives 3 per parent with 2 dividers, so a
+            // Rounded-up split: 6 children over 2 parents gives 3 per parent with 2 dividers, so a
             // parent counts as full at 5 children.
-            int maxChildPerParent = activeRectChild.Count / targetParents.Length;
+            int maxChildPerParent = (activeRectChild.Count + targetParents.Length - 1) / targetParents.Length;
             int maxDividerPerParent = maxChildPerParent - 1;
             int currentParentIndex = 0;
             int dividerSpawnd = 0;
