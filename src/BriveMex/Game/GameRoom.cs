@@ -200,6 +200,10 @@ namespace BriveMex.Game {
 		/// <param name="_gameId">Game id</param>
 		/// <param name="_data">Contains the prefab object</param>
 		private void OnThumbnailPrefabReceived(string _gameId, StreamedContentManager.RequestData _data) {
+			//only handle the prefab if client still exist and it is for this object
+			if(this == null || gameData == null || _gameId != gameData.gameId) {
+				return;
+			}
 			try {
 				CleanupAnimatedThumbnail();
 
@@ -331,7 +335,7 @@ namespace BriveMex.Game {
 			if(gameData.category == GameData.Category.CASINO_SELECTOR) {
 				parentContainer.ShowLiveCasino();
 			}
-			if(gameData.category == GameData.Category.TOURNAMENT_SELECTOR) {
+			else if(gameData.category == GameData.Category.TOURNAMENT_SELECTOR) {
 				parentContainer.ShowTournamentGame();
 			}
 			else {
