@@ -251,8 +251,8 @@ namespace BriveMex.Game
                 return;
             }
 
-            // With a goal under 100 the step is 0 and the animated fill never moves.
-            progressSpeed = ticketProgress.Goal / 100;
+            // With a goal under 100 the step is at least 1 so the animated fill still moves.
+            progressSpeed = Mathf.Max(1, ticketProgress.Goal / 100);
             // The catch-up animation plays only once after entering a game, starting from the last
             // progress that was saved.
             if (ValbeTiaGameManager.Instance.IsEnteredGame && !ValbeTiaGameManager.Instance.IsTournamentDataLoaded)
@@ -324,6 +324,7 @@ namespace BriveMex.Game
                 // a new countdown.
                 if (remainingSec < 1)
                 {
+                    yield return waitOneSec;
                     DoConnectionTournamentGetCurrentSession();
                     yield break;
                 }
