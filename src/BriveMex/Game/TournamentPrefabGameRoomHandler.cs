@@ -284,6 +284,7 @@ namespace BriveMex.Game
 				// time.
 				if (remainingSec < 1)
 				{
+					yield return waitOneSec;
 					DoConnectionTournamentGetCurrentSession();
 					yield break;
 				}
