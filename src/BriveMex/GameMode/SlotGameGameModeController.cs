@@ -81,6 +81,14 @@ namespace BriveMex.GameMode
 
             int modeIndex = ValbeTiaGameManager.Instance.CurrentGameMode - 1;
             cgGameMode[modeIndex].EnableCanvasGroup(true);
+            if (currentBtn != null)
+            {
+                currentBtn.onClick.RemoveListener(ButtonOnClick);
+            }
+            if (currentMode != null)
+            {
+                currentMode.GetDBObject().RemoveDBEventListener(EventObject.COMPLETE, AnimationHandler);
+            }
             currentMode = modes[modeIndex];
             currentMode.InitMode();
 
@@ -144,8 +152,8 @@ namespace BriveMex.GameMode
                         txtHoursRemaining[i].text = result;
                     }
                 }
-                // Once days drop to zero the day labels and icons are hidden and stay hidden; they
-                // are not reactivated here.
+                // Once days drop to zero the day labels and icons are hidden; they are shown again
+                // while days remain.
                 if (tempDays > 0)
                 {
                     for (int i = 0; i < txtDayRemaining.Length; i++)
@@ -153,6 +161,14 @@ namespace BriveMex.GameMode
                         if (txtDayRemaining[i] != null)
                         {
                             txtDayRemaining[i].text = days;
+                            txtDayRemaining[i].gameObject.SetActive(true);
+                        }
+                    }
+                    for (int i = 0; i < imgDays.Length; i++)
+                    {
+                        if (imgDays[i] != null)
+                        {
+                            imgDays[i].gameObject.SetActive(true);
                         }
                     }
 
@@ -317,7 +333,7 @@ namespace BriveMex.GameMode
             }
 
             /// <summary>
-            /// Only hides the objects of the other language; nothing here turns objects back on.
+            /// Hides the objects of the other language and shows those of the current one.
             /// </summary>
             void CheckLanguage()
             {
@@ -327,12 +343,20 @@ namespace BriveMex.GameMode
                     {
                         objEN[i].SetActive(false);
                     }
+                    for (int i = 0; i < objCN.Length; i++)
+                    {
+                        objCN[i].SetActive(true);
+                    }
                 }
                 else
                 {
                     for (int i = 0; i < objCN.Length; i++)
                     {
                         objCN[i].SetActive(false);
+                    }
+                    for (int i = 0; i < objEN.Length; i++)
+                    {
+                        objEN[i].SetActive(true);
                     }
                 }
             }
