@@ -366,6 +366,10 @@ namespace BriveMex.GrandTournament
                                     if (hasActiveTournamentSession)
                                         DoRefreshSessionRoomInfo(GrandTournamentSessionType.normal);
                                     break;
+                                case "tournament_vipCurrentSession":
+                                    currentVipSessionInfoString = cData.data as string;
+                                    hasRefreshDataReturn = true;
+                                    break;
                                 case "tournament_currentSessionRoom":
                                     currentNormalSessionRoomInfoString = cData.data as string;
                                     mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.receivedCurrentSessionRoom);
@@ -427,6 +431,7 @@ namespace BriveMex.GrandTournament
                                         TournamentEventType.receivedPreviousLeaderboard);
                                     break;
                                 case "tournament_getResult":
+                                    getResultCurrentAttempt = 0;
                                     currentResultString = cData.data as string;
                                     mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.tournamentEndResult);
                                     break;
@@ -508,8 +513,7 @@ namespace BriveMex.GrandTournament
                             else if (cData.key == "tournament_getResult")
                             {
                                 // Only 800804 is retried, up to getResultMaxAttempt times. The
-                                // counter is not reset in this class, so it counts attempts across
-                                // all result requests.
+                                // counter is reset when a result reply succeeds.
                                 if (getResultCurrentAttempt < getResultMaxAttempt && ErrorStatusCode == 800804)
                                 {
                                     getResultCurrentAttempt++;
