@@ -55,11 +55,11 @@ namespace BriveMex.GrandTournament
                 currentLocaleId = 0;
             }
 
-            if (cgInfoParentCalmebex[currentLocaleId] != null)
+            if (Configuration.CurrentAppKey != AppKey._belsavio && cgInfoParentCalmebex[currentLocaleId] != null)
             {
                 cgInfoParentCalmebex[currentLocaleId].EnableCanvasGroup(true, true);
             }
-            if (cgInfoParentBelsavio[currentLocaleId] != null)
+            if (Configuration.CurrentAppKey == AppKey._belsavio && cgInfoParentBelsavio[currentLocaleId] != null)
             {
                 cgInfoParentBelsavio[currentLocaleId].EnableCanvasGroup(true, true);
             }
