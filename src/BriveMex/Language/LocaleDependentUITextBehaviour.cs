@@ -20,17 +20,18 @@ namespace BriveMex.Language
             public string[] values;
             public float defaultSize;
             public string key = string.Empty;
+            private bool defaultSizeRecorded;
 
             public void AssignString()
             {
-                // Strings and the base size load only for a legacy Text; a TextMeshPro-only entry
-                // keeps whatever values were serialized.
-                if (targetTextComponent != null)
+                // Strings load for every entry; the base size loads only for a legacy Text.
+                values = LocalizationManager.Instance.GetLocaleStrings(key);
+                if (targetTextComponent != null && !defaultSizeRecorded)
                 {
-                    values = LocalizationManager.Instance.GetLocaleStrings(key);
-                    // Records the current size as the base for scaling, so loading it again after
-                    // a font scale has been applied would compound the scale.
+                    // Records the current size once as the base for scaling, so a font scale
+                    // applied later is not compounded.
                     defaultSize = targetTextComponent.fontSize;
+                    defaultSizeRecorded = true;
                 }
             }
 
@@ -50,9 +51,8 @@ namespace BriveMex.Language
                 }
                 else if (targetTextMeshComponent != null)
                 {
-                    // Unlike the legacy path, there is no length check, so an id past the array
-                    // throws here.
-                    if (string.IsNullOrEmpty(values[_localeId]))
+                    // Loads again when the cached array is shorter than the id or the entry is empty.
+                    if (_localeId >= values.Length || string.IsNullOrEmpty(values[_localeId]))
                     {
                         AssignString();
                     }
@@ -77,6 +77,7 @@ namespace BriveMex.Language
                     targetTextComponent.font = _font;
                     // Size is truncated, e.g. base 30 with modifier 0.9 gives 27, and 25 gives 22.
                     targetTextComponent.fontSize = (int)(defaultSize * _sizeMod);
+                    defaultSizeRecorded = true;
                 }
             }
         }
