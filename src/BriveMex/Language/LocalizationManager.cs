@@ -256,7 +256,7 @@ namespace BriveMex.Language
         }
 
         /// <summary>
-        /// Throws when no listener has ever registered, since the list is still null.
+        /// Does nothing when no listener has ever registered.
         /// </summary>
         public void DispatchLanguageChangedEvent()
         {
@@ -275,6 +275,11 @@ namespace BriveMex.Language
 
         public void Cleanup()
         {
+            if (localeUpdatedListenerList == null)
+            {
+                localeUpdatedListenerList = new List<ILocaleUpdated>();
+            }
+
             localeNullListenerList = new List<ILocaleUpdated>();
             for (int i = 0; i < localeUpdatedListenerList.Count; i++)
             {
