@@ -86,14 +86,13 @@ namespace BriveMex.Lobby.Gift
         }
 
         /// <summary>
-        /// Use default instead
+        /// Hash on bonus code, matching Equals
         /// </summary>
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // The hash is reference-based while Equals is code-based. As a result, equal gifts can
-            // hash differently in hashed collections.
-            return base.GetHashCode();
+            // The hash is code-based, like Equals, so equal gifts hash alike in hashed collections.
+            return code == null ? 0 : code.GetHashCode();
         }
     }
 }
