@@ -253,9 +253,8 @@ namespace BriveMex.Lobby.Gift
         #region Delegate
 
         /// <summary>
-        /// Holds only the latest claim's start action. OnGiftGamePrefabReceived invokes whatever it
-        /// holds when a download finishes, so a second claim made before the first prefab arrives
-        /// replaces the first action.
+        /// Holds the start action of the claim whose request has just finished. Each prefab request
+        /// restores its own action here before OnGiftGamePrefabReceived invokes it.
         /// </summary>
         private Action OnGiftAssetLoaded;
 
@@ -465,6 +464,12 @@ namespace BriveMex.Lobby.Gift
                         break;
                 }
             }
+
+            for (int i = scratchCardList.Count - 1; i >= totalGiftGameCount; i--)
+            {
+                Destroy(scratchCardList[i].gameObject);
+                scratchCardList.RemoveAt(i);
+            }
         }
 
         /// <summary>
@@ -647,11 +652,16 @@ namespace BriveMex.Lobby.Gift
                         ShowDownloadingAssetPopup();
                     }
 
+                    Action startGift = OnGiftAssetLoaded;
                     ValbeTiaGameManager.mStreamedContentManager
                         .CreateAssetContentRequest(
                         refGiftData.code,
                         RequestType.giftGamePrefab,
-                        OnGiftGamePrefabReceived, delayStart);
+                        (_id, _data) =>
+                        {
+                            OnGiftAssetLoaded = startGift;
+                            OnGiftGamePrefabReceived(_id, _data);
+                        }, delayStart);
 
                     break;
 
