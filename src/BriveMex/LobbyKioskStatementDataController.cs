@@ -35,15 +35,14 @@ namespace BriveMex
         [SerializeField] private Color negativeCashValue = Color.red;
 
         /// <summary>
-        /// Start enables the Cash objects only for GameCenter.Cash, while Setup and ChangeLanguage
-        /// test for Seamless; for any other center the Seamless objects are shown here but the Cash
-        /// ones get filled.
+        /// Start enables the Seamless objects only for GameCenter.Seamless and the Cash objects for
+        /// every other center, matching the test used by Setup and ChangeLanguage.
         /// </summary>
         protected override void Start()
         {
             base.Start();
 
-            if (Configuration.CurrentGameCenter == GameCenter.Cash)
+            if (Configuration.CurrentGameCenter != GameCenter.Seamless)
             {
                 dataContainer.SetActive(false);
                 dataContainerCASH.SetActive(true);
