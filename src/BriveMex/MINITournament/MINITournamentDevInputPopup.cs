@@ -339,6 +339,11 @@ namespace BriveMex.MINITournament
         private void OnQuitQR()
         {
             StopScanner();
+            if (restartTime == 0)
+            {
+                // Restart scanning on the next Update after the panel is shown again.
+                restartTime = Time.realtimeSinceStartup;
+            }
             cgParentCameraTexture.EnableCanvasGroup(false);
             isScannerActive = false;
             currentInputFieldForQr = null;
