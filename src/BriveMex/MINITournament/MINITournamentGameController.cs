@@ -64,13 +64,6 @@ namespace BriveMex.MINITournament
                 tournamentDevInputPopup.Init(this);
             }
 
-            // These listeners are removed in OnDisable but only added in Start, so the controller
-            // stays subscribed just once for its lifetime.
-            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedJoinRoom, OnReceivedJoinRoom);
-            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.loginDataUpdated, OnLoginDataUpdated);
-            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.sessionExpired, OnReceivedError);
-            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.error, OnReceivedError);
-
             // Display type is stored on the manager before the login check, because the dev popup
             // uses it to decide whether to create a scanner.
             MINITournamentManager.Instance.IsTournamentActive = false;
@@ -79,6 +72,16 @@ namespace BriveMex.MINITournament
             // the login flow right away.
             OnLoginDataUpdated();
 
+        }
+
+        private void OnEnable()
+        {
+            // These listeners are added in OnEnable and removed in OnDisable, so the controller
+            // is subscribed once whenever it is enabled.
+            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedJoinRoom, OnReceivedJoinRoom);
+            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.loginDataUpdated, OnLoginDataUpdated);
+            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.sessionExpired, OnReceivedError);
+            MINITournamentManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.error, OnReceivedError);
         }
 
         private void OnDisable()
