@@ -249,6 +249,7 @@ namespace BriveMex.MINITournament
                             case "tournament_lastGameResult":
 
                                 lastGameResultInfoString = (string)serverResponse.data;
+                                getResultCurrentAttempt = 0;
                                 mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.receivedLastGameResult);
                                 break;
 
@@ -282,6 +283,7 @@ namespace BriveMex.MINITournament
 
                             case "tournament_getHisLeaderboard":
                                 getHisLeaderboardInfoString = (string)serverResponse.data;
+                                getResultCurrentAttempt = 0;
                                 mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.receivedHisLeaderboard);
                                 break;
                         }
@@ -650,6 +652,7 @@ namespace BriveMex.MINITournament
         {
             CurrentTournamentData = null;
             CurrentGameData = null;
+            getResultCurrentAttempt = 0;
         }
         #endregion
 
