@@ -89,11 +89,12 @@ namespace BriveMex.MINITournament
                 result.currentTournamentState = TournamentState.Ongoing;
                 result.currentGame = new CurrentGame((int)currentRoomData["Id"], (string)currentRoomData["GameId"], currentRoomData["MinBetVal"].AsInt, currentRoomData["MaxBetVal"].AsInt, currentRoomData["CurrCap"].AsInt, currentRoomData["MaxCap"].AsInt, (string)currentRoomData["Type"]);
             }
-            // This check runs after the current-room check, so when both rooms are present the
-            // state ends as Upcoming.
+            // This check runs after the current-room check; when both rooms are present the
+            // state stays Ongoing.
             if (upcomingRoomData != null)
             {
-                result.currentTournamentState = TournamentState.Upcoming;
+                if (currentRoomData == null)
+                    result.currentTournamentState = TournamentState.Upcoming;
                 result.upcomingGame = new UpcomingGame((string)upcomingRoomData["GameId"], upcomingRoomData["MinBetVal"].AsInt, upcomingRoomData["MaxBetVal"].AsInt, upcomingRoomData["MaxCap"].AsInt, (string)upcomingRoomData["Type"]);
             }
             return result;
