@@ -115,8 +115,7 @@ namespace BriveMex.MiniGames
                 msgList.Clear();
                 msgList = new List<Message>();
             }
-            // Pooled items go back to the pool, but generatedItems is not cleared, so the same
-            // objects are returned again on the next reset.
+            // Pooled items go back to the pool and generatedItems is cleared afterwards.
             if (generatedItems.Count > 0)
             {
                 for (int i = 0; i < generatedItems.Count; i++)
@@ -124,6 +123,7 @@ namespace BriveMex.MiniGames
                     generatedItems[i].GetComponent<Text>().text = string.Empty;
                     resPoolController.ReturnObjectToPool(generatedItems[i]);
                 }
+                generatedItems.Clear();
             }
             taixiuChatManager.LogoutGame();
         }
