@@ -791,6 +791,10 @@ namespace BriveMex.MiniGames
                 // GAME_TOKEN must return to "-1" so that the next StartSicBoGame runs InitGame and
                 // joins again.
                 GAME_TOKEN = "-1";
+                StopAllCoroutines();
+                coStartCount = null;
+                coEndCount = null;
+                coRollDice = null;
                 OnCleanUp();
                 transactionLogController.ClearItemData();
                 OnBtnCloseClick();
