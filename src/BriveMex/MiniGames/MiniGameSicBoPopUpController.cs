@@ -43,7 +43,7 @@ namespace BriveMex.MiniGames
             }
             else
             {
-                goHistory.SetActive(!isShow);
+                goHistory.SetActive(isShow);
             }
         }
 
@@ -103,7 +103,7 @@ namespace BriveMex.MiniGames
             else
             {
                 EnableNextBtn(!isShow);
-                goInstruction.SetActive(!isShow);
+                goInstruction.SetActive(isShow);
             }
         }
 
