@@ -488,10 +488,10 @@ public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
                         }
                     }
                     break;
-                // An aborted request neither advances nor clears the queue, so isProcessingQueue
-                // stays true and later requests only queue.
+                // An aborted request is dropped and the queue moves on to the next request.
                 case HTTPRequestStates.Aborted:
                     Debug.LogWarning("Request aborted");
+                    OnNotifyNextRequest();
                     break;
             }
         }
@@ -636,7 +636,7 @@ public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
         RequestData reqData = serviceQueue[0];
         // Cached requests skip the network and complete synchronously, so a run of cached entries
         // recurses through OnRequestFinished and OnNotifyNextRequest.
-        bool isCached = serviceRequestDataDict.ContainsKey(reqData.serviceApiKey);
+        bool isCached = serviceRequestDataDict.ContainsKey(reqData.serviceApiKey) && serviceRequestDataDict[reqData.serviceApiKey] == reqData;
 
         if (reqData.hasEnableLogging)
         {
