@@ -132,15 +132,15 @@ namespace BriveMex
 
         private void SetupBgm(params AudioClip[] clips)
         {
-            // The clip array replaces clipBgm even when it is empty; with no clips, the earlier
+            // An empty clip array leaves clipBgm as it was; with no clips, the earlier
             // track and bgmIndex stay as they were.
-            clipBgm = clips;
-
-            if (clipBgm.Length <= 0)
+            if (clips.Length <= 0)
             {
                 Debug.Log("there is none bgm music set");
                 return;
             }
+
+            clipBgm = clips;
 
             // Unity's int Random.Range leaves out the upper bound, so the index stays in range.
             bgmIndex = Random.Range(0, clipBgm.Length);
