@@ -447,6 +447,9 @@ namespace BriveMex
             switch (Configuration.CurrentAppKey)
             {
                 case AppKey._melrorel:
+                    newPosTxtLoading = txtLoadingText.transform.localPosition;
+                    newPosLoadingBar = chipsLoadingBar.transform.localPosition;
+                    newPosImgLogo = imgLogo.transform.localScale;
                     break;
                 case AppKey._calmebex:
                     newPosTxtLoading = txtLoadingText.transform.localPosition;
