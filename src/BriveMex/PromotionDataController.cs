@@ -223,14 +223,14 @@ namespace BriveMex
 				if (!isSameAnnoncement)
 				{
 					IsHidePromotion = false;
+					toggleDisplay.isOn = false;
 					IsNewPromotion = promotionDataInfo [0].GetAnnouncementID;
 				}
 
 				InitializePromotion(promotionDataInfo);
 
 				// The toggle was restored from IsHidePromotion in Start. It is read here after a
-				// possible reset. Note that IsHidePromotion = false above does not update the
-				// toggle UI.
+				// possible reset. The reset above also clears the toggle UI.
 				if (!toggleDisplay.isOn) {
 					Singleton<ValbeTiaGameManager>.Instance.AddPopup (this);
 				}
