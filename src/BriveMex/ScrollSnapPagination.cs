@@ -51,9 +51,10 @@ namespace BriveMex
                 DisplayPagination(false);
                 isActive = false;
             }
-            else
+            else if (!isActive)
             {
                 isActive = true;
+                DisplayPagination(true);
             }
 
             scrollRect.OnSelectionPageChangedEvent.RemoveListener(OnPageChange);
