@@ -84,9 +84,8 @@ namespace BriveMex
                 return;
 
             GameObject result = StreamedContentManager.HandleRequestPrefabData(_data);
-            // GetComponent is called before the null check on result, so a failed load throws here
-            // rather than passing false to GenerateNode.
-            SpecialEventNode prefab = result.GetComponent<SpecialEventNode>();
+            // A failed load falls back to the shared node prefab and passes false to GenerateNode.
+            SpecialEventNode prefab = result != null ? result.GetComponent<SpecialEventNode>() : eventNodePrefab;
 
             GenerateNode((_data.operationAssetData.assetData as SpecialEventData), prefab, result != null);
         }
@@ -124,10 +123,9 @@ namespace BriveMex
 
                 previousNodeStartDate = eventData.startDate;
 
-                if (isDownloaded)
+                if (isDownloaded && !PlayerPrefs.HasKey("SpecialEvent/" + eventData.id))
                 {
-                    // A downloaded list node is written back as unread, so events read in an
-                    // earlier session show as new again.
+                    // A downloaded list node with no stored read state is recorded as unread.
                     SetNodeReaded(eventData.id, false);
                 }
             }
