@@ -187,6 +187,13 @@ namespace BriveMex {
                 TimeSpan ts = TimeSpan.FromSeconds (totalSecDiff);
                 if(totalSecDiff < 1) {
                     cgCountDown.alpha = 0.0f;
+                    isEventAvailable = true;
+                    if (btnTrigger != null) {
+                        btnTrigger.interactable = !isEventTriggered;
+                    }
+                    if (uiEffect != null) {
+                        uiEffect.effectFactor = 0.0f;
+                    }
                     yield break;
                 } else {
                     string result = string.Empty;
