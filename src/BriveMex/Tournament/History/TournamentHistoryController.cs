@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
 using BriveMex.Tournament.Utils;
@@ -77,12 +78,12 @@ namespace BriveMex.Tournament.History
                 // does not parse, throws and aborts the whole list.
                 string[] splits = _data.Split('|');
 
-                // double.Parse follows the current culture, so the score field's decimal separator
-                // is read by the device's locale rules.
+                // The score field is parsed with the invariant culture, so its decimal separator
+                // does not depend on the device's locale rules.
                 var data = new TournamentHistoryData(
                                                         long.Parse(splits[0]),
                                                         int.Parse(splits[1]),
-                                                        double.Parse(splits[2]),
+                                                        double.Parse(splits[2], CultureInfo.InvariantCulture),
                                                         int.Parse(splits[3]),
                                                         int.Parse(splits[4]),
                                                         int.Parse(splits[5])
@@ -434,8 +435,14 @@ namespace BriveMex.Tournament.History
                 else
                 {
                     // insert data
+                    tournamentHistoryPrefabObjectList[_i].SetActive(true);
                     InsertData(tournamentHistoryPrefabObjectList[_i], tournamentHistoryDataList[_i]);
                 }
+            }
+
+            for (int _j = tournamentHistoryDataList.Count; _j < tournamentHistoryPrefabObjectList.Count; _j++)
+            {
+                tournamentHistoryPrefabObjectList[_j].SetActive(false);
             }
 
         }
