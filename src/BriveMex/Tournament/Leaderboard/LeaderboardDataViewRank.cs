@@ -38,6 +38,11 @@ namespace BriveMex.Tournament.Leaderboard
 		private Texture defaultAvatarTex;
 
 		/// <summary>
+		/// Id of the avatar request made for the data currently shown, or null when none.
+		/// </summary>
+		private string currentAvatarId;
+
+		/// <summary>
 		/// Simplified rows show the plain rank number, a name cut to 8 characters and a shortened
 		/// amount. Full rows use the rank string, 20 characters and the full amount.
 		/// </summary>
@@ -95,6 +100,7 @@ namespace BriveMex.Tournament.Leaderboard
 				}
 				else
 				{
+					currentAvatarId = null;
 					imgThumbnail.texture = defaultAvatarTex;
 				}
 			}
@@ -371,6 +377,7 @@ namespace BriveMex.Tournament.Leaderboard
 			PlayerData player = new PlayerData();
 			player.playerId = _id;
 			player.profileImgUrl = finalUrl;
+			currentAvatarId = _id;
 
 			// An empty content entry is registered for the player before the texture request is
 			// made for the same id.
@@ -382,8 +389,8 @@ namespace BriveMex.Tournament.Leaderboard
 		{
 			Texture2D avatarTexture = StreamedContentManager.HandleRequestTextureData(_data);
 
-			// The received texture replaces whatever the thumbnail currently shows.
-			if (imgThumbnail != null)
+			// The received texture replaces the thumbnail only if it belongs to the data shown.
+			if (imgThumbnail != null && _gameId == currentAvatarId)
 			{
 				imgThumbnail.texture = avatarTexture as Texture;
 			}
