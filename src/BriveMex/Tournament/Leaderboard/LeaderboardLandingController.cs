@@ -455,6 +455,11 @@ namespace BriveMex.Tournament.Leaderboard
             {
                 case TournamentStatus.Previous:
                     {
+                        if (countDownCoroutine != null)
+                        {
+                            StopCoroutine(countDownCoroutine);
+                            countDownCoroutine = null;
+                        }
                         txtParticipatedPlayers.text = mData.ParticipatedPlayers;
                         // This lower-cases the end time and strips its spaces. For example, "10:30
                         // PM" becomes "10:30pm".
