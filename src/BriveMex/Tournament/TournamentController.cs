@@ -39,6 +39,7 @@ namespace BriveMex.Tournament
 
         bool isPlayable = false;
         int totalBundleDownloaded = 0;
+        bool hasStarted = false;
 
         void Awake() 
         {
@@ -70,13 +71,28 @@ namespace BriveMex.Tournament
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.sessionExpired, OnReceivedError);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.error, OnReceivedError);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.joinRoom, OnJoinRoom);
+            hasStarted = true;
 
             Singleton<TournamentGameManager>.Instance.DoTournamentLogin();
 
             DoEnterLanding();
         }
+
+        void OnEnable()
+        {
+            if (!hasStarted)
+            {
+                return;
+            }
+            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.login, OnLogin);
+            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.timeout, OnReceivedTimeout);
+            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.sessionExpired, OnReceivedError);
+            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.error, OnReceivedError);
+            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.joinRoom, OnJoinRoom);
+        }
+
         /// <summary>
-        /// Removes exactly the handlers added in Start so the dispatcher keeps no reference to this
+        /// Removes exactly the handlers added in Start or OnEnable so the dispatcher keeps no reference to this
         /// object once it is disabled.
         /// </summary>
         void OnDisable()
