@@ -113,6 +113,9 @@ namespace BriveMex.Tournament
 
         private Coroutine countDownCoroutine = null;
 
+        private UnityAction unlockIdleAction = null;
+        private UnityAction unlockAction = null;
+
         private bool isAllowedEnter = false;
         private bool isUnlocked = false;
         private Button btnActiveLeaderboard;
@@ -157,8 +160,22 @@ namespace BriveMex.Tournament
         }
 
         /// <summary>
-        /// Listeners are registered in Start but removed here. Re-enabling the object does not
-        /// register them again, because Start runs only once.
+        /// After Start has run, re-enabling the object registers the listeners removed in OnDisable.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (btnActiveLeaderboard == null)
+                return;
+
+            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.localeChanged, OnLocaleChanged);
+
+            TournamentGameManager.mStreamedContentManager.AddDownloadStartListener(RequestAssetType.scene, OnDownloadStart);
+            TournamentGameManager.mStreamedContentManager.AddDownloadCompleteListener(RequestAssetType.scene, OnDownloadComplete);
+            TournamentGameManager.mStreamedContentManager.AddDownloadAbortListener(RequestAssetType.scene, OnDownloadAbort);
+        }
+
+        /// <summary>
+        /// Listeners are registered in Start, registered again in OnEnable, and removed here.
         /// </summary>
         private void OnDisable()
         {
@@ -278,9 +295,12 @@ namespace BriveMex.Tournament
             {
                 thisAnimator.SetTrigger("unlock");
 
-                // AddListener adds a handler on every call and none is removed here. Repeated
-                // unlocks on the same Animator stack up the handlers.
-                thisAnimator.GetBehaviour<TournamentDetailUnlockIdle>().OnTournamentDetailUnlockIdleStateEnter.AddListener(() =>
+                // The handlers added by an earlier unlock are removed first, so only one of each
+                // stays on the Animator.
+                var unlockIdleEvent = thisAnimator.GetBehaviour<TournamentDetailUnlockIdle>().OnTournamentDetailUnlockIdleStateEnter;
+                if (unlockIdleAction != null)
+                    unlockIdleEvent.RemoveListener(unlockIdleAction);
+                unlockIdleAction = () =>
                 {
                     thisAnimator.SetBool("thumbnailScale", true);
                     LeanTween.alphaCanvas(cgInfoCurrent, 0f, 0.3f).setOnComplete(() =>
@@ -288,15 +308,20 @@ namespace BriveMex.Tournament
                         UpdateTournamentOngoingData();
                         LeanTween.alphaCanvas(cgInfoCurrentOngoing, 1f, 0.3f).setOnComplete(_onComplete);
                     }).setDelay(1f);
-                });
+                };
+                unlockIdleEvent.AddListener(unlockIdleAction);
 
-                thisAnimator.GetBehaviour<TournamentDetailUnlock>().OnTournamentDetailUnlockStateEnter.AddListener(() =>
+                var unlockEvent = thisAnimator.GetBehaviour<TournamentDetailUnlock>().OnTournamentDetailUnlockStateEnter;
+                if (unlockAction != null)
+                    unlockEvent.RemoveListener(unlockAction);
+                unlockAction = () =>
                 {
                     if (OnTournamentUnlock != null)
                     {
                         OnTournamentUnlock.Invoke(mData);
                     }
-                });
+                };
+                unlockEvent.AddListener(unlockAction);
             }
             else
             {
@@ -350,6 +375,12 @@ namespace BriveMex.Tournament
 
         private void UpdateTournamentPreviousData()
         {
+            if (countDownCoroutine != null)
+            {
+                StopCoroutine(countDownCoroutine);
+                countDownCoroutine = null;
+            }
+
             txtEndDate.text = mData.EndDate;
             // Example: "10:30 PM" becomes "10:30pm".
             txtEndTime.text = mData.EndTime.ToLower().Replace(" ", "");
