@@ -581,6 +581,7 @@ namespace BriveMex.Tournament
 									#endregion
 									#region Tournament Result Service
 									case "tournament_getResult":
+										getResultCurrentAttempt = 0;
 										currentResultString = (string)customServiceData.data;
 										mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.tournamentEndResult);
 										break;
@@ -629,6 +630,7 @@ namespace BriveMex.Tournament
 									{
 										hasJoinedGame = false;
 										mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.timeout);
+										getResultCurrentAttempt = 0;
 										DoConnectionTournamentGetResult();
 										return;
 									}
