@@ -111,11 +111,13 @@ namespace BriveMex.Tournament
             // openings leaves no stale panel visible.
             for (int _i = 0; _i < cgInfoParentCalmebex.Length; _i++)
             {
+                if (cgInfoParentCalmebex[_i] != null)
                     cgInfoParentCalmebex[_i].EnableCanvasGroup(false, true);
             }
 
             for (int _i = 0; _i < cgInfoParentBelsavio.Length; _i++)
             {
+                if (cgInfoParentBelsavio[_i] != null)
                     cgInfoParentBelsavio[_i].EnableCanvasGroup(false, true);
             }
 
@@ -167,10 +169,14 @@ namespace BriveMex.Tournament
             // locale index as the panel that was shown.
             if(Configuration.CurrentAppKey == AppKey._belsavio)
             {
+                if (cgInfoParentBelsavio[currentLocaleId] == null)
+                    return;
                 brandSpecifiedText = cgInfoParentBelsavio[currentLocaleId].transform.Find (brandSpecifiedTextPath).GetComponent <TextMeshProUGUI>();
             }
             else
             {
+                if (cgInfoParentCalmebex [currentLocaleId] == null)
+                    return;
                 brandSpecifiedText = cgInfoParentCalmebex [currentLocaleId].transform.Find (brandSpecifiedTextPath).GetComponent <TextMeshProUGUI>();
             }
             
