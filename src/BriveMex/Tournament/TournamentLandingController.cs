@@ -236,7 +236,7 @@ namespace BriveMex.Tournament
                     // When the first session has id -1, every normal row is reset, but only once.
                     // tempNormalSessionId is used as a flag and is cleared again when the room
                     // data arrives.
-                    if (currentNormalTournamentSessionList[0].sessionId == -1 && tempNormalSessionId==0)
+                    if (currentNormalTournamentSessionList.Count > 0 && currentNormalTournamentSessionList[0].sessionId == -1 && tempNormalSessionId==0)
                     {
                         for (int i = 0; i < currentNormalTournamentDataReference.Count; i++)
                         {
@@ -250,7 +250,7 @@ namespace BriveMex.Tournament
                     currentVipTournamentSessionList = TournamentSessionData.ResolveCurrentTournamentSession(TournamentGameManager.Instance.currentVipSessionInfoString);
                     if (!TournamentGameManager.Instance.GetHasUnfinishedGame())GenerateCurrentVipTournamentList();
                     // Same one-shot reset for the VIP rows, guarded by tempVIPSessionId.
-                    if (currentVipTournamentSessionList[0].sessionId == -1 && tempVIPSessionId == 0)
+                    if (currentVipTournamentSessionList.Count > 0 && currentVipTournamentSessionList[0].sessionId == -1 && tempVIPSessionId == 0)
                     {
                         for (int i = 0; i < currentVipTournamentDataReference.Count; i++)
                         {
@@ -372,7 +372,7 @@ namespace BriveMex.Tournament
                 if (currentNormalTournamentSessionList[i].tournamentData == null) continue;
 
                 TournamentSessionDataViewDetail currentData = null;
-                if (i >= currentNormalTournamentDataReference.Count)
+                if (showItemCount >= currentNormalTournamentDataReference.Count)
                 {
                     GameObject _obj = GameObject.Instantiate(prefabCurrentTournamentDetail);
                     currentData = _obj.GetComponent<TournamentSessionDataViewDetail>();
@@ -390,7 +390,7 @@ namespace BriveMex.Tournament
                 }
                 else
                 {
-                    currentData = currentNormalTournamentDataReference[i];
+                    currentData = currentNormalTournamentDataReference[showItemCount];
                     currentData.InsertData(currentNormalTournamentSessionList[i]);
                 }
 
@@ -429,9 +429,9 @@ namespace BriveMex.Tournament
                         break;
                 }
             }
-            // With two items or fewer, vertical scrolling is turned off. Nothing here turns it
-            // back on, so it stays off even if the list grows later.
-            if (showItemCount <= 2) srCurrent.vertical = false;
+            // With two items or fewer, vertical scrolling is turned off. It is turned back on
+            // when the list grows beyond that.
+            srCurrent.vertical = showItemCount > 2;
         }
 
         void GenerateCurrentVipTournamentList()
@@ -449,7 +449,7 @@ namespace BriveMex.Tournament
                 if (currentVipTournamentSessionList[i].tournamentData == null) continue;
 
                 TournamentSessionDataViewDetail currentData = null;
-                if (i >= currentVipTournamentDataReference.Count)
+                if (showItemCount >= currentVipTournamentDataReference.Count)
                 {
                     GameObject _obj = GameObject.Instantiate(prefabCurrentTournamentDetail);
                     currentData = _obj.GetComponent<TournamentSessionDataViewDetail>();
@@ -467,7 +467,7 @@ namespace BriveMex.Tournament
                 }
                 else
                 {
-                    currentData = currentVipTournamentDataReference[i];
+                    currentData = currentVipTournamentDataReference[showItemCount];
                     currentData.InsertData(currentVipTournamentSessionList[i]);
                 }
 
@@ -494,7 +494,7 @@ namespace BriveMex.Tournament
                         break;
                 }
             }
-            if (showItemCount <= 2) srVip.vertical = false;
+            srVip.vertical = showItemCount > 2;
         }
 
         void GenerateNextTournamentList()
@@ -571,7 +571,7 @@ namespace BriveMex.Tournament
             }
             // currPage is zero-based, so a value below 1 means everything fits on one page and
             // swiping is turned off.
-            if(currPage<1) scrollSnapNext._scroll_rect.horizontal = false;
+            scrollSnapNext._scroll_rect.horizontal = currPage >= 1;
             scrollSnapNext.UpdateLayout();
             mPagination.Init(scrollSnapNext, totalPage);
         }
