@@ -90,9 +90,7 @@ namespace BriveMex.Tournament {
         private string strStartIn = string.Empty;
         private string strEndIn = string.Empty;
 
-        private void Start() {
-            imgDownloadProgressFiller.fillAmount = 1;
-
+        private void OnEnable() {
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.localeChanged, OnLocaleChanged);
 
             TournamentGameManager.mStreamedContentManager.AddDownloadStartListener(RequestAssetType.scene, OnDownloadStart);
@@ -100,15 +98,21 @@ namespace BriveMex.Tournament {
             TournamentGameManager.mStreamedContentManager.AddDownloadAbortListener(RequestAssetType.scene, OnDownloadAbort);
 
             if (btnThumbnail != null) btnThumbnail.onClick.AddListener(OnButtonThumbnailClicked);
+        }
+
+        private void Start() {
+            imgDownloadProgressFiller.fillAmount = 1;
 
             OnLocaleChanged();
         }
 
         private void Update() {
-            // Releasing the L key forces the unlock path, whatever the session status.
-            if (Input.GetKeyUp(KeyCode.L)) {
+#if UNITY_EDITOR
+            // In the editor, releasing the L key forces the unlock path, whatever the session status.
+            if (Input.GetKeyUp(KeyCode.L) && mData != null) {
                 UnlockTournament(null);
             }
+#endif
 
             if (isDownloading) {
                 int _progress = TournamentGameManager.mStreamedContentManager.GetDownloadProgress(RequestAssetType.scene);
@@ -118,8 +122,8 @@ namespace BriveMex.Tournament {
         }
 
         /// <summary>
-        /// Listeners are added in Start but removed here, so a re-enabled card no longer receives
-        /// locale or download events.
+        /// Listeners are added in OnEnable and removed here, so the card receives locale and
+        /// download events only while enabled.
         /// </summary>
         private void OnDisable() {
             TournamentGameManager.mTournamentEventDispatcherHandler.RemoveEventListener(TournamentEventType.localeChanged, OnLocaleChanged);
@@ -179,14 +183,13 @@ namespace BriveMex.Tournament {
                     }
 
                     GameObject instance = GameObject.Instantiate(prefabTournamentSessionGameDetail);
-                    // The x offset advances one view width less 10 for each new view, so
+                    // The x offset advances one view width less 10 for each view in its parent, so
                     // neighbouring views overlap by 10 units.
-                    Vector3 targetPos = new Vector3((instance.GetComponent<RectTransform>().rect.width - 10) * _horizontalPageIndex, 0, 0);
+                    Vector3 targetPos = new Vector3((instance.GetComponent<RectTransform>().rect.width - 10) * _page, 0, 0);
 
                     _view = instance.GetComponent<TournamentSessionGameDataViewDetail>();
-                    // Views always parent to the first content parent, not the newest one, so all
-                    // views share child 0.
-                    _view.transform.SetParent(rtContentParent.transform.GetChild(0));
+                    // Views parent to the newest content parent, two views per parent.
+                    _view.transform.SetParent(_contentParentinstance.transform);
                     _view.transform.localPosition = targetPos;
                     _view.transform.localScale = Vector3.one;
 
@@ -426,9 +429,9 @@ namespace BriveMex.Tournament {
             while (true) {
                 System.TimeSpan t = System.TimeSpan.FromSeconds(remainingSec);
                 string _countDownTxt = string.Empty;
-                    // Hours are shown modulo a day, because TimeSpan.Hours drops whole days. For
-                    // example, 90000 seconds shows 01:00:00.
-                    _countDownTxt = System.String.Format("{0}:{1}:{2}", Mathf.Clamp(t.Hours, 0, 24).ToString("00"), Mathf.Clamp(t.Minutes, 0, 60).ToString("00"), Mathf.Clamp(t.Seconds, 0, 60).ToString("00"));
+                    // Hours include whole days, because TimeSpan.Hours alone drops them. For
+                    // example, 90000 seconds shows 25:00:00.
+                    _countDownTxt = System.String.Format("{0}:{1}:{2}", Mathf.Max((int)t.TotalHours, 0).ToString("00"), Mathf.Clamp(t.Minutes, 0, 60).ToString("00"), Mathf.Clamp(t.Seconds, 0, 60).ToString("00"));
                 txtRemainingTime.text = _countDownTxt;
 
                 // The countdown stops after showing 00:00:00; status changes come from new data,
