@@ -62,12 +62,13 @@ namespace BriveMex
 
         public void CleanUp ()
         {
-            // Destroys the objects but leaves them in the list, so GeneratedObjects keeps
-            // destroyed entries and later indexes shift.
+            // Destroys the objects and empties the list, so new content starts again at
+            // index zero.
             for (int i = 0; i < this.generatedObjects.Count; i ++)
             {
                 Destroy(this.generatedObjects[i]);
             }
+            this.generatedObjects.Clear();
         }
     }
 }
