@@ -35,13 +35,16 @@ namespace BriveMex.Utils
    
         public bool IsOpened { get { return isOpened; } }
 
-        private void Start()
+        private void OnEnable()
         {
             btnActiveDropdown.onClick.AddListener(Show);
 
             if (clickableBackground != null)
                 clickableBackground.onClick.AddListener(HideDropDown);
+        }
 
+        private void Start()
+        {
             // Half the button height is stored in dropOffset, but the menu position uses
             // menuDropOffset.
             dropOffset = btnActiveDropdown.GetComponent<RectTransform>().rect.height / 2;
