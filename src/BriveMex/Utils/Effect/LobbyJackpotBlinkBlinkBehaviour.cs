@@ -37,7 +37,7 @@ namespace BriveMex.Utils.Effect
 			
 			Reset();
 			
-			if (currentBlinkPattern != BlinkPattern.undefined) StartCoroutine(StartBlinkBlink());
+			StartCoroutine(StartBlinkBlink());
 		}
 		
 		private void FixedUpdate()
