@@ -62,6 +62,11 @@ namespace BriveMex
                 androidOnlyDownloadProgress = (int)(progress * 100);
                 yield return null;
             }
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.LogError("Download failed from:\n" + url + "\n" + www.error);
+                yield break;
+            }
             isDone = true;
             androidOnlyDownloadProgress = 100;
             // Hot Fix for the moment
