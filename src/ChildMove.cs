@@ -14,7 +14,7 @@ public class ChildMove : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-
+        UpdateMovement();
     }
 
     private void UpdateMovement()
