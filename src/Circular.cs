@@ -26,8 +26,8 @@ public class Circular : MonoBehaviour
             _centre = _centre + Velocity * Time.deltaTime;
             _angle += RotateSpeed * Time.deltaTime;
             // Sin for x and Cos for y put angle 0 at the top (0, Radius), and a growing angle
-            // moves clockwise. The position is this offset alone, a point around the world origin.
-            Vector3 offset = new Vector3(Mathf.Sin(_angle), Mathf.Cos(_angle), 0f) * Radius;
+            // moves clockwise. The position is this offset added to the centre, a point around the moving centre.
+            Vector3 offset = (Vector3)_centre + new Vector3(Mathf.Sin(_angle), Mathf.Cos(_angle), 0f) * Radius;
             Vector3 targetAngleAxisVector = new Vector3(0f, 0f, (offset.x - transform.position.x > 0 ? -1 : 1) * Vector2.Angle((offset - transform.position), Vector2.up));
             Quaternion targetOrientation = Quaternion.Euler(targetAngleAxisVector);
             // Turning is capped at 300 degrees per second, so the facing lags sharp changes.
