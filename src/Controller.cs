@@ -35,11 +35,24 @@ public class Controller : MonoBehaviour, ILanguageManager
 	void OnEnable()
 	{
         collectButton.GetComponent<tk2dUIItem>().OnClick += Collect;
-        cards[0].GetComponent<tk2dUIItem>().OnClick += () => { RevealCard(0); };
-        cards[1].GetComponent<tk2dUIItem>().OnClick += () => { RevealCard(1); };
-        cards[2].GetComponent<tk2dUIItem>().OnClick += () => { RevealCard(2); };
+        cards[0].GetComponent<tk2dUIItem>().OnClick += RevealCard0;
+        cards[1].GetComponent<tk2dUIItem>().OnClick += RevealCard1;
+        cards[2].GetComponent<tk2dUIItem>().OnClick += RevealCard2;
 		soundButton.GetComponent<tk2dUIItem>().OnClick += PlaySound;
 	}
+
+	void OnDisable()
+	{
+		collectButton.GetComponent<tk2dUIItem>().OnClick -= Collect;
+		cards[0].GetComponent<tk2dUIItem>().OnClick -= RevealCard0;
+		cards[1].GetComponent<tk2dUIItem>().OnClick -= RevealCard1;
+		cards[2].GetComponent<tk2dUIItem>().OnClick -= RevealCard2;
+		soundButton.GetComponent<tk2dUIItem>().OnClick -= PlaySound;
+	}
+
+	private void RevealCard0() { RevealCard(0); }
+	private void RevealCard1() { RevealCard(1); }
+	private void RevealCard2() { RevealCard(2); }
 
 	void PlaySound()
 	{
