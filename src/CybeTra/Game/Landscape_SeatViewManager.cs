@@ -220,8 +220,8 @@ namespace CybeTra.Game
         }
 
         /// <summary>
-        /// Looks only at the first seat id; returns null for an empty list and also after calling
-        /// the seat's ReturnAvatar.
+        /// Looks only at the first seat id; returns null for an empty list or an unknown seat id,
+        /// otherwise the seat's ReturnAvatar result.
         /// </summary>
         public Texture ReturnAvatar(List<int> seatId)
         {
@@ -232,7 +232,7 @@ namespace CybeTra.Game
 
             if (seat.ContainsKey(seatId[0]))
             {
-                seat[seatId[0]].ReturnAvatar();
+                return seat[seatId[0]].ReturnAvatar();
             }
 
             return null;
