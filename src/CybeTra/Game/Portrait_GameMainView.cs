@@ -289,7 +289,6 @@ namespace CybeTra.Game
             if (actionType == 0 || actionType == 2)
             {
                 portraitChipsView.CheckBankerBet(currentSeatId, betList[0], seatId == currentSeatId, topWinSeat == currentSeatId, totalBetList[0]);
-                portraitChipsView.CheckBankerBet(currentSeatId, betList[0], seatId == currentSeatId, topWinSeat == currentSeatId, totalBetList[0]);
                 portraitChipsView.CheckPlayerBet(currentSeatId, betList[1], seatId == currentSeatId, topWinSeat == currentSeatId, totalBetList[1]);
                 portraitChipsView.CheckTieBet(currentSeatId, betList[2], seatId == currentSeatId, topWinSeat == currentSeatId , totalBetList[2]);
                 portraitChipsView.CheckPPBet(currentSeatId, betList[3], seatId == currentSeatId, topWinSeat == currentSeatId, totalBetList[3]);
