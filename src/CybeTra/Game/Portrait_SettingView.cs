@@ -82,7 +82,7 @@ namespace CybeTra.Game
 
         /// <summary>
         /// Turning this on also turns Chinese off, and that change re-enters chineseSelected with
-        /// false, which only clears the English toggle again if nothing else guards it.
+        /// false, which leaves the English toggle on.
         /// </summary>
         private void englishSelected(bool isOn)
         {
@@ -95,8 +95,9 @@ namespace CybeTra.Game
                 WelleNia.Localization.Localization.language = "En";
             }
 
-            // Runs even when isOn is false, so unchecking English always clears Chinese too.
-            chineseToggle.isOn = false;
+            // Runs only when isOn is true, so checking English clears Chinese.
+            if (isOn)
+                chineseToggle.isOn = false;
         }
 
         private void chineseSelected(bool isOn)
@@ -110,8 +111,9 @@ namespace CybeTra.Game
                 WelleNia.Localization.Localization.language = "Cn";
             }
 
-            // Runs even when isOn is false, so unchecking Chinese always clears English too.
-            englishToggle.isOn = false;
+            // Runs only when isOn is true, so checking Chinese clears English.
+            if (isOn)
+                englishToggle.isOn = false;
         }
     }
 }
