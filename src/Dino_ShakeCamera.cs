@@ -22,11 +22,11 @@ public class Dino_ShakeCamera : MonoBehaviour
 
     public void AppearShake()
     {
-        // Eight loops of time each. The reset timer fires after only four of them.
+        // Eight loops of time each. The reset timer fires after all eight of them.
         LeanTween.moveLocal(camera1, new Vector3(0, 0.3f, -100), time).setLoopCount(8);
         LeanTween.moveLocal(obj1, new Vector2(-30f, 0), time).setLoopCount(8);
         // The extra 0.05s lets the tweens settle before Reset writes fixed positions.
-        LeanTween.delayedCall(gameObject, time * 4 + 0.05f, () =>
+        LeanTween.delayedCall(gameObject, time * 8 + 0.05f, () =>
         {
             Reset();
         });
