@@ -55,7 +55,10 @@ namespace Fenrivia.Slot
 
         public void ReconnectToGame(string ip, int port, string token)
         {
-            socketManager.ReconnectSocket(ip, port, token);
+            // Reconnect to the same endpoint InitGame connected to; every connect path uses port 8989.
+            if (!string.IsNullOrEmpty(url))
+                ip = url;
+            socketManager.ReconnectSocket(ip, 8989, token);
         }
 
         public void CleanUp()
