@@ -784,7 +784,7 @@ namespace Integrate
             public static string Decrypt(string enText)
             {
                 byte[] tArrByte = System.Convert.FromBase64String(enText);
-                string tStr = System.Text.Encoding.Unicode.GetString(tArrByte);
+                string tStr = System.Text.ASCIIEncoding.ASCII.GetString(tArrByte);
 
                 return tStr;
             }
