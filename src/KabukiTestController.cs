@@ -14,6 +14,8 @@ public class KabukiTestController : MonoBehaviour
     public GameObject character;
     public GameObject[] enemy;
 
+    private UnityEngine.Events.UnityAction moveTo0, moveTo1, moveTo2;
+
 	void Awake()
 	{
 		Reset();
@@ -21,20 +23,27 @@ public class KabukiTestController : MonoBehaviour
 
 	void OnEnable()
 	{
-		battlePoint[0].GetComponent<Button>().onClick.AddListener(() =>
+		battlePoint[0].GetComponent<Button>().onClick.AddListener(moveTo0 = () =>
 		{
 			MoveToPoint(0);
 		});
 
-        battlePoint[1].GetComponent<Button>().onClick.AddListener(() =>
+        battlePoint[1].GetComponent<Button>().onClick.AddListener(moveTo1 = () =>
         {
 			MoveToPoint(1);
         });
 
-        battlePoint[2].GetComponent<Button>().onClick.AddListener(() =>
+        battlePoint[2].GetComponent<Button>().onClick.AddListener(moveTo2 = () =>
         {
 			MoveToPoint(2);
         });
+	}
+
+	void OnDisable()
+	{
+		battlePoint[0].GetComponent<Button>().onClick.RemoveListener(moveTo0);
+		battlePoint[1].GetComponent<Button>().onClick.RemoveListener(moveTo1);
+		battlePoint[2].GetComponent<Button>().onClick.RemoveListener(moveTo2);
 	}
 
 	void MoveToPoint(int i)
