@@ -75,6 +75,10 @@ public class LoadingIndicatorManager : Singleton<LoadingIndicatorManager>, ILang
         if (useCustomLoading)
         {
             Instance.PrepareCustomLoading(true);
+            if (customLoading.transform.parent == Instance.customContainer.transform)
+            {
+                customLoading.transform.SetParent(null);
+            }
             // Clears old children before adding the new custom loading object so only one remains.
             Instance.ClearExistingCustomLoading();
 
