@@ -197,15 +197,12 @@ public class LobbyBottomPanelManager : MonoBehaviour, ILanguageManager
     /// </summary>
     private IEnumerator UpdateJackpotPanel(int loop = -1)
     {
-        string tempJackpotCode;
-
         float waitTime = 0f;
         while (loop == -1)
         {
-            // Reading waitTime here gives the value set by the previous tier's fade-out callback,
-            // because the current fade has not finished when the yield runs. On the first pass
-            // this is 0, so the loop moves on at once.
-            tempJackpotCode = jackpotKeys[index];
+            // waitTime is read only after this tier's fade-out callback has run and set it.
+            string tempJackpotCode = jackpotKeys[index];
+            bool fadeOutDone = false;
             LeanTween.value(gameObject, 1f, 0f, 0.2f).setOnUpdate(
                 (value) =>
                 {
@@ -214,8 +211,8 @@ public class LobbyBottomPanelManager : MonoBehaviour, ILanguageManager
                 () =>
                 {
                     // The lambda reads tempJackpotCode when the fade-out completes, not when the
-                    // tween is created. This variable is shared by every pass, so a later pass may
-                    // have changed it by then.
+                    // tween is created. Each pass has its own variable, so later passes do not
+                    // change it.
                     jackpotDiamondContainer.sprite = jackpotDiamondDict[tempJackpotCode];
                     // A tier that has no entry in jackpotDataDict keeps its old values and stays
                     // faded out. The next tier then follows with no 5 second wait.
@@ -240,6 +237,7 @@ public class LobbyBottomPanelManager : MonoBehaviour, ILanguageManager
                     {
                         waitTime = 0f;
                     }
+                    fadeOutDone = true;
                 });
             // The index goes back to 0 after the last key, so the tiers cycle in the order the
             // dictionary lists its keys.
@@ -251,6 +249,7 @@ public class LobbyBottomPanelManager : MonoBehaviour, ILanguageManager
             {
                 index = 0;
             }
+            yield return new WaitUntil(() => fadeOutDone);
             yield return new WaitForSeconds(waitTime);
         }
     }
