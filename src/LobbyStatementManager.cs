@@ -55,11 +55,10 @@ public class LobbyStatementManager : MonoBehaviour, ILanguageManager
 			}
 
 			textStatementContent[i].SetActive(condition);
-			// With no data yet, rows are only shown or hidden and keep their previous text.
-			if (statementDataList == null)
+			// With no data yet, or no entry for this row, rows are only shown or hidden and keep their previous text.
+			if (statementDataList == null || i >= statementDataList.Count)
 				continue;
-			// Row i reads statementDataList[i], so the list needs at least as many entries as
-			// there are rows.
+			// Row i reads statementDataList[i].
 			textStatementContent[i].gameObject.transform.Find("TextDate").GetComponent<EasyFontTextMesh>().Text = statementDataList[i].Date;
 			textStatementContent[i].gameObject.transform.Find("TextBet").GetComponent<EasyFontTextMesh>().Text = statementDataList[i].BetsAmount;
 			textStatementContent[i].gameObject.transform.Find("TextWin").GetComponent<EasyFontTextMesh>().Text = statementDataList[i].WinsAmount;
