@@ -209,6 +209,11 @@ public class LogonManager : MonoBehaviour, ILanguageManager, IRequester
 	private void Start ()
 	{
 		CleanUp();
+
+		if(DataManager.Instance.isMaintenance)
+		{
+			ShowPopUp(true);
+		}
 		
 		LanguageManager.Register(this);
 
@@ -309,7 +314,7 @@ public class LogonManager : MonoBehaviour, ILanguageManager, IRequester
 			}
 			else
 			{
-				PlayerPrefs.SetInt("RememberInfo", 0);
+				ClearSavedLoginData();
 			}
 		}
 		else if(playerIdInput.text.Length == 0 || playerIdInput.text == "Player ID")
