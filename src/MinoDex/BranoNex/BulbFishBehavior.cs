@@ -95,6 +95,11 @@ namespace MinoDex.BranoNex
 				renderer.color = new Color (1f, 1f, 1f, 1f);
 			}
 
+			foreach (var shadow in bulbFishShadow)
+			{
+				shadow.color = new Color (0f, 0f, 0f, 1f);
+			}
+
 			// Walks only direct children, so colliders on the root object itself are not
 			// re-enabled here.
 			foreach (var childCount in gameObject.transform)
