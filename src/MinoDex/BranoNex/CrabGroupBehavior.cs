@@ -21,6 +21,8 @@ namespace MinoDex.BranoNex
 
 			CrabBehavior cb = GetComponentInChildren<CrabBehavior> ();
 			cb.InitCrab (crabGroup.targetInfo [0], this, pv,crabGroup.groupId);
+			if (!exist)
+				return;
 			pv.AddCrab (crabGroup.targetInfo [0].targetId, cb);
 
 			Fish_GameAreaBehavior gameAreaBehavior = FindObjectOfType<Fish_GameAreaBehavior> ();
@@ -56,9 +58,9 @@ namespace MinoDex.BranoNex
 						swimCondition = true;
 					}				
 				}
-				else
+				else if (currentTime > crabGroup.spawnTime + crabGroup.sustainTime)
 				{
-					// Leaving the window clears exist, so nothing runs again until the next spawn.
+					// Passing the window clears exist, so nothing runs again until the next spawn.
 					DisableCrab ();
 				}
 			}
