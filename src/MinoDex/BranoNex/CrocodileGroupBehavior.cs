@@ -26,6 +26,10 @@ namespace MinoDex.BranoNex
 
             CrocodileBehavior croco = GetComponentInChildren<CrocodileBehavior>();
             croco.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, croco);
 
             var gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -71,9 +75,9 @@ namespace MinoDex.BranoNex
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
                 {
-                    // Reached both before and after the window; either way the group is retired,
+                    // Reached only after the window closes; the group is retired,
                     // and exist then stops further updates.
                     DisableCrocodile();
                 }
