@@ -20,9 +20,13 @@ namespace MinoDex.BranoNex
             pv = poolView;
             exist = true;
 
-            DragonBehavior dragon = GetComponentInChildren<DragonBehavior>();
+            DragonBehavior dragon = GetComponentInChildren<DragonBehavior>(true);
             // Only the first targetInfo entry is used.
             dragon.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, dragon);
 
             var gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -61,7 +65,7 @@ namespace MinoDex.BranoNex
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > dragonGroup.spawnTime + dragonGroup.sustainTime)
                 {
                     DisableDragon();
                 }
