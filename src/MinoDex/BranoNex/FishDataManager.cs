@@ -500,7 +500,7 @@ namespace MinoDex.BranoNex
                 (int)eventData[2].AsInt,
                 (float)eventData[1].AsFloat,
                 (double)eventData[3].AsDouble,
-                (long)eventData[4].AsInt,
+                eventData[4].AsLong,
                 (double)eventData[5].AsDouble
                 );
             gameHandler.UpdateAllGunShoot(gunShoot);
@@ -516,7 +516,7 @@ namespace MinoDex.BranoNex
             int weaponId = eventData[4].AsInt;
             // This local hides the bulletId field, so a fish-status message never changes the shot
             // counter.
-            long bulletId = eventData[1].AsInt;
+            long bulletId = eventData[1].AsLong;
             double payout = eventData[2].AsDouble;
             var fails = eventData[3].AsArray;
             List<TargetObject.TargetInfo> fishList = new List<TargetObject.TargetInfo>();
@@ -1138,6 +1138,7 @@ namespace MinoDex.BranoNex
             for (int j = 0; j < bossChildNum; j++)
             {
                 bossInfos[j] = new TargetObject.TargetInfo(fishIdCount, bossInt, 10);
+                fishDict.Add(fishIdCount, bossInfos[j]);
                 fishIdCount++;
             }
             // Indices 100 to 103 are valid because exactly 100 groups were added in the loop
@@ -1148,6 +1149,7 @@ namespace MinoDex.BranoNex
             for (int j = 0; j < bossChildNum; j++)
             {
                 bossInfos[j] = new TargetObject.TargetInfo(fishIdCount, bossInt, 10);
+                fishDict.Add(fishIdCount, bossInfos[j]);
                 fishIdCount++;
             }
             fishList[101].SetTargetInfo(bossInfos);
@@ -1156,6 +1158,7 @@ namespace MinoDex.BranoNex
             for (int j = 0; j < bossChildNum; j++)
             {
                 bossInfos[j] = new TargetObject.TargetInfo(fishIdCount, bossInt, 10);
+                fishDict.Add(fishIdCount, bossInfos[j]);
                 fishIdCount++;
             }
             fishList[102].SetTargetInfo(bossInfos);
@@ -1164,6 +1167,7 @@ namespace MinoDex.BranoNex
             for (int j = 0; j < bossChildNum; j++)
             {
                 bossInfos[j] = new TargetObject.TargetInfo(fishIdCount, bossInt, 10);
+                fishDict.Add(fishIdCount, bossInfos[j]);
                 fishIdCount++;
             }
             fishList[103].SetTargetInfo(bossInfos);
