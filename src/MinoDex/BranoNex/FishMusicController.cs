@@ -107,6 +107,7 @@ namespace MinoDex.BranoNex
             // Resets the track to index 0, so the next PlayBgm starts the first track.
             source = GetComponent<AudioSource>();
             source.Stop();
+            source.clip = null;
             musicId = 0;
         }
         
