@@ -112,6 +112,10 @@ namespace MinoDex.BranoNex
             }
             else
             {
+                foreach (var e in bg)
+                {
+                    e.SetActive(false);
+                }
                 bg[i - 1].SetActive(true);
                 animMap.GetComponent<Image>().sprite = bg[i - 1].GetComponent<Image>().sprite;
             }
