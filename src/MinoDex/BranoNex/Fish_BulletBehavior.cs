@@ -12,6 +12,7 @@ namespace MinoDex.BranoNex
         public GameObject ownExplosivePrefab;
         private GunView gv;
         private bool moving;
+        private bool hasHit;
         private Vector3 direction;
         [SerializeField]
         private float speed;
@@ -120,6 +121,11 @@ namespace MinoDex.BranoNex
                 {
                     return;
                 }
+                if (hasHit)
+                {
+                    return;
+                }
+                hasHit = true;
                 GameObject explosivePrefab = this.explosivePrefab;
                 GameObject explosion = Instantiate(explosivePrefab) as GameObject;
                 explosion.transform.localScale = Vector3.one;
