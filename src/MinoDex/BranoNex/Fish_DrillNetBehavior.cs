@@ -25,10 +25,11 @@ namespace MinoDex.BranoNex
         {
             timer -= Time.deltaTime;
             // The report waits 0.1 s so overlaps from the first physics steps are collected; after
-            // that it is sent again every frame while the list is not empty.
+            // that any newly collected ids are sent once and the list is emptied.
             if (timer <= 0 && hitFishList.Count > 0 && gv.myOwnGun)
             {
                 gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                hitFishList.Clear();
             }
         }
 
