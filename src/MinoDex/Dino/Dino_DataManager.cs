@@ -369,7 +369,7 @@ namespace MinoDex.Dino
 							(int)player[2].AsInt,
 							(double)player[4].AsDouble,
 							(float)player[5].AsFloat,
-                            (int)player[5].AsInt
+                            (int)player[6].AsInt
                         );
 
 						seatInfo.Add (s);
@@ -442,7 +442,7 @@ namespace MinoDex.Dino
 							(int)player [2].AsInt,
 							(double)player [4].AsDouble,
 							(float)player [5].AsFloat,
-                            (int)player [5].AsInt
+                            (int)player [6].AsInt
                         );
 
 						seatInfo.Add (s);
