@@ -93,7 +93,8 @@ namespace MinoDex.Dino {
 				gameObject.SetActive(true);
 			}else if( currentTime < group.spawnTime ){
 				// early create
-				DisableDino();
+				transform.localPosition = startPosition;
+				gameObject.SetActive(false);
 			}else{
 				// True means the group has passed its end time.
 				return true;
