@@ -213,7 +213,7 @@ namespace MinoDex.Dino
 
             if (laserC==true)
             {
-                laserCount -= Time.fixedDeltaTime;
+                laserCount -= Time.deltaTime;
                 if (laserCount <= 0)
                 {
                     laserC = false;
@@ -223,7 +223,7 @@ namespace MinoDex.Dino
             }
             if (crystalC==true)
             {
-                crystalCount -= Time.fixedDeltaTime;
+                crystalCount -= Time.deltaTime;
                 if (crystalCount <= 0)
                 {
                     crystalC = false;
