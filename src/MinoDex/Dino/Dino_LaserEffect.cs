@@ -59,6 +59,7 @@ namespace MinoDex.Dino
 
       public void FireWeapon(Dino_GunShoot gunShoot, bool myOwnGun, long shootId)
       {
+         LeanTween.cancel(this.gameObject);
          SoundManager _sm = FindObjectOfType<SoundManager>();
          _sm.StopLoop(chargingSfx.clip);
          _sm.PlayOnce(fireSfx.clip, 1f, 1f);
@@ -92,6 +93,7 @@ namespace MinoDex.Dino
 
       public void CancelWeapon()
       {
+         LeanTween.cancel(this.gameObject);
          SoundManager _sm = FindObjectOfType<SoundManager>();
          _sm.StopLoop(chargingSfx.clip);
          this.gameObject.SetActive(false);
