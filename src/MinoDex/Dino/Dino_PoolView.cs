@@ -572,7 +572,7 @@ namespace MinoDex.Dino
             {
                 if (!fishDict.ContainsKey(fishStatus[i].targetId))
                 {
-                    return;
+                    continue;
                 }
                 if (!fishStatus[i].isAlive)
                 {
@@ -588,13 +588,13 @@ namespace MinoDex.Dino
             SoundManager soundManager = FindObjectOfType<SoundManager>();
 
             // 100..200 plays the boss voice, 1..16 the throttled normal voice, 17..99 the high-pay
-            // voice, above 200 only the super weapon sound. Boss types read unitPrefab at type -
-            // 101.
+            // voice, above 200 only the super weapon sound. Boss types read their prefab as
+            // CheckUnitPrefab does.
             if (type <= 200)
             {
                 if (type >= 100)
                 {
-                    tempFishPrefab = unitPrefab[type - 101];
+                    tempFishPrefab = CheckUnitPrefab(type);
                     soundManager.PlayOnce(tempFishPrefab.deathSfx);
 
                     StartCoroutine(soundManager.PlaySfx(bossDeadVo.GetAudioClip()));
