@@ -127,18 +127,21 @@ namespace MinoDex.Dino {
 				if (pv.GetGunView (playerId) == null)
 					return;
 				pv.GetGunView (playerId).EquipCrystal (this.transform);
+				gb.RemoveDino (this);
 				GameObject.Destroy (this.gameObject);
 				return;
 			} else if (this.dinoInfo.targetType == 202) {
 				if (pv.GetGunView (playerId) == null)
 					return;
 				pv.GetGunView (playerId).EquipLaserGun (this.transform.position);
+				gb.RemoveDino (this);
 				GameObject.Destroy (this.gameObject);
 				return;
 			} else if (this.dinoInfo.targetType == 203) {
 				if (pv.GetGunView (playerId) == null)
 					return;
 				pv.GetGunView (playerId).TriggerBombExplosion (this.transform.position);
+				gb.RemoveDino (this);
 				GameObject.Destroy (this.gameObject);
 				return;
 			} else {
