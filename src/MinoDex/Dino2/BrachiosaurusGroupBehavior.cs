@@ -24,12 +24,20 @@ namespace MinoDex.Dino2
             var fishBehavior = GetComponentInChildren<BrachiosaurusBehavior>();
             // Only the first targetInfo entry is used; this group holds a single boss.
             fishBehavior.InitFish(fishGroup.targetInfo[0], this, pv, fishGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddBoss(fishGroup.targetInfo[0].targetId,fishBehavior);
             pv.CheckVoPrefab(fishGroup.targetInfo[0].targetType);
             if (rotateC)
             {
                 // A negative Y scale mirrors the group when rotateC is set.
                 transform.localScale = new Vector3(1, -1, 1);
+            }
+            else
+            {
+                transform.localScale = new Vector3(1, 1, 1);
             }
 
             var ga = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -66,9 +74,9 @@ namespace MinoDex.Dino2
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > fishGroup.spawnTime + fishGroup.sustainTime)
                 {
-                    // Once outside the window, exist turns false, so later ticks do nothing until
+                    // Once past the window, exist turns false, so later ticks do nothing until
                     // SpawnFish is called again.
                     DisableBoss();
                 }
