@@ -442,7 +442,8 @@ namespace MinoDex.Dino2
 
                 // The bullet counter continues from the server's value, so shots sent after a
                 // rejoin keep increasing from there.
-                bulletId = _seatInfoList[7].AsInt; //Bullet ID
+                if (_seatInfoList[0].AsInt == _id)
+                    bulletId = _seatInfoList[7].AsInt; //Bullet ID
 
                 SeatInfo _newSeatInfo = new SeatInfo(_seatInfoList[3].AsInt, //Player ID
                 _seatInfoList[0].AsInt, //Seat ID
