@@ -64,11 +64,11 @@ namespace MinoDex.Dino2
 			fv.Init(game);
 			Debug.Log("Init Game Fish Number : " + fishList.Count);
 
-			// A negative roundId leaves the timer stopped and curGame unset; Update would read
-			// curGame only after StartGame, which this branch is the one caller of here.
+			// A negative roundId leaves the timer stopped until a round update starts it; curGame
+			// is stored first so Update can read it once the timer runs.
+			curGame = game;
 			if (game.roundId>-1) {
 				StartGame ();
-				curGame = game;
 			}
 		}
 
@@ -277,6 +277,7 @@ namespace MinoDex.Dino2
 			if(roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 1){
 				StartGame();
 			}else if(roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 2){
+				gameStart = false;
 				EndGame();
 			}else if(roundUpdate.roundNumber == 1 && roundUpdate.roundPhase == 1){
 				pv.CleanPool ();
