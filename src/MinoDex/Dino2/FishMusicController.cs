@@ -88,6 +88,7 @@ namespace MinoDex.Dino2 {
         public void StopBgm() {
             source = GetComponent<AudioSource>();
             source.Stop();
+            source.clip = null;
             // Resetting to 0 lets the next SetBgm start playback right away.
             musicId = 0;
         }
