@@ -110,7 +110,9 @@ namespace MinoDex.Dino2 {
         }
 
         public void PlayBossFish(AudioClip sfx) {
-            // This overload does not check sfxVolume, unlike the other boss methods.
+            // Like the other boss methods, this overload plays nothing while sfxVolume is zero.
+            if (sfxVolume == 0)
+                return;
             bossSource.loop = false;
             StartCoroutine(PlayBossSfx(sfx));
         }
@@ -188,11 +190,15 @@ namespace MinoDex.Dino2 {
         }
 
         public void PlayLoop(AudioClip clip, float volume = 1, float pitch = 1) {
-            // Each call adds a new AudioSource, but only the last one is kept in loopsource.
-            // Calling twice leaves the earlier loop unreachable by StopLoop.
+            // Each call adds a new AudioSource and destroys the previous one kept in loopsource.
+            if (loopsource != null) {
+                Destroy(loopsource);
+            }
             AudioSource newAS = gameObject.AddComponent<AudioSource>();
             newAS.clip = clip;
             newAS.ignoreListenerVolume = true;
+            newAS.volume = sfxVolume == 0 ? 0 : volume;
+            newAS.pitch = pitch;
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
             newAS.Play();
             newAS.loop = true;
@@ -206,6 +212,9 @@ namespace MinoDex.Dino2 {
         }
 
         public void PlaySuperWeaponLoop(int num, float volume = 1, float pitch = 1) {
+            if (loopSWsource != null) {
+                Destroy(loopSWsource);
+            }
             AudioSource newAS = gameObject.AddComponent<AudioSource>();
             // num must be a valid index into swSfx.
             newAS.clip = swSfx[num];
