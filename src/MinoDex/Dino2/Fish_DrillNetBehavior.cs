@@ -29,10 +29,10 @@ namespace MinoDex.Dino2
 
 		void Update () {
 			timer -= Time.deltaTime;
-			// Once the timer expires, the whole list is sent again every frame while the net
-			// lives.
+			// Once the timer expires, the whole list is sent once and updates stop.
 			if (timer <= 0 && hitFishList.Count>0 && gv.myOwnGun) {
 				gv.HitUnit (1.0f, thisGunType, hitFishList.ToArray(), bulletId);
+				enabled = false;
 			}
 		}
 
