@@ -115,7 +115,7 @@ namespace MinoDex.Dino2 {
             musicVolume = (int)PlayerPrefs.GetInt("FishM");
             sfxVolume = (int)PlayerPrefs.GetInt("FishS");
             languageCode = (int)PlayerPrefs.GetInt("FishL");
-            // LANGUAGECODE is not set on this path and keeps its existing value.
+            LANGUAGECODE = languageCode;
             loadFromOnes = false;
             DontDestroyOnLoad(this);
         }
@@ -162,6 +162,7 @@ namespace MinoDex.Dino2 {
                 PlayerPrefs.SetInt("FishL", value);
                 PlayerPrefs.Save();
                 languageCode = value;
+                LANGUAGECODE = value;
             }
         }
         public void RequestNewToken() {
