@@ -307,6 +307,7 @@ namespace MinoDex.Dino2
 					{
 						triceratop[i].transform.parent.gameObject.SetActive(false);
 					}
+					triceratop[id].transform.parent.gameObject.SetActive(true);
 					var tgb = triceratop[id].GetComponentInChildren<TriceratopGroupBehavior>();
 					tgb.SpawnFish(this, unspawnTarget[0], currentTime, rotateC);
 					triceratopList.Add(tgb);
@@ -501,6 +502,7 @@ namespace MinoDex.Dino2
 			if (!playerDict.ContainsKey(playerId)) { return; }
 			// Converts the 1-based seat to an index into trexWinBase and userList.
 			int seatId = playerDict[playerId].seatId - 1;
+			var betValue = playerDict[playerId].previosBetValue;
 			GameObject payoutText = Instantiate(trexPayoutTextPrefab);
 			payoutText.transform.position = new Vector3(0, 0, 0);
 			payoutText.transform.localRotation = Quaternion.identity;
@@ -531,9 +533,8 @@ namespace MinoDex.Dino2
 					float time = 1;
 					// When the win is more than 100 times the player's previous bet, the count-up
 					// lasts 2 s instead of 1 s. Example: 5,000 on a bet of 40 is 125 times the
-					// bet, so it counts for 2 s. playerDict is read again at this point, so a
-					// player who leaves mid-animation causes a KeyNotFoundException.
-					if (winAmount / playerDict[playerId].previosBetValue > 100)
+					// bet, so it counts for 2 s. The bet is the one held when the payout started.
+					if (winAmount / betValue > 100)
 					{
 						time = 2f;
 					}
@@ -545,7 +546,7 @@ namespace MinoDex.Dino2
 						// stage lets the text pulse fire only once, when the running amount first
 						// crosses 100 times the bet. The text grows to 0.45 over 1 s and then
 						// shrinks back to 0.35.
-						if (amt / playerDict[playerId].previosBetValue > 100 && stage == 0)
+						if (amt / betValue > 100 && stage == 0)
 						{
 							stage++;
 							LeanTween.scale(payoutAmtText.gameObject, new Vector3(0.45f, 0.45f, 0.45f), 1.0f).setOnComplete(() =>
@@ -626,6 +627,7 @@ namespace MinoDex.Dino2
 					brachiosaurusWinBase[seatId].transform.localScale = new Vector3(value, value, 1);
 				});
 
+			var betValue = playerDict[playerId].previosBetValue;
 			// Fade In symbol and start count animation, score added
 			LeanTween.value(symbol, 0, 1, 2f)
 				.setOnUpdate((float value) => {
@@ -637,7 +639,7 @@ namespace MinoDex.Dino2
 				.setOnComplete(() =>
 				{
 					float time = 1;
-					if (winAmount / playerDict[playerId].previosBetValue > 100)
+					if (winAmount / betValue > 100)
 					{
 						time = 2f;
 					}
@@ -646,7 +648,7 @@ namespace MinoDex.Dino2
 					.setOnUpdate((t) =>
 					{
 						double amt = winAmount * t;
-						if (amt / playerDict[playerId].previosBetValue > 100 && stage == 0)
+						if (amt / betValue > 100 && stage == 0)
 						{
 							stage++;
 							LeanTween.scale(payoutAmtText.gameObject, new Vector3(0.45f, 0.45f, 0.45f), 1.0f).setOnComplete(() =>
@@ -722,6 +724,7 @@ namespace MinoDex.Dino2
 					pteranodonWinBase[seatId].transform.localScale = new Vector3(value, value, 1);
 				});
 
+			var betValue = playerDict[playerId].previosBetValue;
 			// Fade In symbol and start count animation, score added
 			LeanTween.value(symbol, 0, 1, 2f)
 				.setOnUpdate((float value) => {
@@ -733,7 +736,7 @@ namespace MinoDex.Dino2
 				.setOnComplete(() =>
 				{
 					float time = 1;
-					if (winAmount / playerDict[playerId].previosBetValue > 100)
+					if (winAmount / betValue > 100)
 					{
 						time = 2f;
 					}
@@ -742,7 +745,7 @@ namespace MinoDex.Dino2
 					.setOnUpdate((t) =>
 					{
 						double amt = winAmount * t;
-						if (amt / playerDict[playerId].previosBetValue > 100 && stage == 0)
+						if (amt / betValue > 100 && stage == 0)
 						{
 							stage++;
 							LeanTween.scale(payoutAmtText.gameObject, new Vector3(0.45f, 0.45f, 0.45f), 1.0f).setOnComplete(() =>
@@ -818,6 +821,7 @@ namespace MinoDex.Dino2
 					triceratopWinBase[seatId].transform.localScale = new Vector3(value, value, 1);
 				});
 
+			var betValue = playerDict[playerId].previosBetValue;
 			// Fade In symbol and start count animation, score added
 			LeanTween.value(symbol, 0, 1, 2f)
 				.setOnUpdate((float value) => {
@@ -829,7 +833,7 @@ namespace MinoDex.Dino2
 				.setOnComplete(() =>
 				{
 					float time = 1;
-					if (winAmount / playerDict[playerId].previosBetValue > 100)
+					if (winAmount / betValue > 100)
 					{
 						time = 2f;
 					}
@@ -838,7 +842,7 @@ namespace MinoDex.Dino2
 					.setOnUpdate((t) =>
 					{
 						double amt = winAmount * t;
-						if (amt / playerDict[playerId].previosBetValue > 100 && stage == 0)
+						if (amt / betValue > 100 && stage == 0)
 						{
 							stage++;
 							LeanTween.scale(payoutAmtText.gameObject, new Vector3(0.45f, 0.45f, 0.45f), 1.0f).setOnComplete(() =>
