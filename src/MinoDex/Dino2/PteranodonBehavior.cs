@@ -134,7 +134,7 @@ namespace MinoDex.Dino2
 
 			// A one-second value tween used only as a timer: the object is deactivated once
 			// "fadeout" has had time to play.
-			LeanTween.value(gameObject, 0, 1, 1).setOnComplete(() => {
+			tweenId = LeanTween.value(gameObject, 0, 1, 1).setOnComplete(() => {
 
 				foreach (var anim in fishAnimator)
 				{
@@ -142,7 +142,7 @@ namespace MinoDex.Dino2
 					anim.Play("null");
 					gb.DisableGameObject();
 				}
-			});
+			}).id;
 		}
 
 		public void Death(int playerId, TargetObject.TargetInfo deathInfo)
@@ -173,9 +173,9 @@ namespace MinoDex.Dino2
 			animator.Play("death");
 			// Waits 1.3 s for the death clip, then fades every sprite's alpha from 1 to 0 over one
 			// second before deactivating.
-			LeanTween.delayedCall(gameObject, 1.3f, () =>
+			tweenId = LeanTween.delayedCall(gameObject, 1.3f, () =>
 			{
-				LeanTween.value(gameObject, 1, 0, 1).setOnUpdate((t) => {
+				tweenId = LeanTween.value(gameObject, 1, 0, 1).setOnUpdate((t) => {
 
 					foreach (var img in images)
 					{
@@ -188,8 +188,8 @@ namespace MinoDex.Dino2
 						anim.speed = 1;
 						gb.DisableGameObject();
 					}
-				});
-			});
+				}).id;
+			}).id;
 
 			// The payout is shown at once and does not wait for the fade to finish.
 			pv.ShowPteranodonPayout(deathInfo.payout, playerId);
