@@ -27,6 +27,10 @@ namespace MinoDex.Dino2
 			var invader = GetComponentInChildren<PteranodonBehavior>();
 			// A boss group holds exactly one target, taken from targetInfo[0].
 			invader.InitFish(fishGroup.targetInfo[0], this, pv, fishGroup.groupId);
+			if (!exist)
+			{
+				return;
+			}
 			pv.AddBoss(fishGroup.targetInfo[0].targetId,invader);
 
 			pv.CheckVoPrefab(fishGroup.targetInfo[0].targetType);
@@ -67,7 +71,7 @@ namespace MinoDex.Dino2
 						swimCondition = true;
 					}
 				}
-				else
+				else if ((currentTime) > (fishGroup.spawnTime + fishGroup.sustainTime))
 				{
 					DisableBoss();
 				}
