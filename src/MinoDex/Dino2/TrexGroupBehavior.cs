@@ -24,14 +24,22 @@ namespace MinoDex.Dino2
 
 			var invader = GetComponentInChildren<TrexBehavior>();
 			invader.InitFish(fishGroup.targetInfo[0], this, pv, fishGroup.groupId);
+			if (!exist)
+			{
+				return;
+			}
 			pv.AddBoss(fishGroup.targetInfo[0].targetId,invader);
 			pv.CheckVoPrefab(fishGroup.targetInfo[0].targetType);
 			
-			// When rotateC is set, the group is mirrored vertically with a y scale of -1. Nothing
-			// here sets it back to 1, so a reused object keeps the flip.
+			// When rotateC is set, the group is mirrored vertically with a y scale of -1. Otherwise
+			// the scale is set back to 1, so a reused object does not keep the flip.
 			if (rotateC)
 			{
 				transform.localScale = new Vector3(1, -1, 1);
+			}
+			else
+			{
+				transform.localScale = new Vector3(1, 1, 1);
 			}
 			Fish_GameAreaBehavior fishGameAreaBehavior = FindObjectOfType<Fish_GameAreaBehavior>();
 			fishGameAreaBehavior.SetType(fishGroup.targetInfo[0].targetId, fishGroup.targetInfo[0].targetType, invader);
@@ -65,10 +73,10 @@ namespace MinoDex.Dino2
 						swimCondition = true;
 					}
 				}
-				else
+				else if (currentTime > fishGroup.spawnTime + fishGroup.sustainTime)
 				{
-					// Reached both when time is before the window and after it, so a call made too
-					// early also ends the boss.
+					// Reached only after the window, so a call made too
+					// early leaves the boss waiting.
 					DisableBoss();
 				}
 			}
