@@ -29,8 +29,12 @@ namespace MinoDex.Fish
             pv = poolView;
             exist = true;
            
-            var db = GetComponentInChildren<DragonBehavior>();
+            var db = GetComponentInChildren<DragonBehavior>(true);
             db.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
 
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, db);
 
@@ -66,7 +70,7 @@ namespace MinoDex.Fish
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > dragonGroup.spawnTime + dragonGroup.sustainTime)
                 {
                     DisableDragon();
                 }
