@@ -473,10 +473,9 @@ namespace MinoDex.Fish
         public void OnReceiveFireinfo(JSONNode jsonResult)
         {
             JSONArray dataArray = jsonResult["eventData"].AsArray;
-            // The bullet id arrives as element 4 and is read with AsInt before the cast to long,
-            // so values beyond int range are lost here too. Element 0 is used both as the shooter
-            // for the GunShoot and as the player whose credit is set from element 5.
-            GunShoot gunShoot = new GunShoot(dataArray[0].AsInt, dataArray[2].AsInt, dataArray[1].AsFloat, dataArray[3].AsDouble, (long)dataArray[4].AsInt, dataArray[5].AsDouble);
+            // The bullet id arrives as element 4 and is read as a long. Element 0 is used both as
+            // the shooter for the GunShoot and as the player whose credit is set from element 5.
+            GunShoot gunShoot = new GunShoot(dataArray[0].AsInt, dataArray[2].AsInt, dataArray[1].AsFloat, dataArray[3].AsDouble, dataArray[4].AsLong, dataArray[5].AsDouble);
             gameHandler.UpdateAllGunShoot(gunShoot);
             gameHandler.UpdatePlayerCredit(dataArray[0].AsInt, dataArray[5].AsDouble);
         }
@@ -487,10 +486,9 @@ namespace MinoDex.Fish
 
             int playerId = dataArray[0].AsInt;
             int gunType = dataArray[4].AsInt;
-            // The bullet id is read with AsInt and then widened. An id built by UpdateGunShoot
-            // from the clock has far more digits than an int holds, so it will not come back
-            // unchanged through this path.
-            long bulletId = (long)dataArray[1].AsInt;
+            // The bullet id is read as a long, since an id built by UpdateGunShoot from the
+            // clock has far more digits than an int holds.
+            long bulletId = dataArray[1].AsLong;
             double credit = dataArray[2].AsDouble;
             int swTargetType = -1;
 
