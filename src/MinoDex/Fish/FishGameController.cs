@@ -104,6 +104,7 @@ namespace MinoDex.Fish {
         }
 
         public void EndGame() {
+            gameStart = false;
             fv.EndGame();
             pv.EndGameGroup();
         }
