@@ -27,6 +27,7 @@ namespace MinoDex.Fish
         private int _bulletType;
 
         private long bulletShotId;
+        private bool hasHit;
 
         public bool isAimming = false;
 
@@ -89,8 +90,9 @@ namespace MinoDex.Fish
 
 
             }
-            else if (other.tag == "Fish")
+            else if (other.tag == "Fish" && !hasHit)
             {
+                hasHit = true;
 
                 // The net explosion carries the gun and bullet id, which tie the hit back to this
                 // shot. It is destroyed after 1 second.
