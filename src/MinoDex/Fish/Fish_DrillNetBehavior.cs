@@ -27,13 +27,14 @@ namespace MinoDex.Fish {
         // Update is called once per frame
         void Update() {
             timer -= Time.deltaTime;
-            // The timer is never reset, so HitUnit is sent again on every frame after the first
-            // 0.1 seconds. The list is not cleared and can only grow.
+            // Once the timer has run out the hit list is sent a single time, after which this
+            // component stops updating. The list is not cleared and can only grow.
             if (timer <= 0)
             {
             if (hitFishList.Count > 0 && gv.myOwnGun)
             {
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                    enabled = false;
             }
             }
         }
