@@ -46,8 +46,7 @@ namespace MinoDex.Fish
     {
         gameObject.SetActive(true);
         GetFishType();
-        // The polling started here must be stopped with Hide. Closing the panel by a selection
-        // leaves it running.
+        // The polling started here is stopped when the panel closes, by Hide or by a selection.
         InvokeRepeating("GetFishType", 1f, 1f);
     }
 
@@ -55,6 +54,7 @@ namespace MinoDex.Fish
     {
         pv.UpdateLightningLock(value);
         gameObject.SetActive(false);
+        CancelInvoke("GetFishType");
     }
 
     public void Hide()
