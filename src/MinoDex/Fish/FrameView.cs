@@ -30,9 +30,9 @@ namespace MinoDex.Fish {
         public void SetCurTime(double deltaTime) {
             if (gameStart) {
                 _curTime += deltaTime;
-                // The plus one rounds the remaining time up. For example, 299.4 seconds left shows
+                // The remaining time is rounded up. For example, 299.4 seconds left shows
                 // 300, which is 5:00.
-                displayCurrentTime = ((int) (game.maxGameTime - _curTime) + 1);
+                displayCurrentTime = (int) System.Math.Ceiling(game.maxGameTime - _curTime);
                 timeText.text = displayCurrentTime / 60 + ":" + (displayCurrentTime % 60).ToString("00");
 
                 if (_curTime >= game.maxGameTime) {
