@@ -130,7 +130,7 @@ namespace MinoDex.Fish
             }
 
             Dictionary<int, SeatInfo> playerInfoDict = new Dictionary<int, SeatInfo>();
-            for (int i = 0; i < seatList.Count; i++)
+            for (int i = 0; seatList != null && i < seatList.Count; i++)
             {
                 playerInfoDict.Add(seatList[i].seatId, seatList[i]);
             }
@@ -1031,8 +1031,8 @@ namespace MinoDex.Fish
         /// <param name="fishStatusList">Fish status list.</param>
         public void OnFishStatusUpdate(int playerId, int weaponId, double credit, TargetObject.TargetInfo[] fishStatusList)
         {
-            if (!gunDict.ContainsKey(playerDict[playerId].seatId)) { return; }
-            if (playerId != thisPlayerId && weaponId == 3)
+            if (!playerDict.ContainsKey(playerId) || !gunDict.ContainsKey(playerDict[playerId].seatId)) { return; }
+            if (playerId != thisPlayerId && weaponId == 3 && fishStatusList.Length > 0)
             {
                 gunDict[playerDict[playerId].seatId].OtherPlayerLightning(fishStatusList[0].targetId);
             }
