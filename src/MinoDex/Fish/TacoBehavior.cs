@@ -61,6 +61,12 @@ namespace MinoDex.Fish
             if(dimBg != null)
                 dimBg.SetActive(false);
             _isDeath = false;
+            foreach (var collider in gameObject.GetComponentsInChildren<Collider2D>(true))
+            {
+                collider.enabled = true;
+            }
+            // Stops any pending hide or death tween from a previous appearance.
+            LeanTween.cancel(this.gameObject);
             tacoImage.color = new Color(1f, 1f, 1f, 1f);
 
             foreach (var item in tacoAnimator)
@@ -127,6 +133,8 @@ namespace MinoDex.Fish
             // Fades alpha from 1 to 0 over one second.
             LeanTween.value(this.gameObject, 1f, 0f, 1f).setOnUpdate((t) => {
                 tacoImage.color = new Color(1f, 1f, 1f, t);
+            }).setOnComplete(() => {
+                gb.DisableGameObject();
             });
 
             foreach (var item in tacoAnimator)
@@ -138,7 +146,6 @@ namespace MinoDex.Fish
             pv.ShowTacoPayout(deathInfo.payout, playerId);
 
             gb.RemoveTaco(this);
-            gb.DisableGameObject();
         }
 
         public void HitFishEffect()
