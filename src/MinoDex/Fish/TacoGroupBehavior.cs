@@ -37,6 +37,8 @@ namespace MinoDex.Fish
 
             var tacoBehavior = this.GetComponentInChildren<TacoBehavior>();
             tacoBehavior.InitTaco(this.tacoGroup.targetInfo[0], this, this.pv, this.tacoGroup.groupId);
+            if (!this.exist)
+                return;
             this.pv.AddTaco(this.tacoGroup.targetInfo[0].targetId, tacoBehavior);
 
             //Set in game area type
@@ -109,6 +111,7 @@ namespace MinoDex.Fish
         /// </summary>
         private void DisableFish()
         {
+            LeanTween.cancel(this.tweenId);
             this.pv.RemoveTacoGroup(this);
 
             //Removing type
