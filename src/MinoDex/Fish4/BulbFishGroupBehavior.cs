@@ -21,6 +21,9 @@ namespace MinoDex.Fish4 {
             this.pv = poolView;
             BulbFishBehavior bb = GetComponentInChildren<BulbFishBehavior>();
             bb.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+            if (!exist) {
+                return;
+            }
             pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, bb);
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
             gameArea.SetType(bulbFishGroup.targetInfo[0].targetId, 104, bb);
@@ -40,7 +43,7 @@ namespace MinoDex.Fish4 {
 
         /// <summary>
         /// Shows once on entering the window from spawnTime to spawnTime plus sustainTime, bounds
-        /// included; outside it disables.
+        /// included; after it disables.
         /// </summary>
         void UpdateBulbFishGroupPosition(double currentTime) {
             if (exist) {
@@ -52,7 +55,7 @@ namespace MinoDex.Fish4 {
                         bulbFish.ShowAnimation();
                         swimCondition = true;
                     }
-                } else {
+                } else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime) {
                     DisableBulbFish();
                 }
             }
