@@ -20,6 +20,9 @@ namespace MinoDex.Fish4 {
             this.pv = poolView;
             CrabBehavior cb = GetComponentInChildren<CrabBehavior>();
             cb.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+            if (!exist) {
+                return;
+            }
             pv.AddCrab(crabGroup.targetInfo[0].targetId, cb);
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
             gameArea.SetType(crabGroup.targetInfo[0].targetId, 101, cb);
@@ -38,7 +41,7 @@ namespace MinoDex.Fish4 {
         }
 
         /// <summary>
-        /// The window includes both ends; leaving it disables the crab.
+        /// The window includes both ends; passing it disables the crab.
         /// </summary>
         void UpdateCrabGroupPosition(double currentTime) {
             if (exist) {
@@ -50,7 +53,7 @@ namespace MinoDex.Fish4 {
                         crab.ShowAnimation();
                         swimCondition = true;
                     }
-                } else {
+                } else if (currentTime > crabGroup.spawnTime + crabGroup.sustainTime) {
                     DisableCrab();
                 }
             }
