@@ -855,8 +855,8 @@ namespace MinoDex.Fish4
         public override void OnRequestReconnect()
         {
             // dateTimeDc stays at DateTime.MinValue if OnSuspend never ran, so the gap is then
-            // always over 30 seconds.
-            TimeSpan ts = DateTime.Now.Subtract(dateTimeDc);
+            // taken as zero.
+            TimeSpan ts = dateTimeDc == DateTime.MinValue ? TimeSpan.Zero : DateTime.Now.Subtract(dateTimeDc);
             Debug.Log(ts.TotalSeconds);
 
             // Sends the player back to the lobby only when the gap exceeds 30 seconds and the
