@@ -382,6 +382,7 @@ namespace MinoDex.Fish4
             }
             else if (roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 2)
             {
+                gameStart = false;
                 EndGame();
             }
             else if (roundUpdate.roundNumber == 1 && roundUpdate.roundPhase == 1)
