@@ -95,6 +95,7 @@ namespace MinoDex.Fish4
         {
             source = GetComponent<AudioSource>();
             source.Stop();
+            source.clip = null;
             // The next PlayBgm call starts from bgm[0].
             musicId = 0;
         }
