@@ -28,8 +28,7 @@ namespace MinoDex.Fish4
 		}
 		
 		/// <summary>
-		/// Once the timer reaches zero the check repeats every frame and the timer is never reset,
-		/// so the same id list is sent again on each later frame.
+		/// Once the timer reaches zero the id list is sent once and this component stops updating.
 		/// </summary>
 		private void Update()
 		{
@@ -41,6 +40,7 @@ namespace MinoDex.Fish4
                 if(hitFishList.Count > 0 && gv.myOwnGun)
                 {
 				    gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+				    enabled = false;
                 }
 			}
 		}
