@@ -13,12 +13,14 @@ namespace MinoDex.Fish4
 		private GunView gv;
         private long shootId;
         private bool ownGun;
+        private double shotBet;
 		
 		public void Init(GunView gunView, Quaternion laserRotation, Vector3 movingDirection, double betAmount, long bulletId, bool ownBullet)
 		{
 			gv = gunView;
             ownGun = ownBullet;
             shootId = bulletId;
+            shotBet = betAmount;
 			// Pitch and yaw are cleared and only the z angle is kept, leaving a flat 2D rotation.
 			transform.localEulerAngles = new Vector3(0, 0, transform.localEulerAngles.z);
 			
@@ -41,7 +43,7 @@ namespace MinoDex.Fish4
 			net.transform.rotation = transform.rotation;
 			var n = net.GetComponent<NetBehavior>();
 			n.gv = gv;
-			n.betAmount = gv.BetValue;
+			n.betAmount = shotBet;
 			// Gun type 3 marks the hit report as coming from the super weapon.
 			n.thisGunType = 3;//superWeapon
 			n.bulletId = shootId;
