@@ -67,6 +67,8 @@ namespace MinoDex.Fish4
 
         public bool allDie = false;
 
+        private bool finishSent = false;
+
         void Start()
         {
 
@@ -83,8 +85,9 @@ namespace MinoDex.Fish4
                 {
                     // Pays out only when every queued fish has been spawned and no spawn step is
                     // pending.
-                    if (fishTypeList.Count == 0 && isMoving == false)
+                    if (fishTypeList.Count == 0 && isMoving == false && finishSent == false)
                     {
+                        finishSent = true;
                         AllDie();
                         if (specialEffectType == 1)
                         {
