@@ -72,6 +72,11 @@ namespace MinoDex.Fish4
             }
             // Targets are reused, so the death flag and tint are reset on every show.
             _isDeath = false;
+            LeanTween.cancel(gameObject);
+            foreach (var collider in gameObject.GetComponentsInChildren<Collider2D>(true))
+            {
+                collider.enabled = true;
+            }
             tacoImage.color = new Color(1f, 1f, 1f, 1);
             foreach (var animator in tacoAnimator)
             {
@@ -127,6 +132,9 @@ namespace MinoDex.Fish4
             LeanTween.value(gameObject, 1, 0, 1f).setOnUpdate((float t)=>
             {
                 tacoImage.color = new Color(1, 1, 1, t);
+            }).setOnComplete(() =>
+            {
+                gb.DisableGameObject();
             });
             foreach (var animator in tacoAnimator)
             {
@@ -148,7 +156,6 @@ namespace MinoDex.Fish4
                 pv.ShowTacoPayout(deathInfo.payout, playerId);
             }                
             gb.RemoveTaco(this);            
-            gb.DisableGameObject();
         }
 
         public void HitFishEffect()
