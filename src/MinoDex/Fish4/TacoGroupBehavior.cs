@@ -34,6 +34,8 @@ namespace MinoDex.Fish4
             exist = true;
             TacoBehavior targetBehavior = GetComponentInChildren<TacoBehavior>();
             targetBehavior.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (!exist)
+                return;
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, targetBehavior);
 
             // Registration is delayed by 1 second. The id is kept so RemoveTaco can cancel it if
@@ -94,6 +96,7 @@ namespace MinoDex.Fish4
 
         void DisableFish()
         {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
             gameArea.RemoveType(tacoGroup.targetInfo[0].targetId);
