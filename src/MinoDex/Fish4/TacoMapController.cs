@@ -23,7 +23,7 @@ namespace MinoDex.Fish4
             rotateC = true;
             rotate = 60;
             RotateBackground();
-            gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap()
@@ -45,7 +45,7 @@ namespace MinoDex.Fish4
                 // After the 360° step the angle wraps to 0, so targets cycle 60, 120, … 360, 60.
                 if (rotate == 360)
                 {
-                    gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                    gameObject.transform.localRotation = Quaternion.identity;
                     rotate = 0;
                 }
                 rotate += 60;
