@@ -93,6 +93,10 @@ namespace MinoDex.Fish5
             {
                 s.color = new Color(1, 1, 1, 1);
             }
+            foreach (SpriteRenderer s in crocodileShadow)
+            {
+                s.color = new Color(0, 0, 0, 1);
+            }
 
             if (bossCollider != null)
             {
