@@ -30,6 +30,10 @@ namespace MinoDex.Fish5
             stunTime = 0;
             CrocodileBehavior crocodileBehavior = gameObject.GetComponentInChildren<CrocodileBehavior>();
             crocodileBehavior.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, crocodileBehavior);
             Fish5.Fish_GameAreaBehavior gab = GameObject.FindObjectOfType<Fish5.Fish_GameAreaBehavior>();
             gab.SetType(crocodileGroup.targetInfo[0].targetId, crocodileGroup.targetInfo[0].targetType, crocodileBehavior);
@@ -74,7 +78,7 @@ namespace MinoDex.Fish5
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
                 {
                     DisableCrocodile();
                 }
