@@ -27,8 +27,12 @@ namespace MinoDex.Fish5
             // exist is set after the fields because InitDragon may call RemoveDragon and clear it
             // straight away.
             exist = true;
-            DragonBehavior dragonBehavior = gameObject.GetComponentInChildren<DragonBehavior>();
+            DragonBehavior dragonBehavior = gameObject.GetComponentInChildren<DragonBehavior>(true);
             dragonBehavior.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, dragonBehavior);
             Fish5.Fish_GameAreaBehavior gab = GameObject.FindObjectOfType<Fish5.Fish_GameAreaBehavior>();
             gab.SetType(dragonGroup.targetInfo[0].targetId, dragonGroup.targetInfo[0].targetType, dragonBehavior);
