@@ -521,7 +521,7 @@ namespace MinoDex.Fish5
             var eventData = jsonResult["eventData"].AsArray;
             // Index 2 is passed before index 1. Index 5 goes both into the shot and, below, as the
             // shooter's credit.
-            GunShoot tempGunShootInfo = new GunShoot(eventData[0].AsInt, eventData[2].AsInt, eventData[1].AsFloat, eventData[3].AsDouble, eventData[4].AsInt, eventData[5].AsDouble);
+            GunShoot tempGunShootInfo = new GunShoot(eventData[0].AsInt, eventData[2].AsInt, eventData[1].AsFloat, eventData[3].AsDouble, ReadLong(eventData[4]), eventData[5].AsDouble);
             gameHandler.UpdateAllGunShoot(tempGunShootInfo);
             gameHandler.UpdatePlayerCredit(eventData[0].AsInt, eventData[5].AsDouble);
         }
@@ -533,8 +533,8 @@ namespace MinoDex.Fish5
             var playerId = eventData[0].AsInt;
             // This local shadows the field, so the field is left unchanged here.
             var bulletId = eventData[4].AsInt;
-            // Read as an int and widened to long.
-            long weaponId = eventData[1].AsInt;
+            // Read as a long.
+            long weaponId = ReadLong(eventData[1]);
             var earnCredit = eventData[2].AsDouble;
             int weaponType = -1;
 
@@ -745,6 +745,16 @@ namespace MinoDex.Fish5
 
         }
         #endregion SendSocketRequest
+
+        private static long ReadLong(JSONNode node)
+        {
+            long value;
+            if (long.TryParse(node.Value, out value))
+            {
+                return value;
+            }
+            return (long)node.AsDouble;
+        }
 
         private int VarifyIsSpecialWeapon(int fishType)
         {
