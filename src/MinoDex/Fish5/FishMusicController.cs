@@ -51,7 +51,7 @@ public class FishMusicController : MonoBehaviour
     {
         source = GetComponent<AudioSource>();
         
-        if (source.clip != a)
+        if (source.clip != a || !source.isPlaying)
         {
             source.clip = a;
             // The volume comes from the game settings rather than the listener, so the global
