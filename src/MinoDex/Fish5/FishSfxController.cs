@@ -142,9 +142,8 @@ public class FishSfxController : MonoBehaviour
         GameImpl g = FindObjectOfType<GameImpl>();
         if(g != null)
         {
-            // The cast to int makes any fractional volume drop to 0 or a whole number for this
-            // source only.
-            this.sfxVolume = (int)g.sfxVolume;
+            // The stored effects volume is used as is for this source.
+            this.sfxVolume = g.sfxVolume;
         }
         boss3Source.volume = this.sfxVolume;
         boss3Source.Play();
@@ -248,16 +247,16 @@ public class FishSfxController : MonoBehaviour
     }
 
     /// <summary>
-    /// num values of 16 and above also play bigcreepExp. The index used is num minus 16, so a num
-    /// below 16 gives a negative index and throws.
+    /// num values of 16 and above also play bigcreepExp. The index used is num minus 16 for those,
+    /// and num itself for a num below 16.
     /// </summary>
     public void PlayFish(int num)
     {
         if(num >= 16)
         {
             this.StartCoroutine(PlaySfx(bigcreepExp));
+            num -= 16;
         }
-        num -= 16;
         this.StartCoroutine(PlaySfx(fishSfx[num]));
     }
 
