@@ -23,6 +23,7 @@ namespace MinoDex.Fish5
         public long bulletId = -1;
 
         List<int> hitFishList;
+        int reportedCount = 0;
 
         private void Start()
         {
@@ -32,12 +33,13 @@ namespace MinoDex.Fish5
         {
             timer -= Time.deltaTime;
 
-            // The list is never cleared once the timer runs out, so the full list is sent again
-            // every frame until the net is destroyed. Repeated touches are still filtered by the
+            // The list is never cleared once the timer runs out; only ids added since the last
+            // report are sent. Repeated touches are still filtered by the
             // Contains checks.
-            if (timer <= 0 && hitFishList.Count > 0 && gv.myOwnGun)
+            if (timer <= 0 && hitFishList.Count > reportedCount && gv.myOwnGun)
             {
-                gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                gv.HitUnit(1, thisGunType, hitFishList.GetRange(reportedCount, hitFishList.Count - reportedCount).ToArray(), bulletId);
+                reportedCount = hitFishList.Count;
             }
         }
 
