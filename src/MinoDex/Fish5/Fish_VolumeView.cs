@@ -24,6 +24,8 @@ namespace MinoDex.Fish5
             musicOnOffButton.GetComponent<Button>().onClick.AddListener(BgmSelected);
             sfxOnOffButton.GetComponent<Button>().onClick.AddListener(SoundSelected);
             closeButton.GetComponent<Button>().onClick.AddListener(Hide);
+            musicSlider.onValueChanged.AddListener(_ => OnMusicSliderChanged());
+            sfxSlider.onValueChanged.AddListener(_ => OnSfxSliderChanged());
         }
 
         public void Show()
@@ -31,10 +33,10 @@ namespace MinoDex.Fish5
             this.gameObject.SetActive(true);
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
 
-            // The fields are read crosswise here: sfxVolume receives musicVolume, and musicVolume
-            // receives sfxVolume.
-            sfxVolume = gameImpl.musicVolume;
-            musicVolume = gameImpl.sfxVolume;
+            // Each field is read from its own channel: sfxVolume receives sfxVolume, and musicVolume
+            // receives musicVolume.
+            sfxVolume = gameImpl.sfxVolume;
+            musicVolume = gameImpl.musicVolume;
 
             if (sfxVolume == 0)
             {
@@ -121,7 +123,7 @@ namespace MinoDex.Fish5
         }
 
         /// <summary>
-        /// No listener on the slider is added here, and unlike the toggles it does not update the
+        /// Slider listener added in Awake; unlike the toggles it does not update the
         /// sfxVolume field.
         /// </summary>
         private void OnSfxSliderChanged()
