@@ -29,6 +29,7 @@ namespace MinoDex.Fish5 {
                 // net is destroyed either way.
                 if (hitFishList.Count > 0&&!isSendHit) {
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                    isSendHit = true;
                 }
                 Destroy(gameObject);
             }
