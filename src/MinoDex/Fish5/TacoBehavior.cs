@@ -61,6 +61,11 @@ namespace MinoDex.Fish5
             }
 
             _isDeath = false;
+            foreach (var collider in gameObject.GetComponentsInChildren<Collider2D>(true))
+            {
+                collider.enabled = true;
+            }
+            LeanTween.cancel(gameObject);
             tacoImage.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 
             foreach (Animator animator in tacoAnimator)
@@ -112,11 +117,13 @@ namespace MinoDex.Fish5
                 animator.speed = 0.0f;
             }
 
-            // The fade tween is not tracked by tweenId, and the object is disabled right after,
-            // which leaves it paused.
+            // The fade tween is not tracked by tweenId; the object is disabled when it ends.
             LeanTween.value(gameObject, 1.0f, 0.0f, 1.0f).setOnUpdate((float t) =>
             {
                 tacoImage.color = new Color(1.0f, 1.0f, 1.0f, t);
+            }).setOnComplete(() =>
+            {
+                gb.DisableGameObject();
             });
 
             foreach (Animator animator in tacoAnimator)
@@ -128,7 +135,6 @@ namespace MinoDex.Fish5
             pv.ShowTacoPayout(deathInfo.payout, playerId);
 
             gb.RemoveTaco(this);
-            gb.DisableGameObject();
         }
 
         public void HitFishEffect()
