@@ -26,6 +26,10 @@ namespace MinoDex.Fish5
             exist = true;
             var tacoArray = GetComponentInChildren<TacoBehavior>();
             tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (exist == false)
+            {
+                return;
+            }
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
 
             // The target is registered with the game area only after 1 s. RemoveTaco cancels this
@@ -83,6 +87,7 @@ namespace MinoDex.Fish5
 
         void DisableFish()
         {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
             Fish_GameAreaBehavior fab = FindObjectOfType<Fish_GameAreaBehavior>();
             fab.RemoveType(tacoGroup.targetInfo[0].targetId);
