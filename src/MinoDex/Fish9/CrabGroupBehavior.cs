@@ -32,6 +32,10 @@ namespace MinoDex.Fish9
 
             CrabBehavior cb = GetComponentInChildren<CrabBehavior>();
             cb.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrab(crabGroup.targetInfo[0].targetId, cb);
 
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -86,10 +90,10 @@ namespace MinoDex.Fish9
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > crabGroup.spawnTime + crabGroup.sustainTime)
                 {
-                    // Runs for times both before and after the window, so an early update also
-                    // removes the crab.
+                    // Runs only once the window has closed; an early update leaves the crab
+                    // registered until its window opens.
                     DisableCrab();
                 }
             }
