@@ -32,6 +32,10 @@ namespace MinoDex.Fish9
 
             CrocodileBehavior cb = GetComponentInChildren<CrocodileBehavior>();
             cb.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (exist == false)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, cb);
 
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -80,10 +84,9 @@ namespace MinoDex.Fish9
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
                 {
-                    // Also reached before the window opens, removing a crocodile updated too
-                    // early.
+                    // Reached only after the window closes.
                     DisableCrocodile();
                 }
             }
