@@ -32,8 +32,12 @@ namespace MinoDex.Fish9
 
             exist = true;
 
-            DragonBehavior db = GetComponentInChildren<DragonBehavior>();
+            DragonBehavior db = GetComponentInChildren<DragonBehavior>(true);
             db.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, db);
 
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -82,9 +86,9 @@ namespace MinoDex.Fish9
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > dragonGroup.spawnTime + dragonGroup.sustainTime)
                 {
-                    // Also runs before the window opens.
+                    // Runs once the window has closed.
                     DisableDragon();
                 }
             }
