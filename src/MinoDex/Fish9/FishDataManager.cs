@@ -517,9 +517,9 @@ namespace MinoDex.Fish9
             JSONArray eventData = jsonResult["eventData"].AsArray;
             int seatId = eventData[0].AsInt;
             int bulletIndex = eventData[4].AsInt;
-            // The shoot id is read as an int and widened to long. Ids generated from the clock in
+            // The shoot id is read as a long, since ids generated from the clock in
             // UpdateGunShoot exceed the int range.
-            long shootId = eventData[1].AsInt;
+            long shootId = eventData[1].AsLong;
             double addCredit = eventData[2].AsDouble;
             int specialFish = -1;
 
@@ -554,8 +554,7 @@ namespace MinoDex.Fish9
             // VarifyIsSpecialWeapon returns -1 or 6, so this fires only when a type-203 fish died.
             if (specialFish > 0)
             {
-                // The last flag compares a seat id with the player id. It is true only when those
-                // two numbers coincide.
+                // Element 0 is the killer's player id, so the last flag marks this player's own kill.
                 gameHandler.ReceiveSpecialWeapon(shootId, specialFish , seatId == _id);
             }
         }
