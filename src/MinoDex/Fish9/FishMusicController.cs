@@ -62,7 +62,7 @@ namespace MinoDex.Fish9
                 GameImpl gameImpl = FindObjectOfType<GameImpl>();
                 if (gameImpl != null)
                 {
-                    volume = (int)gameImpl.musicVolume;
+                    volume = gameImpl.musicVolume;
                 }
                 source.volume = volume;
                 source.loop = true;
@@ -81,7 +81,7 @@ namespace MinoDex.Fish9
             source.ignoreListenerVolume = true;
 
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
-            volume = (int)gameImpl.musicVolume;
+            volume = gameImpl.musicVolume;
             source.volume = volume;
             source.loop = false;
             source.Play();
@@ -117,6 +117,7 @@ namespace MinoDex.Fish9
         {
             source = GetComponent<AudioSource>();
             source.Stop();
+            source.clip = null;
             musicId = 0;
         }
 
