@@ -145,7 +145,7 @@ namespace MinoDex.Fish9
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
             if (gameImpl != null)
             {
-                sfxVolume = (int)gameImpl.sfxVolume;
+                sfxVolume = gameImpl.sfxVolume;
             }
             source.volume = sfxVolume;
             source.Play();
@@ -165,7 +165,7 @@ namespace MinoDex.Fish9
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
             if (gameImpl != null)
             {
-                sfxVolume = (int)(gameImpl.sfxVolume);
+                sfxVolume = gameImpl.sfxVolume;
             }
             source.volume = sfxVolume;
             source.Play();
@@ -181,7 +181,7 @@ namespace MinoDex.Fish9
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
             if (gameImpl != null)
             {
-                sfxVolume = (int)gameImpl.sfxVolume;
+                sfxVolume = gameImpl.sfxVolume;
             }
             iceSource.volume = sfxVolume;
             iceSource.Play();
@@ -197,7 +197,7 @@ namespace MinoDex.Fish9
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
             if (gameImpl != null)
             {
-                sfxVolume = (int)gameImpl.sfxVolume;
+                sfxVolume = gameImpl.sfxVolume;
             }
             boss3Source.volume = sfxVolume;
             boss3Source.Play();
@@ -305,8 +305,8 @@ namespace MinoDex.Fish9
             if (sfxCount < 0f)
             {
                 sfxCount = 15f;
+                StartCoroutine(PlaySfx(hitfishSfx));
             }
-            StartCoroutine(PlaySfx(hitfishSfx));
 
         }
 
