@@ -25,12 +25,13 @@ namespace MinoDex.Fish9
         void Update()
         {
             timer -= Time.deltaTime;
-            // Once the 0.1 s window is over, the report repeats every frame while the list is not
-            // empty, because the list is never cleared here.
+            // Once the 0.1 s window is over, the gathered hits are reported once and the net stops
+            // updating.
             if (timer <= 0 && hitFishList.Count > 0) {
                 if (gv.myOwnGun) {
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
                 }
+                enabled = false;
             }
         }
 
