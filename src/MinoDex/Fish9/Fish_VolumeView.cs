@@ -28,6 +28,8 @@ public class Fish_VolumeView : MonoBehaviour
         musicOnOffButton.GetComponent<Button>().onClick.AddListener(BgmSelected);
         sfxOnOffButton.GetComponent<Button>().onClick.AddListener(SoundSelected);
         closeButton.GetComponent<Button>().onClick.AddListener(Hide);
+        sfxSlider.onValueChanged.AddListener(value => OnSfxSliderChanged());
+        musicSlider.onValueChanged.AddListener(value => OnMusicSliderChanged());
     }
 
     public void Show()
