@@ -254,7 +254,7 @@ namespace MinoDex.Fish9 {
 		}
 		
 		public void DestroyFish(){
-			Destroy(this);
+			Destroy(gameObject);
 		}
 	}
 }
