@@ -137,7 +137,7 @@ namespace MinoDex.Fish9 {
             }
 
             Dictionary<int, SeatInfo> seatInfoDict = new Dictionary<int, SeatInfo> ();
-            for (int i = 0; i < seatList.Count; i++) {
+            for (int i = 0; seatList != null && i < seatList.Count; i++) {
                 seatInfoDict.Add (seatList[i].seatId, seatList[i]);
             }
 
