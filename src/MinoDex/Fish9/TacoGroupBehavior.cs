@@ -36,6 +36,8 @@ namespace MinoDex.Fish9
 			exist = true;
 			TacoBehavior tacoArray = GetComponentInChildren<TacoBehavior>();
 			tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+			if (!exist)
+				return;
 			pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
 			// The game area learns the type one second after spawn; RemoveTaco cancels this tween
 			// so a removed taco is not registered.
@@ -92,6 +94,7 @@ namespace MinoDex.Fish9
 		/// Sets exist to false, so later SwimGroup calls do nothing until SpawnTaco runs again.
 		/// </summary>
 		private void DisableFish() {
+			LeanTween.cancel(tweenId);
 			pv.RemoveTacoGroup(this);
 
 			Fish_GameAreaBehavior gameArea = GameObject.FindObjectOfType<Fish_GameAreaBehavior>();
