@@ -42,6 +42,7 @@ namespace MinoDex
             #region Public Methods
             public void SpawnGroup(PoolView poolView, TargetObject targetGroup, double curGameTime, bool rotateC, Fish_GameAreaBehavior _gameArea)
             {
+                this.stunTime = 0;
                 gameArea = _gameArea;
                 isSwimming = true;
                 group = targetGroup;
@@ -224,7 +225,7 @@ namespace MinoDex
             {
 
                 // Any position update ends an active stun straight away. stunTime stays at the
-                // value EnableStunEffect gave it.
+                // value EnableStunEffect gave it until the group is spawned again.
                 if (isStun)
                 {
                     DisableStunEffect();
@@ -352,8 +353,7 @@ namespace MinoDex
 
             public void DestroyFish()
             {
-                // This destroys only this component, not the GameObject or its fish.
-                Destroy(this);
+                Destroy(gameObject);
             }
 
             #endregion
