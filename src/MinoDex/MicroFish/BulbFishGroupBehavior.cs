@@ -24,6 +24,10 @@ namespace MinoDex.MicroFish
       //init target
       BulbFishBehavior bulbFishBehavior = GetComponentInChildren<BulbFishBehavior>();
       bulbFishBehavior.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+      if (!exist)
+      {
+        return;
+      }
       pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, bulbFishBehavior);
 
       //add target in game area
@@ -64,7 +68,7 @@ namespace MinoDex.MicroFish
             swimCondition = true;
           }
         }
-        else
+        else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
         {
           DisableBulbFish();
         }
