@@ -24,6 +24,7 @@ namespace MinoDex.MicroFish
       //init target
       CrabBehavior crabBehavior = GetComponentInChildren<CrabBehavior>();
       crabBehavior.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+      if (!exist) return;
       pv.AddCrab(crabGroup.targetInfo[0].targetId, crabBehavior);
 
       //add target in game area
@@ -61,9 +62,9 @@ namespace MinoDex.MicroFish
             swimCondition = true;
           }
         }
-        else
+        else if (currentTime > crabGroup.spawnTime + crabGroup.sustainTime)
         {
-          // Any time outside the window deregisters the group, even before spawnTime.
+          // Passing the window deregisters the group.
           DisableCrab();
         }
       }
