@@ -21,8 +21,12 @@ namespace MinoDex.MicroFish
 
             exist = true;
 
-            var dragon = GetComponentInChildren<DragonBehavior>();
+            var dragon = GetComponentInChildren<DragonBehavior>(true);
             dragon.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, dragon);
 
             var area = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -66,7 +70,7 @@ namespace MinoDex.MicroFish
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > dragonGroup.spawnTime + dragonGroup.sustainTime)
                 {
                     DisableDragon();
                 }
