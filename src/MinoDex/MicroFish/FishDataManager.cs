@@ -591,7 +591,7 @@ namespace MinoDex.MicroFish
         {
             var resultArr = jsonResult["eventData"].AsArray;
 
-            GunShoot gunShoot = new GunShoot(resultArr[0].AsInt, resultArr[2].AsInt, resultArr[1].AsFloat, resultArr[3].AsDouble, resultArr[4].AsInt, resultArr[5].AsDouble);
+            GunShoot gunShoot = new GunShoot(resultArr[0].AsInt, resultArr[2].AsInt, resultArr[1].AsFloat, resultArr[3].AsDouble, resultArr[4].AsLong, resultArr[5].AsDouble);
 
             gameHandler.UpdateAllGunShoot(gunShoot);
             gameHandler.UpdatePlayerCredit(resultArr[0].AsInt, resultArr[5].AsDouble);
@@ -603,8 +603,8 @@ namespace MinoDex.MicroFish
 
             var playerId = resultArr[0].AsInt;
             var bulletId = resultArr[4].AsInt;
-            // The timestamp is read as an int and then widened to long.
-            long timeStamp = resultArr[1].AsInt;
+            // The timestamp is read as a long.
+            long timeStamp = resultArr[1].AsLong;
             var freezeTime = resultArr[2].AsDouble;
             
             var weaponId = -1;
