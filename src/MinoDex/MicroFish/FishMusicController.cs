@@ -100,6 +100,7 @@ namespace MinoDex.MicroFish
         {
             source = GetComponent<AudioSource>();
             source.Stop();
+            source.clip = null;
 
             musicId = 0;
         }
