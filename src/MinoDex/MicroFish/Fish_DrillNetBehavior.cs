@@ -18,11 +18,11 @@ namespace MinoDex.MicroFish
 
         void Update()
         {
-            // The timer is never reset here, so once 0.1 s have passed this check runs on every
-            // later frame.
+            // The timer is reset after each check, so collected hits are reported every 0.1 s.
             timer -= Time.deltaTime;
             if (timer <= 0.0f)
             {
+                timer = 0.1f;
                 // Only the player's own gun reports hits, and only when at least one target has
                 // been collected.
                 if (hitFishList.Count > 0)
@@ -31,6 +31,7 @@ namespace MinoDex.MicroFish
                     {
                         gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
                     }
+                    hitFishList.Clear();
                 }
             }
         }
@@ -45,7 +46,7 @@ namespace MinoDex.MicroFish
                 FishBehavior fb = other.GetComponentInParent<FishBehavior>();
                 if (fb != null)
                 {
-                    // Target ids are de-duplicated, so each creature is reported once per net. For
+                    // Target ids are de-duplicated, so each creature is reported once per batch. For
                     // another player's gun nothing is added, so the effect replays on every entry.
                     if (!hitFishList.Contains(fb.fish.targetId))
                     {
