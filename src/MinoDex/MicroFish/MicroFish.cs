@@ -39,7 +39,7 @@ namespace MinoDex.MicroFish
 
                 // Pays out only after the queue is drained and the last move has finished; AllDie
                 // itself runs only once.
-                if (fishTimeCount >= 13 && fishTypeList.Count == 0 && !isMoving)
+                if (fishTimeCount >= 13 && fishTypeList.Count == 0 && !isMoving && !allDie)
                 {
                     AllDie();
 
