@@ -38,6 +38,10 @@ namespace MinoDex.MicroFish
             TacoBehavior tacoArray = GetComponentInChildren<TacoBehavior>();
 
             tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
 
             // Registration with the game area waits 1 s. The tween id is kept so RemoveTaco can
@@ -115,6 +119,7 @@ namespace MinoDex.MicroFish
         /// </summary>
         private void DisableFish()
         {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
 
             var temp = FindObjectOfType<Fish_GameAreaBehavior>();
