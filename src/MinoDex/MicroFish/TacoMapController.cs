@@ -19,7 +19,7 @@ namespace MinoDex.MicroFish
 
             RotateBackground();
 
-            gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap()
@@ -51,7 +51,7 @@ namespace MinoDex.MicroFish
                 {
                     if (rotate == 360)
                     {
-                        gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                        gameObject.transform.localRotation = Quaternion.identity;
 
                         rotate = 0;
                     }
