@@ -187,6 +187,7 @@ namespace OneSDK.StarterPack
             this.appKey = gameHelper.appKey;
             this.gameId = gameHelper.gameId;
             this.lobbyToken = gameHelper.lobbyToken;
+            this.operatorId = gameHelper.operatorId;
             this.gameTicket = gameHelper.gameTicket;
             this.gameServiceURL = gameHelper.gameServiceURL;
             this.hasInitialized = gameHelper.hasInitialized;
@@ -240,12 +241,13 @@ namespace OneSDK.StarterPack
         }
 
         /// <summary>
-        /// The gameId parameter is not stored; DoFakeOpLogin sends the gameId field as it stands.
+        /// The gameId parameter is stored, and DoFakeOpLogin sends it from the gameId field.
         /// </summary>
         public void InitWithFakeOpLogin(string gameId, string protocolVersion, IGame game)
         {
             InitConnectionManager();
             hasInitialized = false;
+            this.gameId = gameId;
             this.game = game;
 
             DoFakeOpLogin(protocolVersion);
