@@ -93,12 +93,12 @@ namespace OneSDK.Utility
 
         void ProcessEventSystemObjects()
         {
-            // This search also finds our own event system, so when it is active it turns itself
-            // off.
+            // This search also finds our own event system, so ours is skipped when looking for
+            // another one.
             UnityEngine.EventSystems.EventSystem[] eventList = FindObjectsOfType<UnityEngine.EventSystems.EventSystem>();
 
             //if there is no other event system left in scene, turns ours on
-            if(eventList.Length >0)
+            if(System.Array.Exists(eventList, e => e != eventSystemObj))
             {
                 Debug.Log("turn off our existing backup event system, since found outside");
                 eventSystemObj.gameObject.SetActive(false);
