@@ -68,13 +68,13 @@ namespace PelveRix.CashMarket
                 tempWebViewMobile.ReferenceRectTransform = tempWebRefObj.GetComponent<RectTransform>();
                 tempWebViewMobile.SetContentInsetAdjustmentBehavior(UniWebViewContentInsetAdjustmentBehavior.Never);
 
-                // The display name script is run right after Load is issued, so it may run before
-                // the page has replaced its window object.
+                // The display name script is run once the page has finished loading, after the
+                // page has replaced its window object.
                 tempWebViewMobile.Load(targetURL);
                 tempWebViewMobile.SetHorizontalScrollBarEnabled(false);
                 tempWebViewMobile.SetVerticalScrollBarEnabled(false);
                 tempWebViewMobile.SetOpenLinksInExternalBrowser(true);
-                tempWebViewMobile.EvaluateJavaScript(userNameToken, (payload) => { return; });
+                tempWebViewMobile.OnPageFinished += (view, status, message) => view.EvaluateJavaScript(userNameToken, (payload) => { return; });
 
                 tempWebViewMobile.OnMessageReceived += OnWebViewReceivedMessage;
                 tempWebViewMobile.OnPageFinished += OnWebViewLoadCompleted;
