@@ -83,7 +83,7 @@ namespace MinoDex.Fish10 {
             }
 
             if (fish.specialType >= 6 && specialEffectObj.Length > 0) {
-                if (fish.specialType != 9) {
+                if (fish.specialType >= 7 && fish.specialType != 9) {
                     // Special types from 7 up map to specialEffectObj starting at index 0, and
                     // type 9 has no effect object.
                     if (specialEffectObj[fish.specialType - 7] != null) {
@@ -210,7 +210,7 @@ namespace MinoDex.Fish10 {
             if (fish.specialType >= 6 && specialEffectObj.Length > 0) {
                 pv.gunList[seatNum].SendSpecialFish(fish.specialType);
                 if (specialEffectObj.Length > 0) {
-                    if (fish.specialType != 9) {
+                    if (fish.specialType >= 7 && fish.specialType != 9) {
                         if (specialEffectObj[fish.specialType - 7] != null) {
                             specialEffectObj[fish.specialType - 7].SetActive(false);
                         }

@@ -123,13 +123,13 @@ namespace MinoDex.Fish4
             }
 
             // specialEffectObj is indexed by specialType - 7, so types 7 and up map to slots 0, 1,
-            // ...; type 9 has no effect object, and type 6 would index -1 and throw.
+            // ...; types 6 and 9 have no effect object.
             if (fish.specialType >= 6 && specialEffectObj.Length > 0)
             {
                 if (fish.specialType == 9)
                     return;
 
-                if (specialEffectObj[fish.specialType - 7] != null)
+                if (fish.specialType >= 7 && specialEffectObj[fish.specialType - 7] != null)
                     specialEffectObj[fish.specialType - 7].SetActive(true);
             }
         }
@@ -259,7 +259,7 @@ namespace MinoDex.Fish4
                     if (fish.specialType == 9)
                         return;
 
-                    if (specialEffectObj[fish.specialType - 7] != null)
+                    if (fish.specialType >= 7 && specialEffectObj[fish.specialType - 7] != null)
                     {
                         specialEffectObj[fish.specialType - 7].SetActive(false);
                     }
