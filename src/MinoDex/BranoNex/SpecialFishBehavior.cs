@@ -84,7 +84,7 @@ namespace MinoDex.BranoNex
                 {
                     // Pays out only when every queued fish has been spawned and no spawn step is
                     // pending.
-                    if (fishTypeList.Count == 0 && isMoving == false)
+                    if (fishTypeList.Count == 0 && isMoving == false && allDie == false)
                     {
                         AllDie();
                         if (specialEffectType == 1)

@@ -48,11 +48,11 @@ namespace MinoDex.Fish9 {
             // every queued fish has been spawned and none is still in flight.
             if (isMoving || spawnFishList2.Count > 0) {
                 fishTimeCount += Time.deltaTime;
-                if (fishTimeCount >= 13.0f && fishTypeList.Count == 0 && !isMoving) {
+                if (fishTimeCount >= 13.0f && fishTypeList.Count == 0 && !isMoving && !allDie) {
                     AllDie();
                     if (specialEffectType == 1) {
-                        // OnFinishSpecialFish can be called again on later frames, because AllDie
-                        // is guarded but this branch is not.
+                        // OnFinishSpecialFish runs only once, because this branch is skipped
+                        // after allDie is set.
                         gv.OnFinishSpecialFish(total);
                     } else if (specialEffectType == 2) {
                         gv.OnFinishSpecialFish2(total);
