@@ -35,6 +35,8 @@ namespace MinoDex.BranoNex
             exist = true;
             TacoBehavior targetBehavior = GetComponentInChildren<TacoBehavior>();
             targetBehavior.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (!exist)
+                return;
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, targetBehavior);
 
             // Registration is delayed by 1 second. The id is kept so RemoveTaco can cancel it if
@@ -95,6 +97,7 @@ namespace MinoDex.BranoNex
 
         void DisableFish()
         {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
             gameArea.RemoveType(tacoGroup.targetInfo[0].targetId);

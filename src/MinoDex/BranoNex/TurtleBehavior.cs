@@ -83,6 +83,10 @@ namespace MinoDex.BranoNex
             {
                 sr.color = new Color(1, 1f, 1f, 1);
             }
+            foreach (SpriteRenderer sr in crocodileShadow)
+            {
+                sr.color = new Color(0, 0f, 0f, 1);
+            }
             // Colliders switched off by HideAnimation or Death are turned back on, so the target
             // can be hit again.
             foreach (Transform child in gameObject.transform)

@@ -24,7 +24,7 @@ namespace MinoDex.Dino2
 			RotateBackground();
 			// Set after the tween has started; it only resets the starting angle, and the tween
 			// then turns from there towards 60°.
-			gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+			gameObject.transform.localRotation = Quaternion.identity;
 		}
 
 		public void HideMap()
@@ -47,7 +47,7 @@ namespace MinoDex.Dino2
 				// instead of growing without limit.
 				if (rotate == 360)
 				{
-					gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+					gameObject.transform.localRotation = Quaternion.identity;
 					rotate = 0;
 				}
 

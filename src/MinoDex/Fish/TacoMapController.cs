@@ -23,7 +23,7 @@ namespace MinoDex.Fish
             rotateC = true;
             rotate = 60;
             RotateBackground();
-            gameObject.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+            gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap()
@@ -46,7 +46,7 @@ namespace MinoDex.Fish
                 // cycle 60, 120 … 360, then 60 again, and never grow.
                 if(rotate == 360)
                 {
-                    gameObject.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+                    gameObject.transform.localRotation = Quaternion.identity;
                     rotate = 0;
                 }
 

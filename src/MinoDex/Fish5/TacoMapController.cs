@@ -19,7 +19,7 @@ namespace MinoDex.Fish5 {
             rotateC = true;
             rotate = 60;
             RotateBackground();
-            gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap() {
@@ -37,7 +37,7 @@ namespace MinoDex.Fish5 {
             // zero and the angle restarts at 60, so the loop never grows.
             tweenId = LeanTween.rotateLocal(gameObject, new Vector3(0, 0, rotate), 2.0f).setOnComplete(() => {
                 if(rotate == 360) {
-                    gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                    gameObject.transform.localRotation = Quaternion.identity;
                     rotate = 0;
                 }
                 rotate += 60;

@@ -62,6 +62,11 @@ namespace MinoDex.Fish9
             }
 
             _isDeath = false;
+            LeanTween.cancel(gameObject);
+            foreach (var collider in gameObject.GetComponentsInChildren<Collider2D>(true))
+            {
+                collider.enabled = true;
+            }
             tacoImage.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 
             foreach (Animator animator in tacoAnimator)
@@ -113,11 +118,13 @@ namespace MinoDex.Fish9
                 animator.speed = 0.0f;
             }
 
-            // The fade tween is not tracked by tweenId, and the object is disabled right after,
-            // which leaves it paused.
+            // The fade tween is not tracked by tweenId; the object is disabled when it ends.
             LeanTween.value(gameObject, 1.0f, 0.0f, 1.0f).setOnUpdate((float t) =>
             {
                 tacoImage.color = new Color(1.0f, 1.0f, 1.0f, t);
+            }).setOnComplete(() =>
+            {
+                gb.DisableGameObject();
             });
 
             foreach (Animator animator in tacoAnimator)
@@ -129,7 +136,6 @@ namespace MinoDex.Fish9
             pv.ShowTacoPayout(deathInfo.payout, playerId);
 
             gb.RemoveTaco(this);
-            gb.DisableGameObject();
         }
 
         public void HitFishEffect()

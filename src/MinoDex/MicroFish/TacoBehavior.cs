@@ -73,6 +73,11 @@ namespace MinoDex.MicroFish
                 dimBg.SetActive(false);
 
             _isDeath = false;
+            LeanTween.cancel(gameObject);
+            foreach (var collider in gameObject.GetComponentsInChildren<Collider2D>(true))
+            {
+                collider.enabled = true;
+            }
 
             // Clears any hit tint or alpha fade left from an earlier appearance.
             tacoImage.color = new Color(1, 1, 1, 1);
@@ -146,6 +151,9 @@ namespace MinoDex.MicroFish
                 (t) =>
                 {
                     tacoImage.color = new Color(1, 1, 1, t);
+                }).setOnComplete(() =>
+                {
+                    gb.DisableGameObject();
                 });
 
             foreach (Animator animator in this.tacoAnimator)
@@ -157,8 +165,6 @@ namespace MinoDex.MicroFish
             // The payout shows and the group is removed at once, without waiting for the fade.
             pv.ShowTacoPayout(deathInfo.payout, playerId);
             gb.RemoveTaco(this);
-
-            gb.DisableGameObject();
         }
 
         /// <summary>
