@@ -111,10 +111,10 @@ namespace MinoDex.BranoNex
             Debug.Log("Init Game Fish Number : " + fishList.Count);
 
             //reconnect GSC
+            this.curGame = game;
             if (game.roundId > -1)
             {
                 StartGame();
-                this.curGame = game;
             }
         }
 
@@ -391,6 +391,7 @@ namespace MinoDex.BranoNex
             }
             else if (roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 2)
             {
+                gameStart = false;
                 EndGame();
             }
             else if (roundUpdate.roundNumber == 1 && roundUpdate.roundPhase == 1)

@@ -103,10 +103,10 @@ namespace MinoDex.Fish10
             Debug.Log("Init Game Fish Number : " + fishList.Count);
 
             //reconnect GSC
+            this.curGame = game;
             if (game.roundId > -1)
             {
                 StartGame();
-                this.curGame = game;
             }
         }
 
@@ -383,6 +383,7 @@ namespace MinoDex.Fish10
             }
             else if (roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 2)
             {
+                gameStart = false;
                 EndGame();
             }
             else if (roundUpdate.roundNumber == 1 && roundUpdate.roundPhase == 1)

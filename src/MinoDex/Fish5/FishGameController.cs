@@ -107,12 +107,12 @@ namespace MinoDex.Fish5
             fv.Init(game);
 
             Debug.Log("Init Game Fish Number : " + fishList.Count);
-            // A negative roundId leaves the countdown stopped and curGame unchanged. Update reads
-            // curGame once gameStart is true, and it runs no earlier than the next frame.
+            // A negative roundId leaves the countdown stopped; curGame is stored first so Update can
+            // read it once a round update starts the timer.
+            curGame = game;
             if (game.roundId > -1)
             {
                 StartGame();
-                curGame = game;
             }
         }
 
@@ -392,6 +392,7 @@ namespace MinoDex.Fish5
             }
             else if (roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 2)
             {
+                gameStart = false;
                 EndGame();
             }
             else if (roundUpdate.roundNumber == 1 && roundUpdate.roundPhase == 1)

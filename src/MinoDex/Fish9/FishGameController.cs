@@ -106,12 +106,12 @@ namespace MinoDex.Fish9
             fv.Init(game);
 
             Debug.Log("Init Game Fish Number : " + fishList.Count);
-            // A negative roundId leaves the countdown stopped and curGame unchanged. Update reads
-            // curGame once gameStart is true, and it runs no earlier than the next frame.
+            // A negative roundId leaves the countdown stopped; curGame is stored first so Update can
+            // read it once a round update starts the timer.
+            curGame = game;
             if (game.roundId > -1)
             {
                 StartGame();
-                curGame = game;
             }
         }
 
@@ -391,6 +391,7 @@ namespace MinoDex.Fish9
             }
             else if (roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 2)
             {
+                gameStart = false;
                 EndGame();
             }
             else if (roundUpdate.roundNumber == 1 && roundUpdate.roundPhase == 1)

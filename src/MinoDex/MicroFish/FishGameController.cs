@@ -114,10 +114,10 @@ namespace MinoDex.MicroFish
             Debug.Log("Init Game Fish Number : " + fishList.Count);
 
             //reconnect GSC
+            this.curGame = game;
             if (game.roundId > -1)
             {
                 StartGame();
-                this.curGame = game;
             }
         }
 
@@ -394,6 +394,7 @@ namespace MinoDex.MicroFish
             }
             else if (roundUpdate.roundNumber == 2 && roundUpdate.roundPhase == 2)
             {
+                gameStart = false;
                 EndGame();
             }
             else if (roundUpdate.roundNumber == 1 && roundUpdate.roundPhase == 1)
