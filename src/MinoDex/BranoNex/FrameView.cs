@@ -52,9 +52,9 @@ namespace MinoDex.BranoNex
             {
                 _curTime += deltaTime;
 
-                // Time left is rounded up by truncating and adding 1. Example: max 300, cur 0.4
+                // Time left is rounded up. Example: max 300, cur 0.4
                 // gives 300, shown as "5:00".
-                displayCurrentTime = (int)(game.maxGameTime - _curTime) + 1;
+                displayCurrentTime = (int)System.Math.Ceiling(game.maxGameTime - _curTime);
                 timeText.text = (displayCurrentTime / 60) + ":" + (displayCurrentTime % 60).ToString("00");
                 if (_curTime >= game.maxGameTime)
                 {

@@ -42,7 +42,7 @@ namespace MinoDex.Dino
                 _curTime += deltaTime;
                 // Shows remaining time rounded up; with max 180 and 179.4 elapsed the display is
                 // "0:01".
-                displayCurrentTime = (int)(game.maxGameTime - _curTime) + 1;
+                displayCurrentTime = (int)System.Math.Ceiling(game.maxGameTime - _curTime);
                 timeText.text = (displayCurrentTime / 60) + ":" + (displayCurrentTime % 60).ToString("00");
 
                 // The timer stops on its own once elapsed time reaches the maximum.

@@ -40,8 +40,8 @@ namespace MinoDex.Dino2
 			if (gameStart) {
 				_curTime += deltaTime;
 
-				// Rounded up by adding 1: with max 300 and elapsed 10.4 it shows 290 as "4:50".
-				displayCurrentTime = (int)(game.maxGameTime - _curTime) + 1;
+				// Rounded up: with max 300 and elapsed 10.4 it shows 290 as "4:50".
+				displayCurrentTime = (int)System.Math.Ceiling(game.maxGameTime - _curTime);
 				timeText.text = (displayCurrentTime / 60) + ":" + (displayCurrentTime % 60).ToString ("00");
 
 				// Time stops at maxGameTime, even if EndGame has not been called yet.

@@ -48,7 +48,7 @@ namespace MinoDex.Fish5
 				_curTime += deltaTime;
                 // Remaining seconds round up; e.g. maxGameTime 300 and curTime 10.4 give 290,
                 // shown as "4:50".
-                displayCurrentTime = (int)(game.maxGameTime - _curTime) + 1;
+                displayCurrentTime = (int)System.Math.Ceiling(game.maxGameTime - _curTime);
                 timeText.text = (displayCurrentTime / 60) + ":" + (displayCurrentTime % 60).ToString("00");
                 // Stops only this view's clock; the controller ends the round separately.
                 if (_curTime >= game.maxGameTime)

@@ -34,9 +34,9 @@ namespace MinoDex.MicroFish {
             if (gameStart == true) {
                 _curTime += deltaTime;
 
-                // The +1 makes the display show 1 rather than 0 during the last partial second;
+                // Rounding up shows 1 rather than 0 during the last partial second;
                 // e.g. 59.4 seconds remaining shows 1:00.
-                displayCurrentTime = (int)(game.maxGameTime - _curTime) + 1;
+                displayCurrentTime = (int)System.Math.Ceiling(game.maxGameTime - _curTime);
                 timeText.text = (displayCurrentTime / 60).ToString() + ":" + (displayCurrentTime % 60).ToString("00");
 
                 // Counting stops once elapsed time reaches the maximum, so later calls leave the
