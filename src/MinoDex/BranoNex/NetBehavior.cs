@@ -37,6 +37,7 @@ namespace MinoDex.BranoNex {
                 // isSendHit set beforehand suppresses the report entirely.
                 if (hitFishList.Count > 0 && !isSendHit) {
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                    isSendHit = true;
                 }
                 Destroy(this.gameObject);
             }

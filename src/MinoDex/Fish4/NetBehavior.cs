@@ -30,6 +30,7 @@ namespace MinoDex.Fish4 {
                 // net is destroyed either way.
                 if (hitFishList.Count > 0&&!isSendHit) {
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                    isSendHit = true;
                 }
                 Destroy(gameObject);
             }
