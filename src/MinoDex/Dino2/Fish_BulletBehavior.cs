@@ -12,6 +12,7 @@ namespace MinoDex.Dino2
 
         private GunView gv;
         private bool moving;
+        private bool hasHit;
         private Vector3 direction;
         [SerializeField]
         private float speed;
@@ -75,8 +76,9 @@ namespace MinoDex.Dino2
                 transform.rotation = Quaternion.Euler(0, 0, 
                     (direction.x < 0 ? 1 : -1) * newAngel);
             }
-            else if (other.tag == "Fish")
+            else if (other.tag == "Fish" && !hasHit)
             {
+                hasHit = true;
                 var explosive = Instantiate(explosivePrefab);
                 explosive.transform.localScale = Vector3.one;
                 explosive.transform.position = gameObject.transform.position;

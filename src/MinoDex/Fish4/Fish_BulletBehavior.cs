@@ -12,6 +12,7 @@ namespace MinoDex.Fish4
         public GameObject explosivePrefab;
         GunView gv;
         bool moving;
+        bool hasHit;
         Vector3 direction;
         [SerializeField]
         float speed;
@@ -75,8 +76,9 @@ namespace MinoDex.Fish4
                 var angle = Vector2.Angle(direction, Vector2.up);
                 transform.rotation = Quaternion.Euler(0f, 0f, (direction.x < 0 ? 1 : -1) * angle);
             }
-            else if (other.tag == "Fish")
+            else if (other.tag == "Fish" && !hasHit)
             {
+                hasHit = true;
 
                 var net = GameObject.Instantiate(explosivePrefab);
 

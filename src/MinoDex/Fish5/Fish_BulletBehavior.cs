@@ -17,6 +17,7 @@ namespace MinoDex.Fish5
 
         private GunView gv;
         private bool moving = false;
+        private bool hasHit = false;
         [SerializeField]
         private int _bulletType = 0;
         private Vector3 direction;
@@ -95,6 +96,10 @@ namespace MinoDex.Fish5
                 if (bulletType != 0 && selectedFishObj != other.gameObject) {
                     return;
                 }
+                if (hasHit) {
+                    return;
+                }
+                hasHit = true;
 
                 GameObject temp = Instantiate(explosivePrefab);
                 temp.transform.localScale = Vector3.one;

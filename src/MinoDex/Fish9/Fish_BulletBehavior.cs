@@ -16,6 +16,7 @@ namespace MinoDex.Fish9
 
         private GunView gv;
         private bool moving = false;
+        private bool hasHit = false;
         [SerializeField]
         private int _bulletType = 0;
         private Vector3 direction;
@@ -94,6 +95,10 @@ namespace MinoDex.Fish9
                 if (bulletType != 0 && selectedFishObj != other.gameObject) {
                     return;
                 }
+                if (hasHit) {
+                    return;
+                }
+                hasHit = true;
 
                 GameObject temp = Instantiate(explosivePrefab);
                 temp.transform.localScale = Vector3.one;

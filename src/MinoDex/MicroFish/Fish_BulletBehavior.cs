@@ -15,6 +15,7 @@ namespace MinoDex.MicroFish
         private GunView gv;
 
         bool moving;
+        bool hasHit;
 
         Vector3 direction;
         
@@ -112,6 +113,11 @@ namespace MinoDex.MicroFish
                 {
                     return;
                 }
+                if (hasHit)
+                {
+                    return;
+                }
+                hasHit = true;
                 GameObject ex = Instantiate(explosivePrefab) as GameObject;
                 ex.transform.localScale = Vector3.one;
                 ex.transform.position = gameObject.transform.position;
