@@ -11,6 +11,7 @@ namespace MinoDex.BranoNex
         private GunView gv;
         private long shootId;
         private bool ownGun;
+        private double shotBet;
         private GameObject net;
 
         public void Init(GunView gunView, Quaternion laserRotation, Vector3 movingDirection, double betAmount, long bulletId, bool ownBullet)
@@ -18,6 +19,7 @@ namespace MinoDex.BranoNex
             gv = gunView;
             ownGun = ownBullet;
             shootId = bulletId;
+            shotBet = betAmount;
             transform.localEulerAngles = new Vector3(0, 0, transform.localEulerAngles.z);
 
             float angle = Vector2.Angle(movingDirection, Vector2.up);
@@ -26,7 +28,7 @@ namespace MinoDex.BranoNex
         }
 
         /// <summary>
-        /// The net bets gv.BetValue at the time it is made, not the betAmount given to Init.
+        /// The net bets the betAmount given to Init.
         /// </summary>
         public void CreateNet()
         {
@@ -41,7 +43,7 @@ namespace MinoDex.BranoNex
 
             NetBehavior netBehavior = net.GetComponent<NetBehavior>();
             netBehavior.gv = gv;
-            netBehavior.betAmount = gv.BetValue;
+            netBehavior.betAmount = shotBet;
             netBehavior.thisGunType = 3;
             netBehavior.bulletId = shootId;
             net.SetActive(true);

@@ -11,6 +11,7 @@ namespace MinoDex.Dino2
 		private GunView gv;
 		private long shootId;
 		private bool ownGun;
+		private double shotBet;
 
 		private GameObject net;
 		
@@ -20,6 +21,7 @@ namespace MinoDex.Dino2
 
 			this.ownGun = ownBullet;
 			this.shootId = bulletId;
+			this.shotBet = betAmount;
 
 			this.transform.localEulerAngles = new Vector3 (0f, 0f, this.transform.localEulerAngles.z);
 			float angle = Vector2.Angle (movingDirection, Vector2.up);
@@ -36,8 +38,8 @@ namespace MinoDex.Dino2
 			net.transform.rotation = this.transform.rotation;
 			NetBehavior drillNet = net.GetComponent<NetBehavior> ();
 			drillNet.gv = gv;
-			// The net takes the gun's current bet, not the betAmount passed to Init.
-			drillNet.betAmount = gv.BetValue;
+			// The net takes the betAmount passed to Init.
+			drillNet.betAmount = shotBet;
 			drillNet.thisGunType = 3;
 			drillNet.bulletId = this.shootId;
 			net.SetActive (true);

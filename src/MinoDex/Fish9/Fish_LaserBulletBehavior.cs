@@ -11,6 +11,7 @@ public class Fish_LaserBulletBehavior : MonoBehaviour
     private GunView gv;
     private long shootId;
     private bool ownGun;
+    private double shotBet;
     private GameObject net;
 
     public void Init(GunView gunView, Quaternion laserRotation, Vector3 movingDirection, double betAmount, long bulletId,bool ownBullet)
@@ -18,6 +19,7 @@ public class Fish_LaserBulletBehavior : MonoBehaviour
         gv = gunView;
         ownGun = ownBullet;
         shootId = bulletId;
+        shotBet = betAmount;
         // Clears any X and Y tilt before the Z angle is set from the direction.
         transform.localEulerAngles = new Vector3(0f, 0f, transform.localEulerAngles.z);
         float angle = Vector2.Angle(movingDirection, Vector2.up);
@@ -39,9 +41,8 @@ public class Fish_LaserBulletBehavior : MonoBehaviour
         net.transform.rotation = transform.rotation;
         NetBehavior netBehavior = net.GetComponent<NetBehavior>();
         netBehavior.gv = gv;
-        netBehavior.betAmount = gv.BetValue;
-        // Gun type 3 marks the net as laser-made. The bet is read from the gun view at net time,
-        // not the betAmount passed to Init.
+        netBehavior.betAmount = shotBet;
+        // Gun type 3 marks the net as laser-made. The bet is the betAmount passed to Init.
         netBehavior.thisGunType = 3;
         netBehavior.bulletId = shootId;
         net.SetActive(true);
