@@ -49,14 +49,15 @@ namespace MinoDex.BranoNex
         public void Show() {
             gameObject.SetActive(true);
             GetFishType();
-            // Refreshes the grey-out once a second while open; Hide cancels it, but selecting a
-            // type only deactivates the object.
+            // Refreshes the grey-out once a second while open; Hide or selecting a type cancels
+            // it.
             InvokeRepeating("GetFishType", 1.0f, 1.0f);
         }
 
         private void SelectedValue(int value) {
             pv.UpdateLightningLock(value);
             gameObject.SetActive(false);
+            CancelInvoke("GetFishType");
         }
 
         public void Hide() {

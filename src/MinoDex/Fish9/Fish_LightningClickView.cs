@@ -41,13 +41,14 @@ public class Fish_LightningClickView : MonoBehaviour
     }
 
     /// <summary>
-    /// Closing here does not cancel the repeating refresh; only Hide does.
+    /// Closing here cancels the repeating refresh, as Hide does.
     /// </summary>
     private void SelectedValue(int value)
     {
         pv.UpdateLightningLock(value);
 
         gameObject.SetActive(false);
+        CancelInvoke("GetFishType");
     }
 
     public void Hide()
