@@ -544,10 +544,9 @@ namespace MinoDex.Fish10
             }
 
             // tempSeat.Add throws on a duplicate seatId, which makes a duplicate seat fail here
-            // before any gun is set up. seatList must not be null at this point, even though the
-            // check further down allows for null.
+            // before any gun is set up. A null seatList adds nothing.
             Dictionary<int, SeatInfo> tempSeat = new Dictionary<int, SeatInfo>();
-            for (int i = 0; i < seatList.Count; i++)
+            for (int i = 0; seatList != null && i < seatList.Count; i++)
             {
                 tempSeat.Add(seatList[i].seatId, seatList[i]);
             }
@@ -946,7 +945,7 @@ namespace MinoDex.Fish10
 		/// unknown player.
 		/// </summary>
 		public void OnFishStatusUpdate(int playerId, int weaponId, double credit, TargetObject.TargetInfo[] fishStatusList) {
-			if (!gunDict.ContainsKey(playerDict[playerId].seatId)) {
+			if (!playerDict.ContainsKey(playerId) || !gunDict.ContainsKey(playerDict[playerId].seatId)) {
 				return;
 			}
             if (fishStatusList.Length > 0 && fishStatusList[0].specialParam.AsArray.Count > 0)

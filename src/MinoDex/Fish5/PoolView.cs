@@ -110,7 +110,7 @@ namespace MinoDex.Fish5
 
 			//seat dictionary
 			Dictionary<int, SeatInfo> seatDict = new Dictionary<int, SeatInfo>();
-			for (int i = 0; i < seatList.Count; i++)
+			for (int i = 0; seatList != null && i < seatList.Count; i++)
 			{
 				seatDict.Add(seatList[i].seatId, seatList[i]);
 			}
@@ -633,8 +633,8 @@ namespace MinoDex.Fish5
 
 		public void OnFishStatusUpdate(int playerId, int weaponId, double credit, TargetObject.TargetInfo[] fishStatusList)
 		{
-			// playerDict is indexed without a check, so an unknown playerId throws here.
-			if (!gunDict.ContainsKey(playerDict[playerId].seatId))
+			// An unknown playerId makes the update a no-op.
+			if (!playerDict.ContainsKey(playerId) || !gunDict.ContainsKey(playerDict[playerId].seatId))
 			{
 				return;
 			}

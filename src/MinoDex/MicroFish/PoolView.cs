@@ -735,14 +735,14 @@ namespace MinoDex.MicroFish {
         }
 
         public void OnFishStatusUpdate (int playerId, int weaponId, double credit, TargetObject.TargetInfo[] fishStatusList) {
-            // playerId must already be in playerDict, or the indexer throws. A known player
-            // without a seated gun makes the update a no-op.
-            if (!gunDict.ContainsKey (playerDict[playerId].seatId)) {
+            // An unknown player, or a known player without a seated gun, makes the update a
+            // no-op.
+            if (!playerDict.ContainsKey (playerId) || !gunDict.ContainsKey (playerDict[playerId].seatId)) {
                 return;
             }
-            // Another player's weapon 3 shows lightning on the first target, which requires a
-            // non-empty list.
-            if (playerId != thisPlayerId && weaponId == 3) {
+            // Another player's weapon 3 shows lightning on the first target, when the list is
+            // not empty.
+            if (playerId != thisPlayerId && weaponId == 3 && fishStatusList.Length > 0) {
                 gunDict[playerDict[playerId].seatId].OtherPlayerLightning(fishStatusList[0].targetId);
             }
 
