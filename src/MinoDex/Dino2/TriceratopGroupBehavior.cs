@@ -17,12 +17,16 @@ namespace MinoDex.Dino2 {
             // target.
             TriceratopBehavior fishBehavior = GetComponentInChildren<TriceratopBehavior>();
             fishBehavior.InitFish(fishGroup.targetInfo[0], this, pv, fishGroup.groupId);
+            if (!exist) {
+                return;
+            }
             pv.AddBoss(fishGroup.targetInfo[0].targetId, fishBehavior);
             pv.CheckVoPrefab(fishGroup.targetInfo[0].targetType);
-            // A vertical flip for the rotated table; there is no else branch, so a reused object
-            // keeps whatever scale it had.
+            // A vertical flip for the rotated table; otherwise the scale is set back to 1.
             if (rotateC) {
                 transform.localScale = new Vector3(1, -1, 1);
+            } else {
+                transform.localScale = new Vector3(1, 1, 1);
             }
 
             //เพิ่ม ID ของปลาเพื่อเช็ค ปลาที่ยิงว่าตัดรัวได้หรือเปล่า ไม่รัวไม่มีเสียง
@@ -52,8 +56,8 @@ namespace MinoDex.Dino2 {
                         swimCondition = true;
                     }
                 }
-                else {
-                    // Any time outside the window, including before spawnTime, removes the boss
+                else if (currentTime > fishGroup.spawnTime + fishGroup.sustainTime) {
+                    // Any time after the window removes the boss
                     // and sets exist to false, so later ticks do nothing.
                     DisableBoss();
                 }

@@ -22,6 +22,9 @@ namespace MinoDex.Fish {
             this.pv = poolView;
             BulbFishBehavior bb = GetComponentInChildren<BulbFishBehavior>();
             bb.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+            if (!exist) {
+                return;
+            }
             pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, bb);
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
             gameArea.SetType(bulbFishGroup.targetInfo[0].targetId, 104, bb);
@@ -41,7 +44,7 @@ namespace MinoDex.Fish {
 
         /// <summary>
         /// Shows once on entering the window from spawnTime to spawnTime plus sustainTime, bounds
-        /// included; outside it disables.
+        /// included; after it disables.
         /// </summary>
         void UpdateBulbFishGroupPosition(double currentTime) {
             if (exist) {
@@ -53,7 +56,7 @@ namespace MinoDex.Fish {
                         bulbFish.ShowAnimation();
                         swimCondition = true;
                     }
-                } else {
+                } else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime) {
                     DisableBulbFish();
                 }
             }

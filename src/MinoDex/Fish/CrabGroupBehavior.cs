@@ -21,6 +21,9 @@ namespace MinoDex.Fish {
             this.pv = poolView;
             CrabBehavior cb = GetComponentInChildren<CrabBehavior>(true);
             cb.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+            if (!exist) {
+                return;
+            }
             pv.AddCrab(crabGroup.targetInfo[0].targetId, cb);
             Fish_GameAreaBehavior gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
             gameArea.SetType(crabGroup.targetInfo[0].targetId, 101, cb);
@@ -39,7 +42,7 @@ namespace MinoDex.Fish {
         }
 
         /// <summary>
-        /// The window includes both ends; leaving it disables the crab.
+        /// The window includes both ends; passing it disables the crab.
         /// </summary>
         void UpdateCrabGroupPosition(double currentTime) {
             if (exist) {
@@ -51,7 +54,7 @@ namespace MinoDex.Fish {
                         crab.ShowAnimation();
                         swimCondition = true;
                     }
-                } else {
+                } else if (currentTime > crabGroup.spawnTime + crabGroup.sustainTime) {
                     DisableCrab();
                 }
             }

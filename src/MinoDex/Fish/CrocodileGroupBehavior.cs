@@ -27,6 +27,10 @@ namespace MinoDex.Fish
 
             var cb = GetComponentInChildren<CrocodileBehavior>();
             cb.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
 
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, cb);
 
@@ -50,7 +54,7 @@ namespace MinoDex.Fish
 
         /// <summary>
         /// The window is inclusive at both ends. For example, spawnTime 10 and sustainTime 30 keep
-        /// the crocodile up for times 10 through 40. Any time outside it, earlier as well, disables
+        /// the crocodile up for times 10 through 40. Any time after it disables
         /// the group.
         /// </summary>
         void UpdateCrocodileGroupPosition(double currentTime)
@@ -69,7 +73,7 @@ namespace MinoDex.Fish
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
                 {
                     DisableCrocodile();
                 }

@@ -22,7 +22,7 @@ namespace MinoDex.Fish4
 
         /// <summary>
         /// The order matters: the crocodile gets its group and pool view before registering, and
-        /// the first position check runs last. A spawn outside the window removes it immediately.
+        /// the first position check runs last. A spawn after the window removes it immediately.
         /// </summary>
         public void SpawnCrocodile(PoolView poolView, TargetObject targetGroup, double curGameTime)
         {
@@ -32,6 +32,10 @@ namespace MinoDex.Fish4
 
             var crocodileBehavior = GetComponentInChildren<CrocodileBehavior>();
             crocodileBehavior.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, crocodileBehavior);
 
             var gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -72,7 +76,7 @@ namespace MinoDex.Fish4
                     swimCondition = true;
                 }
             }
-            else
+            else if (currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
             {
                 DisableCrocodile();
             }

@@ -27,8 +27,12 @@ namespace MinoDex.Fish4
             dragonGroup = targetGroup;
             pv = poolView;
             exist = true;
-            var dragonBehavior = GetComponentInChildren<DragonBehavior>();
+            var dragonBehavior = GetComponentInChildren<DragonBehavior>(true);
             dragonBehavior.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, dragonBehavior);
 
             var gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -68,7 +72,7 @@ namespace MinoDex.Fish4
                     swimCondition = true;
                 }
             }
-            else
+            else if (currentTime > dragonGroup.spawnTime + dragonGroup.sustainTime)
             {
                 DisableDragon();
             }

@@ -25,6 +25,8 @@ namespace MinoDex.Fish5
 
 			BulbFishBehavior bfb = GetComponentInChildren<BulbFishBehavior> ();
 			bfb.InitBulbFish (bulbFishGroup.targetInfo [0], this, pv,bulbFishGroup.groupId);
+			if (!exist)
+				return;
 			pv.AddBulbFish (bulbFishGroup.targetInfo [0].targetId, bfb);
 
 			Fish_GameAreaBehavior gameAreaBehavior = FindObjectOfType<Fish_GameAreaBehavior> ();
@@ -69,9 +71,9 @@ namespace MinoDex.Fish5
 						swimCondition = true;
 					}				
 				}
-				else
+				else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
 				{
-					// Outside the window the target is removed; exist becomes false, so later
+					// After the window the target is removed; exist becomes false, so later
 					// calls do nothing until it is spawned again.
 					DisableBulbFish ();
 				}

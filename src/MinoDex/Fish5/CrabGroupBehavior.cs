@@ -30,6 +30,10 @@ namespace MinoDex.Fish5
             stunTime = 0;
             CrabBehavior crabBehavior = gameObject.GetComponentInChildren<CrabBehavior>();
             crabBehavior.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrab(crabGroup.targetInfo[0].targetId, crabBehavior);
             Fish5.Fish_GameAreaBehavior gab = GameObject.FindObjectOfType<Fish5.Fish_GameAreaBehavior>();
             gab.SetType(crabGroup.targetInfo[0].targetId, crabGroup.targetInfo[0].targetType, crabBehavior);
@@ -67,8 +71,8 @@ namespace MinoDex.Fish5
                     currentTime = currentTime - stunTime;
                 }
 
-                // Both window ends are inclusive; any time outside it, before spawn or after
-                // expiry, disables the crab.
+                // Both window ends are inclusive; any time after
+                // expiry disables the crab.
                 if (currentTime >= crabGroup.spawnTime && currentTime <= crabGroup.spawnTime + crabGroup.sustainTime)
                 {
                     // swimCondition guards against replaying the show animation on every tick
@@ -81,7 +85,7 @@ namespace MinoDex.Fish5
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > crabGroup.spawnTime + crabGroup.sustainTime)
                 {
                     DisableCrab();
                 }

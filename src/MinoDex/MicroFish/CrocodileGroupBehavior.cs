@@ -27,6 +27,10 @@ namespace MinoDex.MicroFish
 
             var crocodile = GetComponentInChildren<CrocodileBehavior>();
             crocodile.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, crocodile);
 
             var area = FindObjectOfType<Fish_GameAreaBehavior>();
@@ -72,10 +76,10 @@ namespace MinoDex.MicroFish
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
                 {
-                    // Runs both before spawnTime and after the window ends, so a group spawned
-                    // early is removed rather than held until its start.
+                    // Runs only after the window ends, so a group spawned
+                    // early is held until its start.
                     DisableCrocodile();
                 }
             }
