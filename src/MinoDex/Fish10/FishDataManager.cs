@@ -524,7 +524,7 @@ namespace MinoDex.Fish10
 
             // Wire order is player, angle, gun, bet, bullet id, credit. The constructor takes gun
             // before angle.
-            GunShoot gunShoot = new GunShoot(jsonArray[0].AsInt, jsonArray[2].AsInt, jsonArray[1].AsFloat, jsonArray[3].AsDouble, jsonArray[4].AsInt, jsonArray[5].AsDouble);
+            GunShoot gunShoot = new GunShoot(jsonArray[0].AsInt, jsonArray[2].AsInt, jsonArray[1].AsFloat, jsonArray[3].AsDouble, jsonArray[4].AsLong, jsonArray[5].AsDouble);
 
             gameHandler.UpdateAllGunShoot(gunShoot);
             // Field 5 is the shooter's credit after the shot, so each remote shot also refreshes
@@ -538,9 +538,7 @@ namespace MinoDex.Fish10
 
             int playerId = jsonArray[0].AsInt;
             int gunType = jsonArray[4].AsInt;
-            // Read through AsInt, so the shot id keeps only int range even though it is stored in
-            // a long.
-            long shootId = jsonArray[1].AsInt;
+            long shootId = jsonArray[1].AsLong;
             double payOutValue = jsonArray[2].AsDouble;
             int specialWeapon = -1;
             JSONArray fishInfoArray = jsonArray[3].AsArray;
@@ -860,8 +858,8 @@ namespace MinoDex.Fish10
         public override void OnRequestReconnect()
         {
             // dateTimeDc stays at DateTime.MinValue if OnSuspend never ran, so the gap is then
-            // always over 30 seconds.
-            TimeSpan ts = DateTime.Now.Subtract(dateTimeDc);
+            // taken as zero.
+            TimeSpan ts = dateTimeDc == DateTime.MinValue ? TimeSpan.Zero : DateTime.Now.Subtract(dateTimeDc);
             Debug.Log(ts.TotalSeconds);
 
             // Sends the player back to the lobby only when the gap exceeds 30 seconds and the

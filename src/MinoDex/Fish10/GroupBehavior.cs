@@ -370,8 +370,7 @@ namespace MinoDex
 
             public void DestroyFish()
             {
-                // This destroys only this component, not the GameObject or its fish.
-                Destroy(this);
+                Destroy(gameObject);
             }
 
             #endregion
