@@ -96,6 +96,7 @@ namespace MinoDex.Fish
         {
             source = GetComponent<AudioSource>();
             source.Stop();
+            source.clip = null;
             // The next PlayBgm call starts from bgm[0].
             musicId = 0;
         }

@@ -53,7 +53,7 @@ namespace MinoDex.MicroFish
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
             if (gameImpl != null)
             {
-                sfxVolume = (int)gameImpl.sfxVolume;
+                sfxVolume = gameImpl.sfxVolume;
             }
             source.volume = sfxVolume;
             source.Play();
