@@ -324,6 +324,7 @@ namespace PelveRix.Tournament
                 // At zero it fetches the next session and stops; the reply starts a new countdown.
                 if(remainingSec < 1)
                 {
+                    yield return waitOneSec;
                     DoConnectionTournamentGetCurrentSession();
                     yield break;
                 }

@@ -316,6 +316,7 @@ namespace PelveRix.TournamentFish
 
                 if (remainingSec < 1)
                 {
+                    yield return waitOneSec;
                     DoConnectionTournamentGetCurrentSession();
                     yield break;
                 }

@@ -300,6 +300,7 @@ namespace PelveRix.TournamentSpin
                 // response starts a fresh countdown.
                 if (remainingSec < 1)
                 {
+                    yield return waitOneSec;
                     DoConnectionTournamentGetCurrentSession();
                     yield break;
                 }
