@@ -82,6 +82,7 @@ namespace ValbeTia.Utils.UI
             // rest of this one.
             for (int i = 0; i < generatedObjects.Count; i++)
                 Destroy(generatedObjects[i]);
+            generatedObjects.Clear();
         }
     }
 }
