@@ -557,6 +557,7 @@ namespace WelroRio
 					resolvedBonusData = connectionHandler.ResolveData<BonusData>(mConnType, mResponseData);
 					break;
 				case ConnectionType.GET_RESULT:
+					getResultCurrentAttempt = 0;
 					currentResultString = mResponseData;
 					resolvedLastGameResult = connectionHandler.ResolveData<LastGameResult>(mConnType, mResponseData);
 					mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.tournamentEndResult);
@@ -596,6 +597,7 @@ namespace WelroRio
 			{
 				hasJoinedGame = false;  // reset
 				mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.timeout);
+				getResultCurrentAttempt = 0;
 				connectionHandler.DoConnectionTournamentGetResult(this);                  // get result
 				return true;																				// refresh ui
 			}
