@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using BriveMex.GrandTournament;
 using BriveMex.Tournament.Utils;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine.Events;
 using SimpleJSON;
@@ -54,7 +55,7 @@ namespace BriveMex.GrandTournament
                 string resultStatement = statementsData[i];
                 string[] splitedData = resultStatement.Split('|');
 
-                TournamentHistoryData statelmentData = new TournamentHistoryData(long.Parse(splitedData[0]), int.Parse(splitedData[1]), double.Parse(splitedData[2]), int.Parse(splitedData[3]), int.Parse(splitedData[4]), int.Parse(splitedData[5]));
+                TournamentHistoryData statelmentData = new TournamentHistoryData(long.Parse(splitedData[0]), int.Parse(splitedData[1]), double.Parse(splitedData[2], CultureInfo.InvariantCulture), int.Parse(splitedData[3]), int.Parse(splitedData[4]), int.Parse(splitedData[5]));
 
                 parsedDataList.Add(statelmentData);
             }
@@ -272,8 +273,14 @@ namespace BriveMex.GrandTournament
                 }
                 else
                 {
+                    tournamentHistoryPrefabObjectList[i].SetActive(true);
                     InsertData(tournamentHistoryPrefabObjectList[i], tournamentHistoryDataList[i]);
                 }
+            }
+
+            for (int i = tournamentHistoryDataList.Count; i < tournamentHistoryPrefabObjectList.Count; i++)
+            {
+                tournamentHistoryPrefabObjectList[i].SetActive(false);
             }
 
         }
