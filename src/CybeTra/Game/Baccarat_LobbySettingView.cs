@@ -104,8 +104,8 @@ namespace CybeTra.Game
 
         private void EnglishSelected(bool isOn)
         {
-            // Only the toggle being turned on applies the language. Both branches clear the other
-            // toggle, so at most one stays on.
+            // Only the toggle being turned on applies the language and clears the other toggle,
+            // so at most one stays on.
             if (isOn)
             {
                 Baccarat_SfxController controllersfx = FindObjectOfType<Baccarat_SfxController>();
@@ -117,9 +117,8 @@ namespace CybeTra.Game
                 Localization.language = "En";
             }
 
-            // Clearing an already-off toggle fires no event, so this does not loop back into
-            // ChineseSelected.
-            chineseToggle.isOn = false;
+            if (isOn)
+                chineseToggle.isOn = false;
         }
 
         private void ChineseSelected(bool isOn)
@@ -135,7 +134,8 @@ namespace CybeTra.Game
                 Localization.language = "Cn";
             }
 
-            englishToggle.isOn = false;
+            if (isOn)
+                englishToggle.isOn = false;
         }
     }
 }
