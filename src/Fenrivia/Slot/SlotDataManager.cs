@@ -48,13 +48,14 @@ namespace Fenrivia.Slot
             port = 8989;
             string standInServer = System.Environment.GetEnvironmentVariable("FENRIVIA_SLOT_SERVER"); // stand-in setting: the slot server (host:port) for every environment
             if (!string.IsNullOrEmpty(standInServer)) { ip = standInServer.Split(':')[0]; port = int.Parse(standInServer.Split(':')[1]); url = ip; }
+            this.port = port;
 
             socketManager.ConnectSocket(ip, port, token);
         }
 
         public void ReconnectToGame(string ip, int port, string token)
         {
-            socketManager.ReconnectSocket(ip, port, token);
+            socketManager.ReconnectSocket(url, this.port, token);
         }
 
         public void CleanUp()
