@@ -80,9 +80,8 @@ namespace PelveRix.CashMarket
                 tempWebViewMobile.SetHorizontalScrollBarEnabled(false);
                 tempWebViewMobile.SetVerticalScrollBarEnabled(false);
                 tempWebViewMobile.SetOpenLinksInExternalBrowser(true);
-                // This script is run right after Load is issued, so it may run before the page has
-                // set up its window object.
-                tempWebViewMobile.EvaluateJavaScript(userNameToken, (payload) => { return; });
+                // This script is run once the page has finished loading and set up its window object.
+                tempWebViewMobile.OnPageFinished += (view, status, message) => view.EvaluateJavaScript(userNameToken, (payload) => { return; });
 
                 tempWebViewMobile.OnMessageReceived += OnWebViewReceivedMessage;
                 tempWebViewMobile.OnPageFinished += OnWebViewLoadCompleted;
