@@ -35,6 +35,11 @@ namespace Tests.Lobby
                 Assert.True(app.IsShown("BtnSpecialEvents"));
                 Engine.FindAll("EventBanner(Clone)")[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.Equal(1, PlayerPrefs.GetInt("SpecialEvent/1", 0));
+                // A banner read stays read when the lobby lists the events again.
+                ValbeTiaGameManager.Instance.BackToLobby();
+                Assert.True(app.WaitForScene("_newAppLoading") && app.WaitForScene("_newAppLobbyMobile"));
+                Assert.True(app.WaitFor(() => Engine.FindAll("EventBanner(Clone)").Count == 2), "no banners");
+                Assert.Equal(1, PlayerPrefs.GetInt("SpecialEvent/1", 0));
             }
         }
 
