@@ -39,7 +39,6 @@ namespace BriveMex.Tournament
 
         bool isPlayable = false;
         int totalBundleDownloaded = 0;
-        bool hasStarted = false;
 
         void Awake() 
         {
@@ -64,26 +63,17 @@ namespace BriveMex.Tournament
             //Make sure no download will be in the queue
             TournamentGameManager.mStreamedContentManager.RemoveAllDownloadFromQueue(RequestAssetType.scene);
 
-            // Handlers are registered before DoTournamentLogin is called, so a login, error or
-            // timeout reply cannot arrive unhandled.
-            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.login, OnLogin);
-            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.timeout, OnReceivedTimeout);
-            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.sessionExpired, OnReceivedError);
-            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.error, OnReceivedError);
-            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.joinRoom, OnJoinRoom);
-            hasStarted = true;
-
             Singleton<TournamentGameManager>.Instance.DoTournamentLogin();
 
             DoEnterLanding();
         }
 
+        /// <summary>
+        /// Handlers are registered here, before Start calls DoTournamentLogin, so a login, error or
+        /// timeout reply cannot arrive unhandled; a re-enabled controller registers them again.
+        /// </summary>
         void OnEnable()
         {
-            if (!hasStarted)
-            {
-                return;
-            }
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.login, OnLogin);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.timeout, OnReceivedTimeout);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.sessionExpired, OnReceivedError);
@@ -92,7 +82,7 @@ namespace BriveMex.Tournament
         }
 
         /// <summary>
-        /// Removes exactly the handlers added in Start or OnEnable so the dispatcher keeps no reference to this
+        /// Removes exactly the handlers added in OnEnable so the dispatcher keeps no reference to this
         /// object once it is disabled.
         /// </summary>
         void OnDisable()

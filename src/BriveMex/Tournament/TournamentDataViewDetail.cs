@@ -138,12 +138,6 @@ namespace BriveMex.Tournament
             // A full filler means nothing has been downloaded yet. ShowDownloading returns 1 minus
             // the downloaded fraction.
             imgDownloadProgressFiller.fillAmount = 1f;
-
-            TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.localeChanged, OnLocaleChanged);
-
-            TournamentGameManager.mStreamedContentManager.AddDownloadStartListener(RequestAssetType.scene, OnDownloadStart);
-            TournamentGameManager.mStreamedContentManager.AddDownloadCompleteListener(RequestAssetType.scene, OnDownloadComplete);
-            TournamentGameManager.mStreamedContentManager.AddDownloadAbortListener(RequestAssetType.scene, OnDownloadAbort);
         }
 
         /// <summary>
@@ -160,13 +154,10 @@ namespace BriveMex.Tournament
         }
 
         /// <summary>
-        /// After Start has run, re-enabling the object registers the listeners removed in OnDisable.
+        /// Each enable registers the listeners that OnDisable removes.
         /// </summary>
         private void OnEnable()
         {
-            if (btnActiveLeaderboard == null)
-                return;
-
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.localeChanged, OnLocaleChanged);
 
             TournamentGameManager.mStreamedContentManager.AddDownloadStartListener(RequestAssetType.scene, OnDownloadStart);
@@ -175,7 +166,7 @@ namespace BriveMex.Tournament
         }
 
         /// <summary>
-        /// Listeners are registered in Start, registered again in OnEnable, and removed here.
+        /// Listeners are registered in OnEnable and removed here.
         /// </summary>
         private void OnDisable()
         {
