@@ -521,7 +521,7 @@ namespace MinoDex.Fish5
             var eventData = jsonResult["eventData"].AsArray;
             // Index 2 is passed before index 1. Index 5 goes both into the shot and, below, as the
             // shooter's credit.
-            GunShoot tempGunShootInfo = new GunShoot(eventData[0].AsInt, eventData[2].AsInt, eventData[1].AsFloat, eventData[3].AsDouble, ReadLong(eventData[4]), eventData[5].AsDouble);
+            GunShoot tempGunShootInfo = new GunShoot(eventData[0].AsInt, eventData[2].AsInt, eventData[1].AsFloat, eventData[3].AsDouble, eventData[4].AsLong, eventData[5].AsDouble);
             gameHandler.UpdateAllGunShoot(tempGunShootInfo);
             gameHandler.UpdatePlayerCredit(eventData[0].AsInt, eventData[5].AsDouble);
         }
@@ -534,7 +534,7 @@ namespace MinoDex.Fish5
             // This local shadows the field, so the field is left unchanged here.
             var bulletId = eventData[4].AsInt;
             // Read as a long.
-            long weaponId = ReadLong(eventData[1]);
+            long weaponId = eventData[1].AsLong;
             var earnCredit = eventData[2].AsDouble;
             int weaponType = -1;
 
@@ -745,16 +745,6 @@ namespace MinoDex.Fish5
 
         }
         #endregion SendSocketRequest
-
-        private static long ReadLong(JSONNode node)
-        {
-            long value;
-            if (long.TryParse(node.Value, out value))
-            {
-                return value;
-            }
-            return (long)node.AsDouble;
-        }
 
         private int VarifyIsSpecialWeapon(int fishType)
         {
