@@ -44,7 +44,6 @@ namespace MinoDex.Fish
         public bool isPlayer;
 
         public bool allDie;
-        private bool finishSent;
         // Start is called before the first frame update
         void Start()
         {
@@ -58,11 +57,9 @@ namespace MinoDex.Fish
                 fishTimeCount += Time.deltaTime;
                 // The timer only runs while a fish is in flight or spawned. The payout waits for
                 // at least 13 seconds of that, an empty queue and no fish moving.
-                if (fishTimeCount >= 13f && fishTypeList.Count == 0 && !isMoving && !finishSent)
+                if (fishTimeCount >= 13f && fishTypeList.Count == 0 && !isMoving && !allDie)
                 {
-                    // Update reaches this only once, but AllDie may also be called elsewhere, so
-                    // it must stay idempotent.
-                    finishSent = true;
+                    // AllDie sets allDie, so Update reaches this only once.
                     AllDie();
                     if (specialEffectType == 1)
                     {

@@ -67,8 +67,6 @@ namespace MinoDex.Fish4
 
         public bool allDie = false;
 
-        private bool finishSent = false;
-
         void Start()
         {
 
@@ -85,9 +83,8 @@ namespace MinoDex.Fish4
                 {
                     // Pays out only when every queued fish has been spawned and no spawn step is
                     // pending.
-                    if (fishTypeList.Count == 0 && isMoving == false && finishSent == false)
+                    if (fishTypeList.Count == 0 && isMoving == false && allDie == false)
                     {
-                        finishSent = true;
                         AllDie();
                         if (specialEffectType == 1)
                         {
