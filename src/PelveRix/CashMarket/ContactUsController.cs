@@ -125,10 +125,10 @@ namespace PelveRix.CashMarket
 
         private bool ResolveContactUsData(object _response)
         {
-            // The response is cast straight to string, so it must be the raw JSON text. The null
-            // check on the parse result comes after "Contacts" has already been indexed.
+            // The response is cast straight to string, so it must be the raw JSON text. "Contacts"
+            // is indexed only when the parse result is not null.
             var nodeJSONNode = JSON.Parse((string)_response);
-            var nodeContactList = nodeJSONNode["Contacts"];
+            var nodeContactList = nodeJSONNode != null ? nodeJSONNode["Contacts"] : null;
 
             int statusCode = -1;
 
