@@ -439,13 +439,23 @@ namespace PelveRix.Lobby.GameMode.StarRanking
         }
 
         /// <summary>
-        /// Both thumbnails are forced to refetch, since their file names depend on the locale.
+        /// Thumbnails with a known game id are forced to refetch, since their file names depend on
+        /// the locale.
         /// </summary>
         public void OnLocaleUpdated(LocaleDataAdapter _localeData)
         {
             localeId = ValbeTiaGameManager.mLocalizationManagerHandler.CurrentLocaleId;
-            SetupThumbnail(true, true);
-            SetupThumbnail(true, false);
+            if (!string.IsNullOrEmpty(thumbnailBaseUrl))
+            {
+                if (targetOnGoingGameId != -1)
+                {
+                    SetupThumbnail(true, true);
+                }
+                if (targetPreviousGameId != -1)
+                {
+                    SetupThumbnail(true, false);
+                }
+            }
         }
 
 
@@ -497,8 +507,8 @@ namespace PelveRix.Lobby.GameMode.StarRanking
         }
 
         /// <summary>
-        /// Reward items are filled one per bonus entry. The bonus collection must hold at least as
-        /// many entries as arrPayInfos, or indexing throws. Each range array is read as [min, max],
+        /// Reward items are filled one per bonus entry. Items beyond the bonus collection's count
+        /// are left unfilled. Each range array is read as [min, max],
         /// formatted with thousands separators: 1500000 becomes "1,500,000".
         /// </summary>
         private void OnReceiveBonusData()
@@ -507,7 +517,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
             {
                 int arrLenght = gameManager.bonusDataCollection.Count;
 
-                for (int i = 0; i < arrPayInfos.Length; i++)
+                for (int i = 0; i < arrPayInfos.Length && i < arrLenght; i++)
                 {
                     arrPayInfos[i].Init();
                     arrPayInfos[i].UpdateBallStatus(gameManager.bonusDataCollection[i]);
@@ -1075,7 +1085,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
                 txtCurrentEmptySession.canvasRenderer.SetAlpha(0);
                 txtCurrentEmptyPlayer.canvasRenderer.SetAlpha(1);
 
-                btnJoin.interactable = true;
+                btnJoin.interactable = onGoingGameData != null && onGoingGameData.gameId == currentActiveSession.StarRankingRoomInfo[0].GetGameId();
                 txtOnGoingPlayerCount[0].text = gameManager.CurrentTotalPlayers;
                 txtOnGoingPlayerCount[1].text = gameManager.CurrentTotalPlayers;
 
