@@ -264,7 +264,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
         }
 
         /// <summary>
-        /// Every failure only logs and returns true, so the service manager treats the reply as
+        /// Every failure logs, dispatches the error event and returns true, so the service manager treats the reply as
         /// handled. ErrorStatusCode keeps the last failing status, and -1 means the reply had no
         /// Status field.
         /// </summary>
@@ -276,6 +276,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
             ErrorStatusCode = _status;
 
             Debug.LogWarning("Status: " + _status + "connectionType: " + connection);
+            mStarRankEventDispatcherHandler.Dispatch(StarRankEventType.error);
 
             switch (connection)
             {
