@@ -49,12 +49,44 @@ namespace PelveRix
         private bool hasModified = false;
 
         public LocalizationManager mLobbyLocalizationManagerHandler { get; internal set; }
+        private bool listenersRemoved = false;
+
         /// <summary>
-        /// Removes the listeners that Start added; Start does not run again, so they stay off after
-        /// a re-enable.
+        /// Adds back the listeners that OnDisable removed, since Start does not run again.
+        /// </summary>
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (!listenersRemoved)
+            {
+                return;
+            }
+            listenersRemoved = false;
+
+            if (btnRegister != null)
+            {
+                btnRegister.onClick.AddListener(RegisterNickname);
+            }
+            if (btnSuccessOk != null)
+            {
+                btnSuccessOk.onClick.AddListener(HideSuccessPopUp);
+            }
+            if (btnFailOk != null)
+            {
+                btnFailOk.onClick.AddListener(HideFailPopUp);
+            }
+            if (ifPlayerNickname != null)
+            {
+                ifPlayerNickname.onEndEdit.AddListener(OnEditedPlayerNickname);
+            }
+        }
+
+        /// <summary>
+        /// Removes the listeners that Start added; OnEnable adds them back after a re-enable.
         /// </summary>
         protected override void OnDisable()
         {
+            listenersRemoved = true;
             if (btnRegister != null)
             {
                 btnRegister.onClick.RemoveListener(RegisterNickname);
