@@ -69,9 +69,20 @@ namespace PelveRix
 		private List<string> targetDeleteList = new List<string>();
 		
 		/// <summary>
-		/// These listeners are added in Start only when surveys are supported. Removing a listener
+		/// These listeners are added in OnEnable only when surveys are supported. Removing a listener
 		/// that was never added does nothing.
 		/// </summary>
+		private void OnEnable()
+		{
+			if (Configuration.SupportSurvey)
+			{
+				btnSubmit.onClick.AddListener(SubmitSurvey);
+				btnClose.onClick.AddListener(HideSurvey);
+				btnOk.onClick.AddListener(HideSurvey);
+				btnFail.onClick.AddListener(HideFailPopUp);
+			}
+		}
+
 		private void OnDisable()
 		{
 			btnSubmit.onClick.RemoveListener(SubmitSurvey);
@@ -87,10 +98,6 @@ namespace PelveRix
 				EnableCanvas(cgSuccess, false);
 				EnableCanvas(cgFail, false);
 				obAlert.SetActive(false);
-				btnSubmit.onClick.AddListener(SubmitSurvey);
-				btnClose.onClick.AddListener(HideSurvey);
-				btnOk.onClick.AddListener(HideSurvey);
-				btnFail.onClick.AddListener(HideFailPopUp);
 				// The survey request is sent only when surveys are supported. Otherwise the whole
 				// panel is switched off.
 				Singleton<LobbyServiceManager>.Instance.DoConnection(LobbyServiceAPI.survey, HTTPMethods.Get, this);
