@@ -269,9 +269,9 @@ namespace PelveRix.TournamentSpin
 
             if (txtPercentage != null)
             {
-                // The percentage is read back from fillAmount, which Unity keeps between 0 and 1,
-                // so the text never exceeds 100%.
-                txtPercentage.text = Math.Floor(imgFill.fillAmount * 100f) + "%";
+                // The percentage is clamped between 0 and 1 like fillAmount, so the text never
+                // exceeds 100%.
+                txtPercentage.text = Math.Floor(Mathf.Clamp01((float) showProgress / _goal) * 100f) + "%";
             }
         }
 
