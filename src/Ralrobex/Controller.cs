@@ -20,17 +20,29 @@ namespace Ralrobex
 
         void OnEnable()
         {
-            card[1].GetComponent<tk2dUIItem>().OnClick += () => { CardPress(1); };
-            card[2].GetComponent<tk2dUIItem>().OnClick += () => { CardPress(2); };
-            card[0].GetComponent<tk2dUIItem>().OnClick += () => { CardPress(0); };
+            card[1].GetComponent<tk2dUIItem>().OnClick += Card1Press;
+            card[2].GetComponent<tk2dUIItem>().OnClick += Card2Press;
+            card[0].GetComponent<tk2dUIItem>().OnClick += Card0Press;
             collectBtn.GetComponent<tk2dUIItem>().OnClick += ActiveCongratzBanner;
         }
 
+        void OnDisable()
+        {
+            card[1].GetComponent<tk2dUIItem>().OnClick -= Card1Press;
+            card[2].GetComponent<tk2dUIItem>().OnClick -= Card2Press;
+            card[0].GetComponent<tk2dUIItem>().OnClick -= Card0Press;
+            collectBtn.GetComponent<tk2dUIItem>().OnClick -= ActiveCongratzBanner;
+        }
+
+        private void Card0Press() { CardPress(0); }
+        private void Card1Press() { CardPress(1); }
+        private void Card2Press() { CardPress(2); }
+
         void Awake()
         {
-            Reset();
             // Every card returns to card[1]'s rotation in Reset.
             defaultRotation = card[1].transform.localRotation;
+            Reset();
         }
 
         void CardPress(int i)
