@@ -138,6 +138,7 @@ public class Room2400MegaSymbol : MonoBehaviour
 
         targetSymbol = symbol[symbolIndex].symbolOfSize[(int)pattern];
         targetAnimator = targetSymbol.GetComponent<Animator>();
+        targetAnimator.enabled = true;
         targetCanversGroup = targetSymbol.GetComponent<CanvasGroup>();
 
         targetSpriteRenderers = symbol[symbolIndex].spriteRenderers[(int)pattern];
