@@ -78,6 +78,7 @@ public class Room3200JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         {
             this.audioManager.PlaySfx(this.jackpotExitSfx, null, false);
         }
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt((long)this.spinManager.slotdata.totalWin);
         this.FadeOutJackpot(this.onFinishAnimateAction);
     }
 
