@@ -93,6 +93,7 @@ public class Room3500JackpotWinAnimation : MonoBehaviour, ILanguageManager,IJack
         if(jackpotExitSfx != null) {
             audioManager.PlaySfx(jackpotExitSfx);
         }
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 
