@@ -137,6 +137,7 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
     public override void ExitBonusMode()
   {
         SoundManager.StopSFX();
+        LeanTween.cancel(explosionBackground);
         SM_AudioManager.Instance.EnterDefault();
 
         spinManager.inChecking = false;
@@ -181,21 +182,22 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
 
         bonusAddAmount = spinManager.slotdata.bonusAmount;
 
-        // Integer Range(0, 4) yields 0 to 3, picking how many leading shares to draw.
+        // Integer Range(0, 4) yields 0 to 3, picking how many leading shares to draw; small
+        // amounts get fewer shares so that each drawn share can be at least 1.
         int randomOne = UnityEngine.Random.Range(0, 4);
+        randomOne = Mathf.Max(randomOne, 4 - bonusAddAmount);
 
         if (randomOne == 0)
         {
-            // A draw can be 0, which makes an early ship end the bonus; the rest of the amount
-            // then stays in later entries that are never revealed. When bonusAddAmount is 0,
-            // Range(0, 0) returns 0.
-            bonusAddGameBox[0] = UnityEngine.Random.Range(0, bonusAddAmount);
+            // Each draw is at least 1 and leaves at least 1 for every later share, so no
+            // share before the final 0 ends the bonus early.
+            bonusAddGameBox[0] = UnityEngine.Random.Range(1, bonusAddAmount - 2);
             bonusAddAmount = bonusAddAmount - bonusAddGameBox[0];
 
-            bonusAddGameBox[1] = UnityEngine.Random.Range(0, bonusAddAmount);
+            bonusAddGameBox[1] = UnityEngine.Random.Range(1, bonusAddAmount - 1);
             bonusAddAmount = bonusAddAmount - bonusAddGameBox[1];
 
-            bonusAddGameBox[2] = UnityEngine.Random.Range(0, bonusAddAmount);
+            bonusAddGameBox[2] = UnityEngine.Random.Range(1, bonusAddAmount);
             bonusAddAmount = bonusAddAmount - bonusAddGameBox[2];
 
             bonusAddGameBox[3] = bonusAddAmount;
@@ -203,10 +205,10 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
         }
         else if (randomOne == 1)
         {
-            bonusAddGameBox[0] = UnityEngine.Random.Range(0, bonusAddAmount);
+            bonusAddGameBox[0] = UnityEngine.Random.Range(1, bonusAddAmount - 1);
             bonusAddAmount = bonusAddAmount - bonusAddGameBox[0];
 
-            bonusAddGameBox[1] = UnityEngine.Random.Range(0, bonusAddAmount);
+            bonusAddGameBox[1] = UnityEngine.Random.Range(1, bonusAddAmount);
             bonusAddAmount = bonusAddAmount - bonusAddGameBox[1];
 
             bonusAddGameBox[2] = bonusAddAmount;
@@ -215,7 +217,7 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
         }
         else if (randomOne == 2)
         {
-            bonusAddGameBox[0] = UnityEngine.Random.Range(0, bonusAddAmount);
+            bonusAddGameBox[0] = UnityEngine.Random.Range(1, bonusAddAmount);
             bonusAddAmount = bonusAddAmount - bonusAddGameBox[0];
 
             bonusAddGameBox[1] = bonusAddAmount;
@@ -287,7 +289,7 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
     {
 
         SoundManager.PlaySFX(alertSfx, true);
-        // The tween is stored in explosionTween but is never cancelled in this class.
+        // The tween is stored in explosionTween and is cancelled in ExitBonusMode.
         explosionTween = LeanTween.alpha(explosionBackground, 1, 0.5f).setLoopPingPong();
         StartCoroutine(ShowSelfExplodeAnimation());
 
