@@ -129,7 +129,6 @@ public class SM_Room05BonusManager : SM_BaseBonusManager, ILanguageManager
     /// </summary>
     public override void ReEnterBonusMode()
     {
-        CheckRepeat();
         ShowWaterSplashAnimation(tempPress);
     }
     public override void ExitBonusMode()
