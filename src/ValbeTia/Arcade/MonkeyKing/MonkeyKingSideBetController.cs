@@ -83,7 +83,7 @@ namespace ValbeTia.Arcade.MonkeyKing
                  currentIndex = 2;
                     break;
             }
-            sideResultImg.sprite = sideBetItem[currentIndex];
+            sideResultImg.sprite = sideBetItem[currentIndex % 3];
         }
     }
 }
