@@ -69,7 +69,7 @@ namespace ValbeTia.Lobby {
         /// disposed and the percentage is reset to NO_DOWNLOAD (-1).
         /// </summary>
         private void FixedUpdate () {
-            if (isDownloading) {
+            if (isDownloading && currentDownloadingData != null) {
                 // A progress of 0.37 gives 37. The cast truncates, so 99.9% shows as 99.
                 if (assetBundleManager.downloadGameWWW != null) currentDownloadPercentage = (int) (assetBundleManager.downloadGameWWW.progress * 100);
 
@@ -240,14 +240,13 @@ namespace ValbeTia.Lobby {
 
             // Expects a non-empty queue. Both callers only start this coroutine after adding an
             // entry or when Count > 0.
+            // Set before waiting for the cache so that AddToDownload does not start a second worker
+            // at the same time.
+            isDownloading = true;
             DownloadData downloadData = Instance.downloadList[0];
             while (!Caching.ready) {
                 yield return new WaitForEndOfFrame ();
             }
-
-            // Set before the download begins so that AddToDownload does not start a second worker
-            // at the same time.
-            isDownloading = true;
 
             if (_onDownloadStart != null)
                 _onDownloadStart ();
