@@ -87,10 +87,11 @@ namespace ValbeTia.Lobby
         public void SetupJackpotData(Dictionary<string,JackpotData> jackpotDatas)
         {
             jackpotDataDictionary = jackpotDatas;
+            totalJackpot = 0;
             foreach (KeyValuePair<string, JackpotData> single in jackpotDataDictionary)
             {
-                // Adds to the running total without resetting it, so calling this again counts
-                // every jackpot twice. Each value is truncated to a whole number before it is
+                // The running total is reset before this loop, so calling this again recounts
+                // from zero. Each value is truncated to a whole number before it is
                 // added.
                 totalJackpot += (long)single.Value.TotalJackpot;
             }
