@@ -100,7 +100,7 @@ namespace ValbeTia.Lobby.Model {
                     return true;
                 }
 
-                int totalNeeded = gameData.platformBundles.Length;
+                int totalNeeded = gameData.platformBundles != null ? gameData.platformBundles.Length : 0;
                 totalBundleDownloaded = 0;
                 bool available = true;
                 for (int i = 0; i < totalNeeded; i++) {
