@@ -422,10 +422,10 @@ namespace ValbeTia.Lobby.Model
         /// <param name="data">Game Data.</param>
         public void SetupRoom(GameData data)
         {
-            // The size is set before the data, so gameData.isBigThumbnail is then taken from the
-            // incoming data's own value.
-            FlexibleThumbnailAdjustment();
+            // The data is set before the size, so gameData.isBigThumbnail then follows the
+            // tile's container.
             SetGameData(data);
+            FlexibleThumbnailAdjustment();
             if (data.isDownloadable == false)
             {
                 downloadIcon.SetActive(false);
@@ -450,9 +450,9 @@ namespace ValbeTia.Lobby.Model
 
         public override void MarkAsFavourite(bool isFavourite)
         {
-            // A destroyed toggle compares equal to null in Unity; a null field would throw here
-            // instead.
-            if (favouriteToggle.gameObject != null)
+            // A destroyed toggle compares equal to null in Unity; a null field is skipped as
+            // well.
+            if (favouriteToggle != null)
             {
                 // Listeners are removed before isOn is set, so setting the value from code does
                 // not raise onMarkFavourite.
