@@ -67,9 +67,9 @@ namespace ValbeTia.Lobby.Model
             thisRoom = GetComponent<tk2dUIItem>();
 
             progressBarSlicedSprite = progressBar.GetComponent<tk2dSlicedSprite>();
-            // Full length is 1 here, so the percentage gives at most 1 unit. Any length from 0 to
-            // 1 stays below downloadStartValue of 20, and the bar then stays at 20.
-            progressBarFullLength = 1;
+            // Full length is the sprite's starting width, so the percentage gives a share of that
+            // width. Any length below downloadStartValue shows as downloadStartValue.
+            progressBarFullLength = progressBarSlicedSprite.dimensions.x;
 
             if (thisRoom)
             {
@@ -118,8 +118,8 @@ namespace ValbeTia.Lobby.Model
         #region setter
         /// <summary>
         /// The text shows the raw percentage, but the bar uses the value clamped to 0 to 100. The
-        /// bar is never narrower than downloadStartValue. With a full length of 1 and 50%, the
-        /// length is 0.5, so the bar shows 20.
+        /// bar is never narrower than downloadStartValue. A computed length below that minimum
+        /// shows as downloadStartValue.
         /// </summary>
         public override void SetDownloadProgress(int percentage)
         {
