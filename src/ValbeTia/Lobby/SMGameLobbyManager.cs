@@ -87,6 +87,7 @@ namespace ValbeTia.Lobby
 
         #region next feature
         private Vector3 previousScrollContentPosition;
+        private int filledRoomCount;
         #endregion
 
         #region get post set
@@ -222,7 +223,7 @@ namespace ValbeTia.Lobby
             OnLoading(true);
             // Marks each tile with one label, in the order special, new, hot, then resolves
             // whether it is playable, needs an update or needs a download.
-            for (int i = 0; i < roomButton.Length; i++)
+            for (int i = 0; i < filledRoomCount; i++)
             {
                 GameObject roomObject = roomButton[i];
                 SlotGameRoom roomMgr = roomObject.GetComponent<SlotGameRoom>();
@@ -261,8 +262,8 @@ namespace ValbeTia.Lobby
             PrepareLobbyScreen();
 
             // When nothing is playable, the first tile is queued for download automatically.
-            // isFirstDownloaded is always true, so this always happens when the count is zero.
-            if (playableRoomCount <= 0)
+            // isFirstDownloaded is always true, so this always happens when the count is zero and a game is present.
+            if (playableRoomCount <= 0 && filledRoomCount > 0)
             {
                 bool isFirstDownloaded = true;
                 if (isFirstDownloaded)
@@ -340,6 +341,7 @@ namespace ValbeTia.Lobby
                     roomButton[i].GetComponent<SlotGameRoom>().ShowComingSoon();
                 }
 
+                filledRoomCount = setupIndex;
                 CheckCacheRoom();
             }
             catch (System.NullReferenceException)
