@@ -108,6 +108,7 @@ namespace ValbeTia.Lobby
             // Listeners are added on enable and all removed on disable, so they never pile up when
             // the screen is toggled.
             btnRegister.onClick.AddListener(RegisterPlayerShortLogin);
+            btnSkip.onClick.AddListener(SkipCreateShortLogin);
             txtPlayerId.onValueChanged.AddListener(ResetStatus);
 
             btnConfirmCancel.onClick.AddListener(CancelRegister);
@@ -117,6 +118,7 @@ namespace ValbeTia.Lobby
         void OnDisable()
         {
             btnRegister.onClick.RemoveAllListeners();
+            btnSkip.onClick.RemoveAllListeners();
             btnConfirmCancel.onClick.RemoveAllListeners();
             btnConfirmOk.onClick.RemoveAllListeners();
             txtPlayerId.onValueChanged.RemoveAllListeners();
