@@ -43,14 +43,15 @@ namespace ValbeTia.MiniGames
                     Debug.LogWarning("Please Assign Correct color code!");
                     break;
             }
-            // A number of -1 hides the label and keeps its old text. Nothing here turns the label
-            // back on, so a later real number stays hidden unless another caller reactivates it.
+            // A number of -1 hides the label and keeps its old text. The code below turns the label
+            // back on when a later real number is assigned.
             if (number == -1)
             { 
                 this.numberText.gameObject.SetActive(false);
                 return;
             }
 
+            this.numberText.gameObject.SetActive(true);
             this.numberText.text = number.ToString();
         }
     }
