@@ -89,6 +89,13 @@ namespace ValbeTia.Quest.UI
                 // still points at a live item.
                 RefreshItemData();
 
+                if (itemDataHandler.MiniQuestDataList.Count == 0)
+                {
+                    currentActivatedItemIndex = 0;
+                    Populate(itemDataHandler.MiniQuestDataList, true);
+                    return;
+                }
+
                 UpdateCurrentDisplayedItemRemainingTime();
             }
         }
@@ -442,7 +449,7 @@ namespace ValbeTia.Quest.UI
                     }
                     else if (currentActivatedItemIndex == removedIndexQueue[i])
                     {
-                        if (currentActivatedItemIndex == itemDataHandler.MiniQuestDataList.Count - 1)
+                        if (currentActivatedItemIndex >= itemDataHandler.MiniQuestDataList.Count)
                         {
                             currentActivatedItemIndex--;
                         }
@@ -452,7 +459,7 @@ namespace ValbeTia.Quest.UI
                 }
             }
 
-            if (isCurrentIndexRemoved)
+            if (isCurrentIndexRemoved && itemDataHandler.MiniQuestDataList.Count > 0)
             {
                 ShowItemByIndex(currentActivatedItemIndex);
             }
