@@ -110,7 +110,9 @@ namespace ValbeTia.Quest.UI
         /// </summary>
         public void RemoveItem(int targetedIndex)
         {
-            DestroyImmediate(contentHolder.transform.GetChild(targetedIndex));
+            GameObject targetedItem = GeneratedContent[targetedIndex].gameObject;
+            GeneratedContent.RemoveAt(targetedIndex);
+            DestroyImmediate(targetedItem);
         }
 
         public float GetItemStartShakeTime(int targetedIndex)
