@@ -234,9 +234,9 @@ namespace ValbeTia.SlotMachine.Component
             var playAnimation = "-AnimateExpandable";
             var currentPlayAnimation = string.Empty;
 
-            // Makes the tk2dSprite fully opaque before deciding whether to play the win animation,
+            // Makes the SpriteRenderer fully opaque before deciding whether to play the win animation,
             // so the wild stays visible even when it is not part of the win.
-            animatedExpandableWild[reelColumn].GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 1);
+            animatedExpandableWild[reelColumn].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
 
             if (currentSlotMachine.spinManager.slotdata.totalWin > 0 &&
                 IsPartOfWinSequence(reelColumn))
