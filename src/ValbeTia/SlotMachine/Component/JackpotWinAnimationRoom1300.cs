@@ -115,7 +115,9 @@ namespace ValbeTia.SlotMachine.Component
             if (audioManager != null && audioManager.clip.popUpBtnClick != null)
                 audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
             LeanTween.cancel(this.jackpotWinAmountTween);
+            LeanTween.cancel(this.gameObject);
             closeButtonObject.SetActive(false);
+            SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
             // Finally show the win amount
             jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = finalJackpotWinAmount.ToString("###,###,###,##0");
             audioManager.StopAudioSourceSFX();
