@@ -96,9 +96,9 @@ namespace ValbeTia.SlotMachine.Component {
 			audioManager = FindObjectOfType<GameAudioManager>();
 			spinManager = FindObjectOfType<SpinManager>();
 
+			safariSlot = FindObjectOfType<SlotRoom1400Safari>();
 			ExitJackpotWinAnimation();
 			closeButtonObject.SetActive(false);
-			safariSlot = FindObjectOfType<SlotRoom1400Safari>();
             LanguageManager.Register(this);
         }
 
@@ -119,6 +119,7 @@ namespace ValbeTia.SlotMachine.Component {
 				audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
 			}
 			LeanTween.cancel(jackpotWinAmountTween);
+			LeanTween.cancel(gameObject);
 			closeButtonObject.SetActive(false);
 			jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = finalJackpotWinAmount.ToString("###,###,###,##0");
 			audioManager.StopAudioSourceSFX();
@@ -127,6 +128,7 @@ namespace ValbeTia.SlotMachine.Component {
 		}
 
 		private void DoHideJackpot() {
+			SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
 			audioManager.PlaySfx(jackpotExitSfx);
 			FadeOutJackpot(onFinishAnimateAction);
 		}
