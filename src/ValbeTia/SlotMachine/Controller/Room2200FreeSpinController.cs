@@ -31,22 +31,10 @@ namespace ValbeTia.SlotMachine.Controller
                 stopSpin.transform.Find("StopButton").GetComponent<tk2dUIItem>().OnUp += StopButtonUp;
             }
             // Each press shows the pressed art and each release restores the normal art.
-            slotMachineFreeSpinButton.OnDown += () =>
-            {
-                StartButtonDown(true);
-            };
-            slotMachineFreeSpinButton.OnUp += () =>
-            {
-                StartButtonDown(false);
-            };
-            spinBtn.OnDown += () =>
-            {
-                SpinButtonDown(true);
-            };
-            spinBtn.OnUp += () =>
-            {
-                SpinButtonDown(false);
-            };
+            slotMachineFreeSpinButton.OnDown += StartButtonPressed;
+            slotMachineFreeSpinButton.OnUp += StartButtonReleased;
+            spinBtn.OnDown += SpinButtonPressed;
+            spinBtn.OnUp += SpinButtonReleased;
             base.OnEnable();
         }
 
@@ -56,25 +44,32 @@ namespace ValbeTia.SlotMachine.Controller
             {
                 stopSpin.transform.Find("StopButton").GetComponent<tk2dUIItem>().OnUp -= StopButtonUp;
             }
-            // A new lambda is built for each removal, so it does not match the one added in
-            // OnEnable.
-            slotMachineFreeSpinButton.OnDown -= () =>
-            {
-                StartButtonDown(true);
-            };
-            slotMachineFreeSpinButton.OnUp -= () =>
-            {
-                StartButtonDown(false);
-            };
-            spinBtn.OnDown -= () =>
-            {
-                SpinButtonDown(true);
-            };
-            spinBtn.OnUp -= () =>
-            {
-                SpinButtonDown(true);
-            };
+            // The same named handlers added in OnEnable are removed here.
+            slotMachineFreeSpinButton.OnDown -= StartButtonPressed;
+            slotMachineFreeSpinButton.OnUp -= StartButtonReleased;
+            spinBtn.OnDown -= SpinButtonPressed;
+            spinBtn.OnUp -= SpinButtonReleased;
             base.OnDisable();
+        }
+
+        private void StartButtonPressed()
+        {
+            StartButtonDown(true);
+        }
+
+        private void StartButtonReleased()
+        {
+            StartButtonDown(false);
+        }
+
+        private void SpinButtonPressed()
+        {
+            SpinButtonDown(true);
+        }
+
+        private void SpinButtonReleased()
+        {
+            SpinButtonDown(false);
         }
 
         /// <summary>
