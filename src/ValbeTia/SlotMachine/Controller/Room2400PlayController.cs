@@ -44,15 +44,18 @@ namespace ValbeTia.SlotMachine.Controller
             PlayAutoSpinButtonSFX();
             if (useHolderToMove)
             {
-                // First press only stores the coroutine and does not start it; later presses stop
-                // it but never clear it, so this branch runs at most once per instance.
+                // First press stores and starts the move coroutine; later presses stop the
+                // running move and start a new one from the current open state.
                 if (autoSpinCo == null)
                 {
                     autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    StartCoroutine(autoSpinCo);
                 }
                 else
                 {
                     StopCoroutine(autoSpinCo);
+                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    StartCoroutine(autoSpinCo);
                 }
             }
             else
