@@ -32,12 +32,11 @@ namespace ValbeTia.SlotMachine.Controller
             PlayAutoSpinButtonSFX();
             if(useHolderToMove)
             {
-                // The holder coroutine is only created here and never started; if one already
-                // exists, it is stopped.
-                if (autoSpinCo == null)
-                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
-                else
+                // Any running holder coroutine is stopped before a new one is created and started.
+                if (autoSpinCo != null)
                     StopCoroutine(autoSpinCo);
+                autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                StartCoroutine(autoSpinCo);
             }
             else
             {
