@@ -19,13 +19,16 @@ namespace ValbeTia.SlotMachine.Controller
             {
                 if(autoSpinCo == null)
                 {
-                    // The coroutine is only created here and never started; a second toggle only
-                    // stops it.
+                    // The coroutine is created and started here; a later toggle stops the running
+                    // move and starts a new one.
                     autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    StartCoroutine(autoSpinCo);
                 }
                 else
                 {
                     StopCoroutine(autoSpinCo);
+                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    StartCoroutine(autoSpinCo);
                 }
             }
             else
