@@ -47,15 +47,18 @@ namespace ValbeTia.SlotMachine.Controller
 
 			if(useHolderToMove)
 			{
-				// With a holder, the coroutine is only created here and never started; a second
-				// press while one exists stops it instead.
+				// With a holder, every press starts a fresh coroutine; one that is still running
+				// is stopped first.
 				if(autoSpinCo == null)
 				{
 					autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+					StartCoroutine(autoSpinCo);
 				}
 				else
 				{
 					StopCoroutine(autoSpinCo);
+					autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+					StartCoroutine(autoSpinCo);
 				}
 			}
 			else
