@@ -15,14 +15,13 @@ namespace ValbeTia.SlotMachine.Controller {
             PlayAutoSpinButtonSFX();
             // simple move tween
             if (useHolderToMove) {
-                // The first toggle only stores the holder-move coroutine without starting it; a
-                // later toggle stops that stored coroutine.
-                if (autoSpinCo == null) {
-                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
-                }
-                else {
+                // Each toggle stops any earlier holder-move coroutine, then stores and starts a new
+                // one.
+                if (autoSpinCo != null) {
                     StopCoroutine(autoSpinCo);
                 }
+                autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                StartCoroutine(autoSpinCo);
             }
             else {
                 var yOffset = 0.315f;
