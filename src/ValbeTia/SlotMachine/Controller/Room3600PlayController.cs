@@ -26,11 +26,14 @@ namespace ValbeTia.SlotMachine.Controller {
 
             if (useHolderToMove) {
                 if (autoSpinCo == null) {
-                    // The coroutine is only stored, not started, here; a second call stops it and
-                    // keeps the reference, so autoSpinCo is never null again after that.
+                    // The coroutine is stored and started here; a later call stops the running one
+                    // and starts a new one for the current state.
                     autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    StartCoroutine(autoSpinCo);
                 } else {
                     StopCoroutine(autoSpinCo);
+                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    StartCoroutine(autoSpinCo);
                 }
             } else {
                 //start move Up Start Button a bit
