@@ -24,14 +24,16 @@ namespace ValbeTia.SlotMachine.Controller
             {
                 if (autoSpinCo == null)
                 {
-                    // Only the first toggle stores the coroutine; it is never started here, and
-                    // later toggles just stop it while the opened flag still flips.
+                    // Each toggle stores a fresh move coroutine for the current opened state and
+                    // starts it.
                     autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
                 }
                 else
                 {
                     StopCoroutine(autoSpinCo);
+                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
                 }
+                StartCoroutine(autoSpinCo);
                 
             }
             else
