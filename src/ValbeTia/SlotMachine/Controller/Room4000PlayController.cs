@@ -52,51 +52,65 @@ namespace ValbeTia.SlotMachine.Controller
         	base.OnEnable();
 
             //mouse down
-            startUiButton.OnDown += () => SpinButtonDown(true);
-            stopUiButton.OnDown += () => StopButtonDown(true);
-            maxBetUiButton.OnDown += () => MaxBetButtonDown(true);
-            startAutoUiButton.OnDown += () => StartAutoButtonDown(true);
-            stopAutoUiButton.OnDown += () => StopAutoButtonDown(true);
-            addBetUiButton.OnDown += () => ChangeBetButton(true, true);
-            minusBetUiButton.OnDown += () => ChangeBetButton(true, false);
+            startUiButton.OnDown += OnSpinDown;
+            stopUiButton.OnDown += OnStopDown;
+            maxBetUiButton.OnDown += OnMaxBetDown;
+            startAutoUiButton.OnDown += OnStartAutoDown;
+            stopAutoUiButton.OnDown += OnStopAutoDown;
+            addBetUiButton.OnDown += OnAddBetDown;
+            minusBetUiButton.OnDown += OnMinusBetDown;
 
             //mouse up
-            startUiButton.OnUp += () => SpinButtonDown(false);
-            stopUiButton.OnUp += () => StopButtonDown(false);
-            maxBetUiButton.OnUp += () => MaxBetButtonDown(false);
-            startAutoUiButton.OnUp += () => StartAutoButtonDown(false);
-            stopAutoUiButton.OnUp += () => StopAutoButtonDown(false);
-            addBetUiButton.OnUp += () => ChangeBetButton(false, true);
-            minusBetUiButton.OnUp += () => ChangeBetButton(false, false);
+            startUiButton.OnUp += OnSpinUp;
+            stopUiButton.OnUp += OnStopUp;
+            maxBetUiButton.OnUp += OnMaxBetUp;
+            startAutoUiButton.OnUp += OnStartAutoUp;
+            stopAutoUiButton.OnUp += OnStopAutoUp;
+            addBetUiButton.OnUp += OnAddBetUp;
+            minusBetUiButton.OnUp += OnMinusBetUp;
         }
 
         /// <summary>
-        /// Every lambda here is a new delegate instance, so -= finds no matching handler and
-        /// removes nothing. Subscriptions from OnEnable stay attached across disable and enable
-        /// cycles.
+        /// Removes the same named handlers that OnEnable added, so they do not pile up across
+        /// disable and enable cycles.
         /// </summary>
         protected override void OnDisable()
         {
             base.OnDisable();
             
             //mouse down
-            startUiButton.OnDown -= () => SpinButtonDown(true);
-            stopUiButton.OnDown -= () => StopButtonDown(true);
-            maxBetUiButton.OnDown -= () => MaxBetButtonDown(true);
-            startAutoUiButton.OnDown -= () => StartAutoButtonDown(true);
-            stopAutoUiButton.OnDown -= () => StopAutoButtonDown(true);
-            addBetUiButton.OnDown -= () => ChangeBetButton(true, true);
-            minusBetUiButton.OnDown -= () => ChangeBetButton(true, false);
+            startUiButton.OnDown -= OnSpinDown;
+            stopUiButton.OnDown -= OnStopDown;
+            maxBetUiButton.OnDown -= OnMaxBetDown;
+            startAutoUiButton.OnDown -= OnStartAutoDown;
+            stopAutoUiButton.OnDown -= OnStopAutoDown;
+            addBetUiButton.OnDown -= OnAddBetDown;
+            minusBetUiButton.OnDown -= OnMinusBetDown;
 
             //mouse up
-            startUiButton.OnUp -= () => SpinButtonDown(false);
-            stopUiButton.OnUp -= () => StopButtonDown(false);
-            maxBetUiButton.OnUp -= () => MaxBetButtonDown(false);
-            startAutoUiButton.OnUp -= () => StartAutoButtonDown(false);
-            stopAutoUiButton.OnUp -= () => StopAutoButtonDown(false);
-            addBetUiButton.OnUp -= () => ChangeBetButton(false, true);
-            minusBetUiButton.OnUp -= () => ChangeBetButton(false, false);
+            startUiButton.OnUp -= OnSpinUp;
+            stopUiButton.OnUp -= OnStopUp;
+            maxBetUiButton.OnUp -= OnMaxBetUp;
+            startAutoUiButton.OnUp -= OnStartAutoUp;
+            stopAutoUiButton.OnUp -= OnStopAutoUp;
+            addBetUiButton.OnUp -= OnAddBetUp;
+            minusBetUiButton.OnUp -= OnMinusBetUp;
         }
+
+        private void OnSpinDown() { SpinButtonDown(true); }
+        private void OnStopDown() { StopButtonDown(true); }
+        private void OnMaxBetDown() { MaxBetButtonDown(true); }
+        private void OnStartAutoDown() { StartAutoButtonDown(true); }
+        private void OnStopAutoDown() { StopAutoButtonDown(true); }
+        private void OnAddBetDown() { ChangeBetButton(true, true); }
+        private void OnMinusBetDown() { ChangeBetButton(true, false); }
+        private void OnSpinUp() { SpinButtonDown(false); }
+        private void OnStopUp() { StopButtonDown(false); }
+        private void OnMaxBetUp() { MaxBetButtonDown(false); }
+        private void OnStartAutoUp() { StartAutoButtonDown(false); }
+        private void OnStopAutoUp() { StopAutoButtonDown(false); }
+        private void OnAddBetUp() { ChangeBetButton(false, true); }
+        private void OnMinusBetUp() { ChangeBetButton(false, false); }
 
         /// <summary>
         /// Opens or closes the auto-spin option list. isOptionOpened always flips at the end,
@@ -106,13 +120,12 @@ namespace ValbeTia.SlotMachine.Controller
         {
             StartCoroutine(PressEffect(slotMachineAutoStartButton));
 			PlayAutoSpinButtonSFX();
-			// In holder mode the coroutine is only created or stopped here; nothing in this method
-			// starts it.
+			// In holder mode any running holder move is stopped, then a new one is created and started.
 			if (useHolderToMove) {
-				if (autoSpinCo == null)
-					autoSpinCo = AutoSpinMoveHolder (isOptionOpened);
-				else
+				if (autoSpinCo != null)
 					StopCoroutine (autoSpinCo);
+				autoSpinCo = AutoSpinMoveHolder (isOptionOpened);
+				StartCoroutine (autoSpinCo);
 			} else {
 				// Worked example: with optionButtonHeight 0.3, option 0 opens at y 0.215, option 1
 				// at 0.515 and option 2 at 0.815.
