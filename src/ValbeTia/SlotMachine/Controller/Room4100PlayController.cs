@@ -27,42 +27,57 @@ namespace ValbeTia.SlotMachine.Controller
             base.OnEnable();
             // Each button gets a "_down" sprite on press and its normal sprite on release. The
             // bool passed to each handler picks which one.
-            startUiButton.OnDown += () => SpinButtonDown(true);
-            stopUiButton.OnDown += () => StopButtonDown(true);
-            maxBetUiButton.OnDown += () => MaxBetButtonDown(true);
-            startAutoUiButton.OnDown += () => StartAutoButtonDown(true);
-            stopAutoUiButton.OnDown += () => StopAutoButtonDown(true);
-            addBetUiButton.OnDown += () => ChangeBetButton(true,true);
-            minusBetUiButton.OnDown += () => ChangeBetButton(true,false);
+            startUiButton.OnDown += OnSpinDown;
+            stopUiButton.OnDown += OnStopDown;
+            maxBetUiButton.OnDown += OnMaxBetDown;
+            startAutoUiButton.OnDown += OnStartAutoDown;
+            stopAutoUiButton.OnDown += OnStopAutoDown;
+            addBetUiButton.OnDown += OnAddBetDown;
+            minusBetUiButton.OnDown += OnMinusBetDown;
 
-            startUiButton.OnUp += () => SpinButtonDown(false);
-            stopUiButton.OnUp += () => StopButtonDown(false);
-            maxBetUiButton.OnUp += () => MaxBetButtonDown(false);
-            startAutoUiButton.OnUp += () => StartAutoButtonDown(false);
-            stopAutoUiButton.OnUp += () => StopAutoButtonDown(false);
-            addBetUiButton.OnUp += () => ChangeBetButton(false, true);
-            minusBetUiButton.OnUp += () => ChangeBetButton(false, false);
+            startUiButton.OnUp += OnSpinUp;
+            stopUiButton.OnUp += OnStopUp;
+            maxBetUiButton.OnUp += OnMaxBetUp;
+            startAutoUiButton.OnUp += OnStartAutoUp;
+            stopAutoUiButton.OnUp += OnStopAutoUp;
+            addBetUiButton.OnUp += OnAddBetUp;
+            minusBetUiButton.OnUp += OnMinusBetUp;
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
-            startUiButton.OnDown -= () => SpinButtonDown(true);
-            stopUiButton.OnDown -= () => StopButtonDown(true);
-            maxBetUiButton.OnDown -= () => MaxBetButtonDown(true);
-            startAutoUiButton.OnDown -= () => StartAutoButtonDown(true);
-            stopAutoUiButton.OnDown -= () => StopAutoButtonDown(true);
-            addBetUiButton.OnDown -= () => ChangeBetButton(true,true);
-            minusBetUiButton.OnDown -= () => ChangeBetButton(true,false);
+            startUiButton.OnDown -= OnSpinDown;
+            stopUiButton.OnDown -= OnStopDown;
+            maxBetUiButton.OnDown -= OnMaxBetDown;
+            startAutoUiButton.OnDown -= OnStartAutoDown;
+            stopAutoUiButton.OnDown -= OnStopAutoDown;
+            addBetUiButton.OnDown -= OnAddBetDown;
+            minusBetUiButton.OnDown -= OnMinusBetDown;
 
-            startUiButton.OnUp -= () => SpinButtonDown(false);
-            stopUiButton.OnUp -= () => StopButtonDown(false);
-            maxBetUiButton.OnUp -= () => MaxBetButtonDown(false);
-            startAutoUiButton.OnUp -= () => StartAutoButtonDown(false);
-            stopAutoUiButton.OnUp -= () => StopAutoButtonDown(false);
-            addBetUiButton.OnUp -= () => ChangeBetButton(false, true);
-            minusBetUiButton.OnUp -= () => ChangeBetButton(false, false);
+            startUiButton.OnUp -= OnSpinUp;
+            stopUiButton.OnUp -= OnStopUp;
+            maxBetUiButton.OnUp -= OnMaxBetUp;
+            startAutoUiButton.OnUp -= OnStartAutoUp;
+            stopAutoUiButton.OnUp -= OnStopAutoUp;
+            addBetUiButton.OnUp -= OnAddBetUp;
+            minusBetUiButton.OnUp -= OnMinusBetUp;
         }
+
+        private void OnSpinDown() { SpinButtonDown(true); }
+        private void OnStopDown() { StopButtonDown(true); }
+        private void OnMaxBetDown() { MaxBetButtonDown(true); }
+        private void OnStartAutoDown() { StartAutoButtonDown(true); }
+        private void OnStopAutoDown() { StopAutoButtonDown(true); }
+        private void OnAddBetDown() { ChangeBetButton(true, true); }
+        private void OnMinusBetDown() { ChangeBetButton(true, false); }
+        private void OnSpinUp() { SpinButtonDown(false); }
+        private void OnStopUp() { StopButtonDown(false); }
+        private void OnMaxBetUp() { MaxBetButtonDown(false); }
+        private void OnStartAutoUp() { StartAutoButtonDown(false); }
+        private void OnStopAutoUp() { StopAutoButtonDown(false); }
+        private void OnAddBetUp() { ChangeBetButton(false, true); }
+        private void OnMinusBetUp() { ChangeBetButton(false, false); }
 
         /// <summary>
         /// This flips isOptionOpened at the end, so while the body runs the flag still holds the
@@ -75,10 +90,10 @@ namespace ValbeTia.SlotMachine.Controller
 
             if (useHolderToMove)
             {
-                // Only the first call builds the holder coroutine. Later calls stop the stored
-                // one.
-                if (autoSpinCo == null) autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
-                else StopCoroutine(autoSpinCo);
+                // Any running holder coroutine is stopped before a new one is started.
+                if (autoSpinCo != null) StopCoroutine(autoSpinCo);
+                autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                StartCoroutine(autoSpinCo);
             }
             else
             {
