@@ -137,7 +137,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 LeanTween.delayedCall(this.gameObject, coinCounterDelay, () =>
                 {
                     this.BigWinTextAnimation(targetValue, initialValue);
-                    audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    if (audioManager != null)
+                    {
+                        audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    }
                 });
                 LeanTween.delayedCall(this.gameObject, coinCounterDelay + buttonShowDelay, this.ShowBigWinButton);
             });
@@ -257,8 +260,11 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
         private void HideBigWinContent()
         {
-            audioManager.FadeOutBigWinSfx();
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            if (audioManager != null)
+            {
+                audioManager.FadeOutBigWinSfx();
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            }
 
             // The 1.5 s wait matches the sound fade before state is reset and the winning event
             // fires.
