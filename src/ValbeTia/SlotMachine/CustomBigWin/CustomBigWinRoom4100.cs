@@ -139,7 +139,9 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 				LeanTween.delayedCall (gameObject, coinCounterDelay, () => {
 					BigWinTextAnimation (targetValue, initialValue);
-					audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+					if (audioManager != null) {
+						audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+					}
 				});
 
 				LeanTween.delayedCall(gameObject, coinCounterDelay + buttonShowDelay, ShowBigWinButton);
@@ -269,8 +271,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 		/// </summary>
 		void HideBigWinContent ()
 		{
-			audioManager.FadeOutBigWinSfx();
-			audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+			if (audioManager != null) {
+				audioManager.FadeOutBigWinSfx();
+				audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+			}
 
 			LeanTween.delayedCall (gameObject, 1.5f, () => {
 				StopBigWinAnimation ();
