@@ -191,7 +191,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 {
                     BigWinTextAnimation(targetValue, initialValue);
                     // The coin splash loop started here is faded out in HideBigWinContent.
-                    audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    if (audioManager != null)
+                    {
+                        audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    }
                 });
 
                 LeanTween.delayedCall(this.gameObject, coinCounterDelay + buttonShowDelay, ShowBigWinButton);
@@ -339,8 +342,11 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         /// </summary>
         void HideBigWinContent()
         {
-            audioManager.FadeOutBigWinSfx();
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            if (audioManager != null)
+            {
+                audioManager.FadeOutBigWinSfx();
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            }
 
             LeanTween.delayedCall(gameObject, 1.5f, () =>
             {
