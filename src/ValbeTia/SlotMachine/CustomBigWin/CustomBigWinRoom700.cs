@@ -83,6 +83,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
         System.Action finishOnCompleteAction = null;
         protected SlotAudioCore currentAudioCore;
+        float sfxVolumeBeforeBigWin = 1f;
 
         protected override void Awake()
         {
@@ -189,16 +190,17 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 bwClip = bigWin25;
             }
             // SFX volume drops to 30% while the big-win clip plays.
-            SoundManager.SetVolumeSFX(SoundManager.GetVolumeSFX() * 0.3f);
+            sfxVolumeBeforeBigWin = SoundManager.GetVolumeSFX();
+            SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin * 0.3f);
             SoundManager.Play(bwClip, true, ResumeVolumneAfterBigWin);
         }
 
         /// <summary>
-        /// The callback sets SFX volume to 1 rather than back to the level it had before the drop.
+        /// The callback sets SFX volume back to the level it had before the drop.
         /// </summary>
         void ResumeVolumneAfterBigWin()
         {
-            SoundManager.SetVolumeSFX(1f);
+            SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin);
         }
 
         void PlayCoinLoop()
