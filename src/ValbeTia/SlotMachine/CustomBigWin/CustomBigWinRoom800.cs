@@ -77,6 +77,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         System.Action finishOnCompleteAction = null;
         protected SlotAudioCore currentAudioCore;
         private GameAudioManager audioManager;
+        private float sfxVolumeBeforeBigWin = 1f;
         protected override void Awake()
         {
             base.Awake();
@@ -185,15 +186,16 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             {
                 // The fallback always plays bigWin15, whatever the win size, and cuts SFX to 30%
                 // until the clip ends.
-                SoundManager.SetVolumeSFX(SoundManager.GetVolumeSFX() * 0.3f);
+                sfxVolumeBeforeBigWin = SoundManager.GetVolumeSFX();
+                SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin * 0.3f);
                 SoundManager.Play(bigWin15, true, ResumeVolumneAfterBigWin);
             }
         }
 
         void ResumeVolumneAfterBigWin()
         {
-            // Restores SFX volume to 1, not to the earlier level.
-            SoundManager.SetVolumeSFX(1f);
+            // Restores SFX volume to the level saved before the big win.
+            SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin);
         }
 
         public void EnableCommonAsset(bool active)
