@@ -207,8 +207,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 LeanTween.delayedCall(gameObject, coinCounterDelay, () =>
                 {
                     BigWinTextAnimation(targetValue, initialValue);
-                    // Unlike the other sound calls, this uses audioManager without a null check.
-                    audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    if (audioManager != null)
+                    {
+                        audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    }
                 });
                 // The button appears buttonShowDelay after the counter starts, both timed from
                 // when the content becomes active.
@@ -353,8 +355,11 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         protected virtual void HideBigWinContent()
         {
             // Coin sound fades straight away; the reset below waits 1.5 s so the fade can finish.
-            audioManager.FadeOutBigWinSfx();
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            if (audioManager != null)
+            {
+                audioManager.FadeOutBigWinSfx();
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            }
             LeanTween.delayedCall(gameObject, 1.5f, () =>
             {
                 StopBigWinAnimation();
