@@ -135,6 +135,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             // Without this cancel the count-up tween would keep overwriting the final amount and
             // later fire its own OnComplete, starting a second hide sequence.
             LeanTween.cancel(this._bigwinAmountTween);
+            textBigWinAmount.SetActive(true);
             textBigWinAmount.GetComponent<tk2dTextMesh>().text = bigWinFinalValue.ToString("###,###,###,##0");
             ActiveCollectButton(false);
             if (!megaWinIsShow && bigWinFinalValue >= spinManager.slotdata.totalBet * spinManagerv3.IsMegaWinRatio())
@@ -192,7 +193,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 LeanTween.delayedCall(this.gameObject, coinCounterDelay, () =>
                 {
                     BigWinTextAnimation(targetValue, initialValue);
-                    audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    if (audioManager != null)
+                    {
+                        audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    }
                 });
                 // The button appears buttonShowDelay after the count starts, both measured from
                 // when the content is shown; for example, a coin delay of 1 and a button delay of
@@ -225,11 +229,11 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             PlayBigWinSound();
             backCoinParticle.Play();
-            LeanTween.delayedCall(base.gameObject, 0.2f, delegate
+            this._bigwinAmountTween = LeanTween.delayedCall(base.gameObject, 0.2f, delegate
             {
                 textBigWinAmount.SetActive(true);
                 ShowTextBigWinAmount(targetValue, initialValue);
-            });
+            }).id;
         }
 
         private void PlayBigWinSound()
@@ -334,11 +338,17 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         IEnumerator HideBigWinContent()
         {
             LeanTween.scale(textBigWinAmount, new Vector3(1.4f, 1.4f, 1.4f), 0.1f);
-            ((Room3901AudioManager)audioManager).PlayBigWinAmountZoomSfx();
+            if (audioManager != null)
+            {
+                ((Room3901AudioManager)audioManager).PlayBigWinAmountZoomSfx();
+            }
             yield return new WaitForSeconds(3);
             LeanTween.scale(textBigWinAmount, Vector3.one, 0.1f);
-            audioManager.FadeOutBigWinSfx();
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            if (audioManager != null)
+            {
+                audioManager.FadeOutBigWinSfx();
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            }
             yield return new WaitForSeconds(2);
 
             StopBigWinAnimation();
