@@ -173,7 +173,7 @@ namespace ValbeTia.SlotMachine
                 GameObject tempObj = dropDownReelSymbols[arrNumbersStyle[i] - 1];
                 float targetPoint = dropDownReelSymbolsDefaultPosition[targetIndex].y;
 
-                bool isLastOne = (arrNumbersStyle[i] - 1) >= 0;
+                bool isLastOne = i == arrNumbersStyle.Length - 1;
 
                 // A custom machine drops each symbol itself and returns the wait before the next
                 // one.
