@@ -53,9 +53,11 @@ namespace ValbeTia.SlotMachine.Game
 
         public void ChangeLanguage(LanguageData data)
         {
-            // The name is read from the sprite on screen. For CN, "_CN" is appended, so the button
-            // looks for sprites such as name_CN_Over.
+            // The name is read from the sprite on screen, without any "_CN" suffix. For CN, "_CN" is
+            // appended, so the button looks for sprites such as name_CN_Over.
             normalName = gameObject.GetComponent<tk2dSprite>().CurrentSprite.name;
+            if (normalName.EndsWith("_CN"))
+                normalName = normalName.Substring(0, normalName.Length - "_CN".Length);
             switch (data.localeCode)
             {
      case LocaleCode.EN:
