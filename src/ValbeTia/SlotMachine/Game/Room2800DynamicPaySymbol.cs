@@ -20,7 +20,7 @@ namespace ValbeTia.SlotMachine.Game
 			int id = 0;
 
 			// Each case assumes the smallest payable count for that symbol sits at index 0; for
-			// example, with 3 indicators a count of 3 maps to index 2.
+			// example, with 3 indicators a count of 3 maps to index 0.
 			switch (winIndicator.Length) 
 			{
 			case 1:
@@ -32,7 +32,7 @@ namespace ValbeTia.SlotMachine.Game
 				break;	
 
 			case 3:
-				id = i - 1;
+				id = i - 3;
 				break;
 
 
@@ -42,7 +42,7 @@ namespace ValbeTia.SlotMachine.Game
 
 
 			case 5:
-				id = i;
+				id = i - 1;
 				break;
 
 
