@@ -55,28 +55,19 @@ namespace ValbeTia.SlotMachine.Game
         private void OnEnable()
         {
             closeButtonObject.GetComponent<tk2dUIItem>().OnClick += SpeedUpJackpotWinAnimation;
-            closeButtonObject.GetComponent<tk2dUIItem>().OnDown += () =>
-            {
-                CloseButtonDown(true);
-            };
-            closeButtonObject.GetComponent<tk2dUIItem>().OnUp += () =>
-            {
-                CloseButtonDown(false);
-            };
+            closeButtonObject.GetComponent<tk2dUIItem>().OnDown += CloseButtonPressed;
+            closeButtonObject.GetComponent<tk2dUIItem>().OnUp += CloseButtonReleased;
         }
 
         private void OnDisable()
         {
             closeButtonObject.GetComponent<tk2dUIItem>().OnClick -= SpeedUpJackpotWinAnimation;
-            closeButtonObject.GetComponent<tk2dUIItem>().OnDown -= () =>
-            {
-                CloseButtonDown(true);
-            };
-            closeButtonObject.GetComponent<tk2dUIItem>().OnUp -= () =>
-            {
-                CloseButtonDown(false);
-            };
+            closeButtonObject.GetComponent<tk2dUIItem>().OnDown -= CloseButtonPressed;
+            closeButtonObject.GetComponent<tk2dUIItem>().OnUp -= CloseButtonReleased;
         }
+
+        private void CloseButtonPressed() { CloseButtonDown(true); }
+        private void CloseButtonReleased() { CloseButtonDown(false); }
 
         public void CloseButtonDown(bool pressDown)
         {
@@ -135,6 +126,7 @@ namespace ValbeTia.SlotMachine.Game
                 audioManager.PlaySfx(jackpotExitSfx);
             }
 
+            SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
             FadeOutJackpot(onFinishAnimateAction);
         }
 
