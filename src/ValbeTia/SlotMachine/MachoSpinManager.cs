@@ -133,13 +133,13 @@ namespace ValbeTia.SlotMachine
         }
 
         /// <summary>
-        /// Calls itself again after 0.5 s, so once invoked it keeps rescheduling.
+        /// Runs the base display reset after 0.5 s.
         /// </summary>
         public override void ResetDisplay()
         {
             LeanTween.delayedCall(0.5f, () =>
             {
-                ResetDisplay();
+                base.ResetDisplay();
             });
         }
 
