@@ -35,7 +35,7 @@ namespace ValbeTia.SlotMachine.PayTable
                     index = i - 2;
                     break;
                 case 5:
-                    index = i;
+                    index = i - 1;
                     break;
                 default:
                     Debug.LogWarning("Please Check Paytable Win Indicator is not blank!  ");
