@@ -41,9 +41,8 @@ namespace ValbeTia.SlotMachine.PayTable
                 }
                 case 5:
                 {
-                    // With 5 indicators the count is used as-is, so a count of 5 indexes past the
-                    // end.
-                    startIndex = i;
+                    // With 5 indicators a count of 1 to 5 gives 0 to 4.
+                    startIndex = i - 1;
                     break;
                 }
                 default:
