@@ -27,7 +27,7 @@ namespace ValbeTia.SlotMachine.PayTable
                     index = i - 3;
                     break;
                 case 5:
-                    index = i;
+                    index = i - 1;
                     break;
                 default:
                     Debug.LogWarning("Please Check Paytable Win Indicator is not blank!  ");
