@@ -632,12 +632,11 @@ namespace ValbeTia.SlotMachine {
                     float waitClimaxTime = 0f;
                     int reelCounter = i - 1;
                     // The climax wait uses the nearest earlier reel that is not locked. If every
-                    // earlier reel is locked, reelCounter reaches -1, and the next loop would
-                    // index -1 whenever canDoReelClimaxEffect is true.
+                    // earlier reel is locked, reelCounter reaches -1 and there is no reel to wait on.
                     while(reelCounter >= 0 && reelManager[reelCounter].isReelLocked) // exclude locked reel
                         reelCounter--;
 
-                    while(canDoReelClimaxEffect && reelManager[reelCounter].isSpinning) {
+                    while(canDoReelClimaxEffect && reelCounter >= 0 && reelManager[reelCounter].isSpinning) {
                         waitClimaxTime += Time.deltaTime;
                         yield return new WaitForEndOfFrame();
                     }
@@ -1014,7 +1013,7 @@ namespace ValbeTia.SlotMachine {
 
         protected override IEnumerator CleanPlayControllerCoin() {
             yield return new WaitForSeconds(.8f);
-            ResetDisplay();
+            base.ResetDisplay();
             bool closeTotalWinObject = true;
             // The total-win counter stays visible while any reel is still expanded from the respin
             // chain.
