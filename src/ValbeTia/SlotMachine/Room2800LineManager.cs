@@ -111,6 +111,10 @@ namespace ValbeTia.SlotMachine
 
 
 			string winLine = winningLine.Metadata;
+			if (winLine == null) {
+				base.AdditionalLineAnimation (lineReference, winningLine);
+				return;
+			}
 
 			// Metadata is a comma list of row values per reel, with -1 where a reel is not part of
 			// the win.
@@ -170,9 +174,9 @@ namespace ValbeTia.SlotMachine
 
 			Debug.Log("<color=cyan>Total winlines: </color>" + winLines.Count);
 
-			// The early exit checks winLines, not the winningLineList parameter, so an empty list
-			// passed with a non-empty winLines still loops.
-			if (winLines.Count == 0)
+			// The early exit checks winLines, and also an empty winningLineList when the animation
+			// would otherwise repeat.
+			if (winLines.Count == 0 || (winningLineList.Count == 0 && !playOnceOnly))
 				yield break;
 
 			string metadata = string.Empty;
