@@ -1103,7 +1103,7 @@ namespace ValbeTia.SlotMachine
         protected override IEnumerator CleanPlayControllerCoin()
         {
             yield return new WaitForSeconds(0.8f);
-            ResetDisplay();
+            base.ResetDisplay();
             // The total-win panel is hidden only when the current spin is not part of a respin
             // chain.
             if (!showTotalWinObject)
