@@ -300,7 +300,7 @@ namespace ValbeTia.SlotMachine
             // The sticky wild reveal runs only inside free spins and only once per free spin
             // count. freespinCounter equals the current count after OnFinishPlayWinLineAnimation
             // has run for it.
-            if (enterFreeSpinMode == false || freespinCounter == slotdata.freeSpinTotalCount)
+            if (enterFreeSpinMode == false || freespinCounter == slotdata.freeSpinCurrentCount)
             {
                 if (oncomplete != null)
                     oncomplete();
@@ -503,13 +503,13 @@ namespace ValbeTia.SlotMachine
             // The displayed count is one less than the remains reported, because it is updated
             // before the next spin is requested.
             SlotMachineEvent.DoFreeSpinCountChanged(slotdata.FreeSpinRemains - 1);
-            // Any nonzero remaining count, including a negative one, fetches another free spin.
-            // Only exactly zero ends free spin mode.
-            if (remainingFreeSpin != 0)
+            // Any positive remaining count fetches another free spin. Zero or a negative count
+            // ends free spin mode.
+            if (remainingFreeSpin > 0)
             {
                 StartCoroutine(GetFreeSpinInfo());
             }
-            else if (remainingFreeSpin == 0)
+            else if (remainingFreeSpin <= 0)
             {
                 inSpinning = false;
                 enterFreeSpinMode = false;
