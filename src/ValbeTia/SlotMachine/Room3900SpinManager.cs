@@ -78,6 +78,7 @@ namespace ValbeTia.SlotMachine {
                 inChecking = true;
                 SM_TopUIBarManager.Instance.HideAllPopUp();
                 ShowExtraFreeSpin();
+                yield break;
             }
             else if (remainingFreeSpin >= 0) {
                 if (slotdata.totalWin > 0) {
@@ -244,7 +245,7 @@ namespace ValbeTia.SlotMachine {
                 // Returns how long to wait for the five-of-a-kind effect. At 0 the code does not
                 // wait.
                 waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
-                if (currentSlotMachine is ISupportCustomAudioV2) {
+                if (waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2) {
                     ((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
                 }
 
