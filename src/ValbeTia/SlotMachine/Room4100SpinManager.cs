@@ -66,7 +66,7 @@ namespace ValbeTia.SlotMachine
                 // A result above zero means a five-of-a-kind effect is playing, and the wait
                 // covers it plus half a second.
                 waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
-                if (currentSlotMachine is ISupportCustomAudioV2)
+                if (waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2)
                 {
                     ((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
                 }
