@@ -137,9 +137,9 @@ namespace ValbeTia.SlotMachine
             {
                 if(isRowActiveList[i])
                 {
-                    // The index is the position in the possibly reversed list, so reversing
-                    // changes which height each row swims at.
-                    fish.Swim(i);
+                    // The index is mapped back to the original row so reversing only changes
+                    // the order, not the height each row swims at.
+                    fish.Swim(randomIndex > 0 ? i : isRowActiveList.Count - 1 - i);
                 }
             }
 
