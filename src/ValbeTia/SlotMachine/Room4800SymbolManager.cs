@@ -35,7 +35,7 @@ namespace ValbeTia.SlotMachine {
             {
                 OnFinishAnimateIcon();
             }
-            if (isWinningSymbol)
+            if (isWinningSymbol && GetFrame() != null)
             {
                 // Only winning symbols show the frame, and StopAnimateIcon hides it again.
                 GetFrame().SetActive(true);
