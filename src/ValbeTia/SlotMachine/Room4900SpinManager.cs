@@ -121,7 +121,7 @@ namespace ValbeTia.SlotMachine
 
 				var waitTime = 0f;
 				waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
-				if (currentSlotMachine is ISupportCustomAudioV2 controll2)
+				if (waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2 controll2)
 				{
 					controll2.GetCustomAudioV2().FiveOfAKindSfx();
 				}
