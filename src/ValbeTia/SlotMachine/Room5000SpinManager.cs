@@ -88,7 +88,7 @@ namespace ValbeTia.SlotMachine
 
                 float waitTime = 0.0f;
                 waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
-                if (currentSlotMachine is ISupportCustomAudioV2)
+                if (currentSlotMachine is ISupportCustomAudioV2 && waitTime > 0.0f)
                 {
                     ((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
                 }
