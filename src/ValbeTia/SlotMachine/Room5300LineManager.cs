@@ -117,7 +117,7 @@ namespace ValbeTia.SlotMachine
 
                 SetAllWinLineStatus(line);
 
-                if (UseNumberGlow && reelsSymbols.Length > 0 && reelsSymbols[line] != null)
+                if (UseNumberGlow && line >= 0 && reelsSymbols.Length > 0 && reelsSymbols[line] != null)
                 {
                     Color tempColor = reelsSymbols[line].GetComponent<tk2dSprite>().color;
                     reelsSymbols[line].GetComponent<tk2dSprite>().color = new Color(tempColor.r, tempColor.g, tempColor.b, 1f);
