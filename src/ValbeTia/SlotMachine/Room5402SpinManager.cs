@@ -131,7 +131,7 @@ namespace ValbeTia.SlotMachine
 					yield return new WaitForSeconds(5);
 				}
 				waitTime = reelsLineManager.CheckFiveOfAKind (winningSymbolsList);
-				if (currentSlotMachine is ISupportCustomAudioV2)
+				if (waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2)
 				{
 					(currentSlotMachine as ISupportCustomAudioV2).GetCustomAudioV2().FiveOfAKindSfx ();
 				}
