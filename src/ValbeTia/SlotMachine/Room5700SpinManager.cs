@@ -547,6 +547,9 @@ namespace ValbeTia.SlotMachine
                 ProcessWinningScatterData(jsonData);
                 ProcessResult(jsonData);
                 ProcessJackpotData(jsonData);
+                // Input is re-enabled before the presentation starts, so that ResultPresentation
+                // can disable it again when another respin follows.
+                SlotMachineEvent.DoInputDisabled(false);
                 ProcessReSpinDataFlow(sessionId, StatusConnection(), SpinManager.Type.Spin);
             }
             else
@@ -555,11 +558,8 @@ namespace ValbeTia.SlotMachine
                 // the base flow and later checks branch on it.
                 ProcessServerNextRespin(jsonData);
                 base.ProcessServerSpinData(jsonData);
+                SlotMachineEvent.DoInputDisabled(false);
             }
-            
-            // Input is re-enabled after every server result, including a respin that
-            // ResultPresentation disables again when another respin follows.
-            SlotMachineEvent.DoInputDisabled(false);
         }
         
         public override void ProcessServerFreeSpinData(string jsonData)
@@ -572,15 +572,15 @@ namespace ValbeTia.SlotMachine
                 ProcessSubFeatureData(jsonData);
                 ProcessWinningScatterData(jsonData);
                 ProcessResult(jsonData);
+                SlotMachineEvent.DoInputDisabled(false);
                 ProcessReSpinDataFlow(sessionId, StatusConnection(), SpinManager.Type.FreeSpin);
             }
             else
             {
                 ProcessServerNextRespin(jsonData);
                 base.ProcessServerFreeSpinData(jsonData);
+                SlotMachineEvent.DoInputDisabled(false);
             }
-            
-            SlotMachineEvent.DoInputDisabled(false);
         }
 
         protected override void ProcessResult(string jsonData)
