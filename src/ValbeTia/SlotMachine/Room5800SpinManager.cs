@@ -101,7 +101,7 @@ namespace ValbeTia.SlotMachine
                 // Non-zero only when the five-of-a-kind banner is shown. The extra 0.5 seconds
                 // below lets it finish before the win sounds play.
                 waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
-                if (currentSlotMachine is ISupportCustomAudioV2)
+                if (waitTime > 0f && currentSlotMachine is ISupportCustomAudioV2)
                 {
                     ((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
                 }
