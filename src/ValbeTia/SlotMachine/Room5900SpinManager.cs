@@ -175,6 +175,9 @@ namespace ValbeTia.SlotMachine
         /// </summary>
         private void InstantStopBlurSymbol()
         {
+            jackpotTempCount = 0;
+            freeSpinTempCount = 0;
+
             for (int i = 0; i < blurSymbols.Length; i++)
             {
                 PlayBlurSymbolIdle(i);
