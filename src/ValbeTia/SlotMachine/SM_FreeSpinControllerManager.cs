@@ -120,6 +120,7 @@ namespace ValbeTia.SlotMachine
         void HandleModeChanged(SlotMachineCore.GameMode from, SlotMachineCore.GameMode to) {
             // Start info is refreshed only on entry from MAIN to FREE, not on other mode changes.
             if ((from == SlotMachineCore.GameMode.MAIN) && (to == SlotMachineCore.GameMode.FREE)) {
+                freeSpinsTotalCoinsWin = 0;
                 FreeSpinStartInfoIntergration();
             }
         }
