@@ -70,10 +70,10 @@ namespace ValbeTia.SlotMachine.Sound
                 return;
             }
 
-            fadeTime = FadeOutTime();
+            var chosenFadeTime = FadeOutTime();
 
             // Fades from 0 to -80 dB over the chosen fade time.
-            fadeOutBGMTween = LeanTween.value(gameObject, 0, -80f, fadeTime).setOnUpdate((float val) =>
+            fadeOutBGMTween = LeanTween.value(gameObject, 0, -80f, chosenFadeTime).setOnUpdate((float val) =>
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", val);
             }).id;
