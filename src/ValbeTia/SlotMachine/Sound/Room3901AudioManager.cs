@@ -63,7 +63,7 @@ namespace ValbeTia.SlotMachine.Sound {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80);
             }
             else {
-                fadeTime = FadeOutTime();
+                float fadeTime = FadeOutTime();
                 fadeOutBGMTween = LeanTween.value(
                 gameObject,
                 0f,
