@@ -165,7 +165,7 @@ namespace ValbeTia.SlotMachine.Sound
             }
 
 
-            if (countDef > 1)
+            if (countDef > 1 || countDef >= clip.defaultBgmArray.Length)
             {
                 countDef = 0;
             }
