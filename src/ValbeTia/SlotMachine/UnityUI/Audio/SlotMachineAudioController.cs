@@ -146,9 +146,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
           switch (identifier)
           {
             case "Volume":
-              // float.Parse uses the current culture, so the decimal separator depends on the
-              // device locale.
-              targetVolume = float.Parse(value);
+              // float.Parse uses the invariant culture, so the decimal separator is always a dot
+              // whatever the device locale.
+              targetVolume = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
               break;
             case "Loop":
               loop = bool.Parse(value);
@@ -565,9 +565,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
           {
             SourceProperties iProperties = sources[i];
 
-            // Sources already fading on Global are skipped, so a repeated stop does not restart
+            // A source already fading out is left to its fade, so a repeated stop does not restart
             // the fade-out timer.
-            if (iProperties.key == specificKey && iProperties.source.isPlaying && !this.fadePropertiesHandler.Contains(iProperties, VolumeIdentifier.Global))
+            if (iProperties.key == specificKey && iProperties.source.isPlaying)
             {
               this.FadeAudioSource(sources[i], 0f, fadeOutTime, true, VolumeIdentifier.Global);
             }
@@ -579,7 +579,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
           {
             SourceProperties iProperties = sources[i];
 
-            if (iProperties.source.isPlaying && !this.fadePropertiesHandler.Contains(iProperties, VolumeIdentifier.Global))
+            if (iProperties.source.isPlaying)
             {
               this.FadeAudioSource(iProperties, 0f, fadeOutTime, true, VolumeIdentifier.Global);
             }
@@ -766,20 +766,25 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
           }
           else
           {
-            // This lookup ignores volumeIdentifier, so with a Global and a Local fade on the same
-            // source the first one in the list is changed, which may not be the one checked above.
-            FadeProperties newProperty = this.GetFadeProperties(sourceProperties);
+            // This lookup matches volumeIdentifier, so only the fade checked above is changed.
+            FadeProperties newProperty = this.GetFadeProperties(sourceProperties, volumeIdentifier);
             // An unstoppable fade ignores any new request on the same source until it finishes,
             // including zero-duration ones.
             if (!newProperty.unstoppable)
             {
-              if (duration == 0f)
+              if (stopAfterFade && newProperty.stopAfterFade)
               {
-                this.FadeCompleted(sourceProperties, volumeIdentifier, targetVolume, stopAfterFade);
-                this.Remove(sourceProperties);
                 return;
               }
 
+              if (duration == 0f)
+              {
+                this.FadeCompleted(sourceProperties, volumeIdentifier, targetVolume, stopAfterFade);
+                this.fadePropertieses.Remove(newProperty);
+                return;
+              }
+
+              newProperty.stopAfterFade = newProperty.stopAfterFade || stopAfterFade;
               newProperty.duration = duration;
               newProperty.durationCounter = 0f;
               // A retargeted fade restarts from the current volume with a fresh counter, so there
@@ -829,6 +834,19 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
           for (int i = 0; i < this.fadePropertieses.Count; i++)
           {
             if (this.fadePropertieses[i].sourceProperties == sourceProperties)
+            {
+              return this.fadePropertieses[i];
+            }
+          }
+
+          return null;
+        }
+
+        private FadeProperties GetFadeProperties(SourceProperties sourceProperties, VolumeIdentifier volumeIdentifier)
+        {
+          for (int i = 0; i < this.fadePropertieses.Count; i++)
+          {
+            if (this.fadePropertieses[i].sourceProperties == sourceProperties && this.fadePropertieses[i].volumeIdentifier == volumeIdentifier)
             {
               return this.fadePropertieses[i];
             }
@@ -946,9 +964,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
         int count = 0;
         for (int i = 0; i < clipKeys.Length; i++)
         {
-          // This is a prefix match, so key "Win" also counts "Winner" or agent-suffixed keys such
-          // as "Win_0&*1". Overlapping key names inflate the count and shift the progression.
-          if (clipKeys[i].Length >= key.Length && clipKeys[i].Substring(0, key.Length) == key)
+          // Only the key itself or key + progressSeperator + index counts, so "Winner" and
+          // agent-suffixed keys such as "Win_0&*1" are not counted.
+          int index;
+          if (clipKeys[i] == key || (clipKeys[i].StartsWith(key + this.progressSeperator, System.StringComparison.Ordinal) &&
+            int.TryParse(clipKeys[i].Substring(key.Length + 1), out index)))
           {
             count++;
           }
