@@ -119,7 +119,7 @@ namespace ValbeTia.SlotMachine.UnityUI.CoinMining {
 			}
 			// The response may arrive before or after the result matures; this check and
 			// NotifyResultMatured cover both orders.
-			if (resultMatureFlag) {
+			if (resultMatureFlag && rewardResponseData != null) {
 				HandleTriggerRewardChecking();
 			}
 		}
@@ -129,12 +129,14 @@ namespace ValbeTia.SlotMachine.UnityUI.CoinMining {
 		/// icon plays the hit animation.
 		/// </summary>
 		private void HandleTriggerRewardChecking() {
+			CheckPlayerRewardResponseData responseData = rewardResponseData;
+			rewardResponseData = null;
 			if (pendingClaimFlag == true) {
 				icon.ApplyTrigger();
-				bigWin.Show(rewardBet, rewardResponseData, () => {
+				bigWin.Show(rewardBet, responseData, () => {
 					// Coins are credited only after the big win finishes, and pendingClaimFlag is
 					// cleared only then, so spins before that send no new check.
-					smc.SlotDataHandler.IncreaseCoin(rewardResponseData.RewardAmount, smc);
+					smc.SlotDataHandler.IncreaseCoin(responseData.RewardAmount, smc);
 					smc.GetEventDispatcher.UpdateEvent(smc, SlotMachineEvent.Generic_CoinsBalanceUpdated, smc.SlotDataHandler.CoinBalance);
 					pendingClaimFlag = false;
 				});
