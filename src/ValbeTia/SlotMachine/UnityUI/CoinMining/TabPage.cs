@@ -16,10 +16,11 @@ namespace ValbeTia.SlotMachine.UnityUI.CoinMining {
 		}
 
 		/// <summary>
-		/// Only the base URL is kept; the token is not stored.
+		/// Keeps the base URL and the session token for subclasses' requests.
 		/// </summary>
 		public void SetBaseUrl(string baseUrl, string token) {
 			this.baseUrl = baseUrl;
+			this.token = token;
 		}
 
 		public void SetPageActive(bool toActive) {
@@ -49,6 +50,7 @@ namespace ValbeTia.SlotMachine.UnityUI.CoinMining {
 		}
 
 		private string baseUrl;
+		protected string token;
 
 	}
 }
