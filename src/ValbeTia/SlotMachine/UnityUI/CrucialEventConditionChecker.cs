@@ -110,9 +110,9 @@ namespace ValbeTia.SlotMachine.UnityUI
         #region Behaivour Function
         public void UpdateChecker (ConditionChecker checker, float value, int identifier = -1)
         {
-            // The identifier argument is dropped and -1 is always passed, so only checkers whose
-            // identifier is -1 are updated.
-            AttempUpdateAllCheckers(checker, value, -1);
+            // The identifier argument is passed through, so only checkers whose identifier
+            // matches it are updated.
+            AttempUpdateAllCheckers(checker, value, identifier);
         }
         
         // finds out which condition checker to update for all crucial events
