@@ -32,9 +32,8 @@ namespace ValbeTia.SlotMachine.UnityUI
 				return;
 			}
 
-			// Reactors flagged PreventAutoRegister are refused here even when they register
-			// manually, and duplicates are ignored.
-			if (!receiver.PreventAutoRegister && !eventReceviers.Contains (receiver))
+			// Duplicates are ignored.
+			if (!eventReceviers.Contains (receiver))
 				eventReceviers.Add (receiver);
 		}
 
@@ -51,7 +50,8 @@ namespace ValbeTia.SlotMachine.UnityUI
 		{
 			EventDispatcherReactor[] receivers = GameObject.FindObjectsOfType<EventDispatcherReactor> ();
 			for (int i = 0; i < receivers.Length; i++)
-				RegisterReceiver (receivers [i]);
+				if (!receivers [i].PreventAutoRegister)
+					RegisterReceiver (receivers [i]);
 		}
 
 		void FireEvent(SlotMachineEvent eventId, object[] parameters)
