@@ -57,6 +57,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
 
 			do {
 
+				bool stepRan = false;
 				for (int i = 0; i < actionList.Count; i++) {
 					
 					// This is set even for skipped steps, so it reflects the step being
@@ -74,8 +75,10 @@ namespace ValbeTia.SlotMachine.UnityUI {
 
 					// ShouldSkip is asked twice per step; a predicate whose answer changes between
 					// the two calls makes this yield the previous step's coroutine.
-					if (!actionList [i].ShouldSkip())
+					if (!actionList [i].ShouldSkip()) {
+						stepRan = true;
 						yield return executingActionCoroutine;
+					}
 
 					if (progressReportingCallback != null)
 						progressReportingCallback.Invoke (i);
@@ -86,6 +89,9 @@ namespace ValbeTia.SlotMachine.UnityUI {
 						break;
 
 				}
+
+				if (looping && !stepRan)
+					yield return null;
 
 			} while(looping);
 
