@@ -73,8 +73,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Jackpot {
 
 				firstSet = false;
 			} else {
-				// Later refreshes keep the current page but keep the old category's data and page
+				// Later refreshes keep the current category and page but reload its data and page
 				// count.
+				currentShowingData = latestJackpotData.GetData (currentShowingData.type);
+				currentMaxPage = Mathf.CeilToInt ((float)currentShowingData.winnerData.Count / maxWinnerShowPerPage);
+				if (currentShowedPageIndex >= currentMaxPage)
+					currentShowedPageIndex = Mathf.Max (0, currentMaxPage - 1);
 				SetPage (currentShowedPageIndex);
 			}
 
