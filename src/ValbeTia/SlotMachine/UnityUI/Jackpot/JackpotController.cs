@@ -111,6 +111,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Jackpot
 
         private void UpdateTopBarControllerValue()
         {
+            if (topBarController == null)
+                return;
+
             topBarController.UpdateJackpotData(jackpotData);
         }
     }
