@@ -33,10 +33,10 @@ namespace ValbeTia.SlotMachine.UnityUI
             if (textComponent == null)
                 Debug.LogError("On " + gameObject.name + " textComponent is missing!");
 
-            // The original size is read from a Text on this same object, which need not be
-            // textComponent. Without one, oriFontSize stays 0.
-            if (GetComponent<Text>() != null)
-                oriFontSize = GetComponent<Text>().fontSize;
+            // The original size is read from textComponent.
+            // Without one, oriFontSize stays 0.
+            if (textComponent != null)
+                oriFontSize = textComponent.fontSize;
 
             SetupLocaleListener();
         }
