@@ -137,7 +137,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Line
         /// </summary>
         private IEnumerator ExecuteAction(int reelSetIndex, ActionGroupVriant variantProp)
         {
-            for (int i = 0; i < variantProp.actionIdentifiers.Length; i++)
+            for (int i = 0; variantProp != null && i < variantProp.actionIdentifiers.Length; i++)
             {
                 
                 Coroutine targetCoroutine = null;
