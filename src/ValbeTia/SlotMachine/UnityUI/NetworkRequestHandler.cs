@@ -837,6 +837,10 @@ namespace ValbeTia.SlotMachine.UnityUI {
             // unknownRespondCallback and is never passed to the executor.
             if (status != 200)
             {
+                RequestHandler.Properties failedProperties = requestHandler.GetProperties(connectorId);
+                if (failedProperties != null) {
+                    failedProperties.executor.ClearWaitingRespond();
+                }
                 unknownRespondCallback(status);
 
                 return;
@@ -848,6 +852,8 @@ namespace ValbeTia.SlotMachine.UnityUI {
         public void OnRequestFailed(int code, string message, string connectorId)
         {
             Debug.Log("Connection Error: " + message);
+
+            requestHandler.GetProperties(connectorId).executor.ClearWaitingRespond();
 
             // Failures are reported only for executors built with reportWhenConnectorFailed. The
             // raw error message is logged but not forwarded.
@@ -1029,8 +1035,8 @@ namespace ValbeTia.SlotMachine.UnityUI {
 
                 /// <summary>
                 /// Only one request per executor can be in flight at a time. Calls made while
-                /// waiting for a reply are dropped without notice, and the flag clears only in
-                /// ProcessRespond.
+                /// waiting for a reply are dropped without notice, and the flag clears only when a
+                /// reply, an error status or a connection failure arrives.
                 /// </summary>
                 public void SendRequest (object parameter) {
                     if (isWaitingRespond) {
@@ -1043,10 +1049,19 @@ namespace ValbeTia.SlotMachine.UnityUI {
                     ExecuteSetRequestParam(ExecuteGetRequestData(connectionRequiredProperties, parameter));
 
                     coroutineAuthority.StartCoroutine(connector.Connect());
-                    // Expiry starts as soon as the connection begins, and only ProcessRespond
-                    // stops it. Expiry itself does not clear isWaitingRespond, so after a timeout
-                    // this executor keeps ignoring sends until some reply arrives.
+                    // Expiry starts as soon as the connection begins, and only a reply, an error
+                    // status or a connection failure stops it. Expiry itself does not clear
+                    // isWaitingRespond, so after a timeout this executor keeps ignoring sends until
+                    // one of those arrives.
                     expiredCoroutine = coroutineAuthority.StartCoroutine(ExecuteOnExpired(expiredDuration));
+                }
+
+                public void ClearWaitingRespond () {
+                    if (expiredCoroutine != null) {
+                        coroutineAuthority.StopCoroutine(expiredCoroutine);
+                    }
+
+                    isWaitingRespond = false;
                 }
 
                 public void ProcessRespond (JSONNode jsonData) {
