@@ -19,12 +19,13 @@ namespace ValbeTia.SlotMachine.UnityUI.Networking
             var fsState = response["FSState"];
             // With no FSState entries, averageLineBet and freeSpinStateData are left at their
             // defaults.
-            if (fsState.Count == 0) return freeSpinData;
+            if (fsState.Count == 0 && !fsState.IsString) return freeSpinData;
 
             // FSState may arrive as a JSON string holding an object, so it is parsed into a node
             // before iterating.
             if(!fsState.IsObject)
                 fsState = JSONNode.Parse(fsState.Value.ToString());
+            if (fsState == null) return freeSpinData;
             
             foreach (var stateData in fsState)
             {
