@@ -92,8 +92,9 @@ namespace ValbeTia.SlotMachine.UnityUI.PayTable
 			currentIndex = 0;
 			onPageSettedEvent.Invoke (0);
 			dynamicPayHandler.Setup (linesCount, totalBet, symbolsSetupProperties);
-			// Leaves the panel inactive. panelShowed is not reset here, so a later Show still
-			// depends on its earlier value.
+			// Leaves the panel inactive and resets the shown state, so a later Show opens it again.
+			panelShowed = false;
+			transiting = false;
 			gameObject.SetActive (false);
 		}
 
