@@ -386,12 +386,14 @@ namespace ValbeTia.SlotMachine.UnityUI.PlayBar
         }
 
         /// <summary>
-        /// No null check here. SetCallbacks must run before any bet button is clicked, or this call
-        /// throws.
+        /// This is callback method for when any bet related button is clicked.
         /// </summary>
         private void OnBetRelatedButtonClicked()
         {
-            changeBetButtonClickedCallback();
+            if (changeBetButtonClickedCallback != null)
+            {
+                changeBetButtonClickedCallback.Invoke();
+            }
         }
         #endregion
 
