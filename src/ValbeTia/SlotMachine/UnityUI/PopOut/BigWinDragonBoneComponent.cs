@@ -60,7 +60,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
         private void Start()
         {
-            if (!clipDurationCaptured)
+            if (!clipDurationCaptured && dBHelper.IsAnimationInited())
             {
                 CaptureClipsDuration();
             }
