@@ -62,6 +62,9 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
         protected override void ExecuteActive(){
             base.ExecuteActive();
             ReportState("ActivePanel/Target:" + currentBigWinType.ToString());
+            if (!manualFireBigWinPresentation){
+                FireActiveCurrentBigWinType();
+            }
         }
 
         private BigWinType IdentifyBigWin(float ratio)
