@@ -108,6 +108,13 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             base.ExecuteActive();
 
             presentationEnded = false;
+
+            if (collectButton != null){ collectButton.interactable = true; }
+            if (optionalCollectButtons != null){
+                for (int i=0;i<optionalCollectButtons.Length;++i){
+                    optionalCollectButtons[i].interactable = true;
+                }
+            }
         }
 
         // private methods
@@ -301,6 +308,8 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
                 StopCoroutine(delayAudioCoroutine);
             }
 
+            if (winTypeProp == null) { return; }
+
             // check skip to big/mega win audio
             if (progressPropertieses.Length - 1 == progressIndex)
             {
@@ -334,7 +343,8 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             // Stops the audio of the tier last reached so it does not carry over after the panel
             // hides.
             if (progressIndex != -1 && progressIndex < progressPropertieses.Length){
-                audioController.StopAudio(configuration.GetTypeProperties(progressPropertieses[progressIndex].bigWinType).audioKey);
+                Configuration.WinTypeProperties winTypeProp = configuration.GetTypeProperties(progressPropertieses[progressIndex].bigWinType);
+                if (winTypeProp != null) { audioController.StopAudio(winTypeProp.audioKey); }
             }
         }
 
