@@ -372,12 +372,12 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.BonusGame
 
             totalBetText.text = GetTotalBetAmount().ToString("###,###,###,##0");
 
-            // Shows multiplier times 2 times flips, so with no flips the product is 0 and is shown
-            // as 1.
+            // Shows multiplier times 2 times flips, so with no flips the product is 0 and the
+            // multiplier alone is shown.
             int mulitplyResult = (int)multiplierProperties[showingFlipProperties.propIndex].multiplier * (2 * showingFlipProperties.flipCount);
             if (mulitplyResult == 0)
             {
-                mulitplyResult = 1;
+                mulitplyResult = (int)multiplierProperties[showingFlipProperties.propIndex].multiplier;
             }
 
             multiplierWinText.text = mulitplyResult.ToString();
