@@ -52,9 +52,9 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             {
                 collectButton.gameObject.SetActive(false);
                 collectButton.interactable = false;
-
-                collectButtonClicked = false;
             }
+
+            collectButtonClicked = false;
 
             if (useSlider)
             {
@@ -98,7 +98,10 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
             collectButtonClicked = true;
 
-            collectButton.interactable = false;
+            if (collectButton != null)
+            {
+                collectButton.interactable = false;
+            }
 
             if (useSlider)
             {
@@ -109,7 +112,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
             ReportState("CollectButtonClicked");
 
-            if (deactiveCollectButtonAfterClick)
+            if (deactiveCollectButtonAfterClick && collectButton != null)
             {
                 collectButton.gameObject.SetActive(false);
             }
