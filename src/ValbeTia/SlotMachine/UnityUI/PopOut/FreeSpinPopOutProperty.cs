@@ -6,6 +6,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
     /// <summary>
     /// Serialized settings for one free-spin pop-up: its type, panel, data key and trigger value.
     /// </summary>
+    [System.Serializable]
     public class FreeSpinPopOutProperty
     {
         [SerializeField]
