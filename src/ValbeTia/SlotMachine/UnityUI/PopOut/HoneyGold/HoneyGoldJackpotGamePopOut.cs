@@ -38,7 +38,8 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.HoneyGold
             m_WinningType = data.type;
             
             // The maximum is made inclusive; for example min 3, max 5 gives 3, 4 or 5 reveals.
-            m_AmountOfReveals = UnityEngine.Random.Range(m_MinAmountOfReveals, m_MaxAmountOfReveals + 1);
+            // At most nine: three of the won tier plus two decoys of each of the other three tiers.
+            m_AmountOfReveals = Mathf.Min(UnityEngine.Random.Range(m_MinAmountOfReveals, m_MaxAmountOfReveals + 1), 9);
             
             SetDisplayTarget();
         }
