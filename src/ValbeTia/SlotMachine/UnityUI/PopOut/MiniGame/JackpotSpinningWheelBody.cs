@@ -78,8 +78,8 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame
                 Debug.LogError("Please make sure Prefab is there with SWF_DontAllowDefaultBlade");
             }
 
-            // Without a sequence no blades are set up and the wheel cannot spin to a type.
-            if(JackpotTypeSequence == null || JackpotTypeSequence.Length <= 0)
+            // Without a sequence, unless blades are preloaded, no blades are set up and the wheel cannot spin to a type.
+            if((m_SpinningWheelBitMask & ESpinningWheelFlags.SWF_PreloadBlades) == 0 && (JackpotTypeSequence == null || JackpotTypeSequence.Length <= 0))
             {
                 Debug.LogError("Please Insert some Jackpot Type Sequence");
                 return;
