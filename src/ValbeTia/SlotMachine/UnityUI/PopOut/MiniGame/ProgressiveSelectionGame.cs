@@ -31,7 +31,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame
                 SelectableItemReferences[i].FireState("Reset");
 
             for (int i = 0; i < progressNodeReferences.Length; ++i)
-                progressNodeReferences[i].stateReporter.TriggerEvent("Reset");
+                progressNodeReferences[i].TriggerEvent("Reset");
 
             // One pick is needed per result entry, so the number of stages equals the result
             // count.
