@@ -99,18 +99,20 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame.RevealResult
 
                 ValbeTia.Utils.CommonFunction.Shuffle(pool);
 
+                int taken = 0;
                 for (int i = 0; i < pool.Count; ++i)
                 {
-                    revealResult.Add(pool[i]);
                     // Stops at totalCount; if the pool runs out first the reveal list stays
                     // shorter.
                     if (revealResult.Count >= totalCount)
                         break;
+                    revealResult.Add(pool[i]);
+                    ++taken;
                 }
 
-                // All remaining pool entries, including those already copied into revealResult,
-                // also go to the unrevealed list.
-                for (int i = 0; i < pool.Count; ++i)
+                // All remaining pool entries not copied into revealResult go to the unrevealed
+                // list.
+                for (int i = taken; i < pool.Count; ++i)
                     nonRevealResult.Add(pool[i]);
             }
 
