@@ -78,8 +78,9 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             winAmount = (long) parameters[1];
             if (IdentifyBigWin(winRatio))
             {
-                // Only element 0 is ever read, and EndPresentation replaces the list, so one tier
-                // is presented per show.
+                // Only element 0 is ever read, and the list is cleared first, so one tier is
+                // presented per show even when the last one was hidden before it ended.
+                selectedBigWinList.Clear();
                 selectedBigWinList.Add(new SelectedBigWin(bigWinPropertieses[currentBigWinIndex], currentBigWinIndex, winAmount));
                 totalSlideDuration = 0;
                 // The count-up lasts exactly the tier's stay duration, so the amount lands as the
