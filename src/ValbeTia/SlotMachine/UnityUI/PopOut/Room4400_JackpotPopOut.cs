@@ -90,8 +90,11 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
         {
             m_DisplayTargets = new int[m_AmountOfReveals];
 
-            // Exactly three reveals always show the winning type; any extra reveals become fakes.
+            // At least three reveals always show the winning type; extra reveals become fakes, up to
+            // the number of fakes the fake IDs allow.
             int AmountOfFakeTargets = m_AmountOfReveals - 3;
+            int AvailableFakeIDs = (m_WinningType >= 0 && m_WinningType < 4) ? 3 : 4;
+            AmountOfFakeTargets = Mathf.Min(AmountOfFakeTargets, AvailableFakeIDs * 2);
             if (AmountOfFakeTargets > 0)
             {
                 m_FakeTargets = new Dictionary<int, int>();
