@@ -60,7 +60,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             // Number of Time the attack sequence is actually run
             int AttackSequenceCount = m_AmountOfFreeSpin - MultiPunchExtraHits;
             // Index Where The MultiPunch will Be Positioned At.
-            int INDEX_OF_MULTI_PUNCH = (int)(UnityEngine.Random.value * 1000000000) % (AttackSequenceCount / 2);
+            int INDEX_OF_MULTI_PUNCH = (int)(UnityEngine.Random.value * 1000000000) % Mathf.Max(1, AttackSequenceCount / 2);
 
             for (int i = 0; i < AttackSequenceCount; i++)
             {
