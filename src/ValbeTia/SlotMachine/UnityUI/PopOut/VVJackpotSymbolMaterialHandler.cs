@@ -28,6 +28,10 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
         private static int RandomizeSeedIncremental = 0;
 
+        private static int m_LiveInstanceCount = 0;
+
+        private Material m_FadeMaterial;
+
         private float m_FadeAccumulator = 0f;
 
         private float m_BlinkAccumulator = 0f;
@@ -41,6 +45,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
         private void Awake()
         {
+            m_LiveInstanceCount++;
             bool bResourceValidationResult = true;
             bool bMaterialValidationResult = true;
 
@@ -50,7 +55,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             bResourceValidationResult &= LosingSymbolData != null;
             bResourceValidationResult &= BaseMaterialForSymbols != null;
 
-            // Shared materials are built only when missing. ClearData on any destroyed instance
+            // Shared materials are built only when missing. ClearData on the last destroyed instance
             // nulls them, so the next Awake rebuilds them.
             bMaterialValidationResult &= m_NormalWinningSymbol != null;
             bMaterialValidationResult &= m_NormalLosingSymbol != null;
@@ -118,7 +123,16 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
         private void ClearData()
         {
-            // Drops the shared references for every instance, not just this one.
+            if (m_FadeMaterial != null)
+            {
+                Destroy(m_FadeMaterial);
+            }
+            // Drops the shared references once the last instance is gone.
+            m_LiveInstanceCount--;
+            if (m_LiveInstanceCount > 0)
+            {
+                return;
+            }
             m_NormalWinningSymbol = null;
             m_NormalLosingSymbol = null;
             m_HighlightedWinningSymbol = null;
@@ -165,7 +179,15 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
         {
             // Fades act on a per-renderer copy, so opacity and emission changes never reach the
             // shared static materials.
-            Material highlightedMaterial = new Material(m_SymbolObjectMeshRenderer.material);
+            if (m_FadeMaterial == null || m_SymbolObjectMeshRenderer.sharedMaterial != m_FadeMaterial)
+            {
+                if (m_FadeMaterial != null)
+                {
+                    Destroy(m_FadeMaterial);
+                }
+                m_FadeMaterial = new Material(m_SymbolObjectMeshRenderer.sharedMaterial);
+            }
+            Material highlightedMaterial = m_FadeMaterial;
             if (bWinningSymbol && bIsRelevantSymbol)
             {
                 m_SymbolObjectMeshRenderer.material = highlightedMaterial;
