@@ -148,6 +148,15 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
                     IndividualReelSpinMatured(reelAcceleratePropertieses[i].reelObject);
                     reelAcceleratePropertieses.RemoveAt(i);
+
+                    if (accelerating && reelAcceleratePropertieses.Count <= 0 && remainingReelToSpin <= 0)
+                    {
+                        accelerating = false;
+                        if (forcePresentFinish)
+                        {
+                            SpinCompleted();
+                        }
+                    }
                     break;
                 }
             }
