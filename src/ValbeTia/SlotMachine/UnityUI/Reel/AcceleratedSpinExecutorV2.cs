@@ -146,6 +146,15 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
                     IndividualReelSpinMatured(reelAcceleratePropertieses[i].reelObject);
                     reelAcceleratePropertieses.RemoveAt(i);
+
+                    if (accelerating && reelAcceleratePropertieses.Count <= 0 && remainingReelToSpin <= 0)
+                    {
+                        accelerating = false;
+                        if (currentPresentProperties.forcePresentFinish)
+                        {
+                            SpinCompleted();
+                        }
+                    }
                     break;
                 }
             }
