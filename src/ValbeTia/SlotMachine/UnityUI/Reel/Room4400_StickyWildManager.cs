@@ -37,7 +37,10 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
         private void OnDestroy()
         {
-            s_Instace = null;
+            if (s_Instace == this)
+            {
+                s_Instace = null;
+            }
         }
 
         public static Room4400_StickyWildManager Get()
