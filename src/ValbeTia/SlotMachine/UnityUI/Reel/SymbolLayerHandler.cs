@@ -48,8 +48,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel {
         [SerializeField]
         private PostArrangementExecutionMethod postArrangementExecutionMethod = PostArrangementExecutionMethod.SetSiblingIndex;
         /// <summary>
-        /// When set, foreground events sort the background symbols instead, while highlight
-        /// callbacks are still registered on the foreground list.
+        /// When set, foreground events sort the background symbols instead, and highlight
+        /// callbacks are registered on those background symbols.
         /// </summary>
         [SerializeField]
         private bool syncBackgroundSymbolWithForeground = false;
@@ -105,8 +105,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel {
             }
             SetSymbols(targetListToSet);
 
-            for (int symbolIndex = 0; symbolIndex < symbolList.Count; symbolIndex++) {
-                symbolList[symbolIndex].RegisterCallback(SymbolHighlightStatusHandler);
+            for (int symbolIndex = 0; symbolIndex < targetListToSet.Count; symbolIndex++) {
+                targetListToSet[symbolIndex].RegisterCallback(SymbolHighlightStatusHandler);
             }
         }
         public void ReArrangeForegroundSymbols() {
@@ -211,9 +211,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel {
             // Consumes the passed list. Each pass removes every tracker that shares the current
             // maximum.
             while (trackers.Count != 0) {
-                // Starting at -1 assumes all priorities are at least 0. If every value is below
-                // -1, the loop never empties the list.
-                int highestPriorityIndex = -1;
+                // Starting at the lowest int value, so every priority is picked up by a pass.
+                int highestPriorityIndex = int.MinValue;
                 List<SymbolPriorityTracker> trackersWithHighestPriority = new List<SymbolPriorityTracker>();
                 for (int symbolIndex = 0; symbolIndex < trackers.Count; symbolIndex++) {
                     SymbolPriorityTracker tracker = trackers[symbolIndex];
