@@ -49,6 +49,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
 
         public override ReelResultData UnMutateReelData(ReelResultData mutatedData)
         {
+            if (freeSpinMode)
+                return mutatedData;
             int totalReelCount = mutatedData.GetTotalDataCount();
             ReelResultData.ReelData[] originalReelDataArray = new ReelResultData.ReelData[totalReelCount];
 
