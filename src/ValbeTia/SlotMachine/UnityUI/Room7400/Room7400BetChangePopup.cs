@@ -33,8 +33,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
                 isActive = true;
                 popup.SetActive(true);
 
-                animationClip.Play(); 
-                float clipDuration = animationClip.GetClip("BetChange Popup").length;
+                if (animationClip != null)
+                    animationClip.Play(); 
+                float clipDuration = animationClip != null ? animationClip.GetClip("BetChange Popup").length : duration;
                 // Hides 0.1 s before the clip ends; a 1.0 s clip is hidden after 0.9 s.
                 Invoke("HidePopup", clipDuration - 0.1f);
             }
