@@ -103,13 +103,17 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7600
         }
 
         /// <summary>
-        /// Call this once per arriving coin. The phase is set to textPresenting first, so
-        /// HasPresentComplete stays false until this call resolves. When a target is met it stays
-        /// false until the blocker coroutine finishes.
+        /// Call this once per arriving coin. Unless a board change is still running, the phase is
+        /// set to textPresenting first, so HasPresentComplete stays false until this call
+        /// resolves. When a target is met it stays false until the blocker coroutine finishes.
         /// </summary>
         public void UpdateLockReel()
         {
-            presentPhase = PresentPhaseType.textPresenting;
+            bool boardBusy = presentPhase == PresentPhaseType.boardPresenting || presentPhase == PresentPhaseType.boardPresentComplete;
+            if (!boardBusy)
+            {
+                presentPhase = PresentPhaseType.textPresenting;
+            }
             if (currentLockIndex > -1)
             {
                 // The count is running and never reset per area. HasMeetTriggerCondition compares
@@ -123,12 +127,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7600
                     presentPhase = PresentPhaseType.boardPresenting;
                     StartCoroutine(UpdateBackgroundBlocker(currentLockIndex));
                 }
-                else
+                else if (!boardBusy)
                 {
                     presentPhase = PresentPhaseType.presentComplete;
                 }
             }
-            else
+            else if (!boardBusy)
             {
                 presentPhase = PresentPhaseType.presentComplete;
             }
@@ -163,9 +167,13 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7600
             }
 
             presentPhase = PresentPhaseType.presentComplete;
-            // After area 2 this makes the index 3, not -1. UpdateSetup writes -1 only when
-            // rebuilding from saved state.
+            // After the last area the index becomes -1, as UpdateSetup writes when rebuilding
+            // from saved state.
             currentLockIndex++;
+            if (currentLockIndex >= lockReel.Length)
+            {
+                currentLockIndex = -1;
+            }
         }
 
         /// <summary>
