@@ -14,11 +14,15 @@ namespace ValbeTia.SlotMachine.UnityUI.Setting {
             return NodeType.Toggle;
         }
         /// <summary>
-        /// If the toggle already holds this value, no change event fires and the skip flag stays
-        /// set.
+        /// If the toggle already holds this value, no change event fires, so the change handler
+        /// is called directly to clear the skip flag.
         /// </summary>
         protected override void InitNode(object parameter) {
-            toggleComponent.isOn = (bool)parameter;
+            if (toggleComponent.isOn == (bool)parameter) {
+                OnValueUpdated((bool)parameter);
+            } else {
+                toggleComponent.isOn = (bool)parameter;
+            }
         }
         /// <summary>
         /// Flipping first makes sure onValueChanged fires even when the value is unchanged, so
