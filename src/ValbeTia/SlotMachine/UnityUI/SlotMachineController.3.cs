@@ -517,9 +517,9 @@ namespace ValbeTia.SlotMachine.UnityUI
 
             private IEnumerator DelayCr()
             {
-                // The parameter must be a number of seconds in the current culture's format.
-                // float.Parse throws on anything else.
-                yield return new WaitForSeconds(float.Parse(GetActionPropertiesParameter(ActionIdentifier.Delay)));
+                // The parameter must be a number of seconds in invariant format (dot as decimal
+                // separator). float.Parse throws on anything else.
+                yield return new WaitForSeconds(float.Parse(GetActionPropertiesParameter(ActionIdentifier.Delay), System.Globalization.CultureInfo.InvariantCulture));
             }
             private IEnumerator FreeSpinRetriggerPresentCr()
             {
