@@ -201,14 +201,13 @@ namespace ValbeTia.SlotMachine.UnityUI
             }
 
             /// <summary>
-            /// Also changes the current layout to specificLayout, without swapping visuals, so
-            /// later calls use this layout.
+            /// Runs the event on specificLayout's executor without changing the current layout.
             /// </summary>
             public void ExecuteEvent(Layout specificLayout, EventType eventType, params object[] parameters)
             {
-                currentLayoutProperties = GetLayoutProperties(specificLayout);
-                if(currentLayoutProperties != null)
-                    currentLayoutProperties.eventExecutor.ExecuteEvent(eventType, parameters);
+                LayoutProperties specificLayoutProperties = GetLayoutProperties(specificLayout);
+                if(specificLayoutProperties != null)
+                    specificLayoutProperties.eventExecutor.ExecuteEvent(eventType, parameters);
             }
 
             public void SetCurrentLayoutTransition(bool show)
