@@ -28,6 +28,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
 
         [SerializeField] private GameObject raceObject;
 
+        private int raceCount;
+
         protected override void ExecuteSetup(object[] parameters)
         {
             base.ExecuteSetup(parameters);
@@ -60,6 +62,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
         {
             // Two is the number of rounds the player's contestant is forced to win before it is
             // forced out.
+            raceCount = 0;
             bracketHandler.PreActiveSetup(selectedItemIndex, 2);
             bracketHandler.DoIteration();
         }
@@ -67,8 +70,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
         private void OnBracketIteractionCompleted(Sprite spriteA, Sprite spriteB)
         {
             // The bracket already orders its sprites with the player's contestant first, and the
-            // race is always played as a player win.
-            raceHandler.StartRace(spriteA, spriteB, true);
+            // race is played as a player win for as many rounds as the player is forced to win.
+            raceHandler.StartRace(spriteA, spriteB, raceCount++ < 2);
         }
 
         private void OnRaceCompleted()
@@ -366,6 +369,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
         [System.Serializable]
         public class RaceHandler
         {
+            [System.Serializable]
             public class ObjectReference
             {
                 public Sprite keySprite;
@@ -385,16 +389,21 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
 
             private MonoBehaviour monoAuthority;
             private System.Action onRaceCompleted;
+            private Transform[] originalParents;
 
             public void Setup(MonoBehaviour monoAuthority, System.Action onRaceCompleted)
             {
                 this.monoAuthority = monoAuthority;
                 this.onRaceCompleted = onRaceCompleted;
+
+                originalParents = new Transform[objectReferences.Length];
+                for (int i = 0; i < objectReferences.Length; i++)
+                    originalParents[i] = objectReferences[i].gameObject.transform.parent;
             }
 
             /// <summary>
             /// The player's racer moves to the first holder and the opponent's to the second; other
-            /// racers keep their parent.
+            /// racers go back to the parent they had at setup.
             /// </summary>
             public void StartRace(Sprite playerImage, Sprite opponentImage, bool playerWon)
             {
@@ -407,6 +416,10 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
                     else if (objectReferences[i].keySprite == opponentImage)
                     {
                         objectReferences[i].gameObject.transform.SetParent(recerHolders[1].transform);
+                    }
+                    else
+                    {
+                        objectReferences[i].gameObject.transform.SetParent(originalParents[i]);
                     }
                 }
 
