@@ -153,9 +153,10 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4501
                 else
                 {
                     PerformGodDisapearPresentation(previousPresentedGodType);
-                    // Completion is reported here and again in the else branch below, so with no
-                    // new god Spinning is completed twice.
+                    // Completion is reported here once, and the method returns before the else
+                    // branch below.
                     StateExecuteCompleted(ExecutorState.Spinning);
+                    return;
                 }
             }
             if (hasGodPresentation)
