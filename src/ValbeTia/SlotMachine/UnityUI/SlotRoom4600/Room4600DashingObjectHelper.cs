@@ -37,8 +37,9 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
 			gameObject.SetActive(true);
 			m_DashingAnimator.Play(0);
 			// Invoke calls by method name, so renaming FinishPresenting breaks this call. The
-			// delay is read from the clip that is current right after Play.
-			Invoke("FinishPresenting", m_DashingAnimator.GetCurrentAnimatorClipInfo(0).Length + 1.5f);
+			// delay is read from the clip that is current right after Play; with none, only 1.5 s.
+			AnimatorClipInfo[] clipInfo = m_DashingAnimator.GetCurrentAnimatorClipInfo(0);
+			Invoke("FinishPresenting", (clipInfo.Length > 0 ? clipInfo[0].clip.length : 0f) + 1.5f);
 		}
 
 		public void FinishPresenting()
