@@ -98,6 +98,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
 			// Random.Range with ints excludes the max, hence the +1. With 3..5 the result is 3, 4
 			// or 5.
 			m_AmountOfSpins = UnityEngine.Random.Range (m_MinAmountOfSpins,m_MaxAmountOfSpins+1);
+			// Three losing types, each shown at most twice, leave room for at most six fakes.
+			m_AmountOfSpins = Mathf.Min (m_AmountOfSpins, 3 + 3 * 2);
 			SetDisplayTarget ();			
 		}
 		public void ResetPopOut()
