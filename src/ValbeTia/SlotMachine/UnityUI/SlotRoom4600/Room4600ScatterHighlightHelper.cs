@@ -21,6 +21,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
 		[SerializeField]
 		private Animator Background2Reference;
 		public int MultiplyAmount = 10;
+		private static int s_BackgroundAnimFrame = -1;
 
 		private void Awake()
 		{
@@ -48,8 +49,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
 			m_TextComponent.text = nextResult.ToString ();
 		}
 		/// <summary>
-		/// The non-matching helpers reset the shared background to Idle and hide their own
-		/// highlight.
+		/// The non-matching helpers reset the shared background to Idle, unless the matching
+		/// helper started it this frame, and hide their own highlight.
 		/// </summary>
 		public void Present( int _NumberOfScatter)
 		{
@@ -57,8 +58,11 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
 				m_HighLightGameObject.SetActive (true);
 				m_HighlightAnimator.Play (0);
 				Background2Reference.Play ("Anim");
+				s_BackgroundAnimFrame = Time.frameCount;
 			} else {
-				Background2Reference.Play ("Idle");
+				if (s_BackgroundAnimFrame != Time.frameCount) {
+					Background2Reference.Play ("Idle");
+				}
 				m_HighLightGameObject.SetActive (false);
 			}
 		}
