@@ -204,7 +204,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6200
 				targetProgress = maxGrowth;
 			}
 
-			return transform.position + pivotOriginOffset * (targetProgress * growthScaleFactor) * transform.lossyScale.x;
+			return transform.position + pivotOriginOffset * (defaultScaleFactor + (targetProgress * growthScaleFactor)) * transform.lossyScale.x;
 		}
 
 		/// <summary>
