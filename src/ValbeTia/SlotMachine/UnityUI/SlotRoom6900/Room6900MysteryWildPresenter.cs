@@ -288,6 +288,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6900 {
 
         private void DoRevealResult(SubFeatureReactionProperties reactionProperties) {
             if(reactionProperties == null) {
+                SetRevealResultComplete();
                 return;
             }
             stateReporter.TriggerEventWithKey("DoRevealResult");
