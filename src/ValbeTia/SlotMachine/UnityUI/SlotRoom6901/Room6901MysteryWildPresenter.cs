@@ -176,8 +176,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6901
             else
             {
                 // The reaction is chosen by the current featureType. If nothing matches,
-                // DoRevealResult does nothing, but pickTriggered is still reset so the next spin
-                // starts from the first pass.
+                // DoRevealResult only clears the feature and reports completion, and pickTriggered
+                // is still reset so the next spin starts from the first pass.
                 var reactionProp = subFeatureReactionPropertieses.Find(x =>
                     x.subFeatureData == slotController.SlotDataHandler.GetSubFeatureDataClone.featureType);
 
@@ -319,6 +319,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6901
         {
             if (reactionProperties == null)
             {
+                SetRevealResultComplete();
                 return;
             }
 
