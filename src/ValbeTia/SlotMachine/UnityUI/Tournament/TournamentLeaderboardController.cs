@@ -78,6 +78,10 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
         /// The nodes that are already generated
         /// </summary>
         private List<ContentSectionItem> generatedNodes;
+        /// <summary>
+        /// The profile picture URL last applied to each row
+        /// </summary>
+        private Dictionary<ContentSectionItem, string> nodeProfileUrls = new Dictionary<ContentSectionItem, string>();
         private RectTransformContainerHelper containerHelper;
         private LeanTweenMotionHelper containerMovementHelper;
         private SlotMachineController slotMachineController;
@@ -104,7 +108,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
             this.maxParticipantCount = maxParticipantCount;
 
             // The list has to exist before GenerateNodes, because ClearGeneratedNodes walks it.
-            generatedNodes = new List<ContentSectionItem>();
+            if (generatedNodes == null)
+                generatedNodes = new List<ContentSectionItem>();
             objectPool.Setup();
             profilePicDownloadHandler.Setup(profilePictureBaseUrl, this);
             GenerateNodes(displayDatas);
@@ -849,6 +854,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
             targetItem.SetProperties(keyProperties.nodeRankNumberKey, targetData.RankNumber.ToString());
 
             // Profile Picture is processed in Texture mode
+            nodeProfileUrls[targetItem] = targetData.ProfilePicUrl;
             var profileTex = profilePicDownloadHandler.GetProfilePic(targetData.ProfilePicUrl);
             // While the picture is missing the default is shown. The cache key and the URL are
             // both the relative picture URL, and the base URL is added in front of it.
@@ -931,9 +937,10 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 
             for (int i = 0; i < generatedNodes.Count; i++)
             {
-                // Compares the data's own URL with the key, not each row's. The first row
-                // therefore gets the texture whenever they match.
-                if (displayData.ProfilePicUrl == key)
+                // Compares each row's current URL with the key, so the matching row gets the
+                // texture.
+                string rowUrl;
+                if (nodeProfileUrls.TryGetValue(generatedNodes[i], out rowUrl) && rowUrl == key)
                 {
                     generatedNodes[i].SetProperties(keyProperties.NodeProfilePicKey, texture);
                     break;
