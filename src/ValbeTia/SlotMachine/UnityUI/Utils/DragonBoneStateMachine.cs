@@ -260,6 +260,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
 			{
 				widthroadMode = true;
 				
+				if (this.animationQueues.Count == 0)
+				{
+					this.animationQueues.Add(new AnimationQueueItem(this.dragonBoneComponent.animation.animations[targetKey], 0));
+				}
+				
 				// Keeps only the head item so that the timer still removes it correctly when it
 				// fires.
 				for (int i = this.animationQueues.Count - 1; i >= 1; i--)
