@@ -64,7 +64,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
         {
             string[] temSplitFormat = format.Split(':');
 
-            actionPropertieses[int.Parse(temSplitFormat[0])].duration = float.Parse(temSplitFormat[1]);
+            actionPropertieses[int.Parse(temSplitFormat[0])].duration = float.Parse(temSplitFormat[1], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private void DoAction(int index)
