@@ -128,7 +128,10 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
 
 		public void ReportCurrentObjectPosition ()
 		{
-			objectPositionReporter.Invoke (eventObjects[indexTracker].transform.position);
+			if (indexTracker < eventObjects.Length)
+			{
+				objectPositionReporter.Invoke (eventObjects[indexTracker].transform.position);
+			}
 		}
 
 		public void ReportPreviousObjectPosition ()
