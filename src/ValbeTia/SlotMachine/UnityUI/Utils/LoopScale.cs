@@ -41,10 +41,16 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             }
 
             StartIteration(true);
+        }
 
-            // Started only in Awake, so disabling and re-enabling the object does not restart the
-            // delay.
-            StartCoroutine(ExecuteStart());
+        private void OnEnable()
+        {
+            // Started on each enable until the delay has elapsed, since disabling the object
+            // stops the coroutine.
+            if (!started && targetTransform != null)
+            {
+                StartCoroutine(ExecuteStart());
+            }
         }
 
 
