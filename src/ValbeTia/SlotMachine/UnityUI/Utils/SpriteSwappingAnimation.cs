@@ -148,8 +148,14 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
 
         private void TriggerAnimation(AnimationProperties targetAnimation, Action finishedCallback=null)
         {
-            // Set before the null check, so an unknown key also clears the current animation while
-            // the playing flag stays as it was.
+            // Checked before it is set, so an unknown key leaves the current animation and the
+            // playing flag as they were.
+            if (targetAnimation == null)
+            {
+                Debug.LogError(gameObject + " trying to play animation that is not existed");
+                return;
+            }
+
             currentAnimation = targetAnimation;
 
             if (playing)
@@ -158,12 +164,6 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             }
 
             animationPlayFinishedOneOffCallback = finishedCallback;
-    
-            if (currentAnimation == null)
-            {
-                Debug.LogError(gameObject + " trying to play animation that is not existed");
-                return;
-            }
 
             animationExecuteIndex = 0;
             iterationStartTime = Time.time;
@@ -284,8 +284,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
                         {
                             // The one-off callback is cleared before the shared event fires, so it
                             // cannot run again when a later animation finishes.
-                            animationPlayFinishedOneOffCallback();
+                            var finishedCallback = animationPlayFinishedOneOffCallback;
                             animationPlayFinishedOneOffCallback = null;
+                            finishedCallback();
                         }
 
                         if (onAnimationPlayFinished != null)
