@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.Utils.UI;
@@ -100,9 +101,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
                 return Vector3.zero;
             }
 
-            // float.Parse uses the current culture and throws on text it cannot read, such as a
+            // float.Parse uses the invariant culture and throws on text it cannot read, such as a
             // trailing "f".
-            return new Vector3(float.Parse(components[0]), float.Parse(components[1]), float.Parse(components[2]));
+            return new Vector3(float.Parse(components[0], CultureInfo.InvariantCulture), float.Parse(components[1], CultureInfo.InvariantCulture), float.Parse(components[2], CultureInfo.InvariantCulture));
         }
 
         void TransformMoveHandling(HelperProperties.Properties[] propertieses)
@@ -121,11 +122,13 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             transitionComponent.ModifyTransformMove(ParseVector3(propertieses[0].value), ParseVector3(propertieses[1].value));
         }
 
+        [System.Serializable]
         public class HelperProperties
         {
             public UITransitionHandler.TransitionType transitionType;
             public Properties[] propertieses;
 
+            [System.Serializable]
             public class Properties
             {
                 public string key;
