@@ -12,6 +12,11 @@ namespace ValbeTia.SlotMachine.UnityUI
             MovingStickyWildPresenter.s_SpinningEvent += this.OnReachedSignal;
         }
 
+        private void OnDestroy()
+        {
+            MovingStickyWildPresenter.s_SpinningEvent -= this.OnReachedSignal;
+        }
+
         void OnReachedSignal (int SymbolID, int ReelNumber, int Position)
         {
             // Shows the overlay whatever symbol, reel or position is signalled.
