@@ -27,12 +27,12 @@ namespace ValbeTia.Util
 		}
 
 		/// <summary>
-		/// The hash is still based on the instance, so two equal items can hash differently inside
+		/// The hash is based on code, so equal items hash the same inside
 		/// hash-based collections.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return code == null ? 0 : code.GetHashCode();
 		}
 	}
 }
