@@ -23,9 +23,10 @@ namespace ValbeTia.Utils
         #region constructors
         public AssetBundleManager()
         {
-            // Creating a new manager resets the static dictionary, so bundles loaded through any
-            // earlier instance are forgotten without being unloaded.
-            loadedAssetBundleRefDictionary = new Dictionary<string, AssetBundleRef>();
+            // Creating a new manager keeps the static dictionary, so bundles loaded through any
+            // earlier instance stay tracked.
+            if (loadedAssetBundleRefDictionary == null)
+                loadedAssetBundleRefDictionary = new Dictionary<string, AssetBundleRef>();
         }
         #endregion
 
@@ -149,9 +150,10 @@ namespace ValbeTia.Utils
             AssetBundleRef assetBundleRef;
             if (loadedAssetBundleRefDictionary.TryGetValue(assetBundleKey, out assetBundleRef))
             {
-                // Throws if the stored bundle is already null; the parameterless overload checks
-                // for that.
-                assetBundleRef.assetBundle.Unload(isUnloadAllObjects);
+                // Skips the unload call if the stored bundle is already null, as the parameterless
+                // overload does.
+                if (assetBundleRef.assetBundle != null)
+                    assetBundleRef.assetBundle.Unload(isUnloadAllObjects);
                 assetBundleRef.assetBundle = null;
                 loadedAssetBundleRefDictionary.Remove(assetBundleKey);
             }
