@@ -45,7 +45,8 @@ namespace ValbeTia.Utils
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     Debug.Log(www.error);
-                    yield return null;
+                    completedCallback(www);
+                    yield break;
                 }
 
                 // Keeps only this version in the cache for the URL, so older bundle versions do
