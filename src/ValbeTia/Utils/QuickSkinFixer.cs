@@ -25,8 +25,9 @@ namespace ValbeTia.Utils{
 			}else{
 				// This fallback reads the animator left over from an earlier call on this
 				// component.
-				clipId = animator.Library.clips[animator.DefaultClipId].frames[0].spriteId;
 				Debug.LogError("Sprite name not found : "+ defaultSpriteName);
+				if(animator==null) return;
+				clipId = animator.Library.clips[animator.DefaultClipId].frames[0].spriteId;
 			}
 			SymbolManager[] symbolManagers = FindObjectsOfType<SymbolManager>();
 			foreach (SymbolManager manager in symbolManagers)
