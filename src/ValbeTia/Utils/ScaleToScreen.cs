@@ -36,6 +36,14 @@ namespace ValbeTia.Utils
                 currentSlotMachine.onScreenChanged += Resize;
             }
         }
+
+        void OnDestroy()
+        {
+            if (currentSlotMachine != null)
+            {
+                currentSlotMachine.onScreenChanged -= Resize;
+            }
+        }
         #endregion
 
         #region Methods
