@@ -333,20 +333,21 @@ namespace ValbeTia.Utils.UI
             if (transiting)
             {
                 // Applies the exact end value before completing so that the final state lands on 0
-                // or 1. A zero duration divides by zero here.
+                // or 1.
                 if (remainingTime <= 0)
                 {
                     remainingTime = 0;
-                    // Elapsed over duration when moving forward, remaining over duration when
-                    // moving back. For example, with duration 1 and 0.25 remaining, forward
-                    // progress is 0.75.
-                    transitionExecutor.ApplyProgress(curve.Evaluate((foward ? transitionDuration - remainingTime : remainingTime) / transitionDuration));
+                    // With no time remaining, progress is 1 when moving forward and 0 when
+                    // moving back.
+                    transitionExecutor.ApplyProgress(curve.Evaluate(foward ? 1 : 0));
 
                     if(loop)
                     {
                         // Looping reverses direction each time and drops the callback, so a loop
                         // never completes.
-                        StartTransit(!foward);
+                        completedCallBack = null;
+                        foward = !foward;
+                        remainingTime = transitionDuration - Time.fixedDeltaTime;
                     }
                     else
                     {
