@@ -287,6 +287,8 @@ namespace ValbeTia.Utils
             // With the holder destroyed first, SetColor finds no line to copy from, so every
             // regenerated part takes defaultColor unless another active object named WinLines
             // exists.
+            if (linesHolder == null)
+                linesHolder = GameObject.Find(lineHolderName);
             DestroyImmediate(linesHolder);
             linesHolder = null;
             GenerateLine();
@@ -469,7 +471,8 @@ namespace ValbeTia.Utils
             {
                 for (int i = 0; i < lineNumber_Left.Length; i++)
                 {
-                    lineNumber_Left[i].GetComponent<Animator>().Play("Idle");
+                    if (lineNumber_Left[i] != null)
+                        lineNumber_Left[i].GetComponent<Animator>().Play("Idle");
                 }
             }
 
@@ -477,7 +480,8 @@ namespace ValbeTia.Utils
             {
                 for (int i = 0; i < lineNumber_Right.Length; i++)
                 {
-                    lineNumber_Right[i].GetComponent<Animator>().Play("Idle");
+                    if (lineNumber_Right[i] != null)
+                        lineNumber_Right[i].GetComponent<Animator>().Play("Idle");
                 }
             }
         }
