@@ -17,8 +17,8 @@ namespace WelroRio
         public UnityEvent OnViewOpened = new UnityEvent();
         public UnityEvent OnViewClosing = new UnityEvent();
         /// <summary>
-        /// Static registry shared by every view; entries are added in Awake and never removed, so
-        /// destroyed views stay listed.
+        /// Static registry shared by every view; entries are added in Awake and removed in
+        /// OnDestroy.
         /// </summary>
         public UnityEvent OnViewClosed = new UnityEvent();
 
@@ -57,7 +57,14 @@ namespace WelroRio
         protected virtual void Start() { }
         protected virtual void Update() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
+        protected virtual void OnDestroy()
+        {
+            List<BaseTournamentViewPrototype> _viewsList;
+            if (activeViewDict.TryGetValue(trackableType, out _viewsList))
+            {
+                _viewsList.RemoveAll(_view => _view == this);
+            }
+        }
         /// <summary>
         /// Default show is instant and calls back at once; overrides that animate must call
         /// _onComplete or the view stays mid-transition and refuses later show and hide calls.
