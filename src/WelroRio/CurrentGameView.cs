@@ -140,6 +140,8 @@ namespace WelroRio {
 
         private bool hasListenDownloadEvent = false;
 
+        private bool hasStarted = false;
+
         private Button btnThumbnail;
 
         #endregion
@@ -213,6 +215,17 @@ namespace WelroRio {
             scrollSnap._scroll_rect.horizontal = false;
             imgDownloadProgressFiller.fillAmount = 1;
 
+            hasStarted = true;
+            OnEnable();
+        }
+
+        /// <summary>
+        /// Registers again on each enable what OnDisable removes. The first time runs from Start,
+        /// once the tournament manager has made its dispatcher.
+        /// </summary>
+        private void OnEnable() {
+            if (!hasStarted) return;
+
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.localeChanged, OnLocaleChanged);
 
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedCurrentSession, OnReceiveCurrentSessionData);
@@ -237,6 +250,7 @@ namespace WelroRio {
                 TournamentGameManager.mStreamedContentManager.RemoveDownloadStartListener(RequestAssetType.scene, OnDownloadStart);
                 TournamentGameManager.mStreamedContentManager.RemoveDownloadCompleteListener(RequestAssetType.scene, OnDownloadComplete);
                 TournamentGameManager.mStreamedContentManager.RemoveDownloadAbortListener(RequestAssetType.scene, OnDownloadAbort);
+                hasListenDownloadEvent = false;
             }
 
             TournamentGameManager.mTournamentEventDispatcherHandler.RemoveEventListener(TournamentEventType.localeChanged, OnLocaleChanged);
@@ -256,8 +270,8 @@ namespace WelroRio {
         #region On Event Dispatcher Callback
 
         private void OnReceiveCurrentSessionData() {
-            // Download listeners are added once, on the first session data. OnDisable removes them
-            // only if this flag is set.
+            // Download listeners are added on the first session data after each enable. OnDisable
+            // removes them only if this flag is set, and clears it.
             if (!hasListenDownloadEvent) {
                 hasListenDownloadEvent = true;
                 TournamentGameManager.mStreamedContentManager.AddDownloadStartListener(RequestAssetType.scene, OnDownloadStart);
@@ -269,6 +283,7 @@ namespace WelroRio {
             // unchanged. Only the first session in the array is used.
             if (Singleton<TournamentGameManager>.Instance.resolvedCurrentSessionData == null) return;
             if (Singleton<TournamentGameManager>.Instance.resolvedCurrentSessionData.tournamentSessionArr == null) return;
+            if (Singleton<TournamentGameManager>.Instance.resolvedCurrentSessionData.tournamentSessionArr.Length == 0) return;
             if (Singleton<TournamentGameManager>.Instance.resolvedCurrentSessionData.tournamentSessionArr[0].tournamentData == null) return;
 
             UpdateData(Singleton<TournamentGameManager>.Instance.resolvedCurrentSessionData.tournamentSessionArr[0].tournamentData);
@@ -427,7 +442,7 @@ namespace WelroRio {
             }
 
             // Detect if new session
-            if (_tournamentData != null && (this._tournamentData.SessionId != tRoom.SessionId && this._tournamentData.RoomId != tRoom.RoomId)) {
+            if (_tournamentData != null && (this._tournamentData.SessionId != tRoom.SessionId || this._tournamentData.RoomId != tRoom.RoomId)) {
                 for (int i = 0; i < playerRankArray.Count; i++) {
                     playerRankArray[i].Hide();
                 }
@@ -729,9 +744,8 @@ namespace WelroRio {
                 TimeSpan t = TimeSpan.FromSeconds(remainingSec);
                 string remainingTimeString = string.Empty;
 
-                // Days are not shown, so anything from 24 hours up shows only the remainder past
-                // whole days.
-                remainingTimeString = string.Format("{0}:{1}:{2}", Mathf.Clamp(t.Hours, 0, 24).ToString("00"), Mathf.Clamp(t.Minutes, 0, 60).ToString("00"), Mathf.Clamp(t.Seconds, 0, 60).ToString("00"));
+                // The hours field holds the total hours, so days are counted in it.
+                remainingTimeString = string.Format("{0}:{1}:{2}", Mathf.Max((int)t.TotalHours, 0).ToString("00"), Mathf.Clamp(t.Minutes, 0, 60).ToString("00"), Mathf.Clamp(t.Seconds, 0, 60).ToString("00"));
 
                 //Response invoke
                 _onUpdateTimer.Invoke(remainingTimeString);
