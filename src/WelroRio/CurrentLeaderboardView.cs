@@ -58,6 +58,7 @@ namespace WelroRio
         private LeaderboardData _leaderboardData;
 
         private RectTransform _playerListParent;
+        private bool hasStarted = false;
 
         protected override void Awake()
         {
@@ -96,18 +97,29 @@ namespace WelroRio
             // Dragging between pages is turned off, so the page is only changed through ChangePage
             // in OnCustomShowView.
             scrollSnap._scroll_rect.horizontal = false;
+            hasStarted = true;
+            OnEnable();
+		}
+
+        /// <summary>
+        /// Registers again on each enable what OnDisable removes. The first time runs from Start,
+        /// once the tournament manager has made its dispatcher.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (!hasStarted) return;
+
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.localeChanged, OnLocaleChanged);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedLeaderboard, OnReceiveCurrentLeaderboardData);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.newSession, OnNewSession);
             // Loads the spin-left format string now, because the event only fires on later locale
             // changes.
             OnLocaleChanged();
-		}
+        }
         #region override
 
 	    /// <summary>
-	    /// Listeners are removed on disable but only registered in Start. Re-enabling the object
-	    /// does not subscribe them again.
+	    /// Removes the listeners that OnEnable registers.
 	    /// </summary>
 	    protected override void OnDisable()
 	    {
@@ -238,10 +250,9 @@ namespace WelroRio
                 return;
             }
             
-            // The room data is replaced only when both the session id and the room id differ. A
-            // change in just one of them keeps the old data.
+            // The room data is replaced when either the session id or the room id differs.
             if(_tournamentData == null || 
-               (_tournamentData.SessionId != _filteredRoomData.SessionId && 
+               (_tournamentData.SessionId != _filteredRoomData.SessionId || 
                 _tournamentData.RoomId != _filteredRoomData.RoomId))
             {
                 _tournamentData = _filteredRoomData;
@@ -341,10 +352,9 @@ namespace WelroRio
                 TimeSpan timeSpan = TimeSpan.FromSeconds(remainingSec);
                 string result = string.Empty;
 
-                // The days part is dropped, so anything of 24 hours or more wraps around the hours
-                // field.
+                // The hours field holds the total hours, so days are counted in it.
                 result = string.Format(  "{0}:{1}:{2}",
-                                        Mathf.Clamp(timeSpan.Hours, 0, 24).ToString("00"),
+                                        Mathf.Max((int)timeSpan.TotalHours, 0).ToString("00"),
                                         Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"),
                                         Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00"));
                 
