@@ -256,7 +256,7 @@ namespace BriveMex.Game
 
 			if (txtPercentage != null)
 			{
-				txtPercentage.text = Math.Floor(imgFill.fillAmount * 100f) + "%";
+				txtPercentage.text = Math.Floor(Mathf.Clamp01((float)showProgress / (float)_goal) * 100f) + "%";
 			}
 		}
 
