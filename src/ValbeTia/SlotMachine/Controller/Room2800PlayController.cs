@@ -15,7 +15,7 @@ namespace ValbeTia.SlotMachine.Controller
 		}
 
 		/// <summary>
-		/// With a holder, the coroutine is only created here; otherwise each option slides to a
+		/// With a holder, a new move coroutine is started here; otherwise each option slides to a
 		/// stacked position above the button or back to 0.
 		/// </summary>
 		protected override void ToggleAutoSpinSelection()
@@ -27,10 +27,13 @@ namespace ValbeTia.SlotMachine.Controller
 				if (autoSpinCo == null) 
 				{
 					autoSpinCo = AutoSpinMoveHolder (isOptionOpened);
+					StartCoroutine (autoSpinCo);
 				} 
 				else 
 				{
 					StopCoroutine (autoSpinCo);
+					autoSpinCo = AutoSpinMoveHolder (isOptionOpened);
+					StartCoroutine (autoSpinCo);
 				}
 			} 
 			else 

@@ -20,10 +20,13 @@ namespace ValbeTia.SlotMachine.Controller
 				if (autoSpinCo == null)
 				{
 					autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+					StartCoroutine(autoSpinCo);
 				}
 				else
 				{
 					StopCoroutine(autoSpinCo);
+					autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+					StartCoroutine(autoSpinCo);
 				}
 			}
 			else
