@@ -30,44 +30,29 @@ namespace ValbeTia.SlotMachine.Controller
             base.OnEnable ();
             // Both spin buttons drive the same handler, so pressing either one shows the pressed
             // art on both.
-            spinBtn.OnDown += delegate {
-                SpinButtonDown(true);
-            };
+            spinBtn.OnDown += OnSpinDown;
 			
-            spinBtn1.OnDown += delegate {
-                SpinButtonDown(true);
-            };
+            spinBtn1.OnDown += OnSpinDown;
 
-            spinBtn.OnUp += delegate {
-                SpinButtonDown(false);
-            };
+            spinBtn.OnUp += OnSpinUp;
 
-            spinBtn1.OnUp += delegate {
-                SpinButtonDown(false);
-            };
+            spinBtn1.OnUp += OnSpinUp;
         }
 
         protected override void OnDisable ()
         {
             base.OnDisable ();
-            // Each anonymous delegate here is a new instance, so these removals do not match the
-            // handlers added in OnEnable.
-            spinBtn.OnDown -= delegate {
-                SpinButtonDown(true);
-            };
+            spinBtn.OnDown -= OnSpinDown;
 
-			spinBtn1.OnDown -= delegate {
-				SpinButtonDown(true);
-			};
+			spinBtn1.OnDown -= OnSpinDown;
 			
-            spinBtn.OnUp -= delegate {
-                SpinButtonDown(false);
-            };
+            spinBtn.OnUp -= OnSpinUp;
 
-            spinBtn1.OnUp -= delegate {
-                SpinButtonDown(false);
-            };
+            spinBtn1.OnUp -= OnSpinUp;
         }
+
+        private void OnSpinDown() { SpinButtonDown(true); }
+        private void OnSpinUp() { SpinButtonDown(false); }
 		
 		/// <summary>
 		/// Index 1 of the locale sprite list is the spin button and index 5 its text. Pressed art
