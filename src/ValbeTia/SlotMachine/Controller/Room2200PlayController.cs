@@ -24,126 +24,55 @@ namespace ValbeTia.SlotMachine.Controller
             // added.
             base.OnEnable();
             // Each button shows its "_down" art on press and its normal art on release.
-            startUiButton.OnDown += () =>
-            {
-                SpinButtonDown(true);
-            };
-            stopUiButton.OnDown += () =>
-            {
-                StopButtonDown(true);
-            };
-            maxBetUiButton.OnDown += () =>
-            {
-                MaxBetButtonDown(true);
-            };
-            startAutoUiButton.OnDown += () =>
-            {
-                StartAutoButtonDown(true);
-            };
-            stopAutoUiButton.OnDown += () =>
-            {
-                StopAutoButtonDown(true);
-            };
-            addBetUiButton.OnDown += () =>
-            {
-                ChangeBetButton(true, true);
-            };
-            minusBetUiButton.OnDown += () =>
-            {
-                ChangeBetButton(true, false);
-            };
-            startUiButton.OnUp += () =>
-            {
-                SpinButtonDown(false);
-            };
-            stopUiButton.OnUp += () =>
-            {
-                StopButtonDown(false);
-            };
-            maxBetUiButton.OnUp += () =>
-            {
-                MaxBetButtonDown(false);
-            };
-            startAutoUiButton.OnUp += () =>
-            {
-                StartAutoButtonDown(false);
-            };
-            stopAutoUiButton.OnUp += () =>
-            {
-                StopAutoButtonDown(false);
-            };
-            addBetUiButton.OnUp += () =>
-            {
-                ChangeBetButton(false, true);
-            };
-            minusBetUiButton.OnUp += () =>
-            {
-                ChangeBetButton(false, false);
-            };
+            startUiButton.OnDown += OnSpinDown;
+            stopUiButton.OnDown += OnStopDown;
+            maxBetUiButton.OnDown += OnMaxBetDown;
+            startAutoUiButton.OnDown += OnStartAutoDown;
+            stopAutoUiButton.OnDown += OnStopAutoDown;
+            addBetUiButton.OnDown += OnAddBetDown;
+            minusBetUiButton.OnDown += OnMinusBetDown;
+            startUiButton.OnUp += OnSpinUp;
+            stopUiButton.OnUp += OnStopUp;
+            maxBetUiButton.OnUp += OnMaxBetUp;
+            startAutoUiButton.OnUp += OnStartAutoUp;
+            stopAutoUiButton.OnUp += OnStopAutoUp;
+            addBetUiButton.OnUp += OnAddBetUp;
+            minusBetUiButton.OnUp += OnMinusBetUp;
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
-            // A new lambda is built for each removal, so it does not match the one added in
-            // OnEnable.
-            startUiButton.OnDown -= () =>
-            {
-                SpinButtonDown(true);
-            };
-            stopUiButton.OnDown -= () =>
-            {
-                StopButtonDown(true);
-            };
-            maxBetUiButton.OnDown -= () =>
-            {
-                MaxBetButtonDown(true);
-            };
-            startAutoUiButton.OnDown -= () =>
-            {
-                StartAutoButtonDown(true);
-            };
-            stopAutoUiButton.OnDown -= () =>
-            {
-                StopAutoButtonDown(true);
-            };
-            addBetUiButton.OnDown -= () =>
-            {
-                ChangeBetButton(true, true);
-            };
-            minusBetUiButton.OnDown -= () =>
-            {
-                ChangeBetButton(true, false);
-            };
-            startUiButton.OnUp -= () =>
-            {
-                SpinButtonDown(false);
-            };
-            stopUiButton.OnUp -= () =>
-            {
-                StopButtonDown(false);
-            };
-            maxBetUiButton.OnUp -= () =>
-            {
-                MaxBetButtonDown(false);
-            };
-            startAutoUiButton.OnUp -= () =>
-            {
-                StartAutoButtonDown(false);
-            };
-            stopAutoUiButton.OnUp -= () =>
-            {
-                StopAutoButtonDown(false);
-            };
-            addBetUiButton.OnUp -= () =>
-            {
-                ChangeBetButton(false, true);
-            };
-            minusBetUiButton.OnUp -= () =>
-            {
-                ChangeBetButton(false, false);
-            };
+            startUiButton.OnDown -= OnSpinDown;
+            stopUiButton.OnDown -= OnStopDown;
+            maxBetUiButton.OnDown -= OnMaxBetDown;
+            startAutoUiButton.OnDown -= OnStartAutoDown;
+            stopAutoUiButton.OnDown -= OnStopAutoDown;
+            addBetUiButton.OnDown -= OnAddBetDown;
+            minusBetUiButton.OnDown -= OnMinusBetDown;
+            startUiButton.OnUp -= OnSpinUp;
+            stopUiButton.OnUp -= OnStopUp;
+            maxBetUiButton.OnUp -= OnMaxBetUp;
+            startAutoUiButton.OnUp -= OnStartAutoUp;
+            stopAutoUiButton.OnUp -= OnStopAutoUp;
+            addBetUiButton.OnUp -= OnAddBetUp;
+            minusBetUiButton.OnUp -= OnMinusBetUp;
         }
+
+        private void OnSpinDown() { SpinButtonDown(true); }
+        private void OnStopDown() { StopButtonDown(true); }
+        private void OnMaxBetDown() { MaxBetButtonDown(true); }
+        private void OnStartAutoDown() { StartAutoButtonDown(true); }
+        private void OnStopAutoDown() { StopAutoButtonDown(true); }
+        private void OnAddBetDown() { ChangeBetButton(true, true); }
+        private void OnMinusBetDown() { ChangeBetButton(true, false); }
+        private void OnSpinUp() { SpinButtonDown(false); }
+        private void OnStopUp() { StopButtonDown(false); }
+        private void OnMaxBetUp() { MaxBetButtonDown(false); }
+        private void OnStartAutoUp() { StartAutoButtonDown(false); }
+        private void OnStopAutoUp() { StopAutoButtonDown(false); }
+        private void OnAddBetUp() { ChangeBetButton(false, true); }
+        private void OnMinusBetUp() { ChangeBetButton(false, false); }
 
         /// <summary>
         /// Opens or closes the auto-spin options, either by moving their holder or by tweening each
@@ -158,13 +87,16 @@ namespace ValbeTia.SlotMachine.Controller
 
                 if (autoSpinCo == null)
                 {
-                    // The first call only stores the coroutine and does not start it; a later call
-                    // stops that stored coroutine.
+                    // The coroutine is stored and started here; a later call stops the running one
+                    // and starts a new one for the current state.
                     autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    this.StartCoroutine(autoSpinCo);
                 }
                 else
                 {
                     this.StopCoroutine(autoSpinCo);
+                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+                    this.StartCoroutine(autoSpinCo);
                 }
 
 
