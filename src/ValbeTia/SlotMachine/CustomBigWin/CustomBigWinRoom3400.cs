@@ -147,11 +147,15 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
                 LeanTween.delayedCall(this.gameObject, coinCounterDelay, () =>
                 {
-                    // Runs without the null check used above, so a missing GameAudioManager throws
-                    // here.
-                    audioManager.PlayCoinSfx(coinSfx, audioManager.asCoinSfx);
+                    if (audioManager != null)
+                    {
+                        audioManager.PlayCoinSfx(coinSfx, audioManager.asCoinSfx);
+                    }
                     BigWinTextAnimation(targetValue, initialValue);
-                    audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    if (audioManager != null)
+                    {
+                        audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    }
                 });
 
                 // Scheduled from the same point as the count, so buttonShowDelay is measured from
@@ -293,8 +297,11 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         /// </summary>
         void HideBigWinContent()
         {
-            audioManager.FadeOutBigWinSfx();
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            if (audioManager != null)
+            {
+                audioManager.FadeOutBigWinSfx();
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            }
             LeanTween.delayedCall(gameObject, 1.5f, () =>
             {
                 StopBigWinAnimation();

@@ -164,9 +164,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 LeanTween.delayedCall(this.gameObject, coinCounterDelay, () =>
                 {
                     BigWinTextAnimation(targetValue, initialValue);
-                    // Not null checked, unlike the entry sound, so a missing GameAudioManager
-                    // throws here.
-                    audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    if (audioManager != null)
+                    {
+                        audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                    }
                 });
                 LeanTween.delayedCall(this.gameObject, (coinCounterDelay + buttonShowDelay), () =>
                 {
@@ -296,8 +297,11 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         /// </summary>
         void HideBigWinContent()
         {
-            audioManager.FadeOutBigWinSfx();
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            if (audioManager != null)
+            {
+                audioManager.FadeOutBigWinSfx();
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            }
             // DoWinning is raised here right away and again inside the delayed step, so listeners
             // get it twice for one banner.
             SlotMachineEvent.DoWinning(spinManager.slotdata);

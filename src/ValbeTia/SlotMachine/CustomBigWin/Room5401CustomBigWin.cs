@@ -29,7 +29,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             StopParticle();
             BigWinTextAnimation(targetValue, initialValue);
 
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+            if (audioManager != null)
+            {
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+            }
             // The button appears after the coin-counter delay plus the button delay; this timing
             // does not depend on the tween duration.
             LeanTween.delayedCall(gameObject, coinCounterDelay + buttonShowDelay, ShowBigWinButton);

@@ -25,7 +25,10 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             StopParticle();
             BigWinTextAnimation(targetValue, initialValue);
 
-            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+            if (audioManager != null)
+            {
+                audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+            }
 
             // The collect button appears after coinCounterDelay plus buttonShowDelay, whatever the
             // count duration.
