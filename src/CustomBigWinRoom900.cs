@@ -37,6 +37,7 @@ public class CustomBigWinRoom900 : BaseBigWin
     private float firstAnimateTime = 0.5f;
     private float secondAnimateTime = 0.5f;
     private float delayHideBigWinTime = 2.5f;
+    private float sfxVolumeBeforeBigWin = 1f;
 
     protected override void Awake()
     {
@@ -112,16 +113,17 @@ public class CustomBigWinRoom900 : BaseBigWin
     private void PlayBigWinSound()
     {
         AudioClip au = bigWinSfx;
-        // Drops SFX volume to 30% of its current value; the completion callback sets it to 1, not
-        // back to the earlier value.
-        SoundManager.SetVolumeSFX(SoundManager.GetVolumeSFX() * 0.3f);
+        // Drops SFX volume to 30% of its current value; the completion callback restores the
+        // earlier value.
+        sfxVolumeBeforeBigWin = SoundManager.GetVolumeSFX();
+        SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin * 0.3f);
         SoundManager.StopMusic();
         SoundManager.Play(au, true, ResumeVolumneAfterBigWin);
     }
 
     private void ResumeVolumneAfterBigWin()
     {
-        SoundManager.SetVolumeSFX(1f);
+        SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin);
     }
 
     private void PlayCoinLoop()
