@@ -64,8 +64,8 @@ public class Room2400JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
             audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
 
         // Stopping the count tween keeps its complete handler from running, so the later 6 s fade
-        // in that handler is skipped and only DoHideJackpot fades out. The total-win text is not
-        // updated on this path.
+        // in that handler is skipped and only DoHideJackpot updates the total-win text and fades
+        // out.
         LeanTween.cancel(jackpotWinAmountTween);
         closeButtonObject.SetActive(false);
         jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = finalJackpotWinAmount.ToString("###,###,###,##0");
@@ -78,6 +78,7 @@ public class Room2400JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
     {
         if (jackpotExitSfx != null)
             audioManager.PlaySfx(jackpotExitSfx);
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 

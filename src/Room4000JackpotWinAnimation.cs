@@ -163,6 +163,7 @@ public class Room4000JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         if (jackpotExitSfx != null)
             audioManager.PlaySfx(jackpotExitSfx);
 
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
     /// <summary>

@@ -75,6 +75,7 @@ namespace ValbeTia.SlotMachine {
                 audioManager.PlaySfx(jackpotExitSfx);
             }
 
+            SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
             FadeOutJackpot(onFinishAnimateAction);
         }
 
