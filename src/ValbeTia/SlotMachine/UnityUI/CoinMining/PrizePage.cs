@@ -15,6 +15,7 @@ namespace ValbeTia.SlotMachine.UnityUI.CoinMining {
 				return;
 			}
 			GetPrizesRequestData parameter = new GetPrizesRequestData();
+			parameter.Token = token;
 			SendCoinMiningRequest<GetPrizesResponseData>("GetPrizes", parameter, HandleOnGetPrizeRequestCompleted);
 		}
 

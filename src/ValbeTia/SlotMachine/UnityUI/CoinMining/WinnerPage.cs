@@ -24,6 +24,7 @@ namespace ValbeTia.SlotMachine.UnityUI.CoinMining {
 				return;
 			}
 			GetWinnersRequestData parameter = new GetWinnersRequestData();
+			parameter.Token = token;
 			SendCoinMiningRequest<GetWinnersResponseData>("GetWinners", parameter, HandleOnGetWinnersRequestCompleted);
 		}
 
