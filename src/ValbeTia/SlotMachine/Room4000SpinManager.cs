@@ -67,7 +67,7 @@ namespace ValbeTia.SlotMachine
                 float waitTime = 0f;
                 waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
 
-                if (currentSlotMachine is ISupportCustomAudioV2)
+                if (waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2)
                     ((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
 
                 if (waitTime > 0)

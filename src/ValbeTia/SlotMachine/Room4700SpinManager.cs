@@ -104,7 +104,7 @@ namespace ValbeTia.SlotMachine
                 // general win sound, e.g. 1.5 gives a 2.0 s hold.
                 waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
 
-                if (currentSlotMachine is ISupportCustomAudioV2)
+                if (waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2)
                 {
                     ((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
                 }

@@ -107,7 +107,7 @@ namespace ValbeTia.SlotMachine
 
 				float waitTime = 0f;
 				waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
-				if (currentSlotMachine as ValbeTia.SlotMachine.Sound.ISupportCustomAudioV2 != null)
+				if (waitTime > 0 && currentSlotMachine as ValbeTia.SlotMachine.Sound.ISupportCustomAudioV2 != null)
 				{
 					(currentSlotMachine as ValbeTia.SlotMachine.Sound.ISupportCustomAudioV2).GetCustomAudioV2().FiveOfAKindSfx();
 				}

@@ -84,10 +84,8 @@ namespace ValbeTia.SlotMachine
 
                 //on five
                 var customAudio = currentSlotMachine as ISupportCustomAudioV2;
-                if (customAudio != null)
+                if (waitTime > 0 && customAudio != null)
                 {
-                    // This sound is requested on every win; whether it is heard depends on the
-                    // custom audio, not on this check.
                     customAudio.GetCustomAudioV2().FiveOfAKindSfx();
                 }
 

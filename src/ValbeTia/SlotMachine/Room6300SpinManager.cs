@@ -90,7 +90,7 @@ namespace ValbeTia.SlotMachine
                 float waitTime = 0f;
 				waitTime = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
 
-                if (currentSlotMachine is ISupportCustomAudioV2)
+                if (waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2)
                 {
                     (currentSlotMachine as ISupportCustomAudioV2).GetCustomAudioV2().FiveOfAKindSfx();
                 }
