@@ -92,7 +92,8 @@ public class Room5800_WinLineGenerator : WinLineGenerator
         {
             for (int i = 0; i < lineNumber_Left.Length; i++)
             {
-                lineNumber_Left[i].GetComponent<Animator> ().Play ("Idle");
+                if (lineNumber_Left[i] != null)
+                    lineNumber_Left[i].GetComponent<Animator> ().Play ("Idle");
             }
         }
 
@@ -100,7 +101,8 @@ public class Room5800_WinLineGenerator : WinLineGenerator
         {
             for (int i = 0; i < lineNumber_Right.Length; i++)
             {
-                lineNumber_Right[i].GetComponent<Animator> ().Play ("Idle");
+                if (lineNumber_Right[i] != null)
+                    lineNumber_Right[i].GetComponent<Animator> ().Play ("Idle");
             }
         }
     }

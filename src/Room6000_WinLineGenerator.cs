@@ -85,7 +85,8 @@ public class Room6000_WinLineGenerator : WinLineGenerator
 
         for (int i = 0; i < lineNumber_All.Length; i++)
         {
-            lineNumber_All[i].GetComponent<Animator>().Play("Idle");
+            if (lineNumber_All[i] != null)
+                lineNumber_All[i].GetComponent<Animator>().Play("Idle");
         }
     }
 
