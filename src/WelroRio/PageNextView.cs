@@ -14,6 +14,7 @@ namespace WelroRio
 
 		private RectTransform _gamelistParent = default;
 		private UpcomingGameList[] _gamelistArray = default;
+		private bool _hasStarted = default;
 
 		#region Unity Callback Methods
 
@@ -27,6 +28,17 @@ namespace WelroRio
 		protected override void Start()
 		{
 			base.Start();
+			_hasStarted = true;
+			OnEnable();
+		}
+
+		/// <summary>
+		/// Registers again on each enable what OnDisable removes. The first time runs from Start,
+		/// once the tournament manager has made its dispatcher.
+		/// </summary>
+		private void OnEnable()
+		{
+			if (!_hasStarted) return;
 			TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedNextSession, OnReceiveNextSessionData);
 		}
 

@@ -17,6 +17,7 @@ namespace WelroRio
         [SerializeField] private CanvasRenderer crTopGlow = null, crBottomGlow = null;
         private RectTransform _gamelistParent = null;
         private PreviousGameList[] _gamelistArray = null;
+        private bool _hasStarted = false;
         #endregion
 
         protected override void Awake ()
@@ -30,6 +31,17 @@ namespace WelroRio
         protected override void Start ()
         {
             base.Start();
+            _hasStarted = true;
+            OnEnable();
+        }
+
+        /// <summary>
+        /// Registers again on each enable what OnDisable removes. The first time runs from Start,
+        /// once the tournament manager has made its dispatcher.
+        /// </summary>
+        private void OnEnable ()
+        {
+            if (!_hasStarted) return;
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedPreviousSession, OnReceivePreviousSessionData);
         }
 

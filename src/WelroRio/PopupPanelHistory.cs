@@ -21,6 +21,7 @@ namespace WelroRio
         [Space(5f), Header("Prefab references")]
         [SerializeField] GameObject historyDataPrefabObject = null;
         RectTransform rtContentParent;
+        bool _hasStarted;
 
         List<HistoryData> historyDataList = new List<HistoryData>();
         List<HistoryData> visibleDataList = new List<HistoryData>();
@@ -40,8 +41,17 @@ namespace WelroRio
 
             rtContentParent = parentScrollRect.content;
 
-            // Registered in Start but removed in OnDisable, so after the panel is disabled and
-            // re-enabled it stops receiving history results.
+            _hasStarted = true;
+            OnEnable();
+        }
+        /// <summary>
+        /// Registers again on each enable what OnDisable removes. The first time runs from Start,
+        /// once the tournament manager has made its dispatcher.
+        /// </summary>
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (!_hasStarted) return;
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.tournamentHistoryResult, OnReceiveHistoryResult);
         }
         protected override void OnDisable()

@@ -12,6 +12,7 @@ namespace WelroRio
     public class PopupPanelResult : BasePopupPanelPrototype
     {
         LastGameResult lastGameResult;
+        bool _hasStarted;
 
         /* Panel Component Reference */
         [Space(5f), Header("PopupPanelResult references")]
@@ -38,7 +39,17 @@ namespace WelroRio
         protected override void Start()
         {
             base.Start();
-
+            _hasStarted = true;
+            OnEnable();
+        }
+        /// <summary>
+        /// Registers again on each enable what OnDisable removes. The first time runs from Start,
+        /// once the tournament manager has made its dispatcher.
+        /// </summary>
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (!_hasStarted) return;
             // Shows itself when the current session arrives, if there is a last game result.
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedCurrentSession, OnShowPopup);
         }

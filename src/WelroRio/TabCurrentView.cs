@@ -4,6 +4,8 @@ namespace WelroRio
 {
     public class TabCurrentView : BaseLandingTabViewPrototype
     {
+        private bool _hasStarted = false;
+
         protected override void Awake()
         {
             base.Awake();
@@ -12,13 +14,23 @@ namespace WelroRio
         protected override void Start()
         {
             base.Start();
+            _hasStarted = true;
+            OnEnable();
+        }
+
+        /// <summary>
+        /// Registers again on each enable what OnDisable removes. The first time runs from Start,
+        /// once the tournament manager has made its dispatcher.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (!_hasStarted) return;
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.newSession, OnNewSession);
         }
 
         protected override void OnDisable()
         {
-            // Pairs with the registration in Start; after a disable and re-enable Start does not
-            // run again, so newSession is no longer heard.
+            // Pairs with the registration in OnEnable.
             TournamentGameManager.mTournamentEventDispatcherHandler.RemoveEventListener(TournamentEventType.newSession, OnNewSession);
         }
 

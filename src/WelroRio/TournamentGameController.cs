@@ -28,16 +28,23 @@ namespace WelroRio
             // Clears scene downloads left over from an earlier visit before any new join can queue
             // one.
             TournamentGameManager.mStreamedContentManager.RemoveAllDownloadFromQueue(RequestAssetType.scene);
+		}
 
+        /// <summary>
+        /// Awake has made the tournament manager and its dispatcher, so each enable registers the
+        /// handlers that OnDisable removes.
+        /// </summary>
+        private void OnEnable()
+        {
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.login, OnLogin);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.timeout, OnReceivedTimeout);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.sessionExpired, OnReceivedError);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.error, OnReceivedError);
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.joinRoom, OnJoinRoom);
-		}
+        }
 
 		/// <summary>
-		/// Removes exactly the handlers added in Start, so a disabled controller no longer reacts
+		/// Removes exactly the handlers added in OnEnable, so a disabled controller no longer reacts
 		/// to events.
 		/// </summary>
 		private void OnDisable()
