@@ -19,6 +19,7 @@ namespace WelroRio
 		/// Tab to reopen on; -1 means none chosen yet, so the middle room is used.
 		/// </summary>
 		private int _previousTab = -1;
+		private bool _hasStarted = default;
 
 		#region Unity Callback Methods
 
@@ -31,14 +32,24 @@ namespace WelroRio
 		protected override void Start()
 		{
 			base.Start();
+			_hasStarted = true;
+			OnEnable();
+		}
+
+		/// <summary>
+		/// Registers again on each enable what OnDisable removes. The first time runs from Start,
+		/// once the tournament manager has made its dispatcher.
+		/// </summary>
+		private void OnEnable()
+		{
+			if (!_hasStarted) return;
 			TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedCurrentSession, OnReceiveCurrentSessionData);
 			TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedCurrentSessionRoom, OnReceiveCurrentSessionRoomData);
 			TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.newSession, OnNewSession);
 		}
 
 		/// <summary>
-		/// Listeners are removed on disable but added only in Start, so after a disable and
-		/// re-enable this page no longer receives these events.
+		/// Removes the listeners that OnEnable registers.
 		/// </summary>
 		protected override void OnDisable()
 		{
@@ -55,9 +66,8 @@ namespace WelroRio
 			BaseTournamentNavigatorPrototype.Get(TrackableType.LANDING_CURRENT_LEADERBOARD).DeActiveAllNavigatorElements();
 			if (TournamentGameManager.Instance.resolvedCurrentSessionData != null)
 			{
-				if (TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr != null)
+				if (TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr != null && TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr.Length > 0)
 				{
-					// Reads index 0 without a length check, so an empty session array throws.
 					if (TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr[0].tournamentData != null)
 					{
 						RedirectTo(TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr[0].tournamentData);
@@ -87,7 +97,7 @@ namespace WelroRio
 				return;
 			}
 
-			if(TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr == null)
+			if(TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr == null || TournamentGameManager.Instance.resolvedCurrentSessionData.tournamentSessionArr.Length == 0)
 			{
 				return;
 			}
