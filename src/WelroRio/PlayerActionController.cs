@@ -75,10 +75,9 @@ namespace WelroRio
                 return;
             }
 
-            // Data counts as new only when both SessionId and RoomId differ. If just one of them
-            // changes, the old room data is kept.
-            bool isDifferentData = (_tournamentData != null && _tournamentData.SessionId != mCurrentActiveRoomData.SessionId &&
-                _tournamentData.RoomId != mCurrentActiveRoomData.RoomId);
+            // Data counts as new when the SessionId or the RoomId differs.
+            bool isDifferentData = (_tournamentData != null && (_tournamentData.SessionId != mCurrentActiveRoomData.SessionId ||
+                _tournamentData.RoomId != mCurrentActiveRoomData.RoomId));
 
             // new data
             if (_tournamentData == null || isDifferentData)

@@ -28,6 +28,7 @@ namespace WelroRio
         private TournamentRoomData _tournamentData;
         private LeaderboardData _leaderboardData;
         private RectTransform _playerListParent;
+        private bool _hasStarted = false;
         #endregion
 
         [Header("PreviousLeaderboardView Attributes")]
@@ -59,6 +60,17 @@ namespace WelroRio
             base.Start();
             // Horizontal dragging is off, so pages change only through ChangePage.
             scrollSnap._scroll_rect.horizontal = false;
+            _hasStarted = true;
+            OnEnable();
+        }
+
+        /// <summary>
+        /// Registers again on each enable what OnDisable removes. The first time runs from Start,
+        /// once the tournament manager has made its dispatcher.
+        /// </summary>
+        private void OnEnable ()
+        {
+            if (!_hasStarted) return;
             TournamentGameManager.mTournamentEventDispatcherHandler.RegisterEvent(TournamentEventType.receivedPreviousLeaderboard, OnReceivePreviousLeaderboardData);
         }
 
@@ -129,10 +141,10 @@ namespace WelroRio
             if (TournamentGameManager.Instance.currentShowingRoomDataArray == null) return;
             TournamentRoomData tournamentData = TournamentGameManager.Instance.currentShowingRoomDataArray.FirstOrDefault(x => x.mTournamentType == pageType);
             if (tournamentData == null) return;
-            // Data is re-requested when nothing is cached, or when both the session and the room
-            // differ from the cached ones.
+            // Data is re-requested when nothing is cached, or when the session or the room differs
+            // from the cached one.
             if (_tournamentData == null || _leaderboardData == null ||
-                (_tournamentData.SessionId != tournamentData.SessionId && _tournamentData.RoomId != tournamentData.RoomId))
+                (_tournamentData.SessionId != tournamentData.SessionId || _tournamentData.RoomId != tournamentData.RoomId))
             {
                 _tournamentData = tournamentData;
                 // This becomes the active room so the leaderboard event reaches this page's type.
