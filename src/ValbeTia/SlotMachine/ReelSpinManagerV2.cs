@@ -582,7 +582,7 @@ namespace ValbeTia.SlotMachine
         protected virtual IEnumerator CleanPlayControllerCoin()
         {
             yield return new WaitForSeconds(0.8f);
-            ResetDisplay();
+            base.ResetDisplay();
         }
 
         protected virtual IEnumerator CleanFreeSpinPlayControllerCoin()
