@@ -339,6 +339,7 @@ namespace ValbeTia.SlotMachine
                 {
                     LeanTween.alpha(FadeBackground(), 0.5f, 1.0f);
                 }
+                yield break;
             }
             else if (remainingFreeSpin >= 0)
             {

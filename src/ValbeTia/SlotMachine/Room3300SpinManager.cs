@@ -394,6 +394,7 @@ namespace ValbeTia.SlotMachine
                 {
                     LeanTween.alpha(FadeBackground(), 0.5f, 1f);
                 }
+                yield break;
             }
             else if (remainingFreeSpin >= 0)
             {

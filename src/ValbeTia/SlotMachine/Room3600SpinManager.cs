@@ -321,6 +321,7 @@ namespace ValbeTia.SlotMachine
                 {
                     LeanTween.alpha(FadeBackground(), .5f, 1f);
                 }
+                yield break;
             }
             else if (remainingFreeSpin >= 0)
             { // Check more winning in the free spin mode.

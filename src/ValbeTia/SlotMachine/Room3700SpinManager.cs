@@ -479,6 +479,7 @@ namespace ValbeTia.SlotMachine
                 {
                     LeanTween.alpha(FadeBackground(), 0.5f, 1.0f);
                 }
+                yield break;
             }
             else if (remainingFreeSpin >= 0)
             {
