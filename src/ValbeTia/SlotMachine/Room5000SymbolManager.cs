@@ -43,7 +43,7 @@ namespace ValbeTia.SlotMachine
 				OnFinishAnimateIcon(null);
 			}
 			// The win frame is shown only for winning icons with ids from 101 to 199.
-			if (isWinningSymbol && Icon > 100 && Icon < 200)
+			if (isWinningSymbol && Icon > 100 && Icon < 200 && GetFrame() != null)
 			{
 				GetFrame().SetActive(true);
 			}

@@ -38,7 +38,7 @@ namespace ValbeTia.SlotMachine
             }
 
             // The win frame is shown even when the animation was already playing.
-            if (isWinningSymbol)
+            if (isWinningSymbol && GetFrame() != null)
             {
                 GetFrame().SetActive(true);
             }

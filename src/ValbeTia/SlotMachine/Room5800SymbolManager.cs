@@ -48,8 +48,7 @@ namespace ValbeTia.SlotMachine
                 OnFinishAnimateIcon(null);
             }
 
-            // GetFrame is not null-checked here, so a winning symbol needs a "WinFrame" object.
-            if (isWinningSymbol)
+            if (isWinningSymbol && GetFrame() != null)
                 GetFrame().SetActive(true);
         }
         public override void StopAnimateIcon()

@@ -67,7 +67,7 @@ namespace ValbeTia.SlotMachine
             }
 
             // The win frame is shown whether or not the animation was played just now.
-            if (isWinningSymbol)
+            if (isWinningSymbol && GetFrame() != null)
             {
                 GetFrame().SetActive(true);
             }

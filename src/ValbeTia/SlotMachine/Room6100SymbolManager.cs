@@ -48,7 +48,7 @@ namespace ValbeTia.SlotMachine
 
 			// The frame is shown on both first and repeat calls, but not when icon animation is
 			// disabled, because that path returns early.
-			if (isWinningSymbol) {
+			if (isWinningSymbol && GetFrame() != null) {
 				GetFrame().SetActive(true);
             }
 		}
