@@ -104,7 +104,7 @@ namespace ValbeTia.SlotMachine.Sound
             }
             else
             {
-                fadeTime = FadeOutTime();
+                float fadeTime = FadeOutTime();
                 fadeOutBGMTween = LeanTween.value(gameObject, 0, -80, fadeTime).setOnUpdate(
                     (float val) =>
                     {
