@@ -836,7 +836,7 @@ namespace ValbeTia.SlotMachine
               
                 // This replaces any earlier waitTime with the five-of-a-kind duration.
                 waitTime  = reelsLineManager.CheckFiveOfAKind(winningSymbolsList);
-                if(currentSlotMachine is ISupportCustomAudioV2)((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
+                if(waitTime > 0 && currentSlotMachine is ISupportCustomAudioV2)((ISupportCustomAudioV2)currentSlotMachine).GetCustomAudioV2().FiveOfAKindSfx();
                 
                 if (waitTime > 0)
                 {
