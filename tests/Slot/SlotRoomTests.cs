@@ -267,12 +267,15 @@ namespace Tests.Slot
             }
         }
 
-        [Fact]
-        public void Room4400PreFreeSpinFightStartsTheFreeSpins()
+        // 3 free spins leave the fight a single attack, with nowhere to put the multi punch but the first.
+        [Theory]
+        [InlineData(4)]
+        [InlineData(3)]
+        public void Room4400PreFreeSpinFightStartsTheFreeSpins(int freeSpins)
         {
             using (Room room = new Room(5000, SlotScenes.Room4400Scene))
             {
-                room.Server.Room("4400").FreeSpinCount = 4;
+                room.Server.Room("4400").FreeSpinCount = freeSpins;
                 room.Server.ForceNext = new[] { new[] { 2, 5, 6 }, new[] { 6, 7, 8 }, new[] { 7, 2, 8 }, new[] { 8, 9, 10 }, new[] { 9, 10, 2 } };
                 room.App.Do("click startSpinButton");
                 Assert.True(room.App.WaitFor(() => room.App.IsShown("PreFreeSpinFight/FightButton")), "no pre-free-spin game");
@@ -282,10 +285,10 @@ namespace Tests.Slot
                 room.App.Do("click FightButton");
                 // The hits count the award up; its end sends the PreFreeSpin request, then the free spins run.
                 Assert.True(room.App.WaitFor(() => room.Count("PreFreeSpin") == 1, 30f), "no PreFreeSpin request");
-                Assert.Equal("4", room.App.TextOf("FreeSpinCount"));
+                Assert.Equal(freeSpins.ToString(), room.App.TextOf("FreeSpinCount"));
                 Assert.True(room.App.WaitFor(() => room.Controller.GetCurrentLayout() == SlotMachineController.MainLayoutHandler.Layout.FreeSpin
                     && !room.App.IsShown("PreFreeSpinFight")), "free spins not entered");
-                Assert.True(room.App.WaitFor(() => room.Count("FreeSpin") >= 4 && room.App.IsShown("FreeSpinSummary/CollectButton"), 60f),
+                Assert.True(room.App.WaitFor(() => room.Count("FreeSpin") >= freeSpins && room.App.IsShown("FreeSpinSummary/CollectButton"), 60f),
                     "no summary after " + room.Count("FreeSpin") + " free spins");
                 Assert.True(room.App.IsShown("StickyWildLayer/StickyWild(Clone)"), "no sticky wild");
                 // The last free spin still shows it.
