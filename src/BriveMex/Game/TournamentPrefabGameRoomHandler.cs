@@ -264,13 +264,13 @@ namespace BriveMex.Game
 		{
 			while (true)
 			{
-				// Values of one day or more wrap, because only the Hours component is displayed.
+				// The hours field holds the total hours, so days are counted in it.
 				TimeSpan timeSpan = TimeSpan.FromSeconds(remainingSec);
 				string result = string.Empty;
 				string baseStr = (hasTournamentSession) ? countdownEndBaseStr : countdownStartBaseStr;
 				
 				result = baseStr + string.Format(" {0}:{1}:{2}", 
-					Mathf.Clamp(timeSpan.Hours, 0, 24).ToString("00"), 
+					Mathf.Max((int)timeSpan.TotalHours, 0).ToString("00"), 
 					Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"),
                     Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00")
 				);

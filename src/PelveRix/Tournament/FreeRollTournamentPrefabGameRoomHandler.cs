@@ -311,9 +311,8 @@ namespace PelveRix.Tournament
                 string result = string.Empty;
 
                 string baseStr = hasTournamentSession ? countdownEndBaseStr : countdownStartBaseStr;
-                // Hours beyond a day wrap, since only the hours component of the TimeSpan is
-                // shown.
-                result = baseStr + string.Format(" {0}:{1}:{2}", Mathf.Clamp(timeSpan.Hours, 0, 24).ToString("00"), Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"),
+                // The hours field holds the total hours, so days are counted in it.
+                result = baseStr + string.Format(" {0}:{1}:{2}", Mathf.Max((int)timeSpan.TotalHours, 0).ToString("00"), Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"),
                     Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00"));
 
                 if (txtDesc != null)

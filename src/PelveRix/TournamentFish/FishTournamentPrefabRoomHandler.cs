@@ -304,9 +304,9 @@ namespace PelveRix.TournamentFish
                 string result = string.Empty;
 
                 string baseStr = hasTournamentSession ? countdownEndBaseStr : countdownStartBaseStr;
-                // Only the hours component is shown, so durations of a day or more wrap: 90000
-                // seconds shows as 01:00:00.
-                result = baseStr + string.Format(" {0}:{1}:{2}", Mathf.Clamp(timeSpan.Hours, 0, 24).ToString("00"), Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"),
+                // The hours field holds the total hours, so a day or more is counted in it: 90000
+                // seconds shows as 25:00:00.
+                result = baseStr + string.Format(" {0}:{1}:{2}", Mathf.Max((int)timeSpan.TotalHours, 0).ToString("00"), Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"),
                     Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00"));
 
                 if (txtDesc != null)

@@ -279,14 +279,14 @@ namespace PelveRix.TournamentSpin
         {
             while (true)
             {
-                // Only hours, minutes and seconds are shown. Days are dropped, so 90000 s displays
-                // as 01:00:00.
+                // Only hours, minutes and seconds are shown. The hours field holds the total hours,
+                // so 90000 s displays as 25:00:00.
                 TimeSpan timeSpan = TimeSpan.FromSeconds(remainingSec);
                 string result = string.Empty;
                 string baseStr = (hasTournamentSession) ? countdownEndBaseStr : countdownStartBaseStr;
                 
                 result = baseStr + string.Format(" {0}:{1}:{2}", 
-                             Mathf.Clamp(timeSpan.Hours, 0, 24).ToString("00"), 
+                             Mathf.Max((int)timeSpan.TotalHours, 0).ToString("00"), 
                              Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"),
                              Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00")
                          );

@@ -164,12 +164,12 @@ namespace BriveMex.MINITournament.Lobby
         {
             while (true)
             {
-                // Hours are clamped to 24, so the label only shows hours within one day; the
-                // seconds are counted down locally from the session value.
+                // The hours field holds the total hours, so days are counted in it; the seconds
+                // are counted down locally from the session value.
                 TimeSpan timeSpan = TimeSpan.FromSeconds(remainingSec);
                 string result = string.Empty;
                 string baseStr = tournamentData.HasSession ? LocalizationManager.Instance.GetCurrentLocaleStrings("tournament_thumbnailEnd") : LocalizationManager.Instance.GetCurrentLocaleStrings("tournament_thumbnailStart");
-                result = baseStr + string.Format(" {0}:{1}:{2}", Mathf.Clamp(timeSpan.Hours, 0, 24).ToString("00"), Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"), Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00"));
+                result = baseStr + string.Format(" {0}:{1}:{2}", Mathf.Max((int)timeSpan.TotalHours, 0).ToString("00"), Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00"), Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00"));
                 txtDesc.text = result;
                 // The label is written before this check, so it shows 00:00:00 when the coroutine
                 // stops.

@@ -1437,8 +1437,8 @@ namespace PelveRix.Lobby.GameMode.StarRanking
         /// <summary>
         /// Ticks once per second while more than one second remains. Under 60 s it locks the join
         /// button; under 5 s it clears the ongoing view and asks for a new session, then exits.
-        /// Example: 3725 s shows "01:02:05". Hours are clamped to 24, so any span of a day or more
-        /// shows its hours mod 24.
+        /// Example: 3725 s shows "01:02:05". The hours field holds the total hours, so a day or
+        /// more is counted in it.
         /// </summary>
         IEnumerator RemainingTimeCountDownCoroutine(Action<string> _onUpdateTimer)
         {
@@ -1446,7 +1446,7 @@ namespace PelveRix.Lobby.GameMode.StarRanking
             {
                 TimeSpan t = TimeSpan.FromSeconds(remainingSec);
                 string result = string.Empty;
-                result = string.Format("{0}:{1}:{2}", Mathf.Clamp(t.Hours, 0, 24).ToString("00"),
+                result = string.Format("{0}:{1}:{2}", Mathf.Max((int)t.TotalHours, 0).ToString("00"),
                     Mathf.Clamp(t.Minutes, 0, 60).ToString("00"), Mathf.Clamp(t.Seconds, 0, 60).ToString("00"));
 
                 _onUpdateTimer(result);
