@@ -1065,11 +1065,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
                 }
 
                 public void ProcessRespond (JSONNode jsonData) {
-                    if (expiredCoroutine != null) {
-                        coroutineAuthority.StopCoroutine(expiredCoroutine);
-                    }
-
-                    isWaitingRespond = false;
+                    ClearWaitingRespond();
                     Debug.Log(string.Format("{0} processing received network data.", this));
                     // The typed callback runs before the raw-string callback, so the raw log fires
                     // after the game has already handled the result.
