@@ -142,9 +142,7 @@ namespace WelroRio
 				UpdatePlayerRank(_data.PlayerRank);
 				UpdatePlayerAvatar(_data.AvatarUrl);
 				UpdatePlayerName(_data.DisplayName);
-				// Win amount is cast to int here and to ulong in UpdatePlayerAmount, so values
-				// above int range do not survive this path.
-				UpdatePlayerAmount((int)_data.WonAmountInteger);
+				UpdatePlayerAmount(_data.WonAmountInteger);
 				UpdatePlayerActions(_data.PlayerActionType);
 				// Runs after the name is set so crown checks compare the new name against the
 				// previous holder.
@@ -204,11 +202,11 @@ namespace WelroRio
 			}
 		}
 
-		public void UpdatePlayerAmount(int _winAmount)
+		public void UpdatePlayerAmount(ulong _winAmount)
 		{
 			if (txtAmount != null)
 			{
-				txtAmount.text = TournamentHelpers.ConvertToFormat((ulong)_winAmount, "#,###,###,##0");
+				txtAmount.text = TournamentHelpers.ConvertToFormat(_winAmount, "#,###,###,##0");
 			}
 		}
 
@@ -369,8 +367,7 @@ namespace WelroRio
 		}
 
 		/// <summary>
-		/// Index is zero-based: 0 is first place. The crown for that index must exist, or the
-		/// lookup fails.
+		/// Index is zero-based: 0 is first place. A missing crown for that index is skipped.
 		/// </summary>
 		private void AnimateCrown(int _rank)
 		{
@@ -378,6 +375,7 @@ namespace WelroRio
 			switch (_rank)
 			{
 				case 0:
+					if (crownFirst == null) break;
 					tempCrown = crownFirst.gameObject;
 					if(LeanTween.isTweening(tempCrown))
 					{
@@ -391,6 +389,7 @@ namespace WelroRio
 					}).setLoopPingPong(2);
 					break;
 				case 1:
+					if (crownSecond == null) break;
 					tempCrown = crownSecond.gameObject;
 					if (LeanTween.isTweening(tempCrown))
 					{
@@ -402,6 +401,7 @@ namespace WelroRio
 					}).setLoopPingPong(2);
 					break;
 				case 2:
+					if (crownThird == null) break;
 					tempCrown = crownThird.gameObject;
 					if (LeanTween.isTweening(tempCrown))
 					{
