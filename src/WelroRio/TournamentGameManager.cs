@@ -422,11 +422,11 @@ namespace WelroRio
 		{
 			if (_success)
 			{
-				mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.login);
-
 				GameLoginToken = mLobbyGameManagerHandler.loginTournamentToken;
 				TournamentId = mLobbyGameManagerHandler.CurrentGameId;
 				TournamentGameUrl = mLobbyGameManagerHandler.LoginGameUrl;
+
+				mTournamentEventDispatcherHandler.Dispatch(TournamentEventType.login);
 
 				connectionHandler.DoConnectionRetrieveGameListData(this);
 				connectionHandler.DoConnectionTournamentLogin(this);
