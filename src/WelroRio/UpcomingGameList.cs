@@ -71,7 +71,17 @@ namespace WelroRio
         {
             TournamentRoomData[] tournamentData = _data.tournamentData;
             // A fresh array on every call means the null check below always holds and every row is
-            // instantiated again; rows from earlier calls stay under gameSessionParent.
+            // instantiated again; rows from earlier calls are destroyed first.
+            if (_gameSessionArray != null)
+            {
+                foreach (UpcomingGameSession oldSession in _gameSessionArray)
+                {
+                    if (oldSession != null)
+                    {
+                        Destroy(oldSession.gameObject);
+                    }
+                }
+            }
             _gameSessionArray = new UpcomingGameSession[tournamentData.Length];
             this.txtDate.text = _data.dateString;
             for (int i = 0; i < _gameSessionArray.Length; i++)
