@@ -27,7 +27,7 @@ namespace WelroRio
             {
                 resultObj.mBonusConfigList[i] = new BonusData.BonusConfig();
                 resultObj.mBonusConfigList[i].FromNumOfPartipant = bonusNode[i]["FromParticipant"].AsInt;
-                resultObj.mBonusConfigList[i].FromNumOfPartipant = bonusNode[i]["ToParticipant"].AsInt;
+                resultObj.mBonusConfigList[i].ToNumOfPartipant = bonusNode[i]["ToParticipant"].AsInt;
 
                 JSONNode RoomsNode = bonusNode[i]["Rooms"];
                 int RoomsCount = RoomsNode.Count;
@@ -39,7 +39,7 @@ namespace WelroRio
 
 
                     JSONNode RewardByCurrencyNode = RoomsNode[j]["RewardByCurrency"];
-                    JSONNode rewardsNode = null;
+                    JSONNode rewardsNode = new JSONArray();
                     for (int k = 0; k < RewardByCurrencyNode.Count; k++)
                     {
                         string currency = RewardByCurrencyNode[k]["Currency"];
