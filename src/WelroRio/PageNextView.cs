@@ -74,11 +74,22 @@ namespace WelroRio
 		private void OnReceiveNextSessionData()
 		{
 			TournamentSessionDataList tempNextTournamentSessionData = TournamentGameManager.Instance.resolvedNextTournamentSessionData;
-			// The array is sized once from the first reply; later replies with more sessions show
-			// only that many, and fewer sessions index past the end.
+			// The array follows the session count of each reply; surplus lists are destroyed.
 			if (_gamelistArray == null)
 			{
 				_gamelistArray = new UpcomingGameList[tempNextTournamentSessionData.tournamentSessionArr.Length];
+			}
+			else if (_gamelistArray.Length != tempNextTournamentSessionData.tournamentSessionArr.Length)
+			{
+				for (int i = tempNextTournamentSessionData.tournamentSessionArr.Length; i < _gamelistArray.Length; i++)
+				{
+					if (_gamelistArray[i] != null)
+					{
+						Destroy(_gamelistArray[i].gameObject);
+					}
+				}
+				System.Array.Resize(ref _gamelistArray, tempNextTournamentSessionData.tournamentSessionArr.Length);
+				UpdateSize();
 			}
 			gamelistScrollRect.enabled = !(_gamelistArray == null || _gamelistArray.Length == 0);
 
