@@ -77,6 +77,9 @@ namespace WelroRio
             TournamentRoomDataList tournamentRoomDataList = TournamentGameManager.Instance.resolvedPreviousRoomData;
             // A fresh array is built on every event, so every slot is null and a new row is
             // instantiated each time.
+            if (_gamelistArray != null)
+                foreach (PreviousGameList row in _gamelistArray)
+                    if (row != null) Destroy(row.gameObject);
             _gamelistArray = new PreviousGameList[tournamentRoomDataList.tournamentRoomArr.Length];
             gamelistScrollRect.enabled = _gamelistArray != null && _gamelistArray.Length > 0;
             for (int i = 0; i < _gamelistArray.Length; i++)
