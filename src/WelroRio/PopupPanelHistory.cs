@@ -84,8 +84,7 @@ namespace WelroRio
         }
         void PopulateData()
         {
-            // With an empty list the empty notice shows and the rows stay as they were, hidden
-            // under the content group.
+            // With an empty list the empty notice shows and the pooled rows are hidden.
             cgEmpty.EnableCanvasGroup(visibleDataList.Count <= 0, false);
             cgContentParent.EnableCanvasGroup(visibleDataList.Count > 0, false);
 
@@ -109,8 +108,11 @@ namespace WelroRio
                 else
                 {
                     InsertData(tournamentHistoryPrefabObjectList[i], visibleDataList[i]);
+                    tournamentHistoryPrefabObjectList[i].SetActive(true);
                 }
             }
+            for (int i = visibleDataList.Count; i < tournamentHistoryPrefabObjectList.Count; i++)
+                tournamentHistoryPrefabObjectList[i].SetActive(false);
         }
         /// <summary>
         /// Even indexes show the dark background and odd ones the light one, e.g. row 0 dark, row 1
