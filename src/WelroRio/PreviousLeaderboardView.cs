@@ -115,7 +115,7 @@ namespace WelroRio
                 playerRankArray[_leaderboardData.playerDataArr.Length - 1].EnableDivider(false);
             }
 
-            if (_leaderboardData.playerRanking >= 0)
+            if (_leaderboardData.playerRanking > 0)
             {
                 // playerRanking is 1-based, so rank 1 maps to index 0.
                 playerSelfRef.UpdateData(_leaderboardData.playerDataArr[_leaderboardData.playerRanking - 1]);
@@ -161,7 +161,7 @@ namespace WelroRio
                     playerRankArray[i].Show();
                 }
 
-                if (_leaderboardData.playerRanking >= 0)
+                if (_leaderboardData.playerRanking > 0)
                 {
                     playerSelfRef.UpdateData(_leaderboardData.playerDataArr[_leaderboardData.playerRanking - 1]);
                     playerSelfRef.Show();
