@@ -67,7 +67,7 @@ namespace WelroRio
                 UpdatePlayerRank(_data.PlayerRank);
                 UpdatePlayerAvatar(_data.AvatarUrl);
                 UpdatePlayerName(_data.DisplayName);
-                UpdatePlayerAmount((int)_data.WonAmountInteger);
+                UpdatePlayerAmount(_data.WonAmountInteger);
                 LeanTween.rotateX(gameObject, 0, 0.2f);
             });
         }
@@ -118,13 +118,11 @@ namespace WelroRio
             }
         }
 
-        public void UpdatePlayerAmount(int _winAmount)
+        public void UpdatePlayerAmount(ulong _winAmount)
         {
             if(txtAmount!=null)
             {
-                // The amount is cast to ulong, so a negative value wraps to a very large number
-                // instead of showing a minus sign.
-                txtAmount.text = TournamentHelpers.ConvertToFormat((ulong)_winAmount, "#,###,###,##0");
+                txtAmount.text = TournamentHelpers.ConvertToFormat(_winAmount, "#,###,###,##0");
             }
         }
 

@@ -87,21 +87,19 @@ namespace WelroRio
             {
                 playerFirst.UpdatePlayerAvatar(_tournamentData.PlayerList[0].AvatarUrl);
                 playerFirst.UpdatePlayerName(_tournamentData.PlayerList[0].DisplayName);
-                // The won amount is cast to int here, and the rank widget casts it on to ulong for
-                // formatting.
-                playerFirst.UpdatePlayerAmount((int) _tournamentData.PlayerList[0].WonAmountInteger);
+                playerFirst.UpdatePlayerAmount(_tournamentData.PlayerList[0].WonAmountInteger);
             }
             if (_tournamentData.PlayerList.Count >= 2)
             {
                 playerSecond.UpdatePlayerAvatar(_tournamentData.PlayerList[1].AvatarUrl);
                 playerSecond.UpdatePlayerName(_tournamentData.PlayerList[1].DisplayName);
-                playerSecond.UpdatePlayerAmount((int) _tournamentData.PlayerList[1].WonAmountInteger);
+                playerSecond.UpdatePlayerAmount(_tournamentData.PlayerList[1].WonAmountInteger);
             }
             if (_tournamentData.PlayerList.Count >= 3)
             {
                 playerThird.UpdatePlayerAvatar(_tournamentData.PlayerList[2].AvatarUrl);
                 playerThird.UpdatePlayerName(_tournamentData.PlayerList[2].DisplayName);
-                playerThird.UpdatePlayerAmount((int) _tournamentData.PlayerList[2].WonAmountInteger);
+                playerThird.UpdatePlayerAmount(_tournamentData.PlayerList[2].WonAmountInteger);
             }
             
             SetupThumbnail();

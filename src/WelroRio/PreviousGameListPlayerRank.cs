@@ -60,12 +60,12 @@ namespace WelroRio
             }
         }
 
-        public void UpdatePlayerAmount (int _winAmount)
+        public void UpdatePlayerAmount (ulong _winAmount)
         {
             if (txtAmount != null)
             {
                 // Example: 1234567 formats as "1,234,567", and 0 as "0".
-                txtAmount.text = TournamentHelpers.ConvertToFormat((ulong)_winAmount, "#,###,###,##0");
+                txtAmount.text = TournamentHelpers.ConvertToFormat(_winAmount, "#,###,###,##0");
             }
         }
 

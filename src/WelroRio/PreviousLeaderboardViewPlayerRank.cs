@@ -70,7 +70,7 @@ namespace WelroRio
                     UpdatePlayerRank(_data.PlayerRank);
                     UpdatePlayerAvatar(_data.AvatarUrl);
                     UpdatePlayerName(_data.DisplayName);
-                    UpdatePlayerAmount((int) _data.WonAmountInteger);
+                    UpdatePlayerAmount(_data.WonAmountInteger);
                     LeanTween.rotateX(gameObject, 0, 0.2f);
                 });
         }
@@ -158,11 +158,11 @@ namespace WelroRio
             }
         }
 
-        public void UpdatePlayerAmount (int _winAmount)
+        public void UpdatePlayerAmount (ulong _winAmount)
         {
             if (txtAmount != null)
             {
-                txtAmount.text = TournamentHelpers.ConvertToFormat((ulong)_winAmount, "#,###,###,##0");
+                txtAmount.text = TournamentHelpers.ConvertToFormat(_winAmount, "#,###,###,##0");
             }
         }
 
