@@ -220,9 +220,14 @@ namespace Tests.Tournament
                     OpenTile(app, "BtnFilterTournament", "TTM Tournament", Player.TournamentScenes.TTMTournamentGameId, Player.TournamentScenes.TTMTournamentScene);
                     // The landing opens on the challenger room.
                     Assert.True(app.WaitFor(() => Clickable("BtnJoinCHALLENGER") && !WelroRio.BaseTournamentViewPrototype.HasActiveTransition(WelroRio.TrackableType.LANDING_CURRENT_MATCHDETAIL)), "rooms not shown");
-                    // A room's leaderboard page swaps the top bar's home button for back; back returns to the rooms.
+                    // A room's leaderboard page swaps the top bar's home button for back; back returns to the rooms. Its
+                    // leader's score, above the int range, shows whole.
+                    GameServer.Tournament.TournamentState.Entry leader = Server.State.CurrentOrNext().Rooms.First(r => r.Type == 2).Entries[0];
+                    leader.BaseScore = 3000000000;
+                    leader.IsBot = false;
                     app.Do("click BtnSpecCHALLENGER");
                     Assert.True(app.WaitFor(() => Clickable("btnBack") && app.TextOf("BoardCHALLENGER/playerListScrollRect/Content/CurrentLeaderboardViewPlayerRank(Clone)/parent-rank/txtRank") == "1st"), "no leaderboard page");
+                    Assert.True(app.WaitFor(() => app.TextOf("BoardCHALLENGER/playerListScrollRect/Content/CurrentLeaderboardViewPlayerRank(Clone)/parent-details/txtAmount") == "3,000,000,000"), app.TextOf("BoardCHALLENGER/playerListScrollRect/Content/CurrentLeaderboardViewPlayerRank(Clone)/parent-details/txtAmount"));
                     app.Do("click btnBack");
                     Assert.True(app.WaitFor(() => Clickable("btnHome") && !WelroRio.BaseTournamentViewPrototype.HasActiveTransition(WelroRio.TrackableType.LANDING_CURRENT)), "not back");
                     app.Do("click BtnRoomEXPERT");

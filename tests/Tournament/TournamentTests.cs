@@ -19,13 +19,14 @@ namespace Tests.Tournament
         static GameServer.Tournament.TournamentServer Server { get { return Player.TournamentScenes.Server; } }
 
         // The lobby with the tournament (and, for joining, the slot rooms its rooms play) on the stand-in servers.
-        static AppSession InLobby(bool withSlots = false)
+        static AppSession InLobby(bool withSlots = false, System.Action<GameServer.Tournament.TournamentState> before = null)
         {
             AppSession app = new AppSession(lobby =>
             {
                 if (withSlots) Player.SlotScenes.StartServers(lobby);
                 Player.TournamentScenes.StartServers(lobby);
                 Player.LobbyFeatures.StartServers(lobby);
+                if (before != null) before(Server.State);
             });
             app.LogInToLobby();
             if (withSlots)
@@ -204,7 +205,13 @@ namespace Tests.Tournament
         {
             try
             {
-                using (AppSession app = InLobby())
+                // 21 players in the challenger room take the prize table's second range (21 to 50), whose prizes are
+                // doubled.
+                using (AppSession app = InLobby(false, state =>
+                {
+                    List<GameServer.Tournament.TournamentState.Entry> entries = state.CurrentOrNext().Rooms.Find(r => r.Type == 2).Entries;
+                    while (entries.Count < 21) entries.Add(new GameServer.Tournament.TournamentState.Entry { PlayerId = "P2" + entries.Count, Name = "Player" + entries.Count, Avatar = "1" });
+                }))
                 {
                     app.Do("click BtnFilterTournament");
                     Assert.True(app.WaitFor(() => app.ShownTiles().Contains("TTM Tournament"), 5f));
@@ -215,6 +222,7 @@ namespace Tests.Tournament
                     // The V2 resolvers read the running session, its rooms and the shown room's leaderboard.
                     Assert.True(app.WaitFor(() => app.TextOf("RoomBEGINNER/txtPrizeAmountFirst") == "1,000"), app.TextOf("RoomBEGINNER/txtPrizeAmountFirst"));
                     Assert.Matches(@"^\d+/50$", app.TextOf("RoomBEGINNER/txtParticipant"));
+                    Assert.True(app.WaitFor(() => app.TextOf("RoomCHALLENGER/txtPrizeAmountFirst") == "6,000"), app.TextOf("RoomCHALLENGER/txtPrizeAmountFirst"));
                     Assert.True(app.WaitFor(() => app.TextOf("RoomCHALLENGER/playerListScrollRect/Content/CurrentGameViewPlayerRank(Clone)/parent-rank/txtRank") == "1st"), "no leaderboard");
                     Assert.NotNull(app.TextOf("upcomingGameSessionReference(Clone)/txtStartTime"));
                 }
