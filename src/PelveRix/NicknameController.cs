@@ -63,18 +63,7 @@ namespace PelveRix
             }
             listenersRemoved = false;
 
-            if (btnRegister != null)
-            {
-                btnRegister.onClick.AddListener(RegisterNickname);
-            }
-            if (btnSuccessOk != null)
-            {
-                btnSuccessOk.onClick.AddListener(HideSuccessPopUp);
-            }
-            if (btnFailOk != null)
-            {
-                btnFailOk.onClick.AddListener(HideFailPopUp);
-            }
+            AddButtonListeners();
             if (ifPlayerNickname != null)
             {
                 ifPlayerNickname.onEndEdit.AddListener(OnEditedPlayerNickname);
@@ -114,18 +103,7 @@ namespace PelveRix
             updateAction = LobbyProfileDataController.UpdateActionType.undefined;
             mLobbyLocalizationManagerHandler.RegisterListener(this);
 
-            if (btnRegister != null)
-            {
-                btnRegister.onClick.AddListener(RegisterNickname);
-            }
-            if (btnSuccessOk != null)
-            {
-                btnSuccessOk.onClick.AddListener(HideSuccessPopUp);
-            }
-            if (btnFailOk != null)
-            {
-                btnFailOk.onClick.AddListener(HideFailPopUp);
-            }
+            AddButtonListeners();
 
             SetupInput();
 
@@ -270,6 +248,22 @@ namespace PelveRix
             request.displayName = _name;
             request.pMsg = _status;
             ValbeTiaGameManager.mLobbyServiceManagerHandler.DoConnection(LobbyServiceAPI.updatePlayerProfile, BestHTTP.HTTPMethods.Post, this, true, request);
+        }
+
+        private void AddButtonListeners()
+        {
+            if (btnRegister != null)
+            {
+                btnRegister.onClick.AddListener(RegisterNickname);
+            }
+            if (btnSuccessOk != null)
+            {
+                btnSuccessOk.onClick.AddListener(HideSuccessPopUp);
+            }
+            if (btnFailOk != null)
+            {
+                btnFailOk.onClick.AddListener(HideFailPopUp);
+            }
         }
 
         private void SetupInput()
