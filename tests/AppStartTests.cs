@@ -1,4 +1,4 @@
-// Issue 2, job 1 (app start) and job 2 (language): version, then status, then the login scene; maintenance; the update popup;
+// App start and language: version, then status, then the login scene; maintenance; the update popup;
 // the language reply stored and shown.
 using System;
 using UnityEngine;

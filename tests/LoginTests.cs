@@ -1,4 +1,4 @@
-// Issue 2, job 3 (login): a known account reaches loading; a wrong password shows the error popup and stays; an empty id is
+// Login: a known account reaches loading; a wrong password shows the error popup and stays; an empty id is
 // refused without a request; remember-me logs in by itself on the next start.
 using UnityEngine;
 using Xunit;

@@ -1,6 +1,6 @@
 // Missing own class (BriveMex): the streamed-content (thumbnails, prefabs, scene bundles) manager, written from its callers.
 // This part holds what the start and its manager classes call: Initialize, the content table, asset requests and the
-// queue clean-up. Scene bundle downloads and their listeners come with the lobby and game issues.
+// queue clean-up. Scene bundle downloads and their listeners are in StreamedContentManager.Download.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issue 4, jobs 5, 6, 11, 12 (loading, lobby game list, player data, jackpot): the lobby shows the game tiles of the
+// Loading, lobby game list, player data, jackpot: the lobby shows the game tiles of the
 // stand-in's list and its filters; favourites stay across a restart; an empty list shows no tile and no error.
 using UnityEngine.StandIn;
 using Xunit;
@@ -63,7 +63,7 @@ namespace Tests.AppFlow
         [Fact]
         public void EachFilterListsItsTilesAfterTheTournamentTiles()
         {
-            // Issue 17, item 1: the tournament tiles (prefab tiles) are given back to the pool on the next filter change.
+            // The tournament tiles (prefab tiles) are given back to the pool on the next filter change.
             System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
             UnityEngine.Application.LogCallback log = (message, stack, type) => { if (type == UnityEngine.LogType.Exception) errors.Add(message); };
             UnityEngine.Application.logMessageReceived += log;

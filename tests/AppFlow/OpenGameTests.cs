@@ -1,4 +1,4 @@
-// Issue 4, jobs 7 to 10 (download, open a native game, open an HTML5 game or live casino, back and re-ticket): a tile
+// Download, open a native game, open an HTML5 game or live casino, back and re-ticket: a tile
 // click logs into the game, downloads its bundle if needed, starts its scene with the game token; back returns through
 // loading to the lobby with the balance the game holds. Game login errors: an expired session goes back to the start,
 // a game the service no longer has leaves the player in the lobby.

@@ -1,7 +1,7 @@
-// Issue 19: the fish games' jobs that were stopped: the round change, Micro Fish's fish lists and auto fire, the gun-3
+// The fish games' jobs: the round change, Micro Fish's fish lists and auto fire, the gun-3
 // picker, the tap that locks a fish, Dino Hunter's catch, Dino Classic's paytable, firing and lobby credit, the Fish 5
 // volume and menu, no shot over the credit, the special fish caught and paid, and gun 3 locked on the chain fish and bosses.
-// Issue 28: gun 3 in Fish 5 (its lock buttons) and Fish 10 (the tapped fish), the weapon fish's drill, Dino Classic's gun 3,
+// Gun 3 in Fish 5 (its lock buttons) and Fish 10 (the tapped fish), the weapon fish's drill, Dino Classic's gun 3,
 // Dino Hunter's credit check and Fish 10's round change.
 using System;
 using GameServer.Fish;

@@ -1,4 +1,4 @@
-// Issue 9: the fish room's jobs, through the room's own code in the Player's scene against the stand-in fish server:
+// The fish room's jobs, through the room's own code in the Player's scene against the stand-in fish server:
 // sit, fire + hit + credit, next weapon, leave to the lobby, the server's second seat; then the error paths.
 using System;
 using GameServer.Fish;

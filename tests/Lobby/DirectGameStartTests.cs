@@ -1,4 +1,4 @@
-// Issue 5, job 31 (developer direct game start): a game scene run without the lobby logs in by itself (version, login,
+// Developer direct game start: a game scene run without the lobby logs in by itself (version, login,
 // gamelogin through FakeOpLoginController) and starts the game with the game token; a wrong password never starts it.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 5, job 18 (gifts): a claimed gift opens its game from the gift bundle's prefab (startbonus), the player plays
+// Gifts: a claimed gift opens its game from the gift bundle's prefab (startbonus), the player plays
 // the reveal, collecting sends claimbonus, the gift leaves the list and the lobby's points go up by the drawn reward.
 using System;
 using System.Collections.Generic;

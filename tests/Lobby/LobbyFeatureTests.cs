@@ -1,4 +1,4 @@
-// Issue 5 (lobby features): one test per job from the lobby (statement, logout, settings and language, announcements,
+// Lobby features: one test per job from the lobby (statement, logout, settings and language, announcements,
 // profile, nickname, gifts), then the rules they rest on (empty nickname refused, taken name, expired gift).
 using System;
 using BriveMex;

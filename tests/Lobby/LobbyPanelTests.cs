@@ -1,4 +1,4 @@
-// Issue 5 (lobby features): wallet and live-support pages, special-event banner, version tag / about / patch notes,
+// Lobby features: wallet and live-support pages, special-event banner, version tag / about / patch notes,
 // survey form, cash out then logout, contact us / cash market / news panels.
 using System;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Issue 5 (lobby features), mini game: from the lobby, open the dice game (Tai Xiu / Sic Bo) over the lobby, bet on a
+// Lobby features, mini game: from the lobby, open the dice game (Tai Xiu / Sic Bo) over the lobby, bet on a
 // side, see the round's result settle the bet, and chat at the table. Timed game modes: a slot tile counts its mode down.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 20 (G3 rooms): room 4400 entered again while its pre-free-spin fight is pending plays the fight again (as the
+// G3 rooms: room 4400 entered again while its pre-free-spin fight is pending plays the fight again (as the
 // first entry showed it), whose end starts the free spins, its frames running without an exception; room 7300, which
 // has no bonus game, is awarded no bonus that it could not take.
 using System;

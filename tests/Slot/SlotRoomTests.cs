@@ -1,4 +1,4 @@
-// Issue 7 (G3 slot room 7300): the room's jobs played through its own code (scene 100 as the Player sets it up) against
+// G3 slot room 7300: the room's jobs played through its own code (scene 100 as the Player sets it up) against
 // the slot server stand-in: enter the room, spin, win lines, bet change, auto spin, free spins, back to the lobby, and
 // the error a spin gets with too low a balance; room 4400 (scene 110): its tile, pre-free-spin fight and jackpot fight.
 using System;

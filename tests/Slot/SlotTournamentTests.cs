@@ -1,6 +1,6 @@
-// Issue 7 (G3 in-game tournament): a G3 room joined from the lobby's TTM tournament (its manager alive) shows the
+// G3 in-game tournament: a G3 room joined from the lobby's TTM tournament (its manager alive) shows the
 // tournament's leaderboard, fed by the manager's leaderboard polls: rows, own rank, players, time left; a win played in
-// the room reaches the player's row. Issue 30: the room opens with no exception line; a jackpot fight left open over the
+// the room reaches the player's row. The room opens with no exception line; a jackpot fight left open over the
 // session's close ends in the result panel.
 using Player;
 using ValbeTia.SlotMachine.UnityUI;

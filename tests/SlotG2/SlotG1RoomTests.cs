@@ -1,4 +1,4 @@
-// Issue 8 (G1 fruit rooms: 01 SlotRoom01WildTurkey on the Banana server, 100 SlotRoom100SantaSurprise on Coconut, 201
+// G1 fruit rooms (01 SlotRoom01WildTurkey on the Banana server, 100 SlotRoom100SantaSurprise on Coconut, 201
 // SlotRoom201LuckyAngler on Dragon, 300 SlotRoom300GoBanana on Egghead): opened from the lobby's tile, a spin sent to the
 // room's server (its protocol version in the path) pays its win line into the balance, and the back key returns to the
 // lobby with that balance.

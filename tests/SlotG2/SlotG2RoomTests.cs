@@ -1,4 +1,4 @@
-// Issue 8 (G2 slot room 5000, SlotRoom5000Buffalo on the P051 server): the room's jobs played through its own code and
+// G2 slot room 5000, SlotRoom5000Buffalo on the P051 server: the room's jobs played through its own code and
 // buttons, against the slot server stand-in (rows top first, lines from 0).
 using System;
 using System.Globalization;

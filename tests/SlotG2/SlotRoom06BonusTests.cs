@@ -1,4 +1,4 @@
-// Issue 8 (bonus pick game): G1 room 06 (SlotRoom06Trolls, Banana server) opened from the lobby; three bonus symbols on
+// Bonus pick game: G1 room 06 (SlotRoom06Trolls, Banana server) opened from the lobby; three bonus symbols on
 // the reels open its rune pick game (SM_Room06BonusManager), a pick asks the server's Bonus, whose pay goes into the
 // balance, and the room goes back to its base game and then to the lobby.
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Issue 8 (G2 room 3000, SlotRoom3000FuMan on the P031 server): a spin from the lobby, the free spins to their summary,
+// G2 room 3000, SlotRoom3000FuMan on the P031 server: a spin from the lobby, the free spins to their summary,
 // the jackpot pick game's prize and the help pages, played through the room's own code and buttons.
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 6, jobs 26-27 (star ranking and the fish tournament tile): the lobby's star-ranking panel shows the running
+// Star ranking and the fish tournament tile: the lobby's star-ranking panel shows the running
 // session's leaderboard and countdown, and a closed session on its previous tab and in the player's history; the fish tournament tile of the lobby's
 // tournament list counts down to its session and shows the ticket progress.
 using System;

@@ -1,4 +1,4 @@
-// Issue 21 (tournaments after joining): the grand tournament's start opens its room, which plays with its in-room
+// Tournaments after joining: the grand tournament's start opens its room, which plays with its in-room
 // leaderboard; after a session closes, the Slot Tournament shows the player's result popup, the history row of the
 // session played and the session's card; a TTM room shows the result panel at its time-out; a TTM visit after a
 // closed session lists that session and joins a room again; a losing player's result panel shows only the lost lines.

@@ -1,7 +1,7 @@
-// Issue 24 (tournaments): the MINI tournament from its lobby entry (event-page lobby, tournament scene, player
+// Tournaments: the MINI tournament from its lobby entry (event-page lobby, tournament scene, player
 // settings, join) plays its room's game and the spins raise the score; a player's bets raise the fish tile's ticket
 // progress; a TTM room other than the first is reached from the room header, and its G2 game's spins count in it;
-// a TTM room's leaderboard page and the top bar's back button; the result popup's texts. Issue 30: fish shots raise
+// a TTM room's leaderboard page and the top bar's back button; the result popup's texts. Fish shots raise
 // the fish tile's ticket progress too.
 using System.Linq;
 using BriveMex;

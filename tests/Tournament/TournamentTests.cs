@@ -1,4 +1,4 @@
-// Issue 6, jobs 26-27 (tournaments): the lobby lists the tournament and its tile polls the session countdown and
+// Tournaments: the lobby lists the tournament and its tile polls the session countdown and
 // ticket progress; the tournament opens from the lobby, logs in, lists the running session's rooms, shows a room's
 // leaderboard and joins a room (its game opens with the ticket the join gave); the spins played in the joined room
 // raise the player's score on the room's leaderboard. Rules: a closed session shows the code's
