@@ -2,483 +2,699 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-
 using ValbeTia.SlotMachine.UnityUI.Reel;
-using ValbeTia.SlotMachine.UnityUI.Utils;
-
 
 namespace ValbeTia.SlotMachine.UnityUI.Room7400
 {
-    /// <summary>
-    /// Links a symbol ID with the frame prefab a presenter spawns for it.
-    /// </summary>
-    [Serializable]
-    public class Room7400WildProperty
-    {
-        [SerializeField] private int symbolID;
-        [SerializeField] private GameObject symbolPrefab;
+	/// <summary>
+	/// Presents sticky wild frames on the reels. Frames queue as pending when a result arrives,
+	/// become frames after the stop delay, and swap to the wild symbol once the spin counter
+	/// reaches ten.
+	/// </summary>
+	public class Room7400WildPresenter : ReelResultPresentExecutor
+	{
+		[Header("Game Settings")]
+		public bool onSetup = true;
 
-        public int GetSymbolId()
-        {
-            return symbolID;
-        }
+		[SerializeField] private SlotMachineController smc;
+		[SerializeField] private BigSymbolReelResultPresenter bigSymbolPresenter;
+		[SerializeField] private Room7400LayoutSwitcher layoutSwitch;
+		[SerializeField] private GenericUnityEventTriggerHandler audioControl;
+		[SerializeField] private Room7400WildManager manager;
 
-        public GameObject GetPrefab()
-        {
-            return symbolPrefab;
-        }
-    }
+		private ExecutorState[] involvedState;
 
-    [Serializable]
-    public class PendingFrames
-    {
-        public int symbolID;
-        public Vector2Int frameIndex;
+		private GameModeType currentGameType;
 
-        public PendingFrames(int symbolId, Vector2Int indexPos)
-        {
-            this.symbolID = symbolId;
-            this.frameIndex = indexPos;
-        }
-    }
+		[SerializeField] private Room7400WildProperty[] targetWildProperies;
+		public GameObject framePool;
+		[Header("Wild Setting")]
+		[SerializeField]
+		private int wildSymbolID = 1;
+		[SerializeField]
+		private int hitIndex = 1;
+		private List<GeneratedFrames> generatedFrameList = new List<GeneratedFrames>();
+		private List<PendingFrames> onPendingFrameList = new List<PendingFrames>();
+		private List<Vector2Int> resultKeyLocIndex = new List<Vector2Int>();
 
-    [Serializable]
-    public class GeneratedFrames
-    {
-        public int symbolID;
-        public Vector2Int frameIndex;
-        public GameObject framePrefab;
-        public bool frameAnimated;
-        public bool selfDestory;
+		[SerializeField]
+		private float spinStopDuration = 0.3f;
+		[SerializeField]
+		private float delayDurationAfterWildAppear = 1f;
+		private bool updateOnce;
 
-        public GeneratedFrames(GameObject go, Vector2Int indexPos, int id, bool animated, bool self_destory)
-        {
-            this.framePrefab = go;
-            this.frameIndex = indexPos;
-            this.symbolID = id;
-            this.frameAnimated = animated;
-            this.selfDestory = self_destory;
-        }
+		private int totalWinLine = 50;
 
-        /// <summary>
-        /// Throws if the frame prefab has no GenericUnityEventTriggerHandler.
-        /// </summary>
-        public void TriggerPrefabEvent(string eventKey)
-        {
-            this.framePrefab.GetComponent<GenericUnityEventTriggerHandler>().TriggerEventWithKey(eventKey);
-        }
-    }
+		//Big Symbol Functional Feature///
+		private bool isSkip;
 
-    /// <summary>
-    /// A green frame found in one reel set that is copied to the same cell in every other reel set.
-    /// </summary>
-    [Serializable]
-    public class CrossFrame
-    {
-        public int symbolID;
-        public int reelSet;
-        public Vector2Int frameIndex;
-    }
-    
-    /// <summary>
-    /// Waits until every wild presenter has reported, then flies each new green frame from its reel
-    /// set to the same cell in all the other sets and swaps those cells to the green symbol.
-    /// </summary>
-    public class Room7400WildManager : MonoBehaviour
-    {
-        #region References
-        [SerializeField] private Room7400WildPresenter[] wildPresenters;
-        /// <summary>
-        /// Counts presenter reports since the last round; reset to 0 only when a round finishes.
-        /// </summary>
-        private int involedPresenter = 0;
+		private bool presentationValidFlag;
+		/////////////////////////
 
-        private List<CrossFrame> crossFrameList = new List<CrossFrame>();
-        private Dictionary<int, List<GeneratedFrames>> involvedPresenterListDictionary = 
-            new Dictionary<int, List<GeneratedFrames>>();
+		/// Change Bet ///////////////
+		private int currentBetIndex;
+		private bool hasChangeBetSize;
+		//////////////
 
-        private bool doingPreparation = false;
-        private bool moveComplete = false, swapComplete = false, onComplete = false;
+		public bool GetIsSkip()
+		{
+			return isSkip;
+		}
 
-        private int currentZPos;
-        private List<int> listOfZPosition = new List<int>();
-        #endregion       
+		public ReelController GetReelController()
+		{
+			return reelController;
+		}
 
-        #region Input Parameter
-        [Header("Presentation Settings")]
-        [SerializeField] private int GreenKeyID = 8031;
-        [SerializeField] private float moveDuration = 1.0f;
-        [SerializeField] private float scaleFactor_Big = 1.4f;
-        [SerializeField] private float scaleFactor_Small = 1.5f;
+		public Vector3 GetForegroundSymbolPosition(int reelIndex, int posIndex)
+		{
+			return reelController.GetForegroundSymbolPosition(reelIndex, posIndex);
+		}
 
-        #endregion
+		public Room7400WildProperty[] GetWildProperty()
+		{
+			return targetWildProperies;
+		}
 
-        #region Manager Method
-        public bool GetIsSkip()
-        {
-            return this.wildPresenters[0].GetIsSkip();
-        }
+		public List<GeneratedFrames> GetGeneratedFrameList()
+		{
+			return generatedFrameList;
+		}
 
-        public bool GetOnComplete()
-        {
-            return this.onComplete;
-        }
+		public void PlayGeneratedFrameAnimation()
+		{
+			AllGeneratedFramePlayAnimation();
+		}
 
-        public int GetZPositionForTheFrame()
-        {
-            return CalculateZPositionToTheTarget();
-        }
-        
-        /// <summary>
-        /// Called once per presenter; work starts only on the call that brings the count to
-        /// wildPresenters.Length and only if no round is already running.
-        /// </summary>
-        public void CaptureGeneratedFrameList2()
-        {
-            onComplete = false;
-            involedPresenter++;
-            if (involedPresenter != wildPresenters.Length || doingPreparation)
-                return;
+		public void RefreshGeneratedFrameList()
+		{
+			RemoveAllFromGeneratedList();
+			RemoveAllFromPendingList();
+			resultKeyLocIndex.Clear();
+		}
 
-            doingPreparation = true;
+		protected override void ExecuteSetup(SymbolCrucialInfo[] symbolCrucialInfos)
+		{
+			// Only the Stopped state is handled, so presentation runs once per spin, after the
+			// reels stop.
+			involvedState = new[] { ExecutorState.Stopped };
+			currentGameType = layoutSwitch.GetCurrentType();
+		}
 
-            SetupManagerDictonary();
-            SetupCrossFrameList();
+		protected override ExecutorState[] GetInvolvedStates()
+		{
+			return involvedState;
+		}
 
-            if (crossFrameList.Count > 0)
-            {
-                ExecuteSubPresentation();
-            }
-            else
-            {
-                // With nothing to cross, the swap counts as done at once so the wait coroutine can
-                // finish the round.
-                swapComplete = true;
-            }     
+		public override void OnAppliedForegroundSymbolGenerated(ReelObjectSymbol targetSymbolObj)
+		{
+			base.OnAppliedForegroundSymbolGenerated(targetSymbolObj);
+		}
 
-            StartCoroutine(onWaitMoveComplete());
-        }
+		protected override void ExecutePostLoginExecution(ReelResultData.ReelData resultdata)
+		{
+			if (onSetup)
+			{
+				PreSetupFrame(resultdata.hitStatus);
+			}
+		}
 
-        /// <summary>
-        /// Each cross frame makes wildPresenters.Length minus one copies, one for every reel set
-        /// other than its origin.
-        /// </summary>
-        private void ExecuteSubPresentation()
-        {
-            // Run thru CrossList
-            for (int m = 0; m < crossFrameList.Count; m++)
-            {
-                CrossFrame targetFrame = crossFrameList[m];
+		protected override void ExecuteResult(ResultPresentProperties presentProperties)
+		{
+			int[][] hitstatusData = presentProperties.resultData[0].hitStatus;
+			int[][] symbolIdData = presentProperties.resultData[0].symbolIds;
 
-                // Run thru All Presentors, to find requirement
-                for (int n = 0; n < wildPresenters.Length; n++)
-                {
-                    // If this is NOT the origin, then need Cross SubPresentation.
-                    if (targetFrame.reelSet != n)
+			//reset flag onSetup first;
+			resultKeyLocIndex = new List<Vector2Int>();
+			currentGameType = layoutSwitch.GetCurrentType();
+			// onSetup is cleared before any frame work below, so frames made from a live result
+			// never get the startOnFrame flag.
+			onSetup = false;
+			isSkip = false;
+
+			// Runs once per session, on the first live result outside free spins.
+			if (!onSetup && !updateOnce && !IsFreeSpinMode())
+			{
+				updateOnce = true;
+				layoutSwitch.UpdateFreeSpinOnSetupFlag();
+			}
+
+			for (int reelIndex = 0; reelIndex < hitstatusData.Length; reelIndex++)
+			{
+				for (int posIndex = 0; posIndex < hitstatusData[reelIndex].Length; posIndex++)
+				{
+					Vector2Int indexKey = new Vector2Int(reelIndex, posIndex);
+					int symbolId = symbolIdData[reelIndex][posIndex];
+					// Positions holding a configured wild symbol or symbol 201 are recorded for
+					// the sprite order change.
+					if (IsTheTargetWildProperty(symbolId) || symbolId == 201)
                     {
-                        ExecutePresentationPreparation(targetFrame, n);
+						resultKeyLocIndex.Add(indexKey);
                     }
-                }
-            }
-        }
 
-        private void ExecutePresentationPreparation(CrossFrame targetFrame, int targetPresenterIndex)
-        {
-            Vector2Int targetIndex = targetFrame.frameIndex;
-            Vector3 destinationPos = wildPresenters[targetPresenterIndex].GetForegroundSymbolPosition(targetIndex.x, targetIndex.y);
+					if (hitstatusData[reelIndex][posIndex] == hitIndex)
+					{
+						// A position already pending is not queued twice within one spin.
+						if (!IsTheTargetInPending(indexKey))
+						{
+							onPendingFrameList.Add(new PendingFrames(symbolId, indexKey));
+						}
+					}
+				}
+			}
+			//set presentation valid falg
+			presentationValidFlag = onPendingFrameList.Count > 0;
+		}
 
-            GameObject tempGO = GenerateMotionFrame(targetFrame, targetPresenterIndex);
-            if (tempGO != null)
-            {
-                StartCoroutine(ExecuteFlyFrame(tempGO, destinationPos));
-            }
+		/// /// BIG SYMBOL FUNCTION IMPLEMENT///// ///
+		protected override bool IsPresentationValid()
+		{
+			return presentationValidFlag;
+		}
 
-            // Every swap waits on the one shared moveComplete flag, so all swaps run once any
-            // single fly ends.
-            StartCoroutine(SwapToWildKeySymbol(targetFrame, targetPresenterIndex));
-        }
+		protected override void ExecuteStateChange(ExecutorState targetState)
+		{
+			if (targetState != ExecutorState.Stopped)
+			{
+				return;
+			}
+			//Reset flag varaible for repair
+			isSkip = false;
+			//This Wild implementation use the result of bigsymbol
+			//to determine the wild symbol appear location
+			StartCoroutine(CleanUpOnPendingList(spinStopDuration));
+			//create big symbol list
+			CreateBigSymbolListToRepair();
+			//change state
+			ExecutePresentation(targetState);
+		}
 
-        IEnumerator ExecuteFlyFrame(GameObject targetFrameGO, Vector3 destinationPos)
-        {
-            LeanTweenMotionHelper tweenHelper = targetFrameGO.GetComponent<LeanTweenMotionHelper>();
-            tweenHelper.SetDuration(this.moveDuration);
-            tweenHelper.TweenMoveWorldPos(destinationPos);
+		protected override void ExecuteSkip()
+		{
+			if (isSkip)
+			{
+				return;
+			}
+			isSkip = true;
+		}
 
-            // Style Management
-            targetFrameGO.GetComponent<GenericUnityEventTriggerHandler>().TriggerEventWithKey("OnMoving");
-            StartCoroutine(ChangeObjectScale(targetFrameGO)); 
+		private void ExecutePresentation(ExecutorState targetState)
+		{
+			switch (currentGameType)
+			{
+				case GameModeType.normal:
+					StartCoroutine(DelayStateChange(targetState));
+					break;
+				case GameModeType.freeGame:
+				case GameModeType.superBonus:
+					StartCoroutine(onWaitManagerPresent(targetState));
+					break;
+				default:
+					return;
+			}
+		}
 
-            // Timming Control
-            float elaspedTime = 0f;
-            // Runs for moveDuration seconds unless skip is set, in which case the tween is stopped
-            // and the frame jumps to the target.
-            while (elaspedTime < this.moveDuration)
-            {
-                if (GetIsSkip())
-                {
-                    tweenHelper.KillTween();
-                    targetFrameGO.transform.position = destinationPos;
-                    break;
-                }
+		private IEnumerator DelayStateChange(ExecutorState targetState)
+		{
+			yield return new WaitUntil(() =>
+			{
+				return onPendingFrameList.Count == 0;
+			});
 
-                elaspedTime += Time.deltaTime;
-                yield return null;
-            }
+			// The swap happens only at ten or more spins, and only when frames exist. Otherwise
+			// the state completes at once.
+			if (HasTenRoundBaseSpin() || HasTenRoundFreeSpin())
+			{
+				if (generatedFrameList.Count > 0)
+				{
+					StartCoroutine(onWaitSwapFrame(targetState));
+					yield break;
+				}
+			}
 
-            // Completed-Control to Reset back the Style and Z-Position
-            targetFrameGO.GetComponent<GenericUnityEventTriggerHandler>().TriggerEventWithKey("StopMoving");
-            targetFrameGO.transform.localScale = Vector3.one;
-            // Each finished frame takes a new, deeper Z slot so later frames draw in front of
-            // earlier ones.
-            targetFrameGO.transform.LeanSetLocalPosZ(GetZPositionForTheFrame());
+			StateExecuteCompleted(targetState);
+		}
 
-            moveComplete = true;
-        }
+		private IEnumerator onWaitSwapFrame(ExecutorState targetState)
+		{
+           
+			if (IsFreeSpinMode())
+			{
+				//Set Repair point here to avoid other wild appear on expanded list
+				CreateBigSymbolListToRepair();
+			}
+			//swap foreground symbol to wild
+			SwapFrameToWild();
+			audioControl.TriggerEventWithKey("PlayAudio");
+			yield return new WaitForSeconds(delayDurationAfterWildAppear);
 
-        /// <summary>
-        /// Clears round state only after a swap, so a new round can start afterward.
-        /// </summary>
-        IEnumerator onWaitMoveComplete()
-        {
-            yield return new WaitUntil(() => swapComplete == true);
+			StateExecuteCompleted(targetState);
+		}
 
-            RemoveAllFromCrossList();       
-            RepairBigSymbol();
+		private IEnumerator onWaitManagerPresent(ExecutorState targetState)
+		{
+			yield return new WaitUntil(() =>
+			{
+				return onPendingFrameList.Count == 0;
+			});
 
-            involvedPresenterListDictionary.Clear();
-            this.onComplete = true;
-            this.doingPreparation = false;
-            this.moveComplete = false;
-            this.swapComplete = false;
-            involedPresenter = 0;
-        }
+			// Free modes let the manager present the captured frames before the usual swap check
+			// runs.
+			manager.CaptureGeneratedFrameList2();
+			yield return new WaitUntil(() =>
+			{
+				return manager.GetOnComplete();
+			});
 
-        private GameObject GenerateMotionFrame(CrossFrame targetFrame, int targetPresenterIndex)
-        {
-            Vector2Int targetIndex = targetFrame.frameIndex;
-            Vector3 originPos = wildPresenters[targetFrame.reelSet].GetForegroundSymbolPosition(targetIndex.x, targetIndex.y);
-            GameObject tempGenerated = GetGreenPrefab(targetPresenterIndex);
+			//small delay
+			yield return new WaitForSeconds(delayDurationAfterWildAppear / 2f);
 
-            // Generate a Same Frame on Another Layer/Reels(Stick on Attached Object)
-            GameObject newFrameObject = Instantiate(tempGenerated, originPos, Quaternion.identity);
-            newFrameObject.transform.SetParent(wildPresenters[targetPresenterIndex].framePool.transform);
+			StartCoroutine(DelayStateChange(targetState));
+		}
 
-            // Also reserves a Z slot; a fly then takes another, so each crossed frame uses two.
-            newFrameObject.transform.LeanSetLocalPosZ(GetZPositionForTheFrame());
-            newFrameObject.transform.localScale = Vector3.one;
+		public void PreSetupFrame(int[][] hitStatusData)
+		{//Set Stick Frame
+			// Frames are restored from the login result only during setup. Base mode at ten or
+			// more spins skips the restore, because those frames would already have swapped.
+			if (!onSetup || hitStatusData == null || (!IsFreeSpinMode() && GetBaseSpinCounter() >= 10))
+			{
+				onSetup = false;
+				return;
+			}
+			for (int reelIndex = 0; reelIndex < hitStatusData.Length; reelIndex++)
+			{
+				for (int posIndex = 0; posIndex < hitStatusData[reelIndex].Length; posIndex++)
+				{
+					if (hitStatusData[reelIndex][posIndex] == hitIndex)
+					{
+						Vector2Int indexKey = new Vector2Int(reelIndex, posIndex);
+						GenerateStickFrame(indexKey);
+					}
+				}
+			}
+		}
 
-            // A frame over a cell that already had a generated frame is marked self-destroying.
-            bool isForegroundGenerated = false;
-            if(wildPresenters[targetPresenterIndex].IsTheTargetBeenGenerated(targetIndex))
-            {
-                isForegroundGenerated = true;
-            }
+		/// <summary>
+		/// The default id 8021 is used when restoring from login. If no property matches an id,
+		/// GetWildPropertyPrefab falls back to the first property.
+		/// </summary>
+		private void GenerateStickFrame(Vector2Int locationIndex, int targetId = 8021)
+		{
+			bool startOnFrame = false;
+			bool preGenerated = false;
 
-            // Adding to the target list puts the copy in that presenter's frames; frameAnimated
-            // false would let a later SetupCrossFrameList pick it up again.
-            wildPresenters[targetPresenterIndex].GetGeneratedFrameList().Add(
-                new GeneratedFrames(newFrameObject, targetIndex, GreenKeyID, false, isForegroundGenerated)
-            );
-            return newFrameObject;
-        }
+			//Generate When Position is on Newly Appear
+			Vector3 pos = reelController.GetReelIndexPos(locationIndex.x, locationIndex.y);
+			GameObject frame = Instantiate(GetWildPropertyPrefab(targetId), pos, Quaternion.identity);
 
-        private GameObject GetGreenPrefab(int reelSet)
-        {
-            for (int v = 0; v < wildPresenters[reelSet].GetWildProperty().Length; v++)
-            {
-                Room7400WildProperty tempProperty = wildPresenters[reelSet].GetWildProperty()[v];
+			frame.transform.SetParent(framePool.transform);
+			// Base mode stacks each new frame one unit nearer on Z: the first is at -11, the
+			// second at -12.
+			frame.transform.LeanSetLocalPosZ(GetTragetFramePositionZ());
+			frame.transform.localScale = Vector3.one;
 
-                if (tempProperty.GetSymbolId() == GreenKeyID)
-                {
-                    return tempProperty.GetPrefab();
-                }
-            }
+			//Check if it's been generated before but not on any appear symbol`
+			if (IsTheTargetBeenGenerated(locationIndex))
+			{
+				preGenerated = true;
+			}
 
-            return null;
-        }
+			if (onSetup)
+			{
+				startOnFrame = true;
+			}
 
-        IEnumerator ChangeObjectScale(GameObject targetFrameGo)
-        {
-            float elaspedTime = 0;
-            // Multiplied by 0, so the scale-up loop never runs and the frame keeps its current
-            // scale.
-            float duration = this.moveDuration * 0f;
-            Vector3 scaleForm = targetFrameGo.transform.localScale;
-            Vector3 scaleTo = new Vector3(this.scaleFactor_Big, this.scaleFactor_Big, this.scaleFactor_Big);
+			// preGenerated marks a second frame made on a position that already had one.
+			generatedFrameList.Add(new GeneratedFrames(frame, locationIndex, targetId, startOnFrame, preGenerated));
+		}
 
-            // Scale Up Frame
-            while (elaspedTime < duration)
-            {
-                if (GetIsSkip())
-                {
-                    targetFrameGo.transform.localScale = Vector3.one;
-                    yield break;
-                }
+		public void GenerateStickFrame(PendingFrames targetPendingFrame)
+		{
+			//Generate When Position is on Newly Appear
+			Vector2Int indexkey = targetPendingFrame.frameIndex;
+			int targetId = targetPendingFrame.symbolID;
+			GenerateStickFrame(indexkey, targetId);
+		}
 
-                elaspedTime += Time.deltaTime;
-                // Lerp uses elapsed seconds directly, reaching full scale after one second
-                // whatever the duration.
-                targetFrameGo.transform.localScale = Vector3.Lerp(scaleForm, scaleTo, elaspedTime);
-                yield return null;
-            }
-          
-            // Merge Scaling from Both Method Together
-            Vector3 _newScale = targetFrameGo.transform.localScale * scaleFactor_Small;
+		private float GetTragetFramePositionZ()
+		{
+			if (IsFreeSpinMode())
+			{
+				return manager.GetZPositionForTheFrame();
+			}
+			return -generatedFrameList.Count - 1 - 10;
+		}
 
-            // Start Fade Out
-            StartCoroutine(MakeObjectDisappear(targetFrameGo, _newScale));
-        }
+		private void AllGeneratedFramePlayAnimation()
+		{
+			// After a bet change, frames are hidden and left unanimated until the list is rebuilt.
+			if (generatedFrameList.Count <= 0 || hasChangeBetSize)
+			{
+				return;
+			}
 
-        IEnumerator MakeObjectDisappear(GameObject targetFrameGo, Vector3 targetScale)
-        {
-            // Scale Down Frame
-            float elaspedTime = 0;
-            float duration = this.moveDuration * 0f;
+			// The loop runs backwards because entries may be removed during the pass.
+			for (int i = generatedFrameList.Count - 1; i >= 0; i--)
+			{
+				var frameProperty = generatedFrameList[i];
+				if (frameProperty.selfDestory)
+				{
+					RemoveTargetFromGeneratedList(i);
+					continue;
+				}
 
-            while (elaspedTime < duration)
-            {
-                if (GetIsSkip())
-                {
-                    targetFrameGo.transform.localScale = Vector3.one;
-                    yield break;
-                }
+				if (!frameProperty.frameAnimated)
+				{
+					// The first call plays the disappear animation and sound. Later calls only
+					// resume the layer.
+					frameProperty.TriggerPrefabEvent("PlayAnimation");
+					audioControl.TriggerEventWithKey("WildDisappear");
+					frameProperty.frameAnimated = true;
+				}
+				else
+				{
+					frameProperty.TriggerPrefabEvent("ResumeLayer");
+				}
+			}
 
-                elaspedTime += Time.deltaTime;
-                targetFrameGo.transform.localScale = Vector3.Lerp(targetScale, Vector3.zero, elaspedTime);
-                yield return null;
-            }
+		}
 
-        }
+		private void SwapFrameToWild()
+		{
+			List<ReelObjectSymbol> allTargetSymbol = reelController.GetSymbolObjects();
 
-        /// <summary>
-        /// Every cell in the origin set whose location equals the frame index is swapped to the
-        /// green symbol in the target set.
-        /// </summary>
-        IEnumerator SwapToWildKeySymbol(CrossFrame targetCrossFrame, int reelSet)
-        {
-            yield return new WaitUntil(() => moveComplete == true);
+			for (int i = 0; i < allTargetSymbol.Count; i++)
+			{
+				for (int j = 0; j < generatedFrameList.Count; j++)
+				{
+					Vector2Int locationIndex = generatedFrameList[j].frameIndex;
 
-            List<ReelObjectSymbol> _currentSymObjList = new List<ReelObjectSymbol>();
-            _currentSymObjList = wildPresenters[targetCrossFrame.reelSet].GetReelController().GetSymbolObjects();
-            for (int i = 0; i < _currentSymObjList.Count; i++)
-            {
-                Vector2 symLocationIndex = _currentSymObjList[i].LocationIndex;
+					// The Vector2Int is cast to Vector2 to compare with the symbol's
+					// LocationIndex.
+					if ((Vector2)locationIndex == allTargetSymbol[i].LocationIndex)
+					{
+						reelController.ReplaceForegroundSymbol(wildSymbolID, locationIndex.x, locationIndex.y);
+					}
+				}
+			}
 
-                if (symLocationIndex == targetCrossFrame.frameIndex)
-                {
-                    wildPresenters[reelSet].GetReelController().ReplaceForegroundSymbol(this.GreenKeyID,
-                    (int)symLocationIndex.x, (int)symLocationIndex.y);
-                }
-            }
+			//fix for big symbol here
+			RepairBigSymbol();
 
-            swapComplete = true;
-        }
+			PlayWildHitAnimation();
+			// Swapped frames are destroyed, so each ten-spin cycle starts with no frames.
+			RemoveAllFromGeneratedList();
 
-        /// <summary>
-        /// Starts at -11 and goes one lower for each slot already taken: the first call gives -11,
-        /// the second -12, the third -13, until ClearListOfZPosition resets it.
-        /// </summary>
-        private int CalculateZPositionToTheTarget()
-        {
-            currentZPos = -11;
-          
-            if (listOfZPosition.Count <= 0)
-            {
-                listOfZPosition.Add(currentZPos);
-                return currentZPos;
-            }
+			//cleanup captured data for re generation
+			if (manager != null)
+			{
+				manager.ClearListOfZPosition();
+			}
+		}
 
-            for (int i = 0; i < listOfZPosition.Count; i++)
-            {
-                currentZPos--;
-            }
+		private void PlayWildHitAnimation()
+		{
+			List<ReelObjectSymbol> allTargetSymbol = reelController.GetSymbolObjects();
 
-            listOfZPosition.Add(currentZPos);
-            return currentZPos;
-        }
+			for (int i = 0; i < allTargetSymbol.Count; i++)
+			{
+				ReelObjectSymbol obj = allTargetSymbol[i];
+				obj.FireEvent("PlayHitAnimation");
+			}
+		}
 
-        public void ClearListOfZPosition()
-        {
-            if (listOfZPosition.Count <= 0)
-                return;
-            
-            listOfZPosition.Clear();
-        }
-        #endregion
+		public void ChangeGeneratedFrameSpriteOrder()
+		{
+			if (generatedFrameList.Count <= 0 || resultKeyLocIndex.Count <= 0)
+			{
+				return;
+			}
 
-        #region Utilities Method
-        private void SetupCrossFrameList()
-        {
-            foreach (KeyValuePair<int, List<GeneratedFrames>> dicprop in involvedPresenterListDictionary)
-            {
-                int presenterIndex = dicprop.Key;
-                for (int x = 0; x < dicprop.Value.Count; x++)
-                {
-                    GeneratedFrames tempFrame = dicprop.Value[x];
+			for (int i = 0; i < generatedFrameList.Count; i++)
+			{
+				for (int j = 0; j < resultKeyLocIndex.Count; j++)
+				{
+					var frames = generatedFrameList[i];
+					var indexKey = resultKeyLocIndex[j];
 
-                    // Only green frames not yet animated and not already listed for that reel set
-                    // are crossed, so one cell is not queued twice.
-                    if (tempFrame.symbolID == GreenKeyID && !IsInCrossList(tempFrame.frameIndex, presenterIndex) &&
-                        !tempFrame.frameAnimated)
-                    {
-                        CrossFrame newFrameMoving = SetupCrossFrameProperty(presenterIndex, tempFrame);
-                        crossFrameList.Add(newFrameMoving);
-                    }
-                }
-            }
-        }
+					if (frames.frameIndex == indexKey)
+					{
+						frames.TriggerPrefabEvent("ChangeOrder");
+					}
+				}
+			}
+		}
 
-        private CrossFrame SetupCrossFrameProperty(int targetReelSet, GeneratedFrames targetFrame)
-        {
-            return new CrossFrame
-            {
-                reelSet = targetReelSet,
-                symbolID = targetFrame.symbolID,
-                frameIndex = targetFrame.frameIndex
-            };
-        }
+		public bool IsTheTargetBeenGenerated(Vector2Int locationIndex)
+		{
+			if (generatedFrameList.Count <= 0)
+			{
+				return false;
+			}
+			for (int i = 0; i < generatedFrameList.Count; i++)
+			{
+				Vector2Int index = generatedFrameList[i].frameIndex;
+				if (index == locationIndex)
+				{
+					return true;
+				}
 
-        private bool IsInCrossList(Vector2Int locIndex, int reelSet)
-        {
-            for (int j = 0; j < crossFrameList.Count; j++)
-            {
-                if (crossFrameList[j].frameIndex == locIndex && crossFrameList[j].reelSet == reelSet)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
+			}
+			return false;
+		}
 
-        private void RemoveAllFromCrossList()
-        {
-            if (crossFrameList.Count <= 0)
-                return;
+		private void RemoveAllFromGeneratedList()
+		{
+			if (generatedFrameList.Count <= 0)
+			{
+				return;
+			}
 
-            crossFrameList.Clear();
-            crossFrameList = new List<CrossFrame>();
-        }
+			for (int i = generatedFrameList.Count - 1; i >= 0; i--)
+			{
+				RemoveTargetFromGeneratedList(i);
 
-        private void RepairBigSymbol()
-        {
-            for (int i = 0; i < wildPresenters.Length; i++)
-            {
-                wildPresenters[i].RepairBigSymbol();
-            }
-        }
+			}
+			// The list is replaced after the destroys, and the pool is re-enabled in case a bet
+			// change hid it.
+			generatedFrameList = new List<GeneratedFrames>();
 
-        private void SetupManagerDictonary()
-        {
-            for (int v = 0; v < wildPresenters.Length; v++)
-            {
-                // Stops at the first index already present and adds no later ones; the dictionary
-                // is cleared at each round end, so every round rebuilds it in full.
-                if (involvedPresenterListDictionary.ContainsKey(v))
-                    return;
+			//Reset bet size flag
+			if (hasChangeBetSize)
+			{
+				hasChangeBetSize = false;
+			}
 
-                involvedPresenterListDictionary.Add(v, wildPresenters[v].GetGeneratedFrameList());
-            }
-        }
-        #endregion
-    }
+			if (!framePool.activeInHierarchy)
+			{
+				framePool.SetActive(true);
+			}
+		}
+
+		private void RemoveTargetFromGeneratedList(int targetIndex)
+		{
+			Destroy(generatedFrameList[targetIndex].framePrefab);
+			generatedFrameList.RemoveAt(targetIndex);
+		}
+
+		private IEnumerator CleanUpOnPendingList(float time)
+		{
+			if (onPendingFrameList.Count <= 0)
+			{
+				yield break;
+			}
+			yield return new WaitForSeconds(time);
+
+			for (int i = 0; i < onPendingFrameList.Count; i++)
+			{
+				// Symbol 8031 always gets a new frame, even on a position that already has one.
+				// Other symbols get a frame only on new positions.
+				if (!IsTheTargetBeenGenerated(onPendingFrameList[i].frameIndex) || onPendingFrameList[i].symbolID == 8031)
+				{
+					GenerateStickFrame(onPendingFrameList[i]);
+				}
+			}
+
+			RemoveAllFromPendingList();
+
+		}
+
+		private bool IsTheTargetInPending(Vector2Int locationIndex)
+		{
+			for (int i = 0; i < onPendingFrameList.Count; i++)
+			{
+				if (onPendingFrameList[i].frameIndex == locationIndex)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private void RemoveAllFromPendingList()
+		{
+			if (onPendingFrameList.Count <= 0)
+			{
+
+				return;
+			}
+
+			onPendingFrameList.Clear();
+			//clear list
+			onPendingFrameList = new List<PendingFrames>();
+		}
+
+		//Check Feature Flag
+		private bool IsFreeSpinMode()
+		{
+			if (smc.GetCurrentLayout() == SlotMachineController.MainLayoutHandler.Layout.FreeSpin)
+			{
+				return true;
+			}
+
+			return false;
+		}
+
+		private bool HasTenRoundFreeSpin()
+		{
+			//Skip First Increment. As presenter check before increment. as 10 will generate skip on 11.
+			if (IsFreeSpinMode() && GetFreeSpinCounter() >= 10 && smc.SlotDataHandler.GetFreeSpinDataClone.mode == 0)
+			{
+				return true;
+			}
+
+			return false;
+		}
+
+		private int GetFreeSpinCounter()
+		{
+			return smc.SlotDataHandler.GetFreeSpinDataClone.freeSpinExecutedCount;
+		}
+
+		private bool HasTenRoundBaseSpin()
+		{
+			//Skip freeSpinExecutedCount, as presenter check before increment
+			if (!IsFreeSpinMode() && GetBaseSpinCounter() >= 10)
+			{
+				return true;
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// During setup the count is read from lastFeatureType, falling back to featureType when
+		/// that is 0. After setup only featureType is used.
+		/// </summary>
+		private int GetBaseSpinCounter()
+		{
+			int result = 0;
+			//user setup feature type
+			if (onSetup)
+			{
+				result = smc.SlotDataHandler.GetSubFeatureDataClone.lastFeatureType;
+				if (result == 0)
+				{
+					result = smc.SlotDataHandler.GetSubFeatureDataClone.featureType;
+				}
+			}
+			else
+			{
+				result = smc.SlotDataHandler.GetSubFeatureDataClone.featureType;
+			}
+			return result;
+		}
+
+		//General Function Check Target
+		private bool IsTheTargetWildProperty(int targetId)
+		{
+			for (int i = 0; i < targetWildProperies.Length; i++)
+			{
+				if (targetWildProperies[i].GetSymbolId() == targetId)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private GameObject GetWildPropertyPrefab(int targetId)
+		{
+			for (int i = 0; i < targetWildProperies.Length; i++)
+			{
+				if (targetWildProperies[i].GetSymbolId() == targetId)
+				{
+					return targetWildProperies[i].GetPrefab();
+				}
+			}
+
+			//Defalt return 
+			return targetWildProperies[0].GetPrefab();
+		}
+
+		public void CreateBigSymbolListToRepair()
+		{
+			bigSymbolPresenter.PreRepairSymbol();
+		}
+
+		public void RepairBigSymbol()
+		{
+			bigSymbolPresenter.RepairSymbol();
+		}
+
+		/// <summary>
+		/// Capture BeSize for check if onstate in new antipa
+		/// </summary>
+		public void CaptureBetSize(int betIndex)
+		{//Called Outside where smc.isready flag triggered
+			//Capture totalbetindex
+			if (generatedFrameList.Count <= 0)
+			{
+				return;
+			}
+
+			long totalbet = smc.SlotDataHandler.TotalBet;
+			long[] availabeBetAmout = smc.SlotDataHandler.AvailableBetAmounts;
+			currentBetIndex = FindTotalBetIndex(totalbet, availabeBetAmout);
+
+			if (currentBetIndex != betIndex)
+			{//TotallBetDifferent Hide Frame Here
+				hasChangeBetSize = true;
+				framePool.SetActive(false);
+			}
+			else
+			{//enable back
+				hasChangeBetSize = false;
+				framePool.SetActive(true);
+			}
+		}
+
+		public void ChangeBetSizeHandler()
+		{
+			if (hasChangeBetSize)
+			{
+				//reset current bet size flag on new bet
+				RemoveAllFromGeneratedList();
+			}
+		}
+
+		/// <summary>
+		/// The bet per line times totalWinLine (50) is compared with the total bet. For example, a
+		/// bet of 2 per line matches a total of 100. If nothing matches, the result is -1, which
+		/// never equals a valid index.
+		/// </summary>
+		private int FindTotalBetIndex(long targetTotalBet, long[] availableBetAmounts)
+		{
+			for (int i = 0; i < availableBetAmounts.LongLength; i++)
+			{
+				long totalBet = availableBetAmounts[i] * totalWinLine;
+				if (totalBet == targetTotalBet)
+				{
+					return i;
+				}
+			}
+			Debug.LogError("Undefined total bet index");
+			return -1;
+		}
+	}
 }
