@@ -423,7 +423,7 @@ namespace MinoDex.BranoNex
                             TargetObject.TargetInfo tempInfo = new TargetObject.TargetInfo(tempData[j].AsArray[0].AsInt,
                                 tempData[j].AsArray[1].AsInt,
                                 tempData[j].AsArray[2].AsDouble,
-                                (double)(0),
+                                0,
                                 tempData[j].AsArray[4].AsArray[0].AsInt);
                             temp.Add(tempInfo);
                         }
@@ -440,7 +440,7 @@ namespace MinoDex.BranoNex
                         Debug.LogWarning("Start game Data Player Data For Loop : " + i);
                         // This reads the same node as seatRawData[i] through the full path.
                         var seat = jsonResult["eventData"][2][i].AsArray;
-                        SeatInfo seatInfo = new SeatInfo((int)seat[3].AsInt, (int)seat[0].AsInt, (string)seat[1], (int)seat[2].AsInt, (double)seat[4].AsDouble, (float)seat[5].AsFloat, (double)seat[6].AsDouble);
+                        SeatInfo seatInfo = new SeatInfo(seat[3].AsInt, seat[0].AsInt, (string)seat[1], seat[2].AsInt, (double)seat[4].AsDouble, (float)seat[5].AsFloat, (double)seat[6].AsDouble);
                         seatList.Add(seatInfo);
                     }
                 }
@@ -496,8 +496,8 @@ namespace MinoDex.BranoNex
             var eventData = jsonResult["eventData"].AsArray;
             // Message indices map to the GunShoot arguments in the order 0, 2, 1, 3, 4, 5.
             GunShoot gunShoot = new GunShoot(
-                (int)eventData[0].AsInt,
-                (int)eventData[2].AsInt,
+                eventData[0].AsInt,
+                eventData[2].AsInt,
                 (float)eventData[1].AsFloat,
                 (double)eventData[3].AsDouble,
                 eventData[4].AsLong,
@@ -506,7 +506,7 @@ namespace MinoDex.BranoNex
             gameHandler.UpdateAllGunShoot(gunShoot);
             // Index 5 of the fire message is passed both as the last GunShoot value and as the
             // credit value for that player.
-            gameHandler.UpdatePlayerCredit((int)eventData[0].AsInt, (double)eventData[5].AsDouble);
+            gameHandler.UpdatePlayerCredit(eventData[0].AsInt, (double)eventData[5].AsDouble);
         }
 
         public void OnReceiveFishStatus(JSONNode jsonResult)
@@ -586,7 +586,7 @@ namespace MinoDex.BranoNex
                     TargetObject.TargetInfo tempInfo = new TargetObject.TargetInfo(tempData[j].AsArray[0].AsInt,
                         tempData[j].AsArray[1].AsInt,
                         tempData[j].AsArray[2].AsDouble,
-                        (double)(0),
+                        0,
                         tempData[j].AsArray[4].AsArray[0].AsInt);
                     temp.Add(tempInfo);
                 }
@@ -624,7 +624,7 @@ namespace MinoDex.BranoNex
         private void OnReceiveGunType(JSONNode jsonResult)
         {
             var eventData = jsonResult["eventData"].AsArray;
-            GunTypeChanged gunChanged = new GunTypeChanged((int)eventData[0].AsInt, (int)eventData[1].AsInt);
+            GunTypeChanged gunChanged = new GunTypeChanged(eventData[0].AsInt, eventData[1].AsInt);
             gameHandler.UpdateAllGunType(gunChanged);
         }
 
@@ -1067,7 +1067,7 @@ namespace MinoDex.BranoNex
                 {
                     randObj = 1;
                 }
-                fishList.Add(new TargetObject(randObj, "L" + UnityEngine.Random.Range(0, 500), Vector2.zero, (double)UnityEngine.Random.Range(0, 60), UnityEngine.Random.Range(10, 20)));
+                fishList.Add(new TargetObject(randObj, "L" + UnityEngine.Random.Range(0, 500), Vector2.zero, UnityEngine.Random.Range(0, 60), UnityEngine.Random.Range(10, 20)));
                 // The array length follows the group table, but groups 2 and 3 fill fixed slots (4
                 // and 3). The table must give at least that many children.
                 int childNum = FishGameInfo.groupInfo[randObj];
@@ -1132,7 +1132,7 @@ namespace MinoDex.BranoNex
             }
             // The map id picks the boss prefix and type. Map 1 keeps C and 20, map 2 uses D and
             // 21, map 3 uses T and 22.
-            fishList.Add(new TargetObject(1, mapCode + 1, Vector2.zero, (double)UnityEngine.Random.Range(0, 60), (double)25));
+            fishList.Add(new TargetObject(1, mapCode + 1, Vector2.zero, UnityEngine.Random.Range(0, 60), 25));
             int bossChildNum = FishGameInfo.groupInfo[1];
             TargetObject.TargetInfo[] bossInfos = new TargetObject.TargetInfo[bossChildNum];
             for (int j = 0; j < bossChildNum; j++)
@@ -1144,7 +1144,7 @@ namespace MinoDex.BranoNex
             // Indices 100 to 103 are valid because exactly 100 groups were added in the loop
             // above.
             fishList[100].SetTargetInfo(bossInfos);
-            fishList.Add(new TargetObject(1, mapCode + 2, Vector2.zero, (double)UnityEngine.Random.Range(0, 60), (double)25));
+            fishList.Add(new TargetObject(1, mapCode + 2, Vector2.zero, UnityEngine.Random.Range(0, 60), 25));
             bossInfos = new TargetObject.TargetInfo[bossChildNum];
             for (int j = 0; j < bossChildNum; j++)
             {
@@ -1153,7 +1153,7 @@ namespace MinoDex.BranoNex
                 fishIdCount++;
             }
             fishList[101].SetTargetInfo(bossInfos);
-            fishList.Add(new TargetObject(1, mapCode + 3, Vector2.zero, (double)UnityEngine.Random.Range(0, 60), (double)25));
+            fishList.Add(new TargetObject(1, mapCode + 3, Vector2.zero, UnityEngine.Random.Range(0, 60), 25));
             bossInfos = new TargetObject.TargetInfo[bossChildNum];
             for (int j = 0; j < bossChildNum; j++)
             {
@@ -1162,7 +1162,7 @@ namespace MinoDex.BranoNex
                 fishIdCount++;
             }
             fishList[102].SetTargetInfo(bossInfos);
-            fishList.Add(new TargetObject(1, mapCode + 4, Vector2.zero, (double)UnityEngine.Random.Range(0, 60), (double)25));
+            fishList.Add(new TargetObject(1, mapCode + 4, Vector2.zero, UnityEngine.Random.Range(0, 60), 25));
             bossInfos = new TargetObject.TargetInfo[bossChildNum];
             for (int j = 0; j < bossChildNum; j++)
             {

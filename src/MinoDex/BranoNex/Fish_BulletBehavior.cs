@@ -127,7 +127,7 @@ namespace MinoDex.BranoNex
                 }
                 hasHit = true;
                 GameObject explosivePrefab = this.explosivePrefab;
-                GameObject explosion = Instantiate(explosivePrefab) as GameObject;
+                GameObject explosion = Instantiate(explosivePrefab);
                 explosion.transform.localScale = Vector3.one;
                 explosion.transform.position = gameObject.transform.position;
 

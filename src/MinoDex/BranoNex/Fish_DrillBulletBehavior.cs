@@ -83,7 +83,7 @@ namespace MinoDex.BranoNex
                     }
                     else
                     {
-                        GameObject explosion = Instantiate(netPrefab) as GameObject;
+                        GameObject explosion = Instantiate(netPrefab);
                         explosion.transform.localScale = new Vector3(3f, 3f, 3f);
                         explosion.transform.position = gameObject.transform.position;
 

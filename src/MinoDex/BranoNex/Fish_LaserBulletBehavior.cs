@@ -37,7 +37,7 @@ namespace MinoDex.BranoNex
                 return;
             }
 
-            net = Instantiate(netPerfab) as GameObject;
+            net = Instantiate(netPerfab);
             net.transform.position = transform.position;
             net.transform.rotation = transform.rotation;
 

@@ -181,15 +181,15 @@ namespace MinoDex.Dino
 
 		private void OnReceiveSystemConnected(JSONNode jsonResult)
 		{
-			_credit 			= (double)	jsonResult ["eventData"]["credit"].AsDouble;
+			_credit 			= jsonResult ["eventData"]["credit"].AsDouble;
 			_dateTime   		= (string)	jsonResult ["eventData"]["serverDateTime"];
 			_username 			= (string)	jsonResult ["eventData"]["username"];
-			_id 				= (int)		jsonResult ["eventData"]["id"].AsInt;
-			_avatarId			= (int)		jsonResult ["eventData"]["setting"].AsArray[0].AsInt;
-			_baseCurrType		= (int)		jsonResult ["eventData"]["baseCurrType"].AsInt;
-			_baseCurrRate		= (double)	jsonResult ["eventData"]["baseCurrRate"].AsDouble;
-			_playerCurrType		= (int)		jsonResult ["eventData"]["playerCurrType"].AsInt;
-			_playerCurrRate		= (double)	jsonResult ["eventData"]["playerCurrRate"].AsDouble;
+			_id 				= jsonResult ["eventData"]["id"].AsInt;
+			_avatarId			= jsonResult ["eventData"]["setting"].AsArray[0].AsInt;
+			_baseCurrType		= jsonResult ["eventData"]["baseCurrType"].AsInt;
+			_baseCurrRate		= jsonResult ["eventData"]["baseCurrRate"].AsDouble;
+			_playerCurrType		= jsonResult ["eventData"]["playerCurrType"].AsInt;
+			_playerCurrRate		= jsonResult ["eventData"]["playerCurrRate"].AsDouble;
 			_countryCode		= (string)	jsonResult ["eventData"]["ctryCode"];
 			if (lobbyHandler != null) {
 				lobbyHandler.OnReceiveSystemConnected (_id, _username, _credit, _dateTime, _avatarId, _baseCurrType, _baseCurrRate, _playerCurrType, _playerCurrRate, _countryCode);
@@ -203,7 +203,7 @@ namespace MinoDex.Dino
 
 		private void OnReceivePlayerUpdate(JSONNode jsonResult)
 		{
-			_credit = (double)	jsonResult ["eventData"]["credit"].AsDouble;
+			_credit = jsonResult ["eventData"]["credit"].AsDouble;
 			Debug.Log ("onReceivePlayerUpdate: " + jsonResult);
 			if (lobbyHandler != null) {
 				lobbyHandler.OnPlayerCreditUpdate (_credit);
@@ -217,7 +217,7 @@ namespace MinoDex.Dino
 		{
 			var result = jsonResult ["eventData"].AsArray;
 
-			int serverStatus 	= (int)		result [0].AsInt;
+			int serverStatus 	= result [0].AsInt;
 			string status		= (string)	result [1];
 			string message		= (string)	result [2];
 			string worldClock	= (string)	result [3];
@@ -291,7 +291,7 @@ namespace MinoDex.Dino
 
 		private void OnReceiveLobbyState(JSONNode jsonResult)
 		{
-			int mapId 	= (int) 	jsonResult ["eventData"].AsInt;
+			int mapId 	= jsonResult ["eventData"].AsInt;
 
 			// A map id of 0 in a session status update means the player is out of the table, so
 			// the game screen is told about the kick.
@@ -363,13 +363,13 @@ namespace MinoDex.Dino
 						var player = playerArray [j].AsArray;
 
 						Dino_SeatInfo s = new Dino_SeatInfo (
-							(int)player[3].AsInt,
-							(int)player[0].AsInt,
+							player[3].AsInt,
+							player[0].AsInt,
 							(string)player[1],
-							(int)player[2].AsInt,
+							player[2].AsInt,
 							(double)player[4].AsDouble,
 							(float)player[5].AsFloat,
-                            (int)player[6].AsInt
+                            player[6].AsInt
                         );
 
 						seatInfo.Add (s);
@@ -396,7 +396,7 @@ namespace MinoDex.Dino
 					// Targets that have already expired are dropped from the restored list.
 					if (aliveTimeDouble > gameInfo.curGameTime) {
 						Dino_TargetObject t = new Dino_TargetObject (
-							(int)fish [0].AsInt, //groupId
+							fish [0].AsInt, //groupId
 							(string)fish [1], //slot name
 							new Vector2 ((float)fish [2].AsArray [0].AsFloat, (float)fish [2].AsArray [1].AsFloat), //pos
 							aliveTimeDouble,
@@ -411,8 +411,8 @@ namespace MinoDex.Dino
 						int tLength = DinoGameInfo.groupInfo [t.groupId];
 						for (int j = 0; j < tLength; j++) {
 							Dino_TargetObject.TargetInfo temp = new Dino_TargetObject.TargetInfo (
-								(int)tInfoArray [j].AsArray [0].AsInt,
-								(int)tInfoArray [j].AsArray [1].AsInt,
+								tInfoArray [j].AsArray [0].AsInt,
+								tInfoArray [j].AsArray [1].AsInt,
 								(double)tInfoArray [j].AsArray [2].AsDouble);
 
 							tInfo.Add (temp);
@@ -436,13 +436,13 @@ namespace MinoDex.Dino
 
 
 						Dino_SeatInfo s = new Dino_SeatInfo (
-							(int)player [3].AsInt,
-							(int)player [0].AsInt,
+							player [3].AsInt,
+							player [0].AsInt,
 							(string)player [1],
-							(int)player [2].AsInt,
+							player [2].AsInt,
 							(double)player [4].AsDouble,
 							(float)player [5].AsFloat,
-                            (int)player [6].AsInt
+                            player [6].AsInt
                         );
 
 						seatInfo.Add (s);
@@ -474,13 +474,13 @@ namespace MinoDex.Dino
 				var player = result [1].AsArray;
 
 				Dino_SeatInfo s = new Dino_SeatInfo (
-					(int)player[3].AsInt,
-					(int)player[0].AsInt,
+					player[3].AsInt,
+					player[0].AsInt,
 					(string)player[1],
-					(int)player[2].AsInt,
+					player[2].AsInt,
 					(double)player[4].AsDouble,
                     (float)player[5].AsFloat,
-                    (int)player[6].AsInt
+                    player[6].AsInt
 				);
 
 				// The local seat number changes only when the seated player is this account. For
@@ -509,28 +509,28 @@ namespace MinoDex.Dino
 			var result = jsonResult ["eventData"].AsArray;
 
 			Dino_GunShoot g = new Dino_GunShoot (
-				(int) result[0].AsInt,
-				(int) result[2].AsInt,
+				result[0].AsInt,
+				result[2].AsInt,
 				(float) result[1].AsFloat,
 				(double) result[3].AsDouble,
-				(long) result[4].AsInt,
+				result[4].AsInt,
                 (double) result[5].AsDouble
 			);
 
 			gameHandler.UpdateAllGunShoot (g);
-			gameHandler.UpdatePlayerCredit (new Dino_PlayerCredit ((int)result [0].AsInt, (double) result [5].AsDouble, 0));
+			gameHandler.UpdatePlayerCredit (new Dino_PlayerCredit (result [0].AsInt, (double) result [5].AsDouble, 0));
 		}
 
 		public void OnReceiveFishStatus(JSONNode jsonResult)
 		{
 			var result = jsonResult ["eventData"].AsArray;
 
-			int playerId = (int) result [0].AsInt;
-			int shootId = (int) result [1].AsInt;
+			int playerId = result [0].AsInt;
+			int shootId = result [1].AsInt;
 			double currentCredit = (double) result[2].AsDouble;
 			// The shoot id is read a second time as a long and is passed on with the special
 			// weapon notice.
-			long tempId = (long) result[1].AsInt;
+			long tempId = result[1].AsInt;
 
 			int isSpecialWeapon = -1;
 
@@ -541,9 +541,9 @@ namespace MinoDex.Dino
 			for (int i = 0; i < fishList.Count; i++) {
 				var info = fishList [i];
 				Dino_TargetObject.TargetInfo d = new Dino_TargetObject.TargetInfo (
-					(int) info[0].AsInt,
-					(int) info[1].AsInt,
-					(int) info[2].AsInt,
+					info[0].AsInt,
+					info[1].AsInt,
+					info[2].AsInt,
 					(info[3].AsInt==1 ? true : false),
 					(double) info[4].AsDouble
 				);
@@ -577,8 +577,8 @@ namespace MinoDex.Dino
 		{
 			var result = jsonResult ["eventData"].AsArray;
 
-			int remain 		= (int)result [0].AsInt;
-			int seatId 		= (int)result [1].AsInt;
+			int remain 		= result [0].AsInt;
+			int seatId 		= result [1].AsInt;
 
 			gameHandler.OnReceiveTablePlayerLeave (seatId, remain, 0);
 		}
@@ -595,7 +595,7 @@ namespace MinoDex.Dino
 				var fish = fishArray [i].AsArray;
 
 				Dino_TargetObject t = new Dino_TargetObject (
-					(int)fish[0].AsInt, //groupId
+					fish[0].AsInt, //groupId
 					(string)fish[1], //slot name
 					new Vector2((float)fish[2].AsArray[0].AsFloat, (float)fish[2].AsArray[1].AsFloat), //pos
 					(double)fish[3].AsDouble,
@@ -607,8 +607,8 @@ namespace MinoDex.Dino
 				int tLength = DinoGameInfo.groupInfo [t.groupId];
 				for (int j = 0; j < tLength; j++) {
 					Dino_TargetObject.TargetInfo temp = new Dino_TargetObject.TargetInfo (
-						(int)tInfoArray[j].AsArray[0].AsInt,
-						(int)tInfoArray[j].AsArray[1].AsInt,
+						tInfoArray[j].AsArray[0].AsInt,
+						tInfoArray[j].AsArray[1].AsInt,
 						(double)tInfoArray[j].AsArray[2].AsDouble);
 
 					tInfo.Add (temp);
@@ -625,7 +625,7 @@ namespace MinoDex.Dino
 
 			gameInfo = new Dino_Game (1, result [0].AsArray [3].AsInt, srvDateDouble, calculatedFishTime);
 
-			int arrivalCode = (int)result [0].AsArray [0].AsInt;
+			int arrivalCode = result [0].AsArray [0].AsInt;
 
 			// Arrival code 0 starts a new session and resets the bullet counter. Code 1 adds a
 			// batch to the running round, and any other code is ignored.
@@ -644,8 +644,8 @@ namespace MinoDex.Dino
 			var result = jsonResult ["eventData"].AsArray;
 
 			Dino_GunTypeChanged g = new Dino_GunTypeChanged (
-				(int) result [0].AsInt,
-				(int) result [1].AsInt
+				result [0].AsInt,
+				result [1].AsInt
 			);
 
 			gameHandler.UpdateAllGunType (g);

@@ -172,7 +172,7 @@ namespace MinoDex.Dino {
 				if (playerId == pv.thisPlayerId) {
 					if (pv.GetGunView (playerId) == null)
 						return;
-					GameObject coin = (GameObject)GameObject.Instantiate (pv.coinEffectPrefab, this.gameObject.transform.position, Quaternion.identity);
+					GameObject coin = GameObject.Instantiate (pv.coinEffectPrefab, this.gameObject.transform.position, Quaternion.identity);
 					coin.GetComponent<Dino_CoinDroping> ().Init (pv.GetGunView (playerId).betAmount, (int)deathTarget.payout, pv);
 				}
 			}

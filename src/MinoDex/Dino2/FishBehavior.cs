@@ -194,7 +194,7 @@ namespace MinoDex.Dino2
 				gameObject.transform.position = tempPos;
 				gameObject.transform.rotation = tempRot;
 
-				GameObject txtObject = (GameObject)Instantiate (pv.coinDropPrefab);
+				GameObject txtObject = Instantiate (pv.coinDropPrefab);
 				txtObject.GetComponent<Dino_CoinDroping> ().Init (seat,pv.gunList[seat].BetValue, (int)deathFish.payout, pv);
 				txtObject.transform.position = this.gameObject.transform.position;
 
@@ -233,7 +233,7 @@ namespace MinoDex.Dino2
 			delayBlood = true;
 			countBlood = 0;
 
-			GameObject bloodObj = (GameObject)Instantiate (pv.GetBloodPrefab());
+			GameObject bloodObj = Instantiate (pv.GetBloodPrefab());
 
 			bloodObj.transform.position = this.gameObject.transform.position;
 			bloodObj.transform.parent = this.gameObject.transform.parent;

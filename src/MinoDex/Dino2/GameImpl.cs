@@ -112,9 +112,9 @@ namespace MinoDex.Dino2 {
 
             // Volumes are stored as whole numbers, so they act as 0 or 1 switches rather than a
             // graded level.
-            musicVolume = (int)PlayerPrefs.GetInt("FishM");
-            sfxVolume = (int)PlayerPrefs.GetInt("FishS");
-            languageCode = (int)PlayerPrefs.GetInt("FishL");
+            musicVolume = PlayerPrefs.GetInt("FishM");
+            sfxVolume = PlayerPrefs.GetInt("FishS");
+            languageCode = PlayerPrefs.GetInt("FishL");
             LANGUAGECODE = languageCode;
             loadFromOnes = false;
             DontDestroyOnLoad(this);

@@ -623,7 +623,7 @@ namespace MinoDex.Fish10
                     // and up match no branch here, so they are dropped with no log.
                     if (targetType < 21)
                     {
-                        GameObject go = (GameObject)Instantiate(singleGroupPrefs[targetType]);
+                        GameObject go = Instantiate(singleGroupPrefs[targetType]);
 
                         GroupBehavior gb = go.GetComponent<GroupBehavior>();
                         gb.SpawnGroup(this, gameArea, unspawnTarget[0], currentTime, rotateC);
@@ -635,7 +635,7 @@ namespace MinoDex.Fish10
                         // type 25 maps to specialFishPref[3].
                         int num = targetType - 22;
 
-                        GameObject go = (GameObject)Instantiate(specialFishPref[num]);
+                        GameObject go = Instantiate(specialFishPref[num]);
 
                         GroupBehavior gb = go.GetComponent<GroupBehavior>();
                         gb.SpawnGroup(this, gameArea, unspawnTarget[0], currentTime, rotateC);
@@ -666,7 +666,7 @@ namespace MinoDex.Fish10
                             continue;
                         }
 
-                        GameObject go = (GameObject)Instantiate(swPref[swPrefabId]);
+                        GameObject go = Instantiate(swPref[swPrefabId]);
 
                         GroupBehavior gb = go.GetComponent<GroupBehavior>();
                         gb.SpawnGroup(this, gameArea, unspawnTarget[0], currentTime, rotateC);
@@ -685,7 +685,7 @@ namespace MinoDex.Fish10
                         continue;
                     }
 
-                    GameObject go = (GameObject)Instantiate(groupPref[unspawnTarget[0].groupId - 2]);
+                    GameObject go = Instantiate(groupPref[unspawnTarget[0].groupId - 2]);
                     GroupBehavior gb = go.GetComponent<GroupBehavior>();
 
                     gb.SpawnGroup(this, gameArea, unspawnTarget[0], currentTime, rotateC);

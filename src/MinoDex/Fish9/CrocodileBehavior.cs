@@ -229,12 +229,12 @@ namespace MinoDex.Fish9
             else
             {
                 // Coin animation
-                GameObject coinParticle = Instantiate(pv.coinExplosive) as GameObject;
+                GameObject coinParticle = Instantiate(pv.coinExplosive);
                 coinParticle.transform.position = this.gameObject.transform.position;
                 Destroy(coinParticle, 2f);
 
                 // Point Animation
-                GameObject payoutText = Instantiate(pv.ReturnPayoutText(playerId)) as GameObject;
+                GameObject payoutText = Instantiate(pv.ReturnPayoutText(playerId));
                 payoutText.transform.position = this.gameObject.transform.position;
                 payoutText.transform.localRotation = Quaternion.identity;
                 payoutText.transform.localScale = Vector3.one;

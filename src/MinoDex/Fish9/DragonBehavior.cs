@@ -157,7 +157,7 @@ namespace MinoDex.Fish9
                     foreach (Transform grandChild in child)
                     {
                         // Instantiate
-                        GameObject dragonCoinParticle = Instantiate(pv.coinExplosive) as GameObject;
+                        GameObject dragonCoinParticle = Instantiate(pv.coinExplosive);
                         dragonCoinParticle.transform.parent = grandChild;                        
                         dragonCoinParticle.transform.localPosition = new Vector3(0, 0, 0);
 
@@ -193,7 +193,7 @@ namespace MinoDex.Fish9
             else
             {
                 // Point Animation
-                GameObject payoutText = Instantiate(pv.ReturnPayoutText(playerId)) as GameObject;
+                GameObject payoutText = Instantiate(pv.ReturnPayoutText(playerId));
                 payoutText.transform.position = pTransform.position;
                 payoutText.transform.localRotation = Quaternion.identity;
                 // Drawn 1.5 times larger than the crocodile's payout text.

@@ -785,7 +785,7 @@ namespace MinoDex.MicroFish
                 bulletId = Int64.Parse(DateTime.Now.ToString("yyyyMMddHHmmssfffff"));
                 
                 
-                GunShoot gun = new GunShoot(gunShoot.playerId, gunShoot.gunType, gunShoot.shootAngle, gunShoot._betValue, bulletId, (double)0,gunShoot.fishId);
+                GunShoot gun = new GunShoot(gunShoot.playerId, gunShoot.gunType, gunShoot.shootAngle, gunShoot._betValue, bulletId, 0,gunShoot.fishId);
                 
                 SendSocketRequestData("2",
                     "4", gunShoot.shootAngle.ToString(),

@@ -118,7 +118,7 @@ namespace MinoDex.MicroFish
                     return;
                 }
                 hasHit = true;
-                GameObject ex = Instantiate(explosivePrefab) as GameObject;
+                GameObject ex = Instantiate(explosivePrefab);
                 ex.transform.localScale = Vector3.one;
                 ex.transform.position = gameObject.transform.position;
                 // The net carries gun, bullet id and type, so hit results can be attributed after

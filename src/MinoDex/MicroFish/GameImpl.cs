@@ -209,7 +209,7 @@ namespace MinoDex.MicroFish
             }
             else
             {
-                PlayerPrefs.SetInt("FishL", (int)value);
+                PlayerPrefs.SetInt("FishL", value);
                 PlayerPrefs.Save();
                 languageCode = value;
             }
