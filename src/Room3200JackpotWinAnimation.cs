@@ -78,7 +78,7 @@ public class Room3200JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         {
             this.audioManager.PlaySfx(this.jackpotExitSfx, null, false);
         }
-        SM_PlayControllerManager.Instance.UpdateTotalWinTxt((long)this.spinManager.slotdata.totalWin);
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(this.spinManager.slotdata.totalWin);
         this.FadeOutJackpot(this.onFinishAnimateAction);
     }
 
@@ -109,7 +109,7 @@ public class Room3200JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
             {
                 // The modifier goes from 0 to 1 and scales the amount in double to keep large
                 // values exact. For example, 0.5 with 2000000 shows "1,000,000".
-                this.jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * (double)totalBonusAmount).ToString("###,###,###,##0");
+                this.jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * totalBonusAmount).ToString("###,###,###,##0");
             }).setOnComplete(delegate
             {
                 this.StopBurstParticle();
@@ -120,7 +120,7 @@ public class Room3200JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
                 // text updates and the panel fades out.
                 LeanTween.delayedCall(base.gameObject, 6f, delegate
                 {
-                    SM_PlayControllerManager.Instance.UpdateTotalWinTxt((long)this.spinManager.slotdata.totalWin);
+                    SM_PlayControllerManager.Instance.UpdateTotalWinTxt(this.spinManager.slotdata.totalWin);
                     this.FadeOutJackpot(onFinishedAction);
                 });
             }).id;

@@ -125,7 +125,7 @@ public class Room3500JackpotWinAnimation : MonoBehaviour, ILanguageManager,IJack
             jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, 0f, 1f, displayJackpotAnimationTime).setOnUpdate((float modifier) =>
             {
                 // Linear count-up. At 0.25 of a 4,000,000 win it shows "1,000,000".
-                jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * (double)totalBonusAmount).ToString("###,###,###,##0");
+                jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * totalBonusAmount).ToString("###,###,###,##0");
 
             }).setOnComplete(() =>
             {

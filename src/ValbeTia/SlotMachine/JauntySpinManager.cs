@@ -145,7 +145,7 @@ namespace ValbeTia.SlotMachine
                         // Checks the digits of the icon number: any icon whose number starts with
                         // the jackpot code counts as a jackpot symbol, so a jackpot code of 5
                         // would also match 50.
-                        bool IsJackpotSymbol = iconNo.ToString().StartsWith(((int)ReelManagerV2.ECps.CPS_JACKPOT).ToString());
+                        bool IsJackpotSymbol = iconNo.ToString().StartsWith(ReelManagerV2.ECps.CPS_JACKPOT.ToString());
                         if (IsJackpotSymbol)
                         {
                             if (slotIcon != null)

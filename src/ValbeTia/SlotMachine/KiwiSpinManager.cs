@@ -172,7 +172,7 @@ namespace ValbeTia.SlotMachine
                     for (var j = 0; j < currentSlotMachine.Rows(); j++)
                     {
                         var reel = slotReelsObject[k].GetComponent<ReelManager>();
-                        SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow((int)j);
+                        SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow(j);
                         var icon = slotIcon.Icon;
 
                         var iconName = icon.ToString();
@@ -219,7 +219,7 @@ namespace ValbeTia.SlotMachine
                 for (int j = 0; j < currentSlotMachine.Rows(); j++)
                 {
                     var reel = slotReelsObject[k].GetComponent<ReelManager>();
-                    var icon = reel.GetSlotIconManagerOnRow((int) j);
+                    var icon = reel.GetSlotIconManagerOnRow(j);
 
                     // Each icon's own highlight method works out if it is winning or special;
                     // nothing here compares it against the win list.

@@ -135,7 +135,7 @@ namespace ValbeTia.SlotMachine
                 for (int j = 0; j < currentSlotMachine.Rows(); j++)
                 {
                     ReelManager reel = slotReelsObject[i].GetComponent<ReelManager>();
-                    SlotIconManager slotIcon = (SlotIconManager)reel.GetSlotIconManagerOnRow(j);
+                    SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow(j);
                     int rawIconValue = slotIcon.Icon;
                     bool isBonusIcon = rawIconValue.ToString().StartsWith("4");
 
@@ -162,7 +162,7 @@ namespace ValbeTia.SlotMachine
                 for (int j = 0; j < currentSlotMachine.Rows(); j++)
                 {
                     ReelManager reel = slotReelsObject[i].GetComponent<ReelManager>();
-                    SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow(j) as SlotIconManager;
+                    SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow(j);
                     int iconValue = slotIcon.Icon;
 
                     if (slotIcon.isWinningSymbol && iconValue == 1)
@@ -185,7 +185,7 @@ namespace ValbeTia.SlotMachine
                 for (int j = 0; j < currentSlotMachine.Rows(); j++)
                 {
                     ReelManager reel = slotReelsObject[i].GetComponent<ReelManager>();
-                    SlotIconManager slotIcon = (SlotIconManager)reel.GetSlotIconManagerOnRow(j);
+                    SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow(j);
                     slotIcon.HighLightWinAndSpecialSymbol();
                 }
             }
@@ -202,7 +202,7 @@ namespace ValbeTia.SlotMachine
                 for (int j = 0; j < currentSlotMachine.Rows(); j++)
                 {
                     ReelManager reel = slotReelsObject[i].GetComponent<ReelManager>();
-                    SlotIconManager slotIcon = (SlotIconManager)reel.GetSlotIconManagerOnRow(j);
+                    SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow(j);
                     slotIcon.transform.Find("frame").transform.localPosition = new Vector3(slotIcon.transform.Find("frame").transform.localPosition.x,
                                                                                            slotIcon.transform.Find("frame").transform.localPosition.y,
                                                                                            -0.05f);
@@ -255,7 +255,7 @@ namespace ValbeTia.SlotMachine
                     for (int j = 0; j < currentSlotMachine.Rows(); j++)
                     {
                         ReelManager reel = slotReelsObject[i].GetComponent<ReelManager>();
-                        SlotIconManager slotIcon = (SlotIconManager)reel.GetSlotIconManagerOnRow(j);
+                        SlotIconManager slotIcon = reel.GetSlotIconManagerOnRow(j);
                         int rawIconValue = slotIcon.Icon;
                         // Jackpot icons are the values that start with "5" as text. All other
                         // icons are greyed to half brightness.

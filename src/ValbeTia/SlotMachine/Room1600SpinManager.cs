@@ -74,7 +74,7 @@ namespace ValbeTia.SlotMachine
                 // can start.
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == (int)ModeType.BaseGame && slotdata.freeSpinTotalCount == 0) SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
+                    if (currentMode == ModeType.BaseGame && slotdata.freeSpinTotalCount == 0) SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
                     yield return new WaitForSeconds(3f);
                     StopIconAnimate();
                     this.PlayWinLineAnimation(OnFinishPlayWinLineAnimation);
@@ -264,7 +264,7 @@ namespace ValbeTia.SlotMachine
             // Free spins always run in quick mode and also turn the quick-spin setting on; game
             // ids of 400 or more do the same during auto spin. GameId must parse as an integer or
             // this throws.
-            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == (int)ModeType.FreeSpin) //Free Spin Now Turbo Mode
+            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == ModeType.FreeSpin) //Free Spin Now Turbo Mode
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -325,7 +325,7 @@ namespace ValbeTia.SlotMachine
             // Only a plain manual base-game spin with no jackpot releases inSpinning here; in
             // other cases the loop below waits until something else clears it before showing the
             // result.
-            if (jackpotType == -1 && currentMode == (int)ModeType.BaseGame && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == ModeType.BaseGame && !IsAutoSpinAvailable())
                 inSpinning = false;
 
             while (inSpinning)

@@ -185,8 +185,8 @@ namespace ValbeTia.SlotMachine
 				foreach (WinningLine winningLineObj in winningLineList)
 				{
 					// Line winner
-					int line = (int)winningLineObj.Line;
-					int numberOfSymbolWon = (int)winningLineObj.NumberOfSymbol;
+					int line = winningLineObj.Line;
+					int numberOfSymbolWon = winningLineObj.NumberOfSymbol;
 					// Metadata carries over from the previous line when a line has none.
 					if (winningLineObj.Metadata != null) {
 						metadata = winningLineObj.Metadata;

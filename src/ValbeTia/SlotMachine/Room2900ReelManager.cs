@@ -44,7 +44,7 @@ namespace ValbeTia.SlotMachine
             // uses scheme 2.
             int soundScheme = reelNumber == 2 ? 4 : reelNumber == 4 ? 2 : reelNumber;
 
-            if (IsReelContains((int)SlotSymbol.S1))
+            if (IsReelContains(SlotSymbol.S1))
             {
                 jackpotCounter++;
                 if (CommonFunction.CheckCanPlaySoundScheme(soundScheme, jackpotCounter, 3, ReelPattern.R5_135))
@@ -54,7 +54,7 @@ namespace ValbeTia.SlotMachine
                     clip = audioManager.clip.reelJackpotSFX[jackpotCounter - 1];
                 }
             }
-            else if (IsReelContains((int)SlotSymbol.H1))
+            else if (IsReelContains(SlotSymbol.H1))
             {
                 bonusCounter++;
                 if (CommonFunction.CheckCanPlaySoundScheme(soundScheme, bonusCounter, 3, ReelPattern.R5_135))
@@ -94,7 +94,7 @@ namespace ValbeTia.SlotMachine
                 // at that cell.
                 if (reelNumber != 2 && icon == (int)VirtualSymbol.PW1 && !stickySymbol.isShow(reelNumber, i))
                 {
-                    SetIconOnRow(reelStartingIndex + i, (int)SlotSymbol.W1);
+                    SetIconOnRow(reelStartingIndex + i, SlotSymbol.W1);
                 }
                 else
                 {

@@ -110,7 +110,7 @@ namespace ValbeTia.SlotMachine
             for (int i = 0; i < selectableObj.Length; i++)
             {
                 // Integer Range excludes the upper bound, so each multiplier is between 10 and 20.
-                listRandomAmount.Add((int)(UnityEngine.Random.Range(10, 21)));
+                listRandomAmount.Add(UnityEngine.Random.Range(10, 21));
             }
         }
 

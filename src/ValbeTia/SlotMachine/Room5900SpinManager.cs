@@ -106,7 +106,7 @@ namespace ValbeTia.SlotMachine
             AudioClip clip = null;
             // The division is integer division done before the float cast, so this is a plain
             // floor: index 7 gives 7 / 3 = 2, which selects reel audio source 2.
-            int reelIndex = Mathf.CeilToInt((float)(index / 3));
+            int reelIndex = Mathf.CeilToInt(index / 3);
 
             if (tempSym.GetComponentInParent<Room5900SymbolManager>().Icon == (int)BlurSymbol.Jackpot)
             {
@@ -136,7 +136,7 @@ namespace ValbeTia.SlotMachine
             tempInd++;
 
             AudioClip clip = null;
-            int reelIndex = Mathf.CeilToInt((float)(index / 3));
+            int reelIndex = Mathf.CeilToInt(index / 3);
 
             if (blurSymbols[index].GetComponentInParent<Room5900SymbolManager>().Icon == (int)BlurSymbol.Jackpot)
             {
@@ -780,7 +780,7 @@ namespace ValbeTia.SlotMachine
             extraWild.CancelWildTween();
 
             // A jackpot win leaves the rest of the presentation to the jackpot flow.
-            if (jackpotType != -1 && (long) slotdata.jackpotAmount > 0)
+            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
             {
                 yield break;
             }
@@ -788,7 +788,7 @@ namespace ValbeTia.SlotMachine
 
             float waitTime = 0.0f;
 
-            if ((long) totalCoinsWin > 0)
+            if (totalCoinsWin > 0)
             {
                 yield return new WaitForSeconds(0.2f);
 
@@ -863,7 +863,7 @@ namespace ValbeTia.SlotMachine
                 {
                     // The spin button returns here only in the 3x3 base mode with no free spins
                     // pending and no full-screen win.
-                    if (currentMode == (int) GameMode.BASE_GAME_3x3 && (int) slotdata.freeSpinTotalCount == 0 && numberOfScatterSymbolsInLine != 15)
+                    if (currentMode == (int) GameMode.BASE_GAME_3x3 && slotdata.freeSpinTotalCount == 0 && numberOfScatterSymbolsInLine != 15)
                     {
                         SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME); 
                     }
@@ -871,7 +871,7 @@ namespace ValbeTia.SlotMachine
                     if (!isItBigWin)
                     {
                         // Getting into FreeSpin, we need to show Wins
-                        if ((int) slotdata.freeSpinTotalCount > 0 || (int) slotdata.bonusAmount > 0)
+                        if (slotdata.freeSpinTotalCount > 0 || slotdata.bonusAmount > 0)
                         {
                             if (slotdata.winLineCount == 0)
                             {
@@ -927,7 +927,7 @@ namespace ValbeTia.SlotMachine
 
             var delayUpdateTime = 0.0f;
 
-            if ((long)totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == -1)
+            if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == -1)
             {
                 ShowAllWins();
 
@@ -942,7 +942,7 @@ namespace ValbeTia.SlotMachine
                 {
                     StopIconAnimate();
                     lineGenerator.StopLineNumberAnimation();
-                    if (jackpotType != -1 && (long)slotdata.jackpotAmount > 0)
+                    if (jackpotType != -1 && slotdata.jackpotAmount > 0)
                     {
                         DispatchUpdateDisplayEvent();
                     }
@@ -1319,7 +1319,7 @@ namespace ValbeTia.SlotMachine
 
             var waitTime = 0.1f;
 
-            if ((long)totalCoinsWin > 0)
+            if (totalCoinsWin > 0)
             {
                 StartCoroutine(OnCompleteAction(waitTime, () =>
                 {

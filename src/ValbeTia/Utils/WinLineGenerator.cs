@@ -298,7 +298,7 @@ namespace ValbeTia.Utils
         {
             if (dotPrefab != null)
             {
-                GameObject linePart = Instantiate(dotPrefab) as GameObject;
+                GameObject linePart = Instantiate(dotPrefab);
                 linePart.transform.SetParent(dotHolder.transform, false);
                 linePart.transform.localScale = Vector3.one;
                 linePart.transform.position = endPositionReferences.transform.position;
@@ -315,7 +315,7 @@ namespace ValbeTia.Utils
 
         protected void CreateLinePart(GameObject lineHolder, int lineIndex, int partIndex, Vector3 startWorldPosition, GameObject endPositionReferences)
         {
-            GameObject linePart = Instantiate(linePrefab) as GameObject;
+            GameObject linePart = Instantiate(linePrefab);
             linePart.transform.SetParent(lineHolder.transform, false);
             linePart.transform.localScale = Vector3.one;
             linePart.transform.position = startWorldPosition; // Set any position first, because as RectTransform, the localscale tend to delay after its parent size been updated

@@ -38,14 +38,14 @@ namespace ValbeTia.Arcade.MonkeyKing
             txtMultiplier.text  = betHistoryStatementData.IconPayout.ToString();
             // Icon packs two digits counted from 1: tens pick the character, units the colour,
             // e.g. 23 gives character index 1 and colour index 2.
-            characterIcon.sprite        = betCharacterSprite[(int)(betHistoryStatementData.Icon / 10) - 1];
-            characterColorBg.sprite     = betColorSprite[(int)(betHistoryStatementData.Icon % 10) - 1];
+            characterIcon.sprite        = betCharacterSprite[betHistoryStatementData.Icon / 10 - 1];
+            characterColorBg.sprite     = betColorSprite[betHistoryStatementData.Icon % 10 - 1];
             // A BonusType of 0 means no bonus, so the image is hidden and no sprite is looked up.
             bonusType.gameObject.SetActive(!(betHistoryStatementData.BonusType == 0));
             if(betHistoryStatementData.BonusType != 0)
             {
                 // Bonus types count from 1, so type 1 takes the first sprite.
-                bonusType.sprite = betBonusTypeSprite[ (int) betHistoryStatementData.BonusType - 1];
+                bonusType.sprite = betBonusTypeSprite[betHistoryStatementData.BonusType - 1];
             }
             // Only the first letter is matched; any other value keeps the previous sprite.
             switch (betHistoryStatementData.SideBet)

@@ -87,7 +87,7 @@ namespace ValbeTia.Quest.UI
                 this.previousButton.gameObject.SetActive(true);
             }
             // With no images, Length - 1 is -1, so the next button stays hidden.
-            if (this.currentIndex >= (((int) this.contentImages.Length) - 1))
+            if (this.currentIndex >= ((this.contentImages.Length) - 1))
             {
                 this.nextButton.gameObject.SetActive(false);
             }

@@ -59,7 +59,7 @@ namespace ValbeTia.SlotMachine.Controller
             coinWinTween = LeanTween.value(textFreeSpinWin, 0, 1, coinLoopTime)
                 .setOnUpdate((amount) =>
                 {
-                    textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * (double)spinManager.slotdata.totalWin).ToString("###,###,###,##0");
+                    textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * spinManager.slotdata.totalWin).ToString("###,###,###,##0");
                 })
                 .setOnComplete(() =>
                 {
@@ -101,7 +101,7 @@ namespace ValbeTia.SlotMachine.Controller
             totalCoinWinTween = LeanTween.value(textFreeSpinTotalWin, 0, 1, coinLoopTime)
                 .setOnUpdate((modifier) =>
                 {
-                    textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (store_previousAmount + ((double)modifier * (double)spinManager.slotdata.totalWin)).ToString("###,###,###,##0");
+                    textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (store_previousAmount + ((double)modifier * spinManager.slotdata.totalWin)).ToString("###,###,###,##0");
                 })
                 .setOnComplete(() =>
                 {

@@ -37,7 +37,7 @@ namespace ValbeTia.SlotMachine.Controller
 			}
 			coinWinTween = LeanTween.value(textFreeSpinWin, 0f, 1f, dur).setOnUpdate((amount) =>  { 
 				// Counts from 0 up to this spin's win; at 40% of 5000 it shows 2,000.
-				textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * (double)spinManager.slotdata.totalWin).ToString("###,###,###,##0"); 
+				textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * spinManager.slotdata.totalWin).ToString("###,###,###,##0"); 
 			}).setOnComplete(()=>{
 				if (audioManager != null) {
 					if (audioManager.asCoinSfx != null) {
@@ -60,7 +60,7 @@ namespace ValbeTia.SlotMachine.Controller
 			totalCoinWinTween = LeanTween.value(textFreeSpinTotalWin, 0f, 1f, dur).setOnUpdate((modifier) =>  { 
                 // The total counts from the previous total toward previous plus this win, then
                 // snaps to the stored total when finished.
-                textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (store_previousAmount + (double)modifier * (double)spinManager.slotdata.totalWin).ToString("###,###,###,##0"); }).setOnComplete(()=>{
+                textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (store_previousAmount + (double)modifier * spinManager.slotdata.totalWin).ToString("###,###,###,##0"); }).setOnComplete(()=>{
 					textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = freeSpinsTotalCoinsWin.ToString("###,###,###,##0");
 				}).id;
 		}

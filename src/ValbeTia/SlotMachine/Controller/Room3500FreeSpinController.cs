@@ -40,7 +40,7 @@ namespace ValbeTia.SlotMachine.Controller
             // "500".
             coinWinTween = LeanTween.value(textFreeSpinWin, 0f, 1f, loopTime).setOnUpdate((float amount) =>
                  {
-                     textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * (double)spinManager.slotdata.totalWin).ToString("###,###,###,##0");
+                     textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * spinManager.slotdata.totalWin).ToString("###,###,###,##0");
                  }).setOnComplete(() =>
                  {
                      // Mirrors the source chosen at start: the dedicated coin source ends with the

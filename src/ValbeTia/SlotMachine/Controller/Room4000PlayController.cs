@@ -175,7 +175,7 @@ namespace ValbeTia.SlotMachine.Controller
         /// </summary>
         public override float CoinLoopTime()
         {
-            if (spinManager.currentMode == (int)SpinManager.Mode.FreeSpinMode || spinManager.currentMode == (int)SpinManager.Mode.BonusPick || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable())
+            if (spinManager.currentMode == SpinManager.Mode.FreeSpinMode || spinManager.currentMode == SpinManager.Mode.BonusPick || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable())
             {
                 return 2f;
             }

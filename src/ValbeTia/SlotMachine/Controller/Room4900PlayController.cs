@@ -8,7 +8,7 @@ namespace ValbeTia.SlotMachine.Controller
         {
             // Free spins, special mode, pending free spins or respins, and auto spin always use
             // 2s, whatever the win size.
-            if (spinManager.currentMode == (int) SpinManager.Mode.FreeSpin || spinManager.currentMode == (int) SpinManager.Mode.Special || //If FreeSpin mode
+            if (spinManager.currentMode == SpinManager.Mode.FreeSpin || spinManager.currentMode == SpinManager.Mode.Special || //If FreeSpin mode
                 spinManager.slotdata.freeSpinTotalCount > 0 || // If free spins has been won
                 ((Room4900SpinManager) spinManager).NextRespinCount() > 0 || spinManager.IsAutoSpinAvailable()) // IF next respin is available then always return loop time rule for 2 seconds to not play a Reel Stop sound on it.
             {

@@ -36,7 +36,7 @@ namespace ValbeTia.SlotMachine.Game {
         }
 
         protected override void OnEnable() {
-            if (spinManager.currentMode == (int)SpinManager.Mode.FreeSpin) {
+            if (spinManager.currentMode == SpinManager.Mode.FreeSpin) {
                 // Type is turned around as 4 minus the free-spin type. Nine picks are placed, and
                 // the free-spin total is split over the clicks needed.
                 PrepareJackpotGame(4 - ((Room5200SpinManager)spinManager).GetFreeSpinType(), size: 9); // size = total scatter symbol this spin

@@ -286,7 +286,7 @@ namespace ValbeTia.SlotMachine.UnityUI {
                 // Every entity gets a start volume from its type; an entity missing from
                 // audioTypeReference would get no volume and be skipped by SetVolume.
                 foreach (KeyValuePair<Audio.AudioEntity, AudioType> referencePair in audioTypeReference) {
-                    audioVolumeSettings.Add(referencePair.Key, (int)referencePair.Value == (int)AudioType.Music ? musicVolume : sfxVolume);
+                    audioVolumeSettings.Add(referencePair.Key, referencePair.Value == (int)AudioType.Music ? musicVolume : sfxVolume);
                 }
                 audioController.Setup(audioVolumeSettings);
                 this.autoSpinDelay = autoSpinDelay;

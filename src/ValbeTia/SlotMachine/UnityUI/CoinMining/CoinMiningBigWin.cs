@@ -106,7 +106,7 @@ namespace ValbeTia.SlotMachine.UnityUI.CoinMining
 
                 collectButton.gameObject.SetActive(true);
                 amountTextSlider.gameObject.SetActive(true);
-                amountTextSlider.SlideNumber(0, (long)presentData.RewardAmount, OnAmountSlideCompleted);
+                amountTextSlider.SlideNumber(0, presentData.RewardAmount, OnAmountSlideCompleted);
 
                 axeSpine.gameObject.SetActive(false);
                 betAmountText.gameObject.SetActive(false);

@@ -150,7 +150,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Jackpot
         {
             get
             {
-                return (float)currentBetAmount / (float)maxBetAmount;
+                return currentBetAmount / (float)maxBetAmount;
             }
         }
 
@@ -174,7 +174,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Jackpot
         {
             var data = GetData(type);
 
-            return (long)(((float)currentBetAmount / (float)maxBetAmount) * data.value);
+            return (long)((currentBetAmount / (float)maxBetAmount) * data.value);
         }
 
         public class TypeData

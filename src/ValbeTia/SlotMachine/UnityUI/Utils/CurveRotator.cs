@@ -109,7 +109,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             for (int a = 0; a < props.Length; a++)
             {
                 var seg = new SegementProperties();
-                seg.progress = (float)a / (float)(props.Length);
+                seg.progress = a / (float)(props.Length);
                 seg.curveMark = this.curve.Evaluate(seg.progress);
                 totalCurveMark += seg.curveMark;
                 props[a] = seg;

@@ -117,7 +117,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
 			{
 				// Assumes 30 frames per second. For example, 60 frames started at frame 15 gives
 				// 1.5 seconds.
-				return (float)(this.animationData.frameCount - this.startFrame) / 30.0f;
+				return (this.animationData.frameCount - this.startFrame) / 30.0f;
 			}
 		}
 
