@@ -13,7 +13,7 @@ namespace BriveMex
         private void Start()
         {
             rectTransform = GetComponent<RectTransform>();
-            float screenResolutionRatio = (float)Screen.width / (float)Screen.height;
+            float screenResolutionRatio = Screen.width / (float)Screen.height;
 
             // The band from 2.1 to 2.2 takes the full inset; the wider band from 2.05 to 2.25
             // takes half of it, e.g. 0.0125 per side.

@@ -766,7 +766,7 @@ namespace BriveMex
             Color[] pixels = loadedTexture.GetPixels(startX, startY, width, height);
 
             // RGB24 has no alpha, so transparency in the picked image is dropped.
-            Texture2D avatarTex = new Texture2D((int)width, (int)height, TextureFormat.RGB24, false);
+            Texture2D avatarTex = new Texture2D(width, height, TextureFormat.RGB24, false);
             avatarTex.SetPixels(pixels);
             avatarTex.Apply();
             // The upload is always 100x100, whatever the viewport size.

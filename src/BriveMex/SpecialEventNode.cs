@@ -204,7 +204,7 @@ namespace BriveMex {
                     if(ts.TotalDays >= 30) {
                         result = defaultCountdown;
                     } else if(ts.TotalDays > 1) {
-                        result = defaultCountdown + " <color=yellow>" + (int)ts.Days + "</color> " + defaultCountdownDay;
+                        result = defaultCountdown + " <color=yellow>" + ts.Days + "</color> " + defaultCountdownDay;
                     } else {
                         // Days are folded into hours so that exactly 24 hours shows as 24:00:00.
                         result = defaultCountdown + " <color=yellow>" + string.Format("{0}:{1}:{2}", (ts.Days * 24 + ts.Hours).ToString("00"), ts.Minutes.ToString("00"), ts.Seconds.ToString("00")) + "</color>";

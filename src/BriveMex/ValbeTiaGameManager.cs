@@ -321,7 +321,7 @@ namespace BriveMex
                 TextMeshProUGUI[] texts = o.GetComponentsInChildren<TextMeshProUGUI>(true);
                 foreach (TextMeshProUGUI text in texts)
                 {
-                    Material[] texts_mat = (text as TMP_Text).fontSharedMaterials;
+                    Material[] texts_mat = text.fontSharedMaterials;
                     string[] shaderList = new string[texts_mat.Length];
                     for (int i = 0; i < texts_mat.Length; ++i)
                     {

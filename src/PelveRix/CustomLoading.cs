@@ -48,11 +48,11 @@ namespace PelveRix
         {
             int num = 0;
             float num2 = 0f;
-            num2 = 1f / (float)chips.Length;
+            num2 = 1f / chips.Length;
             this.chipsFillAmount = fillAmount;
             for (int i = 0; i < chips.Length; i++)
             {
-                if (this.chipsFillAmount >= (float)i * num2)
+                if (this.chipsFillAmount >= i * num2)
                 {
                     num = i;
                 }

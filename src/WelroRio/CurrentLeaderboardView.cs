@@ -202,7 +202,7 @@ namespace WelroRio
 
             // The server timestamp must be set first, because the remaining seconds are read after
             // it.
-            remainingSec = (long)_tournamentData.RemainingSecondsEnd;
+            remainingSec = _tournamentData.RemainingSecondsEnd;
             // Stopped before restarting so that only one countdown ever decrements remainingSec.
             if(countDownCoroutine != null)
             {

@@ -41,7 +41,7 @@ namespace WelroRio
             /// </summary>
             public float GetTurnoverProgress()
             {
-                return (float)turnoverCurrent / (float)turnoverGoal;
+                return turnoverCurrent / (float)turnoverGoal;
             }
         }
 

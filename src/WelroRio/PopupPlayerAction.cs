@@ -92,7 +92,7 @@ namespace WelroRio
         #region PRIVATE_FUNC_BLOCK
         private void AnimationHandler(string eventName, EventObject _onTriggerEvent)
         {
-            EventObject eventData = _onTriggerEvent as EventObject;
+            EventObject eventData = _onTriggerEvent;
             switch (eventName)
             {
                 case EventObject.COMPLETE:

@@ -200,7 +200,7 @@ namespace WelroRio
                 // Seconds until start, measured on the server clock and clamped at 0 so a started
                 // room shows "0m". Hours appear only when nonzero; 3725 seconds gives "1h2m". Days
                 // are not included.
-                long timeRemainingInTicks = epochStart - ((long)CurrentLocalEpoch - epochDiffWithServer);
+                long timeRemainingInTicks = epochStart - (CurrentLocalEpoch - epochDiffWithServer);
                 TimeSpan t = TimeSpan.FromSeconds(Mathf.Clamp(timeRemainingInTicks, 0, Mathf.Infinity));
 
                 var hour = t.Hours > 0 ? t.Hours + "h" : string.Empty;
@@ -215,7 +215,7 @@ namespace WelroRio
             {
                 // Formatted as mm:ss, clamped at 0. Hours and days are dropped, so 3725 seconds
                 // shows "02:05".
-                long timeRemainingInTicks = epochEnd - ((long)CurrentLocalEpoch - epochDiffWithServer);
+                long timeRemainingInTicks = epochEnd - (CurrentLocalEpoch - epochDiffWithServer);
                 TimeSpan t = TimeSpan.FromSeconds(Mathf.Clamp(timeRemainingInTicks, 0, Mathf.Infinity));
                 return string.Format("{0}:{1}", t.Minutes.ToString("00"), t.Seconds.ToString("00"));
             }
@@ -228,7 +228,7 @@ namespace WelroRio
         {
             get
             {
-                long timeRemainingInTicks = epochStart - ((long)CurrentLocalEpoch - epochDiffWithServer);
+                long timeRemainingInTicks = epochStart - (CurrentLocalEpoch - epochDiffWithServer);
                 return timeRemainingInTicks;
             }
         }
@@ -237,7 +237,7 @@ namespace WelroRio
         {
             get
             {
-                long timeRemainingInTicks = epochEnd - ((long)CurrentLocalEpoch - epochDiffWithServer);
+                long timeRemainingInTicks = epochEnd - (CurrentLocalEpoch - epochDiffWithServer);
                 return timeRemainingInTicks;
             }
         }

@@ -251,12 +251,12 @@ namespace BriveMex.Game
 			if (imgFill != null)
 			{
 				// A Goal of 0 gives a non-finite fill amount.
-				imgFill.fillAmount = (float)showProgress / (float)_goal;
+				imgFill.fillAmount = showProgress / (float)_goal;
 			}
 
 			if (txtPercentage != null)
 			{
-				txtPercentage.text = Math.Floor(Mathf.Clamp01((float)showProgress / (float)_goal) * 100f) + "%";
+				txtPercentage.text = Math.Floor(Mathf.Clamp01(showProgress / (float)_goal) * 100f) + "%";
 			}
 		}
 

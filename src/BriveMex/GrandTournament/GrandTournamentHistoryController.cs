@@ -257,7 +257,7 @@ namespace BriveMex.GrandTournament
             {
                 if (i >= tournamentHistoryPrefabObjectList.Count)
                 {
-                    GameObject instanceObject = Instantiate(historyDataPrefabObject) as GameObject;
+                    GameObject instanceObject = Instantiate(historyDataPrefabObject);
                     // Position and scale are reset after parenting so the row lays out at the
                     // content's own scale.
                     instanceObject.transform.SetParent(rtContentParent.transform);

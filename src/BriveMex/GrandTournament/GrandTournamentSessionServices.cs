@@ -219,7 +219,7 @@ namespace BriveMex.GrandTournament
             {
                 // Float division is used, so a turnoverGoal of zero gives Infinity or NaN instead
                 // of throwing. The result can also go past 1 once the goal is exceeded.
-                return (float)this.turnoverCurrent / (float)this.turnoverGoal;
+                return this.turnoverCurrent / (float)this.turnoverGoal;
             }
         }
 

@@ -323,7 +323,7 @@ public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
                 {
                     result = false;
                     Debug.LogErrorFormat("Lobby Service Manager Exception : {0} {1}", e.Message, e.StackTrace);
-                    NotifyConnectionError((int)-1, string.Empty, ValbeTiaGameManager.ErrorAction.BackToAppStart);
+                    NotifyConnectionError(-1, string.Empty, ValbeTiaGameManager.ErrorAction.BackToAppStart);
                 }
             }
     }
@@ -388,7 +388,7 @@ public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
                 {
                     result = false;
                     Debug.LogErrorFormat("Lobby Service Manager Exception : {0} {1}", e.Message, e.StackTrace);
-                    NotifyConnectionError((int)-1, string.Empty, ValbeTiaGameManager.ErrorAction.BackToAppStart);
+                    NotifyConnectionError(-1, string.Empty, ValbeTiaGameManager.ErrorAction.BackToAppStart);
                 }
             }
         }
@@ -473,7 +473,7 @@ public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
                             }
                             // Status code and message gathered above are not passed on; the error
                             // always reports -1 and an empty message.
-                            NotifyConnectionError((int)-1, string.Empty, ValbeTiaGameManager.ErrorAction.BackToAppStart);
+                            NotifyConnectionError(-1, string.Empty, ValbeTiaGameManager.ErrorAction.BackToAppStart);
                         }
                         else
                         {
@@ -724,7 +724,7 @@ public partial class LobbyServiceManager : Singleton<LobbyServiceManager>
         texture.LoadImage(_byteArr);
         texture.filterMode = FilterMode.Bilinear;
         texture.Apply();
-        return texture as Texture2D;
+        return texture;
     }
 
     private string CurrentTime()

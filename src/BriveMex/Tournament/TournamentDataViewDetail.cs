@@ -450,7 +450,7 @@ namespace BriveMex.Tournament
                     dataRanks[i].UpdatePlayerInfo(mData.PlayerList[i]);
                     // Each rank flips in 0.2 s after the previous one, for example slot 2 starts
                     // at 0.4 s.
-                    dataRanks[i].RefreshPlayerInfo((float)i * 0.2f, 0.3f);
+                    dataRanks[i].RefreshPlayerInfo(i * 0.2f, 0.3f);
                     dataRanks[i].ShowPlayerInfo();
                 }
             }

@@ -424,7 +424,7 @@ namespace BriveMex.Tournament
 												JSONNode progressJSONNode = responseJsonNode["Progress"];
 												mTournamentPlayerLoginData.progress = new TournamentPlayerLoginData.Progress();
 												mTournamentPlayerLoginData.progress.turnoverCurrent = progressJSONNode["Current"].AsInt;
-												mTournamentPlayerLoginData.progress.turnoverGoal = (int)progressJSONNode["Goal"].AsInt;
+												mTournamentPlayerLoginData.progress.turnoverGoal = progressJSONNode["Goal"].AsInt;
 												mTournamentPlayerLoginData.progress.ticketBalance = progressJSONNode["Balance"].AsInt;
 												mTournamentPlayerLoginData.progress.vipTicketBalance = progressJSONNode["VipToken"].AsInt;
 											}
@@ -546,7 +546,7 @@ namespace BriveMex.Tournament
 												JSONNode progressJSONNode = responseJsonNode["Progress"];
 												mTournamentPlayerLoginData.progress = new TournamentPlayerLoginData.Progress();
 												mTournamentPlayerLoginData.progress.turnoverCurrent = progressJSONNode["Current"].AsInt;
-												mTournamentPlayerLoginData.progress.turnoverGoal = (int)progressJSONNode["Goal"].AsInt;
+												mTournamentPlayerLoginData.progress.turnoverGoal = progressJSONNode["Goal"].AsInt;
 												mTournamentPlayerLoginData.progress.ticketBalance = progressJSONNode["Balance"].AsInt;
 											}
 											mTournamentPlayerLoginData.unFinishedGame = null;

@@ -34,7 +34,7 @@ namespace BriveMex.Tournament
             {
                 // When turnoverGoal is zero this division yields NaN or Infinity rather than
                 // throwing, so callers using it as a fill amount get no clamp here.
-                return (float)turnoverCurrent / (float)turnoverGoal;
+                return turnoverCurrent / (float)turnoverGoal;
             }
         }
         public class UnFinishedGame

@@ -291,7 +291,7 @@ namespace BriveMex.Game.MiniGame
 
         private void ShowMiniGameObj(GameObject _obj)
         {
-           GameObject go    = Instantiate(_obj) as GameObject;
+           GameObject go    = Instantiate(_obj);
         }
 
         /// <summary>

@@ -415,7 +415,7 @@ namespace BriveMex.Tournament.History
                 // result has more entries than there are existing rows.
                 if (_i >= tournamentHistoryPrefabObjectList.Count)
                 {
-                    GameObject prefabObject = Instantiate(historyDataPrefabObject) as GameObject;
+                    GameObject prefabObject = Instantiate(historyDataPrefabObject);
                     // After reparenting, position and scale are reset so the row sits at the
                     // content origin at unit scale inside the scroll content.
                     prefabObject.transform.SetParent(rtContentParent.transform);

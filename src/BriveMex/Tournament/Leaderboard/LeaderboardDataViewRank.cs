@@ -392,7 +392,7 @@ namespace BriveMex.Tournament.Leaderboard
 			// The received texture replaces the thumbnail only if it belongs to the data shown.
 			if (imgThumbnail != null && _gameId == currentAvatarId)
 			{
-				imgThumbnail.texture = avatarTexture as Texture;
+				imgThumbnail.texture = avatarTexture;
 			}
 		}
 
