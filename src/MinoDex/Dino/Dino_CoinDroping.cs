@@ -83,15 +83,15 @@ namespace MinoDex.Dino
                 payoutText.transform.position = gameObject.transform.position;
                 payoutText.transform.localRotation = Quaternion.identity;
                 payoutText.transform.localScale = Vector3.one;
-                Text num = payoutText.GetComponentInChildren<Text>();
+                Text payoutLabel = payoutText.GetComponentInChildren<Text>();
 
                 LeanTween.value(gameObject, 0f, 1.0f, 1f)
                     .setOnUpdate((float t) => {
                         // Takes the format so 1234567 shows as "1,234,567" and zero shows as "0".
-                        num.text = (winAmount * t).ToString("###,###,###,##0");
+                        payoutLabel.text = (winAmount * t).ToString("###,###,###,##0");
                     }).setOnComplete(
                     () => {
-                        num.text = winAmount.ToString("###,###,###,##0");
+                        payoutLabel.text = winAmount.ToString("###,###,###,##0");
                     }
                 );
 

@@ -174,18 +174,18 @@ namespace MinoDex.Dino
 
             // Maps map ids 1, 2, 3 to indices 0, 1, 2 for both bg and bgm; any other id is used
             // unchanged as an index.
-            int i1 = game.mapId;
-            Debug.Log(i1);
-            if (i1 == 1)
-                i1 = 0;
-            else if (i1 == 2)
-                i1 = 1;
-            else if (i1 == 3)
-                i1 = 2;
-            bb.CreateBg(i1);
+            int mapIndex = game.mapId;
+            Debug.Log(mapIndex);
+            if (mapIndex == 1)
+                mapIndex = 0;
+            else if (mapIndex == 2)
+                mapIndex = 1;
+            else if (mapIndex == 3)
+                mapIndex = 2;
+            bb.CreateBg(mapIndex);
             // soundManager comes from FindObjectOfType and is used without a null check, so a
             // MusicManager must exist in the scene.
-            soundManager.PlayLoop(bgm[i1].clip);
+            soundManager.PlayLoop(bgm[mapIndex].clip);
         }
 
         //根据鱼的列表和时间生成鱼
@@ -271,21 +271,21 @@ namespace MinoDex.Dino
                         uInfo.Reset();
                     }
 
-                    int num = gunList.Length - 1;
+                    int lastSeatIndex = gunList.Length - 1;
                     foreach (var playerInfo in playerDict)
                     {
                         if (playerInfo.Key != seatInfo.playerId)
                         {
-                            gunList[num - (playerInfo.Value.seatId - 1)].Init(gunInfoList, playerSeat, playerInfo.Value);
-                            userList[num - (playerInfo.Value.seatId - 1)].InitPlayerInfo(playerInfo.Value, false);
+                            gunList[lastSeatIndex - (playerInfo.Value.seatId - 1)].Init(gunInfoList, playerSeat, playerInfo.Value);
+                            userList[lastSeatIndex - (playerInfo.Value.seatId - 1)].InitPlayerInfo(playerInfo.Value, false);
                         }
                         else
                         {
-                            gunList[num - (playerInfo.Value.seatId - 1)].Init(gunInfoList, this, playerInfo.Value);
-                            userList[num - (playerInfo.Value.seatId - 1)].InitPlayerInfo(playerInfo.Value, true);
+                            gunList[lastSeatIndex - (playerInfo.Value.seatId - 1)].Init(gunInfoList, this, playerInfo.Value);
+                            userList[lastSeatIndex - (playerInfo.Value.seatId - 1)].InitPlayerInfo(playerInfo.Value, true);
                         }
-                        gunDict.Add(playerInfo.Value.seatId, gunList[num - (playerInfo.Value.seatId - 1)]);
-                        userDict.Add(playerInfo.Value.seatId, userList[num - (playerInfo.Value.seatId - 1)]);
+                        gunDict.Add(playerInfo.Value.seatId, gunList[lastSeatIndex - (playerInfo.Value.seatId - 1)]);
+                        userDict.Add(playerInfo.Value.seatId, userList[lastSeatIndex - (playerInfo.Value.seatId - 1)]);
                     }
                 }
 
@@ -305,12 +305,12 @@ namespace MinoDex.Dino
                 }
                 else
                 {
-                    int num = gunList.Length - 1;
-                    gunList[num - (seatInfo.seatId - 1)].Init(gunInfoList, playerSeat, seatInfo);
-                    gunDict.Add(seatInfo.seatId, gunList[num - (seatInfo.seatId - 1)]);
+                    int lastSeatIndex = gunList.Length - 1;
+                    gunList[lastSeatIndex - (seatInfo.seatId - 1)].Init(gunInfoList, playerSeat, seatInfo);
+                    gunDict.Add(seatInfo.seatId, gunList[lastSeatIndex - (seatInfo.seatId - 1)]);
 
-                    userList[num - (seatInfo.seatId - 1)].InitPlayerInfo(seatInfo, false);
-                    userDict.Add(seatInfo.seatId, userList[num - (seatInfo.seatId - 1)]);
+                    userList[lastSeatIndex - (seatInfo.seatId - 1)].InitPlayerInfo(seatInfo, false);
+                    userDict.Add(seatInfo.seatId, userList[lastSeatIndex - (seatInfo.seatId - 1)]);
                 }
             }
 
@@ -359,9 +359,9 @@ namespace MinoDex.Dino
                 }
                 else
                 {
-                    int num = gunList.Length - 1;
-                    gunList[num - (seatId - 1)].Reset();
-                    userList[num - (seatId - 1)].Reset();
+                    int lastSeatIndex = gunList.Length - 1;
+                    gunList[lastSeatIndex - (seatId - 1)].Reset();
+                    userList[lastSeatIndex - (seatId - 1)].Reset();
                 }
                 if (gunDict.ContainsKey(seatId))
                 {

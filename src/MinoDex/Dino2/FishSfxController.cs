@@ -16,12 +16,12 @@ namespace MinoDex.Dino2 {
             /// </summary>
             public AudioClip GetAudioClip() {
                 if (GameImpl.LANGUAGECODE == 0) {
-                    int num = UnityEngine.Random.Range(0, englishVO.Length);
-                    return englishVO[num];
+                    int clipIndex = UnityEngine.Random.Range(0, englishVO.Length);
+                    return englishVO[clipIndex];
                 }
                 else if (GameImpl.LANGUAGECODE == 1) {
-                    int num = UnityEngine.Random.Range(0, chineseVO.Length);
-                    return chineseVO[num];
+                    int clipIndex = UnityEngine.Random.Range(0, chineseVO.Length);
+                    return chineseVO[clipIndex];
                 }
                 return null;
             }
@@ -211,13 +211,13 @@ namespace MinoDex.Dino2 {
             Destroy(loopsource);
         }
 
-        public void PlaySuperWeaponLoop(int num, float volume = 1, float pitch = 1) {
+        public void PlaySuperWeaponLoop(int superWeaponIndex, float volume = 1, float pitch = 1) {
             if (loopSWsource != null) {
                 Destroy(loopSWsource);
             }
             AudioSource newAS = gameObject.AddComponent<AudioSource>();
-            // num must be a valid index into swSfx.
-            newAS.clip = swSfx[num];
+            // superWeaponIndex must be a valid index into swSfx.
+            newAS.clip = swSfx[superWeaponIndex];
             newAS.ignoreListenerVolume = true;
             GameImpl gameImpl = FindObjectOfType<GameImpl>();
             newAS.Play();

@@ -97,12 +97,12 @@ namespace MinoDex.Fish
         /// <summary>
         /// Unlike Move2, this variant keeps effects on, so the laser and flight effect show.
         /// </summary>
-        public void Move(GameObject obj)
+        public void Move(GameObject target)
         {
-            targetTransform = obj.transform;
+            targetTransform = target.transform;
             isMoving = true;
 
-            LeanTween.move(gameObject, obj.transform.position, 2f);
+            LeanTween.move(gameObject, target.transform.position, 2f);
 
             EnableEffect(1);
 
@@ -111,12 +111,12 @@ namespace MinoDex.Fish
             parent.playSfx();
         }
 
-        public void Move2(GameObject obj)
+        public void Move2(GameObject target)
         {
-            targetTransform = obj.transform;
+            targetTransform = target.transform;
             isMoving = true;
 
-            LeanTween.move(gameObject, obj.transform.position, 2f);
+            LeanTween.move(gameObject, target.transform.position, 2f);
 
             // EnableEffect runs before isEnableEffect is cleared, so an earlier enabled state can
             // briefly show nothing here while the next Update hides both effects.
@@ -229,9 +229,9 @@ namespace MinoDex.Fish
                 tempCoin.transform.parent = this.gameObject.transform;
 
                 // Staggers the five coins 0.1 s apart: 0, 0.1, ... 0.4 s.
-                var test = i * 0.1f;
+                var delay = i * 0.1f;
 
-                LeanTween.delayedCall(this.gameObject, test, ()=>{
+                LeanTween.delayedCall(this.gameObject, delay, ()=>{
                     // Each coin rises 1 unit in 0.3 s, then flies to coinPos in 0.3 s, and is
                     // destroyed 1 s after that flight starts.
                     LeanTween.moveY(tempCoin, this.gameObject.transform.position.y + 1f, 0.3f).setOnComplete(()=>{

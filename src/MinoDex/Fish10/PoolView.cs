@@ -633,9 +633,9 @@ namespace MinoDex.Fish10
                     {
                         // Special fish start at type 22, so type 22 maps to specialFishPref[0] and
                         // type 25 maps to specialFishPref[3].
-                        int num = targetType - 22;
+                        int specialFishIndex = targetType - 22;
 
-                        GameObject go = Instantiate(specialFishPref[num]);
+                        GameObject go = Instantiate(specialFishPref[specialFishIndex]);
 
                         GroupBehavior gb = go.GetComponent<GroupBehavior>();
                         gb.SpawnGroup(this, gameArea, unspawnTarget[0], currentTime, rotateC);

@@ -45,20 +45,20 @@ namespace MinoDex.Fish4 {
         /// parent chain. The Vector3 overloads do not, so only a chased fish can trigger the next
         /// spawn.
         /// </summary>
-        public void Move(GameObject obj) {
-            targetTransform = obj.transform;
+        public void Move(GameObject target) {
+            targetTransform = target.transform;
             isMoving = true;
-            LeanTween.move(gameObject, obj.transform.position,2.0f);
+            LeanTween.move(gameObject, target.transform.position,2.0f);
             EnableEffect(1);
             isEnableEffect = true;
 
             parent.playSfx();
         }
 
-        public void Move2(GameObject obj) {
-            targetTransform = obj.transform;
+        public void Move2(GameObject target) {
+            targetTransform = target.transform;
             isMoving = true;
-            LeanTween.move(gameObject, obj.transform.position, 2.0f);
+            LeanTween.move(gameObject, target.transform.position, 2.0f);
             EnableEffect(0);
             isEnableEffect = false;
 

@@ -247,17 +247,17 @@ public class FishSfxController : MonoBehaviour
     }
 
     /// <summary>
-    /// num values of 16 and above also play bigcreepExp. The index used is num minus 16 for those,
-    /// and num itself for a num below 16.
+    /// targetType values of 16 and above also play bigcreepExp. The index used is targetType minus 16 for those,
+    /// and targetType itself for a targetType below 16.
     /// </summary>
-    public void PlayFish(int num)
+    public void PlayFish(int targetType)
     {
-        if(num >= 16)
+        if(targetType >= 16)
         {
             this.StartCoroutine(PlaySfx(bigcreepExp));
-            num -= 16;
+            targetType -= 16;
         }
-        this.StartCoroutine(PlaySfx(fishSfx[num]));
+        this.StartCoroutine(PlaySfx(fishSfx[targetType]));
     }
 
     public void PlayFishVO()

@@ -311,17 +311,17 @@ namespace MinoDex.Fish9
         }
 
         /// <summary>
-        /// fishSfx is indexed by num - 16. For example, num 18 plays bigcreepExp and fishSfx[2].
+        /// fishSfx is indexed by targetType - 16. For example, targetType 18 plays bigcreepExp and fishSfx[2].
         /// </summary>
-        public void PlayFish(int num)
+        public void PlayFish(int targetType)
         {
-            if (num >= 16)
+            if (targetType >= 16)
             {
                 StartCoroutine(PlaySfx(bigcreepExp));
 
             }
-            num -= 16;
-            StartCoroutine(PlaySfx(fishSfx[num]));
+            targetType -= 16;
+            StartCoroutine(PlaySfx(fishSfx[targetType]));
         }
 
         public void PlayBoss(int random)

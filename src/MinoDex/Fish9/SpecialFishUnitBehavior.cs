@@ -42,23 +42,23 @@ namespace MinoDex.Fish9
             this.parent = fish;
         }
 
-        public void Move(GameObject obj)
+        public void Move(GameObject target)
         {
-            targetTransform = obj.transform;
+            targetTransform = target.transform;
             isMoving = true;
             // Move sets the flag only after EnableEffect, so a unit that was disabled keeps effect
             // 0 hidden on this call.
-            LeanTween.move(gameObject, obj.transform.position, 2 );
+            LeanTween.move(gameObject, target.transform.position, 2 );
             EnableEffect(1);
             isEnableEffect = true;
             parent.playSfx();
         }
 
-        public void Move2(GameObject obj)
+        public void Move2(GameObject target)
         {
-            targetTransform = obj.transform;
+            targetTransform = target.transform;
             isMoving = true;
-            LeanTween.move(gameObject, obj.transform.position, 2);
+            LeanTween.move(gameObject, target.transform.position, 2);
             EnableEffect(0);
             isEnableEffect = false;
             parent.playSfx();

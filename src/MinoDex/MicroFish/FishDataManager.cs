@@ -1038,9 +1038,9 @@ namespace MinoDex.MicroFish
 
         private void SimulateFishDeath(int[] hittedFish, int weaponId, double betValue)
         {
-            // The integer Range(0, 5) makes flag 1 one chance in five, so about a fifth of normal
+            // The integer Range(0, 5) makes killRoll 1 one chance in five, so about a fifth of normal
             // hits kill.
-            var flag = UnityEngine.Random.Range(0, 5);
+            var killRoll = UnityEngine.Random.Range(0, 5);
             bool isSpecialWeapon;
             // Weapon ids above 3 count as special weapons. The normal guns cycle from 1 to 3 in
             // ChangeWeaponType.
@@ -1072,7 +1072,7 @@ namespace MinoDex.MicroFish
             }
             
             //Normal Weapon
-            if(flag == 1)
+            if(killRoll == 1)
             {
                 // hittedFish must have at least one entry on this path.
                 FishDeathInfo fishDeath = new FishDeathInfo(_id, hittedFish[0], _betAmountArray[_betAmountIndex] * UnityEngine.Random.Range(1, 21));
@@ -1146,8 +1146,8 @@ namespace MinoDex.MicroFish
                     _type = 1;
                 //single type is most easy to create
                 startObjList.Add(new TargetObject(_type, "L" + UnityEngine.Random.Range(0,500) , UnityEngine.Vector2.zero, UnityEngine.Random.Range(0,60),UnityEngine.Random.Range(10,20)));
-                int num = FishGameInfo.groupInfo[_type];
-                TargetObject.TargetInfo[] tInfo = new TargetObject.TargetInfo[num];
+                int groupSize = FishGameInfo.groupInfo[_type];
+                TargetObject.TargetInfo[] tInfo = new TargetObject.TargetInfo[groupSize];
                 if (_type == 1)
                 {
                     // Range(1, Length) never picks index 0, so the first entry of singleGroup is
@@ -1185,7 +1185,7 @@ namespace MinoDex.MicroFish
                 }
                 else if(_type == 4)
                 { 
-                    for(int j = 0; j < num; j++)
+                    for(int j = 0; j < groupSize; j++)
                     {
                         tInfo[j] = new TargetObject.TargetInfo(fishTagNum, 8, 10);
                         fishDict.Add(fishTagNum, tInfo[j]);

@@ -80,13 +80,13 @@ namespace MinoDex.MicroFish
         /// Tweens for 2 s toward where the target is at call time; the trigger normally stops the
         /// tween earlier.
         /// </summary>
-        public void Move(GameObject obj)
+        public void Move(GameObject target)
         {
-            targetTransform = obj.transform;
+            targetTransform = target.transform;
 
             isMoving = true;
 
-            LeanTween.move(gameObject, obj.transform.position, 2f);
+            LeanTween.move(gameObject, target.transform.position, 2f);
 
             EnableEffect(1);
 
