@@ -25,43 +25,39 @@ namespace Fenrivia.Arcade
         }
         public override void Init(JSONNode jsonResult)
         {
-            JSONArray array = new JSONArray();
-            array = jsonResult[0].AsArray;
-            playerName = array[0];
-            playerAmount = array[1].AsDouble;
+            JSONArray jsonPlayer = jsonResult[0].AsArray;
+            playerName = jsonPlayer[0];
+            playerAmount = jsonPlayer[1].AsDouble;
             // A result with only a name and balance carries no bet, so stake and payout keep their
             // previous values.
-            if (array.Count > 2)
+            if (jsonPlayer.Count > 2)
             {
-                betAmount = array[2].AsDouble;
-                payOut = array[3].AsDouble;
+                betAmount = jsonPlayer[2].AsDouble;
+                payOut = jsonPlayer[3].AsDouble;
             }
 
-            JSONArray array1 = new JSONArray();
-            array1 = jsonResult[1][0].AsArray;
-            starter = array1[0][0].AsInt;
-            finisher = array1[0][1].AsInt;
-            sprinter = array1[0][2].AsInt;
+            JSONArray jsonConstantData = jsonResult[1][0].AsArray;
+            starter = jsonConstantData[0][0].AsInt;
+            finisher = jsonConstantData[0][1].AsInt;
+            sprinter = jsonConstantData[0][2].AsInt;
 
             //double Multi
-            JSONArray array2 = new JSONArray();
-            array2 = array1[1].AsArray;
-            multiplier = new int[array2.Count];
-            for (int i = 0; i < array2.Count; i++)
+            JSONArray jsonMultipliers = jsonConstantData[1].AsArray;
+            multiplier = new int[jsonMultipliers.Count];
+            for (int i = 0; i < jsonMultipliers.Count; i++)
             {
                 // Entries are placed by their 1-based id, not by order, so an id of 0 or above the
                 // entry count throws.
-                multiplier[array2[i][0].AsInt - 1] = array2[i][1].AsInt;
+                multiplier[jsonMultipliers[i][0].AsInt - 1] = jsonMultipliers[i][1].AsInt;
             }
 
             // History
-            JSONArray array3 = new JSONArray();
-            array3 = array1[2].AsArray;
-            historyModel = new HorseRacingArcadeHistoryModel[array3.Count];
-            for (int i = 0; i < array3.Count; i++)
+            JSONArray jsonHistoryUnit = jsonConstantData[2].AsArray;
+            historyModel = new HorseRacingArcadeHistoryModel[jsonHistoryUnit.Count];
+            for (int i = 0; i < jsonHistoryUnit.Count; i++)
             {
                 historyModel[i] = new HorseRacingArcadeHistoryModel();
-                historyModel[i].Init(array3[i].AsArray);
+                historyModel[i].Init(jsonHistoryUnit[i].AsArray);
             }
         }
         /// <summary>
@@ -70,15 +66,14 @@ namespace Fenrivia.Arcade
         /// </summary>
         public override void InitWinning(JSONNode jsonResult)
         {
-            JSONArray array = new JSONArray();
-            array = jsonResult[0].AsArray;
-            playerName = array[0];
-            playerAmount = array[1].AsDouble;
+            JSONArray jsonPlayer = jsonResult[0].AsArray;
+            playerName = jsonPlayer[0];
+            playerAmount = jsonPlayer[1].AsDouble;
 
-            if (array.Count > 2)
+            if (jsonPlayer.Count > 2)
             {
-                betAmount = array[2].AsDouble;
-                payOut = array[3].AsDouble;
+                betAmount = jsonPlayer[2].AsDouble;
+                payOut = jsonPlayer[3].AsDouble;
             }
 
             // Same role layout as in Init, one level deeper.
@@ -87,34 +82,30 @@ namespace Fenrivia.Arcade
             sprinter = jsonResult[2][0][0][2].AsInt;
 
             // Winning
-            JSONArray array1 = new JSONArray();
-            array1 = jsonResult[1][0].AsArray;
+            JSONArray jsonWinningRound = jsonResult[1][0].AsArray;
 
             winningModel = new HorseRacingArcadeHistoryModel();
-            winningModel.Init(array1.AsArray);
+            winningModel.Init(jsonWinningRound.AsArray);
 
             // Multipliers and History
-            JSONArray array2 = new JSONArray();
-            array2 = jsonResult[2][0].AsArray;
+            JSONArray jsonConstantData = jsonResult[2][0].AsArray;
 
             //double Multi
-            JSONArray array3 = new JSONArray();
-            array3 = array2[1].AsArray;
-            multiplier = new int[array3.Count];
-            for (int i = 0; i < array3.Count; i++)
+            JSONArray jsonMultipliers = jsonConstantData[1].AsArray;
+            multiplier = new int[jsonMultipliers.Count];
+            for (int i = 0; i < jsonMultipliers.Count; i++)
             {
-                multiplier[array3[i][0].AsInt - 1] = array3[i][1].AsInt;
+                multiplier[jsonMultipliers[i][0].AsInt - 1] = jsonMultipliers[i][1].AsInt;
             }
 
             // History
-            JSONArray array4 = new JSONArray();
-            array4 = array2[2].AsArray;
+            JSONArray jsonHistoryUnit = jsonConstantData[2].AsArray;
             // History is rebuilt on every result, so no earlier rounds carry over.
-            historyModel = new HorseRacingArcadeHistoryModel[array4.Count];
-            for (int i = 0; i < array4.Count; i++)
+            historyModel = new HorseRacingArcadeHistoryModel[jsonHistoryUnit.Count];
+            for (int i = 0; i < jsonHistoryUnit.Count; i++)
             {
                 historyModel[i] = new HorseRacingArcadeHistoryModel();
-                historyModel[i].Init(array4[i].AsArray);
+                historyModel[i].Init(jsonHistoryUnit[i].AsArray);
             }
 
         }

@@ -17,7 +17,7 @@ namespace Fenrivia.Slot
         public delegate void FinishReelStopEvent();
         public static event FinishReelStopEvent OnFinishReelStopEvent;
 
-        public delegate void UpdateLines(int num, bool isClear, bool isFirst);
+        public delegate void UpdateLines(int lines, bool isClear, bool isFirst);
         public static event UpdateLines OnUpdateLines;
 
         public delegate void UpdateLinesSymbol(string symbol);
