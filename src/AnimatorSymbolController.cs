@@ -58,14 +58,14 @@ public class AnimatorSymbolController : MonoBehaviour {
         // position's children are read, so every prefab copy must share that order. Non-numeric
         // names are skipped and a repeated id keeps its first index.
         symbolCode = new Dictionary<int, int>();
-        int num;
+        int symbolId;
 
         for (int i = 0;i< animateSymbol[0].Length;i++)
         {
-            if (int.TryParse(animateSymbol[0][i].name, out num))
+            if (int.TryParse(animateSymbol[0][i].name, out symbolId))
             {
-               if (!symbolCode.ContainsKey(num))
-                    symbolCode.Add(num, i);
+               if (!symbolCode.ContainsKey(symbolId))
+                    symbolCode.Add(symbolId, i);
             }
           
         }

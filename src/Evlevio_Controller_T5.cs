@@ -59,17 +59,17 @@ public class Evlevio_Controller_T5 : MonoBehaviour {
 		});
 	}
 
-	public void ButtonClick(int num){
+	public void ButtonClick(int buttonIndex){
 		// isMoving stays true until the fade-out in CloseBattleScene completes, so clicks during a
 		// sequence are ignored.
 		if (isMoving)
 			return;
 		isMoving = true;
-		currentNum = num;
+		currentNum = buttonIndex;
 		LeanTween.value(gameObject, 0, 1, 1.2f).setOnUpdate(x => {
 			// Linear move from the stored start to the clicked button; x = 0.5 puts the character
 			// halfway.
-			worldCharacter.transform.localPosition = defaultPositionWorld + (button[num].transform.localPosition - defaultPositionWorld) * x;
+			worldCharacter.transform.localPosition = defaultPositionWorld + (button[buttonIndex].transform.localPosition - defaultPositionWorld) * x;
 		}).setOnComplete(ShowBattleScene);
 	}
 

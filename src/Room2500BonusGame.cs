@@ -155,28 +155,28 @@ public class Room2500BonusGame : SM_BaseBonusManager, ILanguageManager
 
     public void SetResultSprite()
     {
-        int num = 0;
+        int spriteIndex = 0;
 
         // Buckets the multiplier in steps of 5: below 20 gives 0, 20 to <25 gives 1, and 50 or
         // more gives 7. numberSprite needs at least 8 entries.
         if (multiply >= 50)
-            num = 7;
+            spriteIndex = 7;
         else if (multiply >= 45 && multiply < 50)
-            num = 6;
+            spriteIndex = 6;
         else if (multiply >= 40 && multiply < 45)
-            num = 5;
+            spriteIndex = 5;
         else if (multiply >= 35 && multiply < 40)
-            num = 4;
+            spriteIndex = 4;
         else if (multiply >= 30 && multiply < 35)
-            num = 3;
+            spriteIndex = 3;
         else if (multiply >= 25 && multiply < 30)
-            num = 2;
+            spriteIndex = 2;
         else if (multiply >= 20 && multiply < 25)
-            num = 1;
-        else num = 0;
+            spriteIndex = 1;
+        else spriteIndex = 0;
 
         // The result is shown in the second-to-last slot, the one visible when the scroll stops.
-        numberObj[numberObj.Length - 2].sprite = numberSprite[num];
+        numberObj[numberObj.Length - 2].sprite = numberSprite[spriteIndex];
     }
 
     public void ChangeLanguage(LanguageData data)

@@ -46,24 +46,23 @@ namespace PelveRix
 
         private void ActiveChipsAnimation(float fillAmount)
         {
-            int num = 0;
-            float num2 = 0f;
-            num2 = 1f / chips.Length;
+            int lastChipIndex = 0;
+            float chipShare = 1f / chips.Length;
             this.chipsFillAmount = fillAmount;
             for (int i = 0; i < chips.Length; i++)
             {
-                if (this.chipsFillAmount >= i * num2)
+                if (this.chipsFillAmount >= i * chipShare)
                 {
-                    num = i;
+                    lastChipIndex = i;
                 }
             }
-            if (num > this.previousChipsCount)
+            if (lastChipIndex > this.previousChipsCount)
             {
-                for (int j = this.previousChipsCount; j <= num; j++)
+                for (int j = this.previousChipsCount; j <= lastChipIndex; j++)
                 {
                     chips[j].gameObject.SetActive(true);
                     LeanTween.moveLocal(chips[j].gameObject, chipsPos[j], 0.15f);
-                    if (j == num)
+                    if (j == lastChipIndex)
                     {
                         chips[j].Play("chipsIdle");
                     }
@@ -73,7 +72,7 @@ namespace PelveRix
                     }
                 }
             }
-            this.previousChipsCount = num;
+            this.previousChipsCount = lastChipIndex;
         }
 
         private void HideChips()

@@ -78,12 +78,12 @@ namespace UtilityBox
 
 		static void CleanUp(Type mytype)
 		{
-			int num = FindObjectsOfType(mytype).Length;
-			if (num > 1)
+			int count = FindObjectsOfType(mytype).Length;
+			if (count > 1)
 			{
-				Debug.LogError("Singleton: there are " + num.ToString() + " of " + mytype.Name);
+				Debug.LogError("Singleton: there are " + count.ToString() + " of " + mytype.Name);
 
-				throw new Exception("Too many (" + num.ToString() + ") prefab singletons of type: " + mytype.Name);
+				throw new Exception("Too many (" + count.ToString() + ") prefab singletons of type: " + mytype.Name);
 			}
 		}
 

@@ -297,9 +297,9 @@ namespace BriveMex.MiniGames
             for (int i = 0; i < dices.Length; i++)
             {
                 int j = i;
-                int t = Random.Range(1, 7);
+                int face = Random.Range(1, 7);
                 dices[j].SetActive(true);
-                diceAnimators[j].Play(strRoll + t.ToString());
+                diceAnimators[j].Play(strRoll + face.ToString());
             }
 
             coverEffectAnim.Play("ActiveFireEffect");
@@ -1262,7 +1262,7 @@ namespace BriveMex.MiniGames
         /// dice result when it reaches 15. Either way it ends by starting EndCountdown with 45
         /// steps. Each step waits one real-time second, so a paused timeScale does not stall it.
         /// </summary>
-        IEnumerator StartCountdown(string str, long countdownValue)
+        IEnumerator StartCountdown(string label, long countdownValue)
         {
             //onstart /////////////////////////////
             EnableBetTypeBtn(false);
@@ -1347,7 +1347,7 @@ namespace BriveMex.MiniGames
         /// thresholds below, 40, 30 and 5, are measured against this counter, so they assume a
         /// start value above 40. A join mid-round with 25 left skips the 40 and 30 steps entirely.
         /// </summary>
-        IEnumerator EndCountdown(string str, long countdownValue)
+        IEnumerator EndCountdown(string label, long countdownValue)
         {
             //roundStart ///////////////
             Debug.Log("============Start New Round=============");
