@@ -48,9 +48,9 @@ namespace ValbeTia.SlotMachine.Game
             // hidden.
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
 
-            LeanTween.value(jackpotGame, 0, 1, 1f).setOnUpdate((float num) =>
+            LeanTween.value(jackpotGame, 0, 1, 1f).setOnUpdate((float alpha) =>
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
 
             PlayJackpotBGM();

@@ -41,7 +41,7 @@ namespace ValbeTia.SlotMachine.Game
             jackpotGame.SetActive ( true );
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
             // Fades the canvas group from 0 to 1 over one second.
-            LeanTween.value( jackpotGame,0,1,1 ).setOnUpdate ( delegate ( float num ) { gameObject.GetComponent<CanvasGroup>().alpha = num; } );
+            LeanTween.value( jackpotGame,0,1,1 ).setOnUpdate ( delegate ( float alpha ) { gameObject.GetComponent<CanvasGroup>().alpha = alpha; } );
             
             this.jackpotType = jackpotType;
             this.jackpotWinAmount = jackpotWinAmount;

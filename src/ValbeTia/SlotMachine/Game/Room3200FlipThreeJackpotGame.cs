@@ -46,8 +46,8 @@ namespace ValbeTia.SlotMachine.Game
             jackpotBackground.SetActive(true);
             jackpotGame.SetActive(true);
             gameObject.GetComponent<CanvasGroup>().alpha = 0f;
-            LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((num) =>{
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+            LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((alpha) =>{
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
             PlayJackpotBGM();
             this.jackpotType = jackpotType;

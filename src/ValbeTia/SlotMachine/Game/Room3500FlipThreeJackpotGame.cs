@@ -50,9 +50,9 @@ namespace ValbeTia.SlotMachine.Game
 
             // Fades the canvas group from 0 to 1 over one second; the tween is tied to
             // jackpotGame, so cancelling that object's tweens also stops the fade.
-            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate((float num)=>
+            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate((float alpha)=>
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
                 
             PlayJackpotBGM();

@@ -74,22 +74,22 @@ namespace ValbeTia.SlotMachine.Game{
         }
 
         /// <summary>
-        /// Tweens obj to _destX, then reverses the target and mirrors the sprite, looping until
-        /// LeanTween.cancel runs on obj.
+        /// Tweens fish to _destX, then reverses the target and mirrors the sprite, looping until
+        /// LeanTween.cancel runs on fish.
         /// </summary>
-        public void StartDirection(GameObject obj,float _destX)
+        public void StartDirection(GameObject fish,float _destX)
         {
             //random move X time
             float moveXTime = Random.Range(destinationTimeMin, destinationTimeMax);
 
             //move to opponent direction
-            LeanTween.moveLocalX(obj, _destX, moveXTime).setOnComplete(() =>{
+            LeanTween.moveLocalX(fish, _destX, moveXTime).setOnComplete(() =>{
                 // With destinationX 5 the target goes 5, -5, 5, and so on.
                 _destX = -_destX;
-                StartDirection(obj, _destX);
+                StartDirection(fish, _destX);
                 // The scale flip comes after the next tween starts; it only mirrors the sprite and
                 // does not change the tween.
-                obj.transform.localScale = new Vector2(-obj.transform.localScale.x, obj.transform.localScale.y);
+                fish.transform.localScale = new Vector2(-fish.transform.localScale.x, fish.transform.localScale.y);
             });
         }
 
@@ -227,9 +227,9 @@ namespace ValbeTia.SlotMachine.Game{
 				// Alpha is set to 0 again so the fade always starts from invisible.
 				this.gameObject.GetComponent<CanvasGroup>().alpha = 0;
 
-				LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((float num) =>
+				LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((float alpha) =>
                 {
-                    this.gameObject.GetComponent<CanvasGroup>().alpha = num;
+                    this.gameObject.GetComponent<CanvasGroup>().alpha = alpha;
                 });
    
                 this.jackpotType = jackpotType;

@@ -54,9 +54,9 @@ namespace ValbeTia.SlotMachine.Game
             jackpotGame.SetActive(true);
             // Reset to 0 before the 1 s fade, so a game opened again fades in from transparent.
             this.gameObject.GetComponent<CanvasGroup>().alpha = 0;
-            LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((float num) =>
+            LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((float alpha) =>
             {
-                this.gameObject.GetComponent<CanvasGroup>().alpha = num;
+                this.gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
 
             this.jackpotType = jackpotType;

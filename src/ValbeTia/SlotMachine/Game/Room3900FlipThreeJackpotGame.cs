@@ -48,9 +48,9 @@ namespace ValbeTia.SlotMachine.Game
 
             gameObject.GetComponent<CanvasGroup>().alpha = 0f;
             LeanTween.value(jackpotGame, 0, 1f, 1f)
-            .setOnUpdate((float num) =>
+            .setOnUpdate((float alpha) =>
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
 
             this.jackpotType = jackpotType;

@@ -55,8 +55,8 @@ namespace ValbeTia.SlotMachine.Game{
 
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
             LeanTween.value(jackpotGame, 0, 1, 1f)
-                .setOnUpdate((float num) => {
-                    gameObject.GetComponent<CanvasGroup>().alpha = num;
+                .setOnUpdate((float alpha) => {
+                    gameObject.GetComponent<CanvasGroup>().alpha = alpha;
                 });
         }
 

@@ -51,8 +51,8 @@ namespace ValbeTia.SlotMachine.Game {
             // A one-second alpha fade from 0 to 1, tied to jackpotGame so the tween is cancelled
             // if that object is destroyed.
             LeanTween.value(jackpotGame, 0, 1, 1)
-                .setOnUpdate((float num) => {
-                    gameObject.GetComponent<CanvasGroup>().alpha = num;
+                .setOnUpdate((float alpha) => {
+                    gameObject.GetComponent<CanvasGroup>().alpha = alpha;
                 });;
 
             this.jackpotType = jackpotType;
