@@ -74,17 +74,17 @@ namespace ValbeTia.SlotMachine
             {
                 iconList.Clear();
 
-                var num = winningLine.Line;
+                var line = winningLine.Line;
                 // Line doubles as the index into reelsSymbols, so a line number past its length
                 // would throw here.
-                if (reelsSymbols.Length > 0 && reelsSymbols[num] != null && UseNumberGlow)
+                if (reelsSymbols.Length > 0 && reelsSymbols[line] != null && UseNumberGlow)
                 {
-                    reelsSymbols[num].GetComponent<tk2dSprite>().color = new Color(255f / 255f, 255f / 255f, 255f / 255f);
+                    reelsSymbols[line].GetComponent<tk2dSprite>().color = new Color(255f / 255f, 255f / 255f, 255f / 255f);
                 }
 
-                iconList = GetHitSymbolsToAnimate(num, winningLine.NumberOfSymbol, winningLine.Direction);
+                iconList = GetHitSymbolsToAnimate(line, winningLine.NumberOfSymbol, winningLine.Direction);
 
-                AdditionalIconAnimation(iconList, num, true);
+                AdditionalIconAnimation(iconList, line, true);
             }
         }
 

@@ -26,19 +26,19 @@ namespace ValbeTia.SlotMachine {
         protected override void DisableAllLines()
         {
             OnCleanUp();
-            for (int num = 0; num < this.reelsSymbols.Length; num++)
+            for (int i = 0; i < this.reelsSymbols.Length; i++)
             {
                 // reelsLine is indexed over the length of reelsSymbols, so it must be at least as
                 // long.
-                if(this.reelsSymbols.Length > 0 && this.reelsSymbols[num] != null)
+                if(this.reelsSymbols.Length > 0 && this.reelsSymbols[i] != null)
                 {
-                    Color tempColor = this.reelsSymbols[num].GetComponent<tk2dSprite>().color;
-                    this.reelsSymbols[num].GetComponent<tk2dSprite>().color = new Color(tempColor.r, tempColor.g, tempColor.b, 1.0f);
+                    Color tempColor = this.reelsSymbols[i].GetComponent<tk2dSprite>().color;
+                    this.reelsSymbols[i].GetComponent<tk2dSprite>().color = new Color(tempColor.r, tempColor.g, tempColor.b, 1.0f);
                 }
 
-                if (this.reelsLine[num] != null)
+                if (this.reelsLine[i] != null)
                 {
-                    this.reelsLine[num].SetActive(false);
+                    this.reelsLine[i].SetActive(false);
                 }
             }
         }
@@ -78,12 +78,12 @@ namespace ValbeTia.SlotMachine {
             Debug.Log("Total Win line count: " + this.winLines.Count);
 
             //Set all symbol to 50% opacity
-            for (int num = 0; num < this.reelsSymbols.Length; num++)
+            for (int i = 0; i < this.reelsSymbols.Length; i++)
             {
-                if(this.reelsSymbols.Length > 0 && this.reelsSymbols[num] != null)
+                if(this.reelsSymbols.Length > 0 && this.reelsSymbols[i] != null)
                 {
-                    Color tempColor = this.reelsSymbols[num].GetComponent<tk2dSprite>().color;
-                    this.reelsSymbols[num].GetComponent<tk2dSprite>().color = new Color(tempColor.r, tempColor.g, tempColor.b, 0.5f);
+                    Color tempColor = this.reelsSymbols[i].GetComponent<tk2dSprite>().color;
+                    this.reelsSymbols[i].GetComponent<tk2dSprite>().color = new Color(tempColor.r, tempColor.g, tempColor.b, 0.5f);
                 }
             }
 

@@ -52,15 +52,15 @@ namespace ValbeTia.SlotMachine
         /// </summary>
         private void ResetLineNumber()
         {
-            GameObject[] array = payLineIdleObject;
-            for (int i = 0; i < array.Length; i++)
+            GameObject[] idleObjects = payLineIdleObject;
+            for (int i = 0; i < idleObjects.Length; i++)
             {
-                array[i].SetActive(true);
+                idleObjects[i].SetActive(true);
             }
-            GameObject[] array2 = payLineWinObject;
-            for (int i = 0; i < array2.Length; i++)
+            GameObject[] winObjects = payLineWinObject;
+            for (int i = 0; i < winObjects.Length; i++)
             {
-                array2[i].SetActive(false);
+                winObjects[i].SetActive(false);
             }
         }
 
@@ -85,7 +85,7 @@ namespace ValbeTia.SlotMachine
             {
                 return;
             }
-            List<SlotIconManager> list = new List<SlotIconManager>();
+            List<SlotIconManager> iconList = new List<SlotIconManager>();
             Debug.Log(("Total Win line count: " + winLines.Count));
             ((Room5402SpinManager)(object)currentSlotMachine.spinManager).ResetExpandleWild();
             // Dims every symbol to half alpha first so that only the winning ones restored
@@ -106,19 +106,19 @@ namespace ValbeTia.SlotMachine
             int maxNumberOfSymbol = 0;
             foreach (WinningLine winningLineObj in winningLineList)
             {
-                list.Clear();
+                iconList.Clear();
                 int line = winningLineObj.Line;
                 SetAllWinLineStatus(line);
                 // The winning line is indexed straight into reelsSymbols and reelsLine, so line
                 // numbers must be valid indices into both arrays.
                 if (UseNumberGlow && reelsSymbols.Length > 0 && reelsSymbols[line] != null)
                 {
-                    Color color2 = reelsSymbols[line].GetComponent<tk2dSprite>().color;
-                    reelsSymbols[line].GetComponent<tk2dSprite>().color = new Color(color2.r, color2.g, color2.b, 1f);
+                    Color color = reelsSymbols[line].GetComponent<tk2dSprite>().color;
+                    reelsSymbols[line].GetComponent<tk2dSprite>().color = new Color(color.r, color.g, color.b, 1f);
                     reelsLine[line].SetActive(true);
                 }
                 int numberOfSymbol = winningLineObj.NumberOfSymbol;
-                list = GetHitSymbolsToAnimate(line, numberOfSymbol, winningLineObj.Direction);
+                iconList = GetHitSymbolsToAnimate(line, numberOfSymbol, winningLineObj.Direction);
                 int myIndex = symbolSortOrder.FindIndex((int x) => x == winningLineObj.Symbol);
                 // Uses >= so that on equal priority the last line in the list wins. The highest
                 // count is only taken from lines that reach the current top priority.
@@ -132,7 +132,7 @@ namespace ValbeTia.SlotMachine
                         maxNumberOfSymbol = numberOfSymbolBonus;
                     }
                 }
-                AdditionalIconAnimation(list, line, true);
+                AdditionalIconAnimation(iconList, line, true);
             }
             StartCoroutine(AllWinLineAnimation(winningLineList));
             if (currentSlotMachine is ISupportCustomAudioV2)
@@ -271,21 +271,21 @@ namespace ValbeTia.SlotMachine
             {
                 Debug.Log("winning direction from the right");
             }
-            List<SlotIconManager> list = new List<SlotIconManager>();
-            list.Clear();
-            int num = ((direction != 1) ? (currentSlotMachine.Cols() - 1) : 0);
-            int num2 = num + (numberOfSymbolWon - 1) * direction;
+            List<SlotIconManager> hitSymbols = new List<SlotIconManager>();
+            hitSymbols.Clear();
+            int column = ((direction != 1) ? (currentSlotMachine.Cols() - 1) : 0);
+            int lastColumn = column + (numberOfSymbolWon - 1) * direction;
             do
             {
-                int rowFromWinningLine = GetRowFromWinningLine(line, num);
-                SlotIconManager component = reels[num][rowFromWinningLine].GetComponent<SlotIconManager>();
-                component.isWinningSymbol = true;
-                ((Room5402SymbolManager)(object)component).AnimateIdleIcon();
-                list.Add(component);
-                num += direction;
+                int rowFromWinningLine = GetRowFromWinningLine(line, column);
+                SlotIconManager icon = reels[column][rowFromWinningLine].GetComponent<SlotIconManager>();
+                icon.isWinningSymbol = true;
+                ((Room5402SymbolManager)(object)icon).AnimateIdleIcon();
+                hitSymbols.Add(icon);
+                column += direction;
             }
-            while (num != num2 + direction);
-            return list;
+            while (column != lastColumn + direction);
+            return hitSymbols;
         }
 
         protected override void AdditionalIconAnimation(List<SlotIconManager> iconList, int line, bool isDisplayingAll = false)
@@ -300,10 +300,10 @@ namespace ValbeTia.SlotMachine
                 // neighbours. StopAllAdditionalIconAnimation later resets it to OriginalPosition,
                 // so the offset is never applied twice.
                 icon.transform.localPosition += new Vector3(0f, 0f, -0.6f);
-                Transform transform = icon.transform.Find("WinFrame");
-                if (transform != null)
+                Transform winFrame = icon.transform.Find("WinFrame");
+                if (winFrame != null)
                 {
-                    transform.gameObject.SetActive(value: true);
+                    winFrame.gameObject.SetActive(value: true);
                 }
             }
         }
@@ -312,8 +312,8 @@ namespace ValbeTia.SlotMachine
         {
             // Finds every SlotIconManager in the scene, not only this machine's reels, and casts
             // each one, so all of them must be this room's symbol type.
-            SlotIconManager[] array = UnityEngine.Object.FindObjectsOfType<SlotIconManager>();
-            foreach (SlotIconManager slotIconManager in array)
+            SlotIconManager[] icons = UnityEngine.Object.FindObjectsOfType<SlotIconManager>();
+            foreach (SlotIconManager slotIconManager in icons)
             {
                 ((Room5402SymbolManager)(object)slotIconManager).AnimateDimIcon();
             }
@@ -321,14 +321,14 @@ namespace ValbeTia.SlotMachine
 
         protected override void StopAllAdditionalIconAnimation()
         {
-            SlotIconManager[] array = UnityEngine.Object.FindObjectsOfType<SlotIconManager>();
-            foreach (SlotIconManager slotIconManager in array)
+            SlotIconManager[] icons = UnityEngine.Object.FindObjectsOfType<SlotIconManager>();
+            foreach (SlotIconManager slotIconManager in icons)
             {
                 slotIconManager.transform.localPosition = slotIconManager.OriginalPosition;
-                Transform transform = slotIconManager.transform.Find("WinFrame");
-                if (transform != null)
+                Transform winFrame = slotIconManager.transform.Find("WinFrame");
+                if (winFrame != null)
                 {
-                    transform.gameObject.SetActive(value: false);
+                    winFrame.gameObject.SetActive(value: false);
                 }
             }
         }
@@ -349,15 +349,15 @@ namespace ValbeTia.SlotMachine
         /// </summary>
         public void ChangeLanguage(LanguageData data)
         {
-            GameObject[] array = englishObject;
-            foreach (GameObject obj in array)
+            GameObject[] localeObjects = englishObject;
+            foreach (GameObject englishObj in localeObjects)
             {
-                obj.SetActive(data.localeCode == LocaleCode.EN);
+                englishObj.SetActive(data.localeCode == LocaleCode.EN);
             }
-            array = chineseObject;
-            foreach (GameObject obj2 in array)
+            localeObjects = chineseObject;
+            foreach (GameObject chineseObj in localeObjects)
             {
-                obj2.SetActive(data.localeCode == LocaleCode.CN);
+                chineseObj.SetActive(data.localeCode == LocaleCode.CN);
             }
         }
     }

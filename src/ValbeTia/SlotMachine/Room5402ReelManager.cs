@@ -85,9 +85,9 @@ namespace ValbeTia.SlotMachine
                     {
                         // Shows a random animation for this icon: 101-104 or 201-204, half the
                         // time each, since Random.Range excludes the upper bound for ints.
-                        int num = UnityEngine.Random.Range(0, 2);
+                        int coinFlip = UnityEngine.Random.Range(0, 2);
                         int id = UnityEngine.Random.Range(101, 105);
-                        if (num == 0)
+                        if (coinFlip == 0)
                         {
                             id = UnityEngine.Random.Range(201, 205);
                         }

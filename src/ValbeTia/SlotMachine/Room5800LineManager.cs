@@ -367,9 +367,9 @@ namespace ValbeTia.SlotMachine
 
                 for (int symbol = 0; symbol < Mathf.Min(position[i].Length, currentSlotMachine.Cols()); symbol++)
                 {
-                    int num = position[i][symbol];
-                    stringLine.Append(num);
-                    int newRow = currentSlotMachine.Rows() - 1 - num;
+                    int rowFromBottom = position[i][symbol];
+                    stringLine.Append(rowFromBottom);
+                    int newRow = currentSlotMachine.Rows() - 1 - rowFromBottom;
 
                     var spriteManager = reels[symbol][newRow].GetComponent<SymbolManager>();
 

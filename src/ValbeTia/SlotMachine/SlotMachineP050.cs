@@ -134,11 +134,11 @@ namespace ValbeTia.SlotMachine
 		/// </summary>
 		public void PlayCustomReelClimax(int reelIndex)
         {
-			int num = reelIndex;
+			int reel = reelIndex;
 			if (reelClimaxFrame != null)
 			{
-				reelClimaxFrame[num - 1].SetActive(false);
-				reelClimaxFrame[num].SetActive(true);
+				reelClimaxFrame[reel - 1].SetActive(false);
+				reelClimaxFrame[reel].SetActive(true);
 			}
 		}
 

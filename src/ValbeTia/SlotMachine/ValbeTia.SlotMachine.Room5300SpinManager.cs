@@ -704,13 +704,13 @@ namespace ValbeTia.SlotMachine
             }
             else if (kittenPay >= 10000 && kittenPay < 1000000)
             {
-                float num = (kittenPay) / 1000;
-                scatterBonusTxt.text = num.ToString() + "k";
+                float thousands = (kittenPay) / 1000;
+                scatterBonusTxt.text = thousands.ToString() + "k";
             }
             else
             {
-                float num = (kittenPay) / 1000000;
-                scatterBonusTxt.text = num.ToString() + "M";
+                float millions = (kittenPay) / 1000000;
+                scatterBonusTxt.text = millions.ToString() + "M";
             }
         }
 

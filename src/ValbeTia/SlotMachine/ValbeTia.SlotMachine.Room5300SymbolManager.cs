@@ -70,16 +70,16 @@ namespace ValbeTia.SlotMachine
 
         void SetSymIcon(int index, int iconName, int iconAnimation)
         {
-            string Str = "Slot";
+            string prefix = "Slot";
             // Example: index 2 with name 18 gives 18 - 10 = 8, which matches an object named
             // "Slot08-win".
-            int num = iconName - index * 5;
-            string str = "-win";
-            if (num < 10)
+            int slotNumber = iconName - index * 5;
+            string suffix = "-win";
+            if (slotNumber < 10)
             {
-                Str = "Slot0";
+                prefix = "Slot0";
             }
-            if (name == Str + num + str)
+            if (name == prefix + slotNumber + suffix)
             {
                 spriteAnimator.Play(iconAnimation.ToString() + "_" + (index + 1) + (_isBlur ? "-Blur" : string.Empty));
             }
@@ -171,9 +171,9 @@ namespace ValbeTia.SlotMachine
             // Picks uniformly from the pool; this is only a visual filler during spins, not a
             // result.
             rand = Random.Range(0, randomPool.Length);
-            int i = randomPool[rand];
-            _selectedIcon = i;
-            spriteAnimator.Play(i.ToString() + (_isBlur ? "-Blur" : string.Empty));
+            int icon = randomPool[rand];
+            _selectedIcon = icon;
+            spriteAnimator.Play(icon.ToString() + (_isBlur ? "-Blur" : string.Empty));
 
             // These slots hide their large-symbol child and always show one of 101 to 103; the
             // upper bound of Random.Range for ints is exclusive.
@@ -182,19 +182,19 @@ namespace ValbeTia.SlotMachine
                 tk2dSpriteAnimator animator = transform.Find("LargeSymbol").GetComponent<tk2dSpriteAnimator>();
                 animator.transform.localScale = Vector3.zero;
 
-                i = Random.Range(101, 104);
-                spriteAnimator.Play(i.ToString() + (_isBlur ? "-Blur" : string.Empty));
+                icon = Random.Range(101, 104);
+                spriteAnimator.Play(icon.ToString() + (_isBlur ? "-Blur" : string.Empty));
             }
 
             // Large icons cannot be shown as a single random tile, so one of 101 to 103 is shown
             // in their place; _selectedIcon keeps the drawn value.
-            if(i == StaticVariable.M_SPECIAL_ICON_WHEEL 
-                || i == StaticVariable.M_SPECIAL_ICON_BUMMER 
-                || i == StaticVariable.M_SPECIAL_ICON_1x2_SMALL 
-                || i == 2)
+            if(icon == StaticVariable.M_SPECIAL_ICON_WHEEL 
+                || icon == StaticVariable.M_SPECIAL_ICON_BUMMER 
+                || icon == StaticVariable.M_SPECIAL_ICON_1x2_SMALL 
+                || icon == 2)
             {
-                i = Random.Range(101, 104);
-                spriteAnimator.Play(i.ToString() + (_isBlur ? "-Blur" : string.Empty));
+                icon = Random.Range(101, 104);
+                spriteAnimator.Play(icon.ToString() + (_isBlur ? "-Blur" : string.Empty));
             }
         }
 
