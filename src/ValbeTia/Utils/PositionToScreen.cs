@@ -74,15 +74,15 @@ namespace ValbeTia.Utils
             return (Mathf.Round(ratio * 100)) / 100f;
         }
 
-        void SetPosition(Vector3 vector3)
+        void SetPosition(Vector3 position)
         {
             if (type == Type.Transform)
             {
-                targetObject.transform.localPosition = vector3;
+                targetObject.transform.localPosition = position;
             }
             else
             {
-                targetObject.GetComponent<RectTransform>().localPosition = vector3;
+                targetObject.GetComponent<RectTransform>().localPosition = position;
             }
         }
         #endregion

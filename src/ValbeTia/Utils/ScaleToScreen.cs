@@ -92,25 +92,25 @@ namespace ValbeTia.Utils
             return (Mathf.Round(ratio * 100)) / 100f;
         }
 
-        void SetScaleSize(Vector3 vector3)
+        void SetScaleSize(Vector3 scale)
         {
             // A zero preset means "keep the current scale" unless forceVectorZero is set.
-            if (vector3 == new Vector3(0, 0, 0) && !forceVectorZero)
+            if (scale == new Vector3(0, 0, 0) && !forceVectorZero)
             {
                 if (debugThis)
                 {
                     Debug.Log("<color=turqoise>using target [" + targetObject.name + "] original size</color>");
                 }
-                vector3 = targetObject.transform.localScale;
-                targetObject.transform.localScale = vector3;
+                scale = targetObject.transform.localScale;
+                targetObject.transform.localScale = scale;
             }
-            else if(vector3 == new Vector3(0, 0, 0) && forceVectorZero && destroyIfZero)
+            else if(scale == new Vector3(0, 0, 0) && forceVectorZero && destroyIfZero)
             {
                 targetObject.SetActive(false);
             }
             else
             {
-                targetObject.transform.localScale = vector3;
+                targetObject.transform.localScale = scale;
             }
         }
         #endregion

@@ -35,16 +35,16 @@ namespace ValbeTia.Quest.UI
             // shakes for about half a second.
             if (this.currentShakeItensity > 0.0)
             {
-                Vector3 vector = UnityEngine.Random.insideUnitSphere * this.currentShakeItensity;
-                Vector3 vector2 = new Vector3(this.factor.x * vector.x, this.factor.y * vector.y, this.factor.z * vector.z);
-                Vector3 vector3 = this.originPosition + vector2;
+                Vector3 randomOffset = UnityEngine.Random.insideUnitSphere * this.currentShakeItensity;
+                Vector3 offset = new Vector3(this.factor.x * randomOffset.x, this.factor.y * randomOffset.y, this.factor.z * randomOffset.z);
+                Vector3 shakenPosition = this.originPosition + offset;
                 if (this.useLocal)
                 {
-                    base.transform.localPosition = vector3;
+                    base.transform.localPosition = shakenPosition;
                 }
                 else
                 {
-                    base.transform.position = vector3;
+                    base.transform.position = shakenPosition;
                 }
                 // The shake ends with the transform left at its last random offset; only StopShake
                 // or Reset moves it back to the origin.

@@ -11,47 +11,47 @@ namespace ValbeTia.SlotMachine.PayTable {
         /// </summary>
         public override void EnableWinIndicator(int i, bool enable = true)
         {
-            int num = 0;
+            int slot = 0;
             switch (winIndicator.Length)
             {
                 case 1:
                     {
-                        num = 0;
+                        slot = 0;
                         break;
                     }
                 case 2:
                     {
-                        num = i - 4;
+                        slot = i - 4;
                         break;
                     }
                 case 3:
                     {
-                        num = i - 4;
+                        slot = i - 4;
                         break;
                     }
                 case 4:
                     {
-                        num = i - 3;
+                        slot = i - 3;
                         break;
                     }
                 case 5:
                     {
-                        num = i - 2;
+                        slot = i - 2;
                         break;
                     }
                 default:
                     {
                         Debug.LogWarning("Please Check Paytable Win Indicator is not blank!  ");
-                        num = 0;
+                        slot = 0;
                         break;
                     }
             }
 
-            // If i is out of range for the chosen case, a negative or too-large num throws here
+            // If i is out of range for the chosen case, a negative or too-large slot throws here
             // before the null check is reached.
-            if (winIndicator[num] != null)
+            if (winIndicator[slot] != null)
             {
-                winIndicator[num].SetActive(enable);
+                winIndicator[slot].SetActive(enable);
             }
         }
     }

@@ -86,14 +86,14 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
         }
 
         /// <summary>
-        /// Activates only the object at index num; a num outside the array leaves every counter
+        /// Activates only the object at index counterIndex; a counterIndex outside the array leaves every counter
         /// object hidden.
         /// </summary>
-        public void ChangeGameCounterObject(int num)
+        public void ChangeGameCounterObject(int counterIndex)
         {
             for (int i = 0; i < gameCounterObject.Length; i++)
             {
-                if (i == num)
+                if (i == counterIndex)
                 {
                     gameCounterObject[i].SetActive(true);
                 }
@@ -105,12 +105,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
         }
 
         /// <summary>
-        /// Shows the first num clovers, for example num 3 turns on indices 0 to 2 and hides the
-        /// rest; the has5Clovers flag is set only when num is exactly 5.
+        /// Shows the first count clovers, for example count 3 turns on indices 0 to 2 and hides the
+        /// rest; the has5Clovers flag is set only when count is exactly 5.
         /// </summary>
-        public void ChangeCloverObject(int num)
+        public void ChangeCloverObject(int count)
         {
-            if (num == 0)
+            if (count == 0)
             {
                 // A count of 0 goes through the reset, which also sets hasPreventUpdate.
                 ResetCloverCounterObject();
@@ -119,14 +119,14 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
             {
                 for (int i = 0; i < cloverObject.Length; i++)
                 {
-                    if (i < num)
+                    if (i < count)
                     {
                         cloverObject[i].SetActive(true);
 
                         // Animation Start
                         cloverObject[i].GetComponent<Animator>().SetBool("isAppear", true);
 
-                        if (num == 5)
+                        if (count == 5)
                         {
                             cloverObject[i].GetComponent<Animator>().SetBool("has5Clovers", true);
                         }

@@ -599,11 +599,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
         /// 11,12,13 -> "th"
         /// the rest are all "th"
         /// </summary>
-        private string GetRankSuffix(int num)
+        private string GetRankSuffix(int rank)
         {
             // Checks the last digits of the decimal text. The teens come first, so 111 gives "th"
             // and 121 gives "st".
-            string rankStr = num.ToString();
+            string rankStr = rank.ToString();
             if (rankStr.EndsWith("11"))
                 return "th";
             else if (rankStr.EndsWith("12"))
@@ -686,15 +686,15 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
                 List<ContentSectionItem> symbolObjects = objectPool[targetVariant];
                 for (int i = 0; i < symbolObjects.Count; i++)
                 {
-                    ContentSectionItem obj = symbolObjects[i];
+                    ContentSectionItem item = symbolObjects[i];
 
-                    if (!obj.gameObject.activeSelf &&
-                        obj.transform.parent == holder)
+                    if (!item.gameObject.activeSelf &&
+                        item.transform.parent == holder)
                     {
                         // Activated before the caller re-parents it, so no other acquire can take
                         // the same row in the meantime.
-                        obj.gameObject.SetActive(true);
-                        return obj;
+                        item.gameObject.SetActive(true);
+                        return item;
                     }
                 }
 
