@@ -359,7 +359,7 @@ namespace RalmeNo.Common.Connection
                 dataManager.OnConnectingSocket();
             }
 
-            string url = "ws://" + ip + ":" + port.ToString() + "/websocket";
+            string url = "wss://" + ip + ":" + port.ToString() + "/websocket";
             Debug.LogWarning(url);
 
             webSocket = new WebSocket(new Uri(url));
