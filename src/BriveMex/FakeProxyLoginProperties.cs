@@ -72,8 +72,8 @@ namespace BriveMex {
 
     public void DoProxyLogin(bool _isForceReconnect = false, Action _onConnected = null, Action _onDisconnected = null) {
       if (IsProxyConnected && _isForceReconnect) {
-        IsProxyConnected = false;
         ResetProxy();
+        IsProxyConnected = false;
       }
 
       onProxyConnected = _onConnected;

@@ -25,8 +25,8 @@ namespace BriveMex.Network
             // anew.
             if (IsProxyConnected && _isForceReconnect)
             {
-                IsProxyConnected = false;
                 ResetProxy();
+                IsProxyConnected = false;
             }
 
             // A second call before the first connects overwrites the earlier callbacks; only the
