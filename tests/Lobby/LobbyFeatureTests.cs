@@ -232,6 +232,9 @@ namespace Tests.Lobby
                 Assert.Equal("5", app.TextOf("GiftBadge/Count"));
                 Assert.True(app.WaitFor(() => Engine.FindAll("GiftList/Content/GiftCard(Clone)").Count == 4, 12f), "expired gift still listed");
                 Assert.Equal("4", app.TextOf("GiftBadge/Count"));
+                // The other Angpao (same code) stays in the data behind the cards that are left.
+                Assert.Equal(System.Linq.Enumerable.Select(Engine.FindAll("GiftList/Content/GiftCard(Clone)"), card => card.GetComponent<BriveMex.Lobby.Gift.GiftDetailViewController>().CurrentGiftData.tranId),
+                    System.Linq.Enumerable.Select(UnityEngine.Object.FindObjectOfType<BriveMex.Lobby.Gift.LobbyGiftController>().giftDataList, gift => gift.tranId));
             }
         }
     

@@ -565,7 +565,7 @@ namespace BriveMex.Lobby.Gift
             scratchCardList.Remove(quest);
 
             // remove from list
-            giftDataList.Remove(_giftData);
+            giftDataList.RemoveAll(x => x.tranId == _giftData.tranId);
 
             // destroy it
             Destroy(quest.gameObject);
