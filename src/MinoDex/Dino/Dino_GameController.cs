@@ -49,8 +49,8 @@ namespace MinoDex.Dino {
 			fv.Init( game );
 			// A negative roundId means no round is running yet; the clock then waits for a round
 			// update or a round phase message.
+			curGame = game;
 			if( game.roundId > -1 ) {
-				curGame = game;
 				StartGame();
 			}
 		}
