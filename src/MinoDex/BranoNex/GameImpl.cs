@@ -151,9 +151,9 @@ namespace MinoDex.BranoNex
                 PlayerPrefs.Save();
             }
 
-            // Volumes are stored as whole numbers, so standalone volume is only ever 0 or 1.
-            musicVolume = PlayerPrefs.GetInt("FishM");
-            sfxVolume = PlayerPrefs.GetInt("FishS");
+            // The defaults above are ints; a saved volume is a float and comes back as saved.
+            musicVolume = PlayerPrefs.GetFloat("FishM", PlayerPrefs.GetInt("FishM"));
+            sfxVolume = PlayerPrefs.GetFloat("FishS", PlayerPrefs.GetInt("FishS"));
             languageCode = PlayerPrefs.GetInt("FishL");
 
             loadFromOnes = false;
@@ -177,8 +177,7 @@ namespace MinoDex.BranoNex
         }
 
         /// <summary>
-        /// In standalone mode the value is truncated to int on save, so 0.5 is stored as 0 and
-        /// reads back muted next launch.
+        /// In standalone mode the value is saved as a float, so 0.5 reads back as 0.5 next launch.
         /// </summary>
         public void SetMusicValume(float value)
         {
@@ -186,7 +185,7 @@ namespace MinoDex.BranoNex
                 gameHelper.SetMusicVolume(value);
                 musicVolume = value;
             } else {
-                PlayerPrefs.SetInt("FishM", (int)value);
+                PlayerPrefs.SetFloat("FishM", value);
                 PlayerPrefs.Save();
                 musicVolume = value;
             }
@@ -198,7 +197,7 @@ namespace MinoDex.BranoNex
                 gameHelper.SetSfxVolume(value);
                 sfxVolume = value;
             } else {
-                PlayerPrefs.SetInt("FishS", (int)value);
+                PlayerPrefs.SetFloat("FishS", value);
                 PlayerPrefs.Save();
                 sfxVolume = value;
             }

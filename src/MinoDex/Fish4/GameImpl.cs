@@ -128,9 +128,9 @@ namespace MinoDex.Fish4
                 PlayerPrefs.SetInt("FishL", 0);
                 PlayerPrefs.Save();
             }
-            // These are stored as ints, so a saved 0.5 is truncated and comes back as 0.
-            musicVolume = PlayerPrefs.GetInt("FishM");
-            sfxVolume = PlayerPrefs.GetInt("FishS");
+            // The defaults above are ints; a saved volume is a float, so a saved 0.5 comes back as 0.5.
+            musicVolume = PlayerPrefs.GetFloat("FishM", PlayerPrefs.GetInt("FishM"));
+            sfxVolume = PlayerPrefs.GetFloat("FishS", PlayerPrefs.GetInt("FishS"));
             languageCode = PlayerPrefs.GetInt("FishL");
             loadFromOnes = false;
             DontDestroyOnLoad(this);
@@ -172,7 +172,7 @@ namespace MinoDex.Fish4
             }
             else
             {
-                PlayerPrefs.SetInt("FishM", (int)value);
+                PlayerPrefs.SetFloat("FishM", value);
                 PlayerPrefs.Save();
                 musicVolume = value;
             }
@@ -187,7 +187,7 @@ namespace MinoDex.Fish4
             }
             else
             {
-                PlayerPrefs.SetInt("FishS", (int)value);
+                PlayerPrefs.SetFloat("FishS", value);
                 PlayerPrefs.Save();
                 sfxVolume = value;
             }

@@ -150,10 +150,9 @@ namespace MinoDex.Fish5{
                 PlayerPrefs.Save();
             }
 
-            // The values are stored as ints, so a volume only ever comes back as a whole number,
-            // such as 0 or 1.
-            musicVolume = PlayerPrefs.GetInt("FishM");
-            sfxVolume = PlayerPrefs.GetInt("FishS");
+            // The defaults above are ints; a saved volume is a float and comes back as saved.
+            musicVolume = PlayerPrefs.GetFloat("FishM", PlayerPrefs.GetInt("FishM"));
+            sfxVolume = PlayerPrefs.GetFloat("FishS", PlayerPrefs.GetInt("FishS"));
             languageCode = PlayerPrefs.GetInt("FishL");
 
             loadFromOnes = false;
@@ -181,8 +180,7 @@ namespace MinoDex.Fish5{
         }
 
         /// <summary>
-        /// Standalone mode truncates to an int before saving. A volume of 0.6 is stored as 0, while
-        /// the in-memory value stays 0.6 until the next run.
+        /// Standalone mode saves the volume as a float, so 0.6 comes back as 0.6 on the next run.
         /// </summary>
         public void SetMusicValume(float value){
 
@@ -190,7 +188,7 @@ namespace MinoDex.Fish5{
                 gameHelper.SetMusicVolume(value);
                 this.musicVolume = value;
             }else{
-                PlayerPrefs.SetInt("FishM", (int)value);
+                PlayerPrefs.SetFloat("FishM", value);
                 PlayerPrefs.Save();
                 this.musicVolume = value;
             }
@@ -202,7 +200,7 @@ namespace MinoDex.Fish5{
                 gameHelper.SetSfxVolume(value);
                 this.sfxVolume = value;
             }else{
-                PlayerPrefs.SetInt("FishS", (int)value);
+                PlayerPrefs.SetFloat("FishS", value);
                 PlayerPrefs.Save();
                 this.sfxVolume = value;
             }

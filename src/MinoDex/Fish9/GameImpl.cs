@@ -135,7 +135,7 @@ namespace MinoDex.Fish9
 
         /// <summary>
         /// Standalone mode. On first run it seeds missing keys with music 1, sfx 1 and language 0,
-        /// then loads all three. Values are stored as ints.
+        /// then loads all three. The seeds are ints; saved volumes are floats.
         /// </summary>
         public void StandaloneInitGame(FishDataManager dataManager) {
             this.dataManager = dataManager;
@@ -151,8 +151,8 @@ namespace MinoDex.Fish9
                 PlayerPrefs.SetInt("FishL", 0);
                 PlayerPrefs.Save();
             }
-            musicVolume = PlayerPrefs.GetInt("FishM");
-            sfxVolume = PlayerPrefs.GetInt("FishS");
+            musicVolume = PlayerPrefs.GetFloat("FishM", PlayerPrefs.GetInt("FishM"));
+            sfxVolume = PlayerPrefs.GetFloat("FishS", PlayerPrefs.GetInt("FishS"));
             languageCode = PlayerPrefs.GetInt("FishL");
             // Later Set* calls then write to PlayerPrefs instead of the lobby.
             loadFromOnes = false ;
@@ -193,7 +193,7 @@ namespace MinoDex.Fish9
                 gameHelper.SetMusicVolume(value);
                 musicVolume = value;
             } else {
-                PlayerPrefs.SetInt("FishM", (int)value);
+                PlayerPrefs.SetFloat("FishM", value);
                 PlayerPrefs.Save();
                 musicVolume = value;
             }
@@ -210,7 +210,7 @@ namespace MinoDex.Fish9
                 gameHelper.SetSfxVolume(value);
                 sfxVolume = value;
             } else {
-                PlayerPrefs.SetInt("FishS", (int)value);
+                PlayerPrefs.SetFloat("FishS", value);
                 PlayerPrefs.Save();
                 sfxVolume = value;
             }
