@@ -176,11 +176,9 @@ namespace PelveRix.Lobby.GameMode.StarRanking
 
         public void UpdatePlayerName(string _name)
         {
-            // This reads txtName before the null check below, so a row without
-            // parent-details/txtName throws here.
-            int _textLengthLimit = (int)(txtName.rectTransform.rect.width / nameLength);
             if (txtName != null)
             {
+                int _textLengthLimit = (int)(txtName.rectTransform.rect.width / nameLength);
                 txtName.text = _name;
             }
         }
