@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class SM_DropDownReelManager : ValbeTia.SlotMachine.DropDownReelManager
 {
-	static SM_ReelManager instance;
+	static SM_DropDownReelManager instance;
 	/// <summary>
-	/// Lazily finds a ReelManager in the scene. The cast gives null unless it is an SM_ReelManager.
+	/// Lazily finds the SM_DropDownReelManager in the scene.
 	/// </summary>
-	public static SM_ReelManager Instance
+	public static SM_DropDownReelManager Instance
 	{
 		get
 		{
 			if (instance == null && instance == null)
-				instance = FindObjectOfType(typeof(ValbeTia.SlotMachine.ReelManager)) as SM_ReelManager;
+				instance = FindObjectOfType(typeof(SM_DropDownReelManager)) as SM_DropDownReelManager;
 			return instance;
 		}
 	}
