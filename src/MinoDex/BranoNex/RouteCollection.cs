@@ -136,14 +136,13 @@ namespace MinoDex.BranoNex {
             for (int h = 0; h <= h_Expend; h++) {
                 Vector3 h_Vector = new Vector3(h * pointSpacing, 0, 0);
 
-                // The h == 0 inner loop adds the same four paths on each of its four passes,
-                // because h_Vector is zero and v is not used, so those indices hold duplicates.
                 if(h == 0) {
                     for (int v = 0; v <= v_Expend; v++) {
-                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - h_Vector));
-                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - h_Vector));
-                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + h_Vector));
-                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + h_Vector));
+                        Vector3 v_Vector = new Vector3(0, v * pointSpacing, 0);
+                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - v_Vector));
+                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - v_Vector));
+                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + v_Vector));
+                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + v_Vector));
 
                     }
                     for (int hp = 1; hp <= h_Expend; hp++) {
