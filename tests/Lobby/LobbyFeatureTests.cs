@@ -1,6 +1,7 @@
 // Lobby features: one test per job from the lobby (statement, logout, settings and language, announcements,
 // profile, nickname, gifts), then the rules they rest on (empty nickname refused, taken name, expired gift).
 using System;
+using System.Linq;
 using BriveMex;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -233,8 +234,8 @@ namespace Tests.Lobby
                 Assert.True(app.WaitFor(() => Engine.FindAll("GiftList/Content/GiftCard(Clone)").Count == 4, 12f), "expired gift still listed");
                 Assert.Equal("4", app.TextOf("GiftBadge/Count"));
                 // The other Angpao (same code) stays in the data behind the cards that are left.
-                Assert.Equal(System.Linq.Enumerable.Select(Engine.FindAll("GiftList/Content/GiftCard(Clone)"), card => card.GetComponent<BriveMex.Lobby.Gift.GiftDetailViewController>().CurrentGiftData.tranId),
-                    System.Linq.Enumerable.Select(UnityEngine.Object.FindObjectOfType<BriveMex.Lobby.Gift.LobbyGiftController>().giftDataList, gift => gift.tranId));
+                Assert.Equal(Engine.FindAll("GiftList/Content/GiftCard(Clone)").Select(card => card.GetComponent<BriveMex.Lobby.Gift.GiftDetailViewController>().CurrentGiftData.tranId),
+                    UnityEngine.Object.FindObjectOfType<BriveMex.Lobby.Gift.LobbyGiftController>().giftDataList.Select(gift => gift.tranId));
             }
         }
     
