@@ -52,8 +52,8 @@ namespace ValbeTia.Arcade.MonkeyKing {
         private MonkeyKingAudioManager audioManager;
 
         /// <summary>
-        /// Unsubscribes what Awake subscribed, except onPlayerDataUpdate, which stays attached
-        /// after the object is disabled.
+        /// Unsubscribes what OnEnable subscribed; onPlayerDataUpdate, subscribed in Awake, stays
+        /// attached after the object is disabled.
         /// </summary>
         private void OnDisable() {
             gameController.onStateChanged -= OnStateChange;
@@ -73,10 +73,15 @@ namespace ValbeTia.Arcade.MonkeyKing {
         }
 
         /// <summary>
-        /// Button listeners are added here and removed in OnDisable, so toggling the object never
-        /// stacks duplicate handlers.
+        /// Button listeners and controller events are added here and removed in OnDisable, so
+        /// toggling the object never stacks duplicate handlers.
         /// </summary>
         private void OnEnable() {
+            gameController.onStateChanged += OnStateChange;
+            gameController.onStatementReady += UpdateStatement;
+            gameController.onTimerTick += HandleOnTimeTick;
+            gameController.onErrorOccur += DisplayNotificationPanel;
+            gameController.onBetSuccess += HandleBetSuccess;
             if (continueBtn != null) {
                 continueBtn.onClick.AddListener(OnNotificationContinueBtnClick);
             }
@@ -89,9 +94,8 @@ namespace ValbeTia.Arcade.MonkeyKing {
         }
 
         /// <summary>
-        /// Controller events are subscribed in Awake rather than OnEnable, so re-enabling does not
-        /// add them again, but OnDisable removes them, leaving them detached after a disable and
-        /// enable cycle.
+        /// onPlayerDataUpdate is subscribed here once; the other controller events follow
+        /// OnEnable and OnDisable.
         /// </summary>
         private void Awake() {
             LanguageManager.Register (this);
@@ -104,12 +108,7 @@ namespace ValbeTia.Arcade.MonkeyKing {
             audioManager = FindObjectOfType<MonkeyKingAudioManager>();
             battleViewManager = FindObjectOfType<MonkeyKingBattleViewManager>();
             gameController = GetComponent<MonkeyKingGameController>();
-            gameController.onStateChanged += OnStateChange;
-            gameController.onStatementReady += UpdateStatement;
-            gameController.onTimerTick += HandleOnTimeTick;
-            gameController.onErrorOccur += DisplayNotificationPanel;
             gameController.onPlayerDataUpdate += UpdatePlayerData;
-            gameController.onBetSuccess += HandleBetSuccess;
         }
 
         /// <summary>
