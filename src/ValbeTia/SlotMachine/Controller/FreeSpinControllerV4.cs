@@ -159,12 +159,10 @@ namespace ValbeTia.SlotMachine.Controller
                 {
                     (audioManager as WinBgmGameAudioManager).WinBgmFadeInOut(false);
                 }
-
-                // The texts are updated only when an audio manager exists.
-                textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.totalWin).ToString("###,###,###,##0");
-                textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.freeSpinsTotalCoinsWin).ToString("###,###,###,##0");
-
             }
+
+            textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.totalWin).ToString("###,###,###,##0");
+            textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.freeSpinsTotalCoinsWin).ToString("###,###,###,##0");
 
         }
 
