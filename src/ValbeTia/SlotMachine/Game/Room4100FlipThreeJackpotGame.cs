@@ -115,13 +115,13 @@ namespace ValbeTia.SlotMachine.Game{
 
             UpdateProgressionBar(collectable);
         }
-        public int[] winResult;
+        public long[] winResult;
         protected override void PrepareJackpotGame(int jackpotType, int size = 12, int clickNeeded = 3)
         {
             base.PrepareJackpotGame(jackpotType, size, clickNeeded);
             // Splits the jackpot across the needed picks. Each pick's share is shown in order of
             // clicking.
-            winResult = getNumbers(jackpotHandler.totalClickNeeded, (int)jackpotWinAmount);
+            winResult = getNumbers(jackpotHandler.totalClickNeeded, jackpotWinAmount);
         }
         /// <summary>
         /// Returns count random parts that sum exactly to total, each between total/10 and total.
@@ -129,18 +129,18 @@ namespace ValbeTia.SlotMachine.Game{
         /// 3, the first part is drawn from 100 to 800, and the last part is forced to whatever
         /// remains.
         /// </summary>
-        int[] getNumbers(int count, int total)
+        long[] getNumbers(int count, long total)
         {
-            int minSingleNumber = 1;
+            long minSingleNumber = 1;
             minSingleNumber = total / 10;
             if (minSingleNumber < 0) minSingleNumber = 1;
-            int maxSingleNumber = total;
+            long maxSingleNumber = total;
 
-            int[] numbers = new int[count];
+            long[] numbers = new long[count];
 
-            int sumNumbers = 0;
+            long sumNumbers = 0;
 
-            int minTemp, maxTemp, tempNumber;
+            long minTemp, maxTemp, tempNumber;
 
             System.Random newRandom = new System.Random();
 
@@ -152,7 +152,7 @@ namespace ValbeTia.SlotMachine.Game{
                 tempNumber = total - sumNumbers - minSingleNumber * (count - 1 - i);
                 maxTemp = tempNumber > maxSingleNumber ? maxSingleNumber : tempNumber;
 
-                numbers[i] = newRandom.Next(minTemp, maxTemp + 1);
+                numbers[i] = minTemp + (long)(newRandom.NextDouble() * (maxTemp - minTemp + 1));
                 sumNumbers += numbers[i];
             }
 
@@ -166,9 +166,9 @@ namespace ValbeTia.SlotMachine.Game{
             }
             return numbers;
         }
-        void swap(ref int item1, ref int item2)
+        void swap(ref long item1, ref long item2)
         {
-            int temp = item1;
+            long temp = item1;
             item1 = item2;
             item2 = temp;
         }
