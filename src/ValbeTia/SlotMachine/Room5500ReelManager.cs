@@ -54,6 +54,9 @@ namespace ValbeTia.SlotMachine
                     reelDescendingSfx = audioManager.clip.reelScatterSFX[bonusCounter - 1];
                 }
             }
+
+            if (reelDescendingSfx != null)
+                audioManager.PlaySfx(reelDescendingSfx, audioManager.asReels[reelNumber]);
         }
 
         public override void ResetStats()
