@@ -60,8 +60,8 @@ namespace ValbeTia.SlotMachine
 			if (currentSlotMachine is SlotIconManager.ICustomIconAnimation) {
 				((SlotIconManager.ICustomIconAnimation)currentSlotMachine).HandleIconCustomAnimation(gameObject, defaultPosition);
 			} else {
-				spriteAnimator.Play(Icon.ToString());
 				if (spriteAnimator != null) {
+					spriteAnimator.Play(Icon.ToString());
 					spriteAnimator.Stop();
 				}
 				LeanTween.cancel(gameObject);
