@@ -125,6 +125,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Jackpot
                     for (int i = 0; i < categoryPropertieses.Length; i++)
                     {
                         categoryPropertieses[i].ApplyProgress(1.0f);
+                        categoryPropertieses[i].startBaseValue = categoryPropertieses[i].finalBaseValue;
                     }
 
                     sliding = false;
