@@ -740,6 +740,13 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
                 // Vector2Int converts implicitly and the == check is approximate float equality.
                 var targetItem = this.GetGeneratedItemProperties(new Vector2(location.x, location.y));
 
+                // Properties are updated even with no item so the upgraded id is used when the
+                // item is created later.
+                if (targetItem != null)
+                {
+                    targetItem.UpdateItemProperties(this.GetItemReference(thisId));
+                }
+
                 // A live item plays its upgrade animation; with no item yet, the reel symbol plays
                 // the effect instead.
                 if (targetItem != null && targetItem.item != null)
@@ -749,13 +756,6 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
                 else
                 {
                     this.reelController.GetSymbolObject(location.x, location.y).FireEvent(this.eventKeys.onBeUpgradedSymbolGenerated);
-                }
-
-                // Properties are updated even with no item so the upgraded id is used when the
-                // item is created later.
-                if (targetItem != null)
-                {
-                    targetItem.UpdateItemProperties(this.GetItemReference(thisId));
                 }
             }
 
