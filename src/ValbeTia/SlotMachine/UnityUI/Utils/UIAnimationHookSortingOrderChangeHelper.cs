@@ -16,6 +16,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
         void Awake()
         {
             animationComponent.onAnimationPlay += OnAnimationPlayed;
+            animationComponent.onAnimationStop += OnAnimationStopped;
             // Captured once at Awake, so later edits to the canvas order are not what
             // OnAnimationStopped restores.
             defaultSortingOrder = canvasComponent.sortingOrder;
