@@ -69,6 +69,7 @@ namespace ValbeTia.Utils
 
             if (isContinueToLoadOrDownload == true)
             {
+                url = BaseConnector.AppendHttpProtocol(url);//appending the proper http protocol onto the url link here
                 // The version is appended as a query string so each version gets its own cache
                 // entry, for example "pack.unity3d?4".
                 string urlWithString = url + "?" + version.ToString();
@@ -83,9 +84,6 @@ namespace ValbeTia.Utils
                     loadGameWWWW = www;
                 }
                 UnityEngine.Debug.Log("Version == " + version + "  || " + url);
-                // Only the url used for the error message, the cache check and the stored ref gets
-                // the protocol; the request itself used the original url.
-                url = BaseConnector.AppendHttpProtocol(url);//appending the proper http protocol onto the url link here
                 yield return www;
                 if (type == ActionType.download)
                 {
@@ -120,8 +118,8 @@ namespace ValbeTia.Utils
                 {
                     AssetBundleRef refABR = new AssetBundleRef(url, version);
                     refABR.assetBundle = www.assetBundle;
-                    // This check uses the protocol-appended url, which may differ from the url the
-                    // request was cached under.
+                    // This check uses the url without the version query, which may differ from the
+                    // url the request was cached under.
                     bool isCachedFound = Caching.IsVersionCached(url, version);//cached
                     if (isCachedFound)
                     {
