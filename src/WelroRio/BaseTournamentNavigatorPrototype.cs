@@ -274,9 +274,10 @@ namespace WelroRio
                     .First((ViewNavigationProperties _element) => _element.type == _curr).view;
             }
 
-            if (_previousTab != null && _nextTab != null)
+            if (_previousTab != null && _nextTab != null && _previousTab.IsActiveView)
             {
-                // The next view is shown only after the previous one finishes hiding.
+                // The next view is shown only after the previous one finishes hiding; a previous
+                // view already hidden is skipped.
                 _previousTab.HideView(() => { _nextTab.ShowView(null); });
             }
             else if (_nextTab != null)
