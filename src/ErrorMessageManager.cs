@@ -150,8 +150,7 @@ public class ErrorMessageManager : Singleton<ErrorMessageManager>, ILanguageMana
     }
 
     /// <summary>
-    /// Sends the player to scene 0 and does not clear inErrorMessage, so this instance blocks
-    /// further popups unless that scene replaces it.
+    /// Clears inErrorMessage and sends the player to scene 0.
     /// </summary>
     void ErrorAction()
     {
@@ -159,6 +158,7 @@ public class ErrorMessageManager : Singleton<ErrorMessageManager>, ILanguageMana
         // loading or continuing.
         Time.timeScale = 1.0f; //reset back to normal speed (in case the user has jump out through the performance slider/skip performance) 
         ShowPopUp();
+        inErrorMessage = false;
         Debug.Log("Returning to the splash screen");
         SceneManager.LoadSceneAsync(0);
     }
@@ -206,6 +206,7 @@ public class ErrorMessageManager : Singleton<ErrorMessageManager>, ILanguageMana
         Time.timeScale = 1.0f; //reset back to normal speed (in case the user has jump out through the performance slider/skip performance) 
         AudioClipExtension.PlaySfx(SoundBox.Instance.lobbySound.sound02);
         ShowPopUp();
+        inErrorMessage = false;
         LogoutGame();
     }
 
