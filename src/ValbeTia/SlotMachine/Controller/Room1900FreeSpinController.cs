@@ -120,13 +120,11 @@ namespace ValbeTia.SlotMachine.Controller
                     // stopped instead.
                     SoundManager.StopSFX();
                 }
-
-                // Setting the totalWin directly without LeanTweening it.
-                this.textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.totalWin.ToString("###,###,###,##0"));
-                // These writes sit inside the audio manager check, so without an audio manager the
-                // texts stay at their last tween values.
-                this.textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.freeSpinsTotalCoinsWin.ToString("###,###,###,##0"));
             }
+
+            // Setting the totalWin directly without LeanTweening it.
+            this.textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.totalWin.ToString("###,###,###,##0"));
+            this.textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (spinManager.slotdata.freeSpinsTotalCoinsWin.ToString("###,###,###,##0"));
         }
     }
 }

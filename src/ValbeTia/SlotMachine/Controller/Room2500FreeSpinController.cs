@@ -99,11 +99,11 @@ namespace ValbeTia.SlotMachine.Controller
                 }
                 else
                     SoundManager.StopSFX();
-
-                // On cancel, the texts jump straight to their final values.
-                textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = spinManager.slotdata.totalWin.ToString("###,###,###,##0");
-                textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = spinManager.slotdata.freeSpinsTotalCoinsWin.ToString("###,###,###,##0");
             }
+
+            // On cancel, the texts jump straight to their final values.
+            textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = spinManager.slotdata.totalWin.ToString("###,###,###,##0");
+            textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = spinManager.slotdata.freeSpinsTotalCoinsWin.ToString("###,###,###,##0");
         }
     }
 }
