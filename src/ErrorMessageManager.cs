@@ -186,8 +186,9 @@ public class ErrorMessageManager : Singleton<ErrorMessageManager>, ILanguageMana
     {
         Time.timeScale = 1.0f; //reset back to normal speed (in case the user has jump out through the performance slider/skip performance) 
         // Cancels all tweens in the app, including the popup's own background fade started by
-        // Hide.
+        // Hide, so the fade is started again.
         LeanTween.cancelAll();
+        FadeBackgroundShow(false);
         ShowPopUp();
         this.inErrorMessage = false;
 
