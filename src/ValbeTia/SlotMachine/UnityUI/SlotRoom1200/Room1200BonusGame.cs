@@ -194,11 +194,19 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
             /// </summary>
             [SerializeField] private Sprite[] spriteDictionary;
 
+            [System.Serializable]
+            public class NodeRow
+            {
+                public Image[] nodes;
+            }
+
             /// <summary>
             /// One row per bracket round, each half as long as the one before; every row length
-            /// must be even because nodes are read in pairs.
+            /// must be even because nodes are read in pairs. The engine does not serialize a
+            /// jagged array, so the rows are set in nodeRows and copied in PreActiveSetup.
             /// </summary>
-            [SerializeField] private Image[][] nodeImages;
+            [SerializeField] private NodeRow[] nodeRows;
+            private Image[][] nodeImages;
             [SerializeField] private float bracketAdvancementDuration;
             [SerializeField] private float highlightduration;
             [SerializeField] private string highlightNodeEventKey;
@@ -233,6 +241,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom1200
             public void PreActiveSetup(int playerNodeIndex, int playerSurviveRoundCount)
             {
                 List<int> savedIndex = new List<int>();
+                nodeImages = System.Array.ConvertAll(nodeRows, row => row.nodes);
 
                 playerSprite = spriteDictionary[playerNodeIndex];
 
