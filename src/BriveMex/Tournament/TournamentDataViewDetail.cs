@@ -502,8 +502,8 @@ namespace BriveMex.Tournament
                 var timeSpan = TimeSpan.FromSeconds(remainingSecToEnd);
 
                 string result = string.Empty;
-                // Only minutes and seconds are shown, so 3725 s (1 h 2 m 5 s) displays "02:05".
-                result = $"{Mathf.Clamp(timeSpan.Minutes, 0, 60).ToString("00")}:{Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00")}";
+                // Minutes include whole hours, so 3725 s (1 h 2 m 5 s) displays "62:05".
+                result = $"{Mathf.Max((int)timeSpan.TotalMinutes, 0).ToString("00")}:{Mathf.Clamp(timeSpan.Seconds, 0, 60).ToString("00")}";
 
                 txtRemainingTime.text = result;
 
