@@ -311,16 +311,15 @@ namespace MinoDex.Fish9
         }
 
         /// <summary>
-        /// fishSfx is indexed by targetType - 16. For example, targetType 18 plays bigcreepExp and fishSfx[2].
+        /// From 16 up, fishSfx is indexed by targetType - 16. For example, targetType 18 plays bigcreepExp and fishSfx[2].
         /// </summary>
         public void PlayFish(int targetType)
         {
             if (targetType >= 16)
             {
                 StartCoroutine(PlaySfx(bigcreepExp));
-
+                targetType -= 16;
             }
-            targetType -= 16;
             StartCoroutine(PlaySfx(fishSfx[targetType]));
         }
 
