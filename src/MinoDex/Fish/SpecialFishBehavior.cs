@@ -178,6 +178,9 @@ namespace MinoDex.Fish
                 else
                 {
                     fish.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos);
+                    // The position overload leaves the unit unmarked, so it is marked here for its
+                    // trigger to spawn the next fish.
+                    fish.GetComponent<SpecialFishUnitBehavior>().isMoving = true;
                 }
 
                 spawnFishList2.Add(fish);

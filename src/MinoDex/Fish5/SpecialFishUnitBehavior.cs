@@ -41,8 +41,8 @@ namespace MinoDex.Fish5 {
 
         /// <summary>
         /// The GameObject overloads mark the unit as moving so that its trigger can advance the
-        /// parent chain. The Vector3 overloads do not, so only a chased fish can trigger the next
-        /// spawn.
+        /// parent chain. The Vector3 overloads do not, so SpecialFishBehavior marks a later fish
+        /// that it sends to the gun itself.
         /// </summary>
         public void Move(GameObject target) {
             targetTransform = target.transform;

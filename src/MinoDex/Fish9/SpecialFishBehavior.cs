@@ -145,6 +145,9 @@ namespace MinoDex.Fish9 {
                     tempFishPrefab.GetComponent<SpecialFishUnitBehavior>().Move(currentFish);
                 } else {
                     tempFishPrefab.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos);
+                    // The position overload leaves the unit unmarked, so it is marked here for its
+                    // trigger to spawn the next fish.
+                    tempFishPrefab.GetComponent<SpecialFishUnitBehavior>().isMoving = true;
                 }
                 spawnFishList2.Add(tempFishPrefab);
                 currentFish = tempFishPrefab;
